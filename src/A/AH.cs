@@ -1,0 +1,9 @@
+namespace A
+{
+    /// <summary>
+    /// Declared with no members.
+    /// </summary>
+    public sealed class AH
+    {
+    }
+}

@@ -1,0 +1,331 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+
+using ZalriDor.TimeMorph;
+
+namespace A
+{
+    public sealed class OS
+    {
+
+        public event KS FilenameChanged;
+        public event FS ProcessComplete;
+
+        public OS()
+        {
+            m_Saver = new FM();
+            m_Holder = null;
+            m_WaveName = string.Empty;
+            m_MasterVolume = 1;
+            m_MergeGain = 1;
+            m_MergeMix = false;
+            m_EnvelopeEnable = false;
+            m_MergeOpen = 0.5f;
+            AbortThread = false;
+        }
+
+        #region Public functions
+
+        void OnFilenameChanged(int rate, string filename, string saveAs)
+        {
+            if (FilenameChanged != null)
+            {
+                FilenameChanged(rate, filename, saveAs);
+            }
+        }
+
+        void OnProcessComplete(bool error, string message)
+        {
+            if (ProcessComplete != null)
+            {
+                ProcessComplete(error, message);
+            }
+        }
+
+        /// <summary>
+        /// Releases the saver and any pinned envelope; the saver is set to null so a second call
+        /// does nothing.
+        /// </summary>
+        public void Release()
+        {
+            if (m_Saver != null)
+            {
+                m_Saver.NV();
+                m_Saver = null;
+            }
+            if (m_EnvelopeHandle.IsAllocated)
+            {
+                m_EnvelopeHandle.Free();
+            }
+        }
+
+        public void SetVolumes(float masterVolume, float mergeGain, bool mergeMix)
+        {
+            m_MasterVolume = masterVolume;
+            m_MergeGain = mergeGain;
+            m_MergeMix = mergeMix;
+        }
+
+        public void SetEnvelope(bool envelopeEnable, float mergeOpen)
+        {
+            m_EnvelopeEnable = envelopeEnable;
+            m_MergeOpen = mergeOpen;
+        }
+
+        public void Save(ZalriDor.TimeMorph.PlaylistHolder holder, string saveAs, ZS kind, string StartToLength)
+        {
+            m_Holder = holder;
+            m_WaveName = saveAs;
+
+            int channel = m_Holder.Channels;
+            // ChannelMode can force mono or stereo output; otherwise the source channel count is
+            // kept.
+            if (IS.Mono == ChannelMode)
+            {
+                channel = 1;
+            }
+            else if (IS.Stereo == ChannelMode)
+            {
+                channel = 2;
+            }
+
+            try
+            {
+                #region If
+                // With MergeFile set the saver stays open after the first render, and later calls
+                // only render more audio into the same output.
+                if (!RenderInitted)
+                {
+                    m_Saver.NV(m_Holder.BitDepth, channel, m_Holder.SampleRate);
+                    bool bOut = true;
+                    switch (kind)
+                    {
+                        case ZS.YV:
+                            // A failed open releases the saver and skips metadata and rendering.
+                            if (!m_Saver.NV(saveAs, string.Empty, 3, StartToLength))
+                            {
+                                m_Saver.NV();
+                                bOut = false;
+                            }
+                            break;
+
+                        case ZS.ZV:
+                            if (!m_Saver.NV(saveAs, string.Empty, 4, StartToLength))
+                            {
+                                m_Saver.NV();
+                                bOut = false;
+                            }
+                            break;
+
+                        case ZS.VV:
+                            if (!m_Saver.NV(saveAs, string.Empty, 2, StartToLength))
+                            {
+                                m_Saver.NV();
+                                bOut = false;
+                            }
+                            break;
+                    }
+
+                    if (bOut)
+                    {
+                        m_Saver.NV(m_Holder.Name, m_Holder.Details, m_Holder.Writer, DateTime.Now, m_Holder.Notes, m_Holder.Copyright);
+                        Render(channel);
+                        if (MergeFile)
+                        {
+                            RenderInitted = true;
+                        }
+                        else
+                        {
+                            RenderInitted = false;
+                        }
+                    }
+                }
+                else
+                {
+                    Render(channel);
+                }
+                #endregion
+            }
+            catch
+            {
+            }
+            finally
+            {
+                // The saver is released after every save unless files are being merged into one
+                // output.
+                if (!MergeFile)
+                {
+                    if (null != m_Saver)
+                    {
+                        m_Saver.NV();
+                    }
+                }
+                if (m_EnvelopeHandle.IsAllocated)
+                {
+                    m_EnvelopeHandle.Free();
+                }
+            }
+        }
+        #endregion
+        private unsafe void Render(int audioChannels)
+        {
+            bool error = false;
+            string errorMessage = string.Empty;
+
+            m_Saver.VV(m_MasterVolume);
+
+            m_Saver.NV(m_MergeGain, m_MergeMix);
+            // A block is 512 frames; for 16-bit stereo that is 512 * 2 * 2 = 2048 output bytes.
+            int BlockSize = 512 * audioChannels * (m_Holder.BitDepth / 8);
+            m_OutputAudioData = new byte[BlockSize];
+
+            int sizex = 1;
+            // When mono source is saved as stereo, only half a block is read and each sample is
+            // written to both channels, so one read of 1024 bytes fills the 2048-byte output.
+            if (audioChannels == 2 && m_Holder.Channels == 1)
+            {
+                BlockSize /= 2;
+                sizex = 2;
+            }
+            byte[] readData = new byte[BlockSize];
+
+            if (m_OutputAudioDataHandle.IsAllocated)
+            {
+                m_OutputAudioDataHandle.Free();
+            }
+
+            // The output buffer stays pinned for the whole render, since the saver is given its
+            // address, and it is freed in the finally.
+            m_OutputAudioDataHandle = GCHandle.Alloc(m_OutputAudioData, GCHandleType.Pinned);
+            if (m_EnvelopeHandle.IsAllocated)
+            {
+                m_EnvelopeHandle.Free();
+            }
+            if (m_EnvelopeEnable)
+            {
+                float[] array = m_Holder.TDEnvelope.ToArray();
+                m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
+                m_Saver.NV(m_EnvelopeHandle.AddrOfPinnedObject(), m_Holder.TDEnvelope.Count);
+                m_Saver.NV(m_Holder.SmartTimeStrength);
+            }
+            else
+            {
+                m_Saver.VV();
+            }
+
+            try
+            {
+                #region Try
+                string path = Path.Combine(VW.NV.SV, m_Holder.TempFile);
+
+                using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
+                {
+                    long totalSize = fileStream.Length;
+                    long readSize = 0;
+
+                    int prevPct = 0;
+
+                    int readDataLen = fileStream.Read(readData, 0, BlockSize);
+                    while (readDataLen > 0 && !AbortThread)
+                    {
+                        readSize += readDataLen;
+                        // Progress is raised only when the whole percentage changes; with
+                        // totalSize 0 the loop body is never reached, since the first read returns
+                        // 0.
+                        int newPct = (int)(readSize * 100 / totalSize);
+                        if (prevPct != newPct)
+                        {
+                            OnFilenameChanged(newPct, m_Holder.Filepath, m_WaveName);
+                            prevPct = newPct;
+                        }
+
+                        if (!m_Saver.NV)
+                        {
+                            bool ready = m_Saver.VV();
+                        }
+                        // The duplication treats samples as 16-bit shorts; TotalBytes here counts
+                        // samples, as readData.Length / 2.
+                        if (2 == sizex)
+                        {
+                            int TotalBytes = readData.Length / 2;
+
+                            fixed (byte* pRead = readData, pOut = m_OutputAudioData)
+                            {
+                                short* pReadShort = (short*)pRead;
+                                short* pOutShort = (short*)pOut;
+
+                                for (int i = 0; i < TotalBytes; ++i)
+                                {
+                                    pOutShort[i * 2] = pReadShort[i];
+                                    pOutShort[i * 2 + 1] = pReadShort[i];
+                                }
+                            }
+                        }
+                        else
+                        {
+                            Array.Copy(readData, m_OutputAudioData, m_OutputAudioData.Length);
+                        }
+                        // Only the bytes actually read, doubled for mono to stereo, are passed on,
+                        // so a short last block writes no stale data.
+                        m_Saver.VV(m_OutputAudioDataHandle.AddrOfPinnedObject(), readDataLen * sizex);
+                        readDataLen = fileStream.Read(readData, 0, BlockSize);
+                    }
+                    fileStream.Close();
+                    // After the file ends one block of silence is written.
+                    Array.Clear(m_OutputAudioData, 0, m_OutputAudioData.Length);
+                    m_Saver.VV(m_OutputAudioDataHandle.AddrOfPinnedObject(), m_OutputAudioData.Length);
+                }
+                #endregion
+            }
+            catch (Exception exc)
+            {
+                error = true;
+                errorMessage += exc.Message;
+            }
+            finally
+            {
+                #region Finally
+                if (m_OutputAudioDataHandle.IsAllocated)
+                {
+                    m_OutputAudioDataHandle.Free();
+                }
+                // A stop through AbortThread without an exception is still reported as an error
+                // with its own message.
+                if (!error && AbortThread)
+                {
+                    error = true;
+                    errorMessage = TH.NV(10103);
+                }
+
+                OnProcessComplete(error, errorMessage);
+                #endregion
+            }
+        }
+
+        #region Properties
+
+        public bool AbortThread { get; set; }
+        public bool MergeFile { get; set; }
+        public IS ChannelMode { get; set; }
+        public bool RenderInitted { get; set; }
+
+        #endregion
+
+        #region Members
+
+        private FM m_Saver;
+        private ZalriDor.TimeMorph.PlaylistHolder m_Holder;
+        private string m_WaveName;
+        private float m_MasterVolume;
+        private float m_MergeGain;
+        private bool m_MergeMix;
+        private bool m_EnvelopeEnable;
+        private float m_MergeOpen;
+        private byte[] m_OutputAudioData;
+        private GCHandle m_OutputAudioDataHandle;
+        private GCHandle m_EnvelopeHandle;
+
+        #endregion
+    }
+}

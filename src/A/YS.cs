@@ -1,0 +1,604 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Runtime.InteropServices;
+
+using System.Windows.Forms;
+
+
+namespace A
+{
+    public sealed class YS
+    {
+        public YS(Form form)
+        {
+            m_Seek = TimeSpan.Zero;
+            m_PlayStarted = DateTime.MinValue;
+            m_MasterVolume = 1;
+            m_MergeGain = 1;
+            m_Form = form;
+            m_Player = new GM();
+            m_Recorder = new ZQ();
+            m_PcmFileWriter = new DM();
+            MasterVolume = 1;
+            MergeGain = 1;
+            MergeMix = false;
+            Stop = false;
+            PlaySelection = false;
+            EnvelopeEnable = false;
+            // The playback-ended callback is held in a static field so the delegate stays
+            // reachable while native code may call it.
+            m_NDLocalCallback = new WM(OnPlaybackEnded);
+        }
+
+        #region Public Property
+
+        public float MasterVolume
+        {
+            get
+            {
+                return m_MasterVolume;
+            }
+            set
+            {
+                m_MasterVolume = value;
+                if (m_Player != null)
+                {
+                    m_Player.ZV(m_MasterVolume);
+                }
+            }
+        }
+
+        public bool Stop
+        {
+            get { return m_IsStop; }
+            set
+            {
+                m_IsStop = value;
+                m_Player.NV(m_IsStop);
+            }
+        }
+
+        public float NRVolume
+        {
+            get { return m_PlaybackNrVolume; }
+            set
+            {
+                m_PlaybackNrVolume = value;
+                if (IsPlaying())
+                {
+                    if (BQ.NV.NV != null)
+                    {
+                        m_Player.NV(value);
+                    }
+                }
+            }
+        }
+
+        public bool EnvelopeEnable
+        {
+            get { return m_EnvelopeEnable; }
+            set
+            {
+                m_EnvelopeEnable = value;
+                if (m_EnvelopeEnable)
+                {
+                    if (IsPlaying())
+                    {
+                        if (BQ.NV.NV != null)
+                        {
+                            // The previous pinned envelope is freed before a new one is pinned, so
+                            // only one handle is held and none leaks across toggles.
+                            if (m_EnvelopeHandle.IsAllocated)
+                            {
+                                m_EnvelopeHandle.Free();
+                            }
+                            // The envelope is copied to an array and pinned so the player can read
+                            // it through a fixed address; the handle has to stay allocated as long
+                            // as the player may use that pointer.
+                            float[] array = BQ.NV.NV.TDEnvelope.ToArray();
+                            m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
+                            m_Player.NV(m_EnvelopeHandle.AddrOfPinnedObject(), BQ.NV.NV.TDEnvelope.Count);
+                        }
+                    }
+                }
+                else
+                {
+                    if (IsPlaying())
+                    {
+                        if (BQ.NV.NV != null)
+                        {
+                            m_Player.VV();
+                            if (m_EnvelopeHandle.IsAllocated)
+                            {
+                                m_EnvelopeHandle.Free();
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        public bool PlaySelection
+        {
+            get { return m_IsPlaySelection; }
+            set { m_IsPlaySelection = value; }
+        }
+
+        public float MergeGain
+        {
+            get { return m_MergeGain; }
+            set
+            {
+                m_MergeGain = value;
+                if (m_Player != null)
+                {
+                    m_Player.NV(m_MergeGain, m_MergeMix);
+                }
+            }
+        }
+        public bool MergeMix
+        {
+            get { return m_MergeMix; }
+            set
+            {
+                m_MergeMix = value;
+                m_Player.NV(m_MergeGain, m_MergeMix);
+            }
+        }
+
+        #endregion
+
+        bool HandleVolumeChange()
+        {
+            return IsPlaying();
+        }
+
+        bool HandleEnvelopeChange()
+        {
+            return IsRecording();
+        }
+
+        private void Seek(TimeSpan seek)
+        {
+            m_Mode = PlayMode.Play;
+            Play(seek);
+        }
+
+        // Private events...
+        #region Events
+
+        void OnStopChanged(object sender, bool stop)
+        {
+            Stop = stop;
+        }
+
+        void OnEnvelopeEnableChanged(object sender, bool arg)
+        {
+            EnvelopeEnable = arg;
+        }
+
+        void StartPlay(bool seek)
+        {
+            m_IsPlayStartingOrStopping = true;
+
+            // Playback restarts only when nothing is playing or the current mode is not Play; a
+            // repeated request during plain playback is ignored.
+            if (!IsPlaying() || m_Mode != PlayMode.Play)
+            {
+                // Seeking resets both cursor positions to zero and plays the whole take; otherwise
+                // the selection is played.
+                if (seek)
+                {
+                    PlaySelection = false;
+                    MH.NV.l_ = TimeSpan.Zero;
+                    MH.NV.k_ = MH.NV.l_;
+                }
+                else
+                {
+                    PlaySelection = true;
+                }
+                if (IsPlaying())
+                {
+                    StopPlayback();
+                }
+                m_Mode = PlayMode.Play;
+                StartPlayback();
+            }
+        }
+
+        private void QueueBuffer(IntPtr data, int size, bool IsLoop, int fadeIn, int fadeOut, int start)
+        {
+            m_Player.NV(data, size, IsLoop, fadeIn, fadeOut, start);
+        }
+
+
+        /// <summary>
+        /// A player running in another mode is stopped first, then started again in record mode.
+        /// </summary>
+        void StartRecord()
+        {
+            if (IsPlaying())
+            {
+                if (PlayMode.Record != m_Mode)
+                {
+                    m_Player.FV();
+                }
+            }
+            m_Mode = PlayMode.Record;
+            StartPlayback();
+        }
+
+        void StartRecordStart()
+        {
+            if (IsPlaying())
+            {
+                if (PlayMode.RecordStart != m_Mode)
+                {
+                    m_Player.FV();
+                }
+            }
+            m_Mode = PlayMode.RecordStart;
+            StartPlayback();
+        }
+
+        void SetPlayerParameter(int value)
+        {
+            if (m_Player != null)
+            {
+                m_Player.NV(value);
+            }
+        }
+
+        void EndPlay()
+        {
+            m_IsPlayStartingOrStopping = false;
+            StopPlayback();
+        }
+
+        #region MakeSaveFile
+
+        void SetSaveRange()
+        {
+            TimeSpan start = MH.NV.NV, end = MH.NV.VV;
+            ZalriDor.TimeMorph.PlaylistHolder holder = BQ.NV.NV;
+            int speed = holder.BytesPerSecond;
+            // The selection may have been dragged right to left, so its ends are swapped to keep
+            // start not after end.
+            if (end < start)
+            {
+                TimeSpan swap = end;
+                end = start;
+                start = swap;
+            }
+            // Byte offsets are rounded down to a multiple of 4 so a range never starts or ends
+            // inside a sample frame; for example 1.5 s at 176400 bytes per second gives 264600,
+            // already a multiple of 4.
+            long from = (long)(start.TotalSeconds * speed);
+            from -= from % 4;
+            string path = Path.Combine(VW.NV.SV, holder.TempFile);
+            FileInfo info = new FileInfo(path);
+            long size = info.Length;
+            long to = size;
+            // Equal start and end mean no selection, so the range runs to the end of the file; any
+            // end past the file is clamped to its length.
+            if (end != start)
+            {
+                to = (long)(end.TotalSeconds * speed);
+            }
+            to = Math.Min(to, size);
+            to -= to % 4;
+            m_Player.OV(from, to);
+        }
+
+        #endregion
+
+        #endregion
+        private TimeSpan GetPosition()
+        {
+            return TimeSpan.FromSeconds((double)m_Player.NV() / BQ.NV.NV.BytesPerSecond);
+        }
+
+        private int GetPlayerCounter(int which)
+        {
+            if (which == 0)
+            {
+                if (m_Player != null)
+                {
+                    return m_Player.NV();
+                }
+            }
+            else
+            {
+                if (m_Player != null)
+                {
+                    return m_Player.VV();
+                }
+            }
+            return 0;
+        }
+
+        void OnPlaybackEnded()
+        {
+            StopPlayback();
+        }
+
+        /// <summary>
+        /// The cursor and its companion position are both set to the start before playback, and
+        /// selection play is on, so a selection containing the start wins over it.
+        /// </summary>
+        public void Play(TimeSpan start)
+        {
+            m_IsRecording = true;
+            StopPlayback();
+            MH.NV.k_ = start;
+            MH.NV.l_ = start;
+
+
+            PlaySelection = true;
+            m_Mode = PlayMode.Play;
+            StartPlayback();
+        }
+
+
+        /// <summary>
+        /// Playing is read from the player's state, not from a flag kept here.
+        /// </summary>
+        public bool IsPlaying()
+        {
+            bool bOut = false;
+            if (m_Player != null)
+            {
+                bOut = m_Player.YV() != 0;
+            }
+            return bOut;
+        }
+
+        public bool IsRecording()
+        {
+            return m_IsPlayStartingOrStopping;
+        }
+
+        void StartPlayback()
+        {
+            RunPlayback();
+        }
+
+        public void StopPlayback()
+        {
+            StopPlayer();
+        }
+
+        public void SetPlayerVolume(float vol)
+        {
+            if (m_Player != null)
+            {
+                m_Player.VV(vol);
+            }
+        }
+
+        public void SetPlayerLevel(float vol)
+        {
+            if (m_Player != null)
+            {
+                m_Player.YV(vol);
+            }
+        }
+
+        void RunPlayback()
+        {
+            ZalriDor.TimeMorph.PlaylistHolder holder = BQ.NV.NV;
+            if (holder != null)
+            {
+                if (System.IO.File.Exists(holder.Filepath))
+                {
+                    try
+                    {
+                        bool rc;
+                        rc = m_Recorder.NV(holder.BitDepth, holder.Channels, holder.SampleRate);
+                        rc = m_PcmFileWriter.NV(holder.BitDepth, holder.Channels, holder.SampleRate);
+                        string path = System.IO.Path.Combine(VW.NV.SV, holder.TempFile);
+                        if (System.IO.File.Exists(path))
+                        {
+                            bool pc = false;
+                            try
+                            {
+                                m_Seek = MH.NV.k_;
+                                // The lock is entered and at once released, so this only waits
+                                // until any holder of that lock has let it go before playback
+                                // opens.
+                                Monitor.Enter(UD.NV.KV(), ref pc);
+                            }
+                            finally
+                            {
+                                if (pc)
+                                {
+                                    Monitor.Exit(UD.NV.KV());
+                                }
+                            }
+                            int bps = holder.Channels;
+                            OpenPlayback(holder);
+                        }
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                    }
+                    catch (ThreadAbortException)
+                    {
+                    }
+                    catch
+                    {
+                    }
+                    finally
+                    {
+                        m_Recorder.NV();
+                        m_PcmFileWriter.NV();
+                        if (m_IsRecording)
+                        {
+                            m_IsRecording = false;
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stopping holds the player's monitor so it cannot overlap another stop on the same
+        /// player.
+        /// </summary>
+        void StopPlayer()
+        {
+            UD.NV.FV();
+            bool pc = false; GM gm = null;
+            if (m_Player != null)
+            {
+                try
+                {
+                    Monitor.Enter(gm = m_Player, ref pc);
+                    m_Player.FV();
+                }
+                finally
+                {
+                    if (pc)
+                    {
+                        Monitor.Exit(gm);
+                    }
+                }
+            }
+        }
+
+        public void PlayBuffer(IntPtr data, int size, bool IsLoop, int fadeIn, int fadeOut, int start)
+        {
+            
+            if (m_Player != null)
+            {
+                m_Player.NV(data, size, IsLoop, fadeIn, fadeOut, start);
+            }
+        }
+
+        void OpenPlayback(ZalriDor.TimeMorph.PlaylistHolder holder)
+        {
+            string path = System.IO.Path.Combine(VW.NV.SV, holder.TempFile);
+
+            if (System.IO.File.Exists(path))
+            {
+                TimeSpan start = MH.NV.k_, end = MH.NV.IV;
+                
+                
+
+                // A selection is played only when the cursor lies inside it; otherwise playback
+                // starts from the cursor.
+                if (PlaySelection)
+                {
+                    if (MH.NV.l_ <= MH.NV.VV && MH.NV.l_ >= MH.NV.NV)
+                    {
+                        start = MH.NV.NV;
+                        end = MH.NV.VV;
+                    }
+                }
+                // Record modes override the selection: Record plays from the cursor to the end,
+                // RecordStart plays from zero up to the cursor.
+                if (PlayMode.Record == m_Mode)
+                {
+                    start = MH.NV.k_;
+                    end = MH.NV.IV;
+                }
+                else if (PlayMode.RecordStart == m_Mode)
+                {
+                    start = TimeSpan.Zero;
+                    end = MH.NV.k_;
+                }
+
+                // Same frame alignment as the save range: both ends rounded down to a multiple of
+                // 4 bytes and the end clamped to the file size.
+                long from = (long)(start.TotalSeconds * holder.BytesPerSecond);
+                from -= from % 4;
+
+                #region FileSize
+                FileInfo info = new FileInfo(path);
+                long size = info.Length;
+                #endregion
+
+                long to = size;
+                if (end != start)
+                {
+                    to = (long)(end.TotalSeconds * holder.BytesPerSecond);
+                }
+                to = Math.Min(to, size);
+                to -= to % 4;
+                switch (m_Mode)
+                {
+                    case PlayMode.Play:
+                        m_Player.KV();
+                        break;
+
+                    case PlayMode.Record:
+                        m_Player.ZV();
+                        break;
+
+                    case PlayMode.RecordStart:
+                        m_Player.IV();
+                        break;
+                }
+
+                // The mode setup call above is made before the file is opened, and the envelope is
+                // set after opening but before the final start call.
+                bool opn = m_Player.NV(path, from, to, VW.NV.NV, holder.BitDepth, holder.Channels, holder.SampleRate, m_NDLocalCallback);
+
+                if (EnvelopeEnable)
+                {
+                    if (m_EnvelopeHandle.IsAllocated)
+                    {
+                        m_EnvelopeHandle.Free();
+                    }
+                    float[] array = holder.TDEnvelope.ToArray();
+                    m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
+                    m_Player.NV(m_EnvelopeHandle.AddrOfPinnedObject(), holder.TDEnvelope.Count);
+                }
+                else
+                {
+                    m_Player.VV();
+                    if (m_EnvelopeHandle.IsAllocated)
+                    {
+                        m_EnvelopeHandle.Free();
+                    }
+                    float[] array = holder.TDEnvelope.ToArray();
+                    m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
+                }
+                m_Player.YV();
+            }
+        }
+
+        #region Members
+
+        private enum PlayMode
+        {
+            Play = 0,
+            Record,
+            RecordStart
+        }
+
+        private Form m_Form;
+        private GM m_Player;
+        private ZQ m_Recorder;
+        private DM m_PcmFileWriter;
+        private PlayMode m_Mode;
+        private DateTime m_PlayStarted;
+
+        private float m_MasterVolume;
+        private bool m_IsStop;
+        private float m_PlaybackNrVolume;
+        private bool m_IsPlayStartingOrStopping;
+        private bool m_IsRecording;
+        private bool m_IsPlaySelection;
+        private float m_MergeGain;
+        private bool m_MergeMix;
+        private TimeSpan m_Seek;
+        private GCHandle m_EnvelopeHandle;
+
+        private bool m_EnvelopeEnable;
+        private static WM m_NDLocalCallback;
+
+        #endregion
+    }
+}
