@@ -1266,8 +1266,8 @@ namespace A
 			catch (Exception ex)
 			{
 				Exception wrapped = new Exception("Could not write the following config file: " + ConfigFilePath + ": ", ex);
-				AD dialog = new AD(wrapped);
-				dialog.d_ = true;
+				ExceptionDialog dialog = new ExceptionDialog(wrapped);
+				dialog.ShowDetails = true;
 				DialogResult res = dialog.ShowDialog();
 			}
 		}

@@ -15,13 +15,13 @@ namespace A {
     private static void Main() {
       // Startup initialization runs before the exception handler is attached, so errors thrown
       // inside it are not routed to the exception dialog.
-      Startup.Initialize();
+      VoiceAgain.EmbeddedAssemblyResolver.Initialize();
 
       // The handler must be attached before the first form is created.
       Application.ThreadException += new System.Threading.ThreadExceptionEventHandler(Application_ThreadException);
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
-      bool started = ApplicationRunner.Run(new MainForm());
+      bool started = WW.NV(new MainForm());
     }
 
     /// <summary>

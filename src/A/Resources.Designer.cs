@@ -9,13 +9,13 @@ namespace A {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal sealed class Resources {
+    internal sealed class CW {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
         private static global::System.Globalization.CultureInfo resourceCulture;
         
-        internal Resources() {
+        internal CW() {
         }
         
         /// <summary>
@@ -25,7 +25,7 @@ namespace A {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(StringTable.Get(31801), typeof(Resources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(TH.NV(31801), typeof(CW).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -48,367 +48,367 @@ namespace A {
         
         internal static string ABORT_RENDER_CAPTION {
             get {
-                return ResourceManager.GetString(StringTable.Get(31810), resourceCulture);
+                return ResourceManager.GetString(TH.NV(31810), resourceCulture);
             }
         }
         
         internal static string ABORT_RENDER_MESSAGE {
             get {
-                return ResourceManager.GetString(StringTable.Get(31851), resourceCulture);
+                return ResourceManager.GetString(TH.NV(31851), resourceCulture);
             }
         }
         
         internal static string ABOUT_DAYSLEFT {
             get {
-                return ResourceManager.GetString(StringTable.Get(31892), resourceCulture);
+                return ResourceManager.GetString(TH.NV(31892), resourceCulture);
             }
         }
         
         internal static string ABOUT_EXPIRED {
             get {
-                return ResourceManager.GetString(StringTable.Get(31921), resourceCulture);
+                return ResourceManager.GetString(TH.NV(31921), resourceCulture);
             }
         }
         
         internal static string ABOUT_EXPIRED2 {
             get {
-                return ResourceManager.GetString(StringTable.Get(31948), resourceCulture);
+                return ResourceManager.GetString(TH.NV(31948), resourceCulture);
             }
         }
         
         internal static string ABOUT_LIC_TO {
             get {
-                return ResourceManager.GetString(StringTable.Get(31977), resourceCulture);
+                return ResourceManager.GetString(TH.NV(31977), resourceCulture);
             }
         }
         
         internal static string ABOUT_NEEDSACTIVATE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32002), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32002), resourceCulture);
             }
         }
         
         internal static string ABOUT_NOTCONNECTED {
             get {
-                return ResourceManager.GetString(StringTable.Get(32041), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32041), resourceCulture);
             }
         }
         
         internal static string ABOUT_TRIAL {
             get {
-                return ResourceManager.GetString(StringTable.Get(32078), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32078), resourceCulture);
             }
         }
         
         internal static string ABOUT_WAITACTIVATE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32101), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32101), resourceCulture);
             }
         }
         
         internal static string ANNOTATION_DELETE_CAPTION {
             get {
-                return ResourceManager.GetString(StringTable.Get(32138), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32138), resourceCulture);
             }
         }
         
         internal static string ANNOTATION_DELETE_MESSAGE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32189), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32189), resourceCulture);
             }
         }
         
         internal static string AVAILABLE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32240), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32240), resourceCulture);
             }
         }
         
         internal static string CD_CANNOT_ACCESS_DRIVE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32259), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32259), resourceCulture);
             }
         }
         
         internal static string CD_DRIVE_NOT_READY {
             get {
-                return ResourceManager.GetString(StringTable.Get(32304), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32304), resourceCulture);
             }
         }
         
         internal static string CD_DRIVE_NOT_READY_CHECKIT {
             get {
-                return ResourceManager.GetString(StringTable.Get(32341), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32341), resourceCulture);
             }
         }
         
         internal static string CD_UNABLE_TO_GET_INFO {
             get {
-                return ResourceManager.GetString(StringTable.Get(32394), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32394), resourceCulture);
             }
         }
         
         internal static string CHOOSE_EXPORT_DIR {
             get {
-                return ResourceManager.GetString(StringTable.Get(32437), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32437), resourceCulture);
             }
         }
         
         internal static string CONTROLLER_CONNECTED_ACTIVE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32472), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32472), resourceCulture);
             }
         }
         
         internal static string CONTROLLER_CONNECTED_NOTACTIVE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32527), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32527), resourceCulture);
             }
         }
         
         internal static string CONTROLLER_NOT_CONNECTED {
             get {
-                return ResourceManager.GetString(StringTable.Get(32588), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32588), resourceCulture);
             }
         }
         
         internal static string DELETELICENSE_TEXT {
             get {
-                return ResourceManager.GetString(StringTable.Get(32637), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32637), resourceCulture);
             }
         }
         
         internal static string DELETELICENSE_TITLE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32674), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32674), resourceCulture);
             }
         }
         
         internal static string FAST_FORWARD {
             get {
-                return ResourceManager.GetString(StringTable.Get(32713), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32713), resourceCulture);
             }
         }
         
         internal static string GO_TO_BEGINNING {
             get {
-                return ResourceManager.GetString(StringTable.Get(32738), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32738), resourceCulture);
             }
         }
         
         internal static string GO_TO_END {
             get {
-                return ResourceManager.GetString(StringTable.Get(32769), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32769), resourceCulture);
             }
         }
         
         internal static string INSTANT_FORWARD {
             get {
-                return ResourceManager.GetString(StringTable.Get(32788), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32788), resourceCulture);
             }
         }
         
         internal static string INSTANT_REPLAY {
             get {
-                return ResourceManager.GetString(StringTable.Get(32819), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32819), resourceCulture);
             }
         }
         
         internal static string MAILCLIENT_LAUNCH_TEXT {
             get {
-                return ResourceManager.GetString(StringTable.Get(32848), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32848), resourceCulture);
             }
         }
         
         internal static string MAILCLIENT_LAUNCH_TITLE {
             get {
-                return ResourceManager.GetString(StringTable.Get(32893), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32893), resourceCulture);
             }
         }
         
         internal static string MINIMIZE_UI {
             get {
-                return ResourceManager.GetString(StringTable.Get(32940), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32940), resourceCulture);
             }
         }
         
         internal static string NEXT_BOOKMARK {
             get {
-                return ResourceManager.GetString(StringTable.Get(32963), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32963), resourceCulture);
             }
         }
         
         internal static string NEXT_RECORDING {
             get {
-                return ResourceManager.GetString(StringTable.Get(32990), resourceCulture);
+                return ResourceManager.GetString(TH.NV(32990), resourceCulture);
             }
         }
         
         internal static string NOT_ACTIVE {
             get {
-                return ResourceManager.GetString(StringTable.Get(33019), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33019), resourceCulture);
             }
         }
         
         internal static string NOT_AVAILABLE {
             get {
-                return ResourceManager.GetString(StringTable.Get(33040), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33040), resourceCulture);
             }
         }
         
         internal static string OFFLINE_TEXT {
             get {
-                return ResourceManager.GetString(StringTable.Get(33067), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33067), resourceCulture);
             }
         }
         
         internal static string OFFLINE_TITLE {
             get {
-                return ResourceManager.GetString(StringTable.Get(33092), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33092), resourceCulture);
             }
         }
         
         internal static string ONLINE {
             get {
-                return ResourceManager.GetString(StringTable.Get(33119), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33119), resourceCulture);
             }
         }
         
         internal static string PITCH_SHIFT_DOWN {
             get {
-                return ResourceManager.GetString(StringTable.Get(33132), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33132), resourceCulture);
             }
         }
         
         internal static string PITCH_SHIFT_UP {
             get {
-                return ResourceManager.GetString(StringTable.Get(33165), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33165), resourceCulture);
             }
         }
         
         internal static string PLAY {
             get {
-                return ResourceManager.GetString(StringTable.Get(33194), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33194), resourceCulture);
             }
         }
         
         internal static string PLAY_FAST_SPEED {
             get {
-                return ResourceManager.GetString(StringTable.Get(33203), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33203), resourceCulture);
             }
         }
         
         internal static string PLAY_NORMAL_SPEED {
             get {
-                return ResourceManager.GetString(StringTable.Get(33234), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33234), resourceCulture);
             }
         }
         
         internal static string PLAY_SLOW_SPEED {
             get {
-                return ResourceManager.GetString(StringTable.Get(33269), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33269), resourceCulture);
             }
         }
         
         internal static string PLAY_WITH_PAUSES {
             get {
-                return ResourceManager.GetString(StringTable.Get(33300), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33300), resourceCulture);
             }
         }
         
         internal static string PLEASE_WAIT_LOADING {
             get {
-                return ResourceManager.GetString(StringTable.Get(33333), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33333), resourceCulture);
             }
         }
         
         internal static string PREVIOUS_BOOKMARK {
             get {
-                return ResourceManager.GetString(StringTable.Get(33372), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33372), resourceCulture);
             }
         }
         
         internal static string PREVIOUS_RECORDING {
             get {
-                return ResourceManager.GetString(StringTable.Get(33407), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33407), resourceCulture);
             }
         }
         
         internal static string PROJECT_NOT_LOAD {
             get {
-                return ResourceManager.GetString(StringTable.Get(33444), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33444), resourceCulture);
             }
         }
         
         internal static string RESTORE_UI {
             get {
-                return ResourceManager.GetString(StringTable.Get(33477), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33477), resourceCulture);
             }
         }
         
         internal static string REWIND {
             get {
-                return ResourceManager.GetString(StringTable.Get(33498), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33498), resourceCulture);
             }
         }
         
         internal static string SAVE_PROMPT_CAPTION {
             get {
-                return ResourceManager.GetString(StringTable.Get(33511), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33511), resourceCulture);
             }
         }
         
         internal static string SAVE_PROMPT_MESSAGE {
             get {
-                return ResourceManager.GetString(StringTable.Get(33550), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33550), resourceCulture);
             }
         }
         
         internal static string SET_BOOKMARK {
             get {
-                return ResourceManager.GetString(StringTable.Get(33589), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33589), resourceCulture);
             }
         }
         
         internal static string SET_FOOT_PEDAL_TEXT {
             get {
-                return ResourceManager.GetString(StringTable.Get(33614), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33614), resourceCulture);
             }
         }
         
         internal static string SET_FOOT_PEDAL_TITLE {
             get {
-                return ResourceManager.GetString(StringTable.Get(33653), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33653), resourceCulture);
             }
         }
         
         internal static string STOP {
             get {
-                return ResourceManager.GetString(StringTable.Get(33694), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33694), resourceCulture);
             }
         }
         
         internal static string TEMPORARY_FOLDER_UNABLE {
             get {
-                return ResourceManager.GetString(StringTable.Get(33703), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33703), resourceCulture);
             }
         }
         
         internal static string VERSION {
             get {
-                return ResourceManager.GetString(StringTable.Get(33750), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33750), resourceCulture);
             }
         }
         
         internal static string VOLUME_DOWN {
             get {
-                return ResourceManager.GetString(StringTable.Get(33765), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33765), resourceCulture);
             }
         }
         
         internal static string VOLUME_UP {
             get {
-                return ResourceManager.GetString(StringTable.Get(33788), resourceCulture);
+                return ResourceManager.GetString(TH.NV(33788), resourceCulture);
             }
         }
     }

@@ -62,7 +62,7 @@ namespace VoiceAgain
       {
         System.IO.Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(str);
 
-        byte[] bytes = RH.NV(97L, manifestResourceStream);
+        byte[] bytes = ZalriDor.Toe.SteeltoeNative.VerifyExecutingAssembly(97L, manifestResourceStream);
 
         return Assembly.Load(bytes);
       }

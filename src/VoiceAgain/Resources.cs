@@ -3,9 +3,9 @@ using System.Text;
 using System.IO;
 using System.Reflection;
 
-namespace VoiceAgain
+namespace A
 {
-    internal sealed class Resources
+    internal sealed class TH
     {
         internal static readonly byte[] Resource = null;
 
@@ -13,7 +13,7 @@ namespace VoiceAgain
         /// The string table is decoded once per process from an embedded manifest resource, before
         /// any Resource2 call.
         /// </summary>
-        static Resources()
+        static TH()
         {
             if (Resource == null)
             {
@@ -21,17 +21,17 @@ namespace VoiceAgain
                 byte[] keyNameBytes = Convert.FromBase64String(keyName);
                 keyName = System.Text.Encoding.UTF8.GetString(keyNameBytes, 0, keyNameBytes.Length);
                 Stream na = Assembly.GetExecutingAssembly().GetManifestResourceStream(keyName);
-                Resource = LittleEndian.Decode(97, na);
+                Resource = ZalriDor.Toe.SteeltoeNative.VerifyExecutingAssembly(97, na);
             }
         }
 
-        public Resources() { }
+        public TH() { }
 
         /// <summary>
         /// The index is a byte offset into the table and points at a length prefix followed by
         /// UTF-16 text.
         /// </summary>
-        internal static string Resource2(int index)
+        internal static string NV(int index)
         {
             int length = 0;
 
