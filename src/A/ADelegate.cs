@@ -67,7 +67,7 @@ namespace A
     /// to read the buffer.
     /// </summary>
     public delegate void PS(IntPtr buffer, int buffSize, bool repeat, int bitdepth, int channels, int sampleRate);
-    public delegate void US(Dictionary<int, MQ> data, int channel);
+    public delegate void US(Dictionary<int, VoiceAgain.ValueRange> data, int channel);
     public delegate void HD(int resampleFactor);
     public delegate void XD(bool isFocused);
     public delegate void OD(bool dirty);

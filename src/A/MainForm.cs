@@ -28,7 +28,14 @@ namespace A
 
 		public MainForm()
 		{
+			ConfigSettings.Instance.Load();
 			this.InitializeComponent();
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			base.OnFormClosed(e);
+			ConfigSettings.Instance.Save();
 		}
 
 		private void OnExitClick(object sender, EventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using A;
 
 namespace VoiceAgain
 {
@@ -317,7 +318,7 @@ namespace VoiceAgain
 		public void Select(int x, bool select)
 		{
 			// Id
-			int id = x + UD.NV.NV();
+			int id = x + UpdateDispatcher.Instance.GetBlockSize();
 
 			// Calculate the period.
 			TimeSpan period = GetPeriodFromPixel(id);
@@ -386,8 +387,8 @@ namespace VoiceAgain
 			this.End0 = right0;
 
 			// Redraw.
-			UD.NV.ajf();
-			UD.NV.PV();
+			UpdateDispatcher.Instance.RaiseHS();
+			UpdateDispatcher.Instance.RaiseVE();
 		}
 
 		/// <summary>
@@ -402,7 +403,7 @@ namespace VoiceAgain
 			try
 			{
 				// Id
-				int id = x + UD.NV.NV();
+				int id = x + UpdateDispatcher.Instance.GetBlockSize();
 
 				// Correct.
 				TimeSpan left0 = this.Start0;
@@ -442,13 +443,13 @@ namespace VoiceAgain
 		public void MoveClosest(int x)
 		{
 			// Id
-			int id = x + UD.NV.NV();
+			int id = x + UpdateDispatcher.Instance.GetBlockSize();
 
 			// Calculate the period.
 			TimeSpan period = MH.Instance.GetPeriodFromPixel(id);
 
 			// Set scroll if required.
-			UD.NV.NV(period);
+			UpdateDispatcher.Instance.RaiseDS(period);
 
 			// Correct.
 			TimeSpan left0 = this.Start0;
@@ -517,11 +518,11 @@ namespace VoiceAgain
 			this.End0 = right0;
 
 			// Bail out.
-			UD.NV.VV();
-			UD.NV.ajf();
+			UpdateDispatcher.Instance.RaiseNE();
+			UpdateDispatcher.Instance.RaiseHS();
 
 			// Paint.
-			UD.NV.PV();
+			UpdateDispatcher.Instance.RaiseVE();
 		}
 
 		/// <summary>
@@ -530,13 +531,13 @@ namespace VoiceAgain
 		public void MoveOneStep(int x)
 		{
 			// Id
-			int id = x + UD.NV.NV();
+			int id = x + UpdateDispatcher.Instance.GetBlockSize();
 
 			// Calculate the period.
 			TimeSpan period = MH.Instance.GetPeriodFromPixel(id);
 
 			// Set scroll if required.
-			UD.NV.NV(period);
+			UpdateDispatcher.Instance.RaiseDS(period);
 
 			// Correct.
 			TimeSpan left0 = this.Start0;
@@ -575,8 +576,8 @@ namespace VoiceAgain
 			}
 
 			// Bail out.
-			UD.NV.VV();
-			UD.NV.ajf();
+			UpdateDispatcher.Instance.RaiseNE();
+			UpdateDispatcher.Instance.RaiseHS();
 		}
 
 		/// <summary>
@@ -594,7 +595,7 @@ namespace VoiceAgain
 			if (Duration > TimeSpan.Zero)
 			{
 				// Lookup.
-				int pan = UD.NV.NV();
+				int pan = UpdateDispatcher.Instance.GetBlockSize();
 
 				// Convert to pixels.
 				int x0a = GetPixelFromPeriod(start0) - pan;

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using A;
 
 namespace VoiceAgain
 {
@@ -498,7 +499,7 @@ namespace VoiceAgain
 
 			// Local copies.
 			int top = Height - h;
-			int pan = UD.NV.NV();
+			int pan = UpdateDispatcher.Instance.GetBlockSize();
 
 			int lower = pan;
 			int upper = lower + MH.Instance.Width;
@@ -729,7 +730,7 @@ namespace VoiceAgain
 				}
 
 				// Pixel base.
-				int pan = UD.NV.NV();
+				int pan = UpdateDispatcher.Instance.GetBlockSize();
 				// Clamped to -1000..5000 px so far off-screen ends do not pass huge coordinates to
 				// GDI+.
 				int pvStart = System.Math.Min(5000, System.Math.Max(-1000, MH.Instance.GetPixelFromPeriod(start) - pan));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ZalriDor.TimeMorph;
 using ZalriDor.TimeMorph.Trackview;
+using A;
 
 namespace VoiceAgain
 {
@@ -137,7 +138,7 @@ namespace VoiceAgain
 				this.XSRaised(playlist, value1, value2, value3, value4);
 		}
 
-		public void RaiseUS( Dictionary<int, MQ> items, int value)
+		public void RaiseUS( Dictionary<int, ValueRange> items, int value)
 		{
 			if (this.USRaised != null)
 				this.USRaised(items, value);

@@ -79,7 +79,7 @@ namespace ZalriDor.TimeMorph
             _standardDeviation = new double[2048];
             ID = Guid.NewGuid();
             Filepath = filepath;
-            TempFile = A.VW.NV.VV();
+            TempFile = A.ConfigSettings.Instance.GetTempFileName();
             FileInfo fileInfo = new FileInfo(filepath);
             string ext = fileInfo.Extension;
             // Replace removes every occurrence of the extension text, not only the trailing one.

@@ -161,26 +161,26 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="pt">The point.</param>
         /// <returns>NONE if no rectangle contains the point, else START or END of the items rectangles.</returns>
-        public HitZone HitTest(Point pt)
+        public NH NV(Point pt)
         {
-            HitZone hit = HitZone.NONE;
+            NH hit = NH.NV;
 
             Rectangle testRect = this._drawRectStart;
             // The hit test undoes the HORZOFFSET shift applied when drawing. The start box is
             // tested first, so where the two boxes overlap, START wins.
-            testRect.Offset(-TimelineControl.HORZOFFSET, 0);
+            testRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetBlockSize(), 0);
             if ( testRect.Contains(pt) )
             {
-                hit = HitZone.START;
+                hit = NH.VV;
             }
 
-            if (hit == HitZone.NONE)
+            if (hit == NH.NV)
             {
                 testRect = this._drawRectEnd;
-                testRect.Offset(-TimelineControl.HORZOFFSET, 0);
+                testRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetBlockSize(), 0);
                 if (testRect.Contains(pt))
                 {
-                    hit = HitZone.END;
+                    hit = NH.YV;
                 }
             }
             
@@ -190,22 +190,22 @@ namespace ZalriDor.TimeMorph.Trackview
         /// <summary>
         /// Adjusts the start time or end time of the annotation item.
         /// </summary>
-        /// <param name="hitZone">The rectable being modified: HitZone.START or HitZone.END only</param>
+        /// <param name="hitZone">The rectable being modified: NH.VV or NH.YV only</param>
         /// <param name="xDelta">The delta distance.</param>
-        public void AdjustHitZone(HitZone hitZone, int xDelta)
+        public void NV(NH hitZone, int xDelta)
         {
-            if (HitZone.START == hitZone)
+            if (NH.VV == hitZone)
             {
                 // The mouse x is treated as the centre of the box being dragged: the start box's
                 // left edge sits half its width to the left, and the end marker's right edge half
                 // its width to the right.
-                int pos = xDelta - (this._drawRectStart.Width / 2) + TimelineControl.HORZOFFSET;
-                this.Time = TimelineControl.TimeFromPosition(pos);
+                int pos = xDelta - (this._drawRectStart.Width / 2) + VoiceAgain.UpdateDispatcher.Instance.GetBlockSize();
+                this.Time = VoiceAgain.MH.Instance.GetPeriodFromPixel(pos);
             }
-            else if (HitZone.END == hitZone)
+            else if (NH.YV == hitZone)
             {
-                int pos = xDelta + (this._drawRectEnd.Width / 2) + TimelineControl.HORZOFFSET;
-                this.TimeEnd = TimelineControl.TimeFromPosition(pos);
+                int pos = xDelta + (this._drawRectEnd.Width / 2) + VoiceAgain.UpdateDispatcher.Instance.GetBlockSize();
+                this.TimeEnd = VoiceAgain.MH.Instance.GetPeriodFromPixel(pos);
             }
         }
 
@@ -215,7 +215,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="g">Graphics object.</param>
         /// <param name="nextPosition">Next elements initial position.</param>
-        public void OnPaintPre( Graphics g, int nextPosition )
+        public void NV( Graphics g, int nextPosition )
         {
             // When the end is not after the start, only the distance to the next item limits the
             // text.
@@ -228,7 +228,7 @@ namespace ZalriDor.TimeMorph.Trackview
                 TimeSpan startTime = this.Time;
                 TimeSpan width = this.TimeEnd - startTime;
                 // The 10 px taken off leaves room for the end marker, which is 10 px wide.
-                int annotationLength = TimelineControl.PositionFromTime(width) - 10;
+                int annotationLength = VoiceAgain.MH.Instance.GetPixelFromPeriod(width) - 10;
 
                 // nextPosition will be used to limit the duration to the next annotation item in the chain.
                 if ( annotationLength < nextPosition )
@@ -280,16 +280,16 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="graphics">Graphics device.</param>
         /// <param name="annotationRect"></param>
-        public void OnPaintBkgnd( Graphics graphics, Rectangle annotationRect )
+        public void NV( Graphics graphics, Rectangle annotationRect )
         {
             // Positions are clamped to the range -1000 to 5000 px so far off-screen times do not
             // produce huge rectangles. An end before the start gives a negative width, and then
             // nothing is filled.
-            int startX = Math.Min(5000, Math.Max(-1000, TimelineControl.PositionFromTime(this.Time)));
-            int endX = Math.Min(5000, Math.Max(-1000, TimelineControl.PositionFromTime(this.TimeEnd)));
+            int startX = Math.Min(5000, Math.Max(-1000, VoiceAgain.MH.Instance.GetPixelFromPeriod(this.Time)));
+            int endX = Math.Min(5000, Math.Max(-1000, VoiceAgain.MH.Instance.GetPixelFromPeriod(this.TimeEnd)));
             Color bkgndLabelColor = Color.FromArgb( 70, this.LabelColor);
             Rectangle drawRect = new Rectangle( startX, annotationRect.Top + 3, endX - startX, annotationRect.Height - 6);
-            drawRect.Offset(-TimelineControl.HORZOFFSET, 0);
+            drawRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetBlockSize(), 0);
 
             using (var bkgndBrush = new SolidBrush(bkgndLabelColor))
             {
@@ -302,12 +302,12 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="graphics">Graphics device.</param>
         /// <param name="annotationRect"></param>
-        public void OnPaintItem( Graphics graphics, Rectangle annotationRect )
+        public void VV( Graphics graphics, Rectangle annotationRect )
         {
             // Evaluate along left-edge and right-edge, start and end times, respectively.
             // Constrain to reasonable limits so DrawString and Rectangle objects will function properly.
-            int startX = Math.Min(5000, Math.Max(-1000, TimelineControl.PositionFromTime(this.Time)));
-            int endX = Math.Min(5000, Math.Max(-1000, TimelineControl.PositionFromTime(this.TimeEnd)));
+            int startX = Math.Min(5000, Math.Max(-1000, VoiceAgain.MH.Instance.GetPixelFromPeriod(this.Time)));
+            int endX = Math.Min(5000, Math.Max(-1000, VoiceAgain.MH.Instance.GetPixelFromPeriod(this.TimeEnd)));
 
             // The rectangles are kept in unshifted timeline coordinates. Hit testing and dragging
             // take HORZOFFSET back off, so the two must stay in step.
@@ -317,7 +317,7 @@ namespace ZalriDor.TimeMorph.Trackview
             Rectangle firstDrawRect = this._drawRectEnd;
             Rectangle lastDrawRect = this._drawRectStart;
 
-            int xOffset = TimelineControl.HORZOFFSET;
+            int xOffset = VoiceAgain.UpdateDispatcher.Instance.GetBlockSize();
 
             // The pens and brush are created once from LabelColor and cached. If LabelColor
             // changes later, the cached ones keep the old colour.
@@ -479,7 +479,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="doc">The track set document.</param>
         /// <param name="trackSnapNode">The current track to persist annotation node within.</param>
-        public void WriteXmlNodes(XmlDocument doc, XmlNode trackSnapNode)
+        public void NV(XmlDocument doc, XmlNode trackSnapNode)
         {
             // Create the <AnnotationItem> node
             XmlNode annotationNode = doc.CreateElement(AnnotationNodeName);
@@ -525,7 +525,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// Reads xml data and assigns those values into the annotation item members.
         /// </summary>
         /// <param name="annotationNode">The Xml node containing annotation data into which annotation item members are set.</param>
-        public void ReadXmlNodes(XmlNode annotationNode)
+        public void NV(XmlNode annotationNode)
         {
             XmlNode indexNode = annotationNode.SelectSingleNode(IndexNodeName);    
             // Each child node must be present. A missing one gives a null node, and reading
