@@ -11,6 +11,7 @@ namespace A
 		{
 			InitializeComponent();
 			m_Holder = holder;
+			UnrenderComplete += HandleUnrender;
 		}
 
 		private void DoWork()
@@ -23,7 +24,7 @@ namespace A
                 bool bPCM = false;
                 // A false result without an exception is still reported as an error, with a
                 // message naming the file.
-                if (false == BQ.NV.NV(m_Holder, -1, out bPCM))
+                if (false == BufferedFile.GetBF.LoadPlaylistHolder(m_Holder, -1, out bPCM))
 				{
                     error = true;
                     errorMessage = TH.NV(9290) + m_Holder.Filename;
@@ -78,6 +79,8 @@ namespace A
 		private void QS_Load(object sender, EventArgs e)
 		{
             m_FileNameLabel.Text = TH.NV(6453) + m_Holder.Filename;
+			VoiceAgain.UpdateDispatcher.Instance.FDRaised += OnProgress;
+			FormClosed += delegate { VoiceAgain.UpdateDispatcher.Instance.FDRaised -= OnProgress; };
 			// The work runs on its own thread so the dialog keeps painting and the cancel button
 			// stays usable.
 			m_Thread = new System.Threading.Thread(new System.Threading.ThreadStart(DoWork));
@@ -90,7 +93,7 @@ namespace A
 		/// </summary>
 		private void m_CancelButton_Click(object sender, EventArgs e)
 		{
-            BQ.NV.YV();
+            BufferedFile.GetBF.AbortSave();
 			if (m_Thread != null)
 			{
 				if (m_Thread.IsAlive)

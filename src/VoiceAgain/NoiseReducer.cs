@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using A;
 
 namespace VoiceAgain
 {
@@ -62,7 +63,7 @@ namespace VoiceAgain
             }
             long soFar = 0;
 
-            string chunkfilename = Path.Combine(VW.NV.SV, MyPlaylist.TempFile);
+            string chunkfilename = Path.Combine(ConfigSettings.Instance.TempFolder, MyPlaylist.TempFile);
 
             using (FileStream FS = new FileStream(chunkfilename, FileMode.Open, FileAccess.Read))
             {
@@ -266,7 +267,7 @@ namespace VoiceAgain
 
             int progress = 0;
 
-            string chunkfilename = Path.Combine(VW.NV.SV, MyPlaylist.TempFile);
+            string chunkfilename = Path.Combine(ConfigSettings.Instance.TempFolder, MyPlaylist.TempFile);
 
             using (FileStream FSin = new FileStream(chunkfilename, FileMode.Open, FileAccess.Read))
             {
@@ -291,7 +292,7 @@ namespace VoiceAgain
 
                         // 30% to 90% of this part
                         int val = (int)((soFar * 60) / length) + 30;
-                        UD.NV.VV(val, TH.NV(2050));
+                        UpdateDispatcher.Instance.RaiseYE(val, TH.NV(2050));
 
                         this.Convert(inData, MyPlaylist.Channels, ref dbData1, ref dbData2);
 
@@ -447,7 +448,7 @@ namespace VoiceAgain
         public void CopyMean()
         {
             bool init1 = MyDecomps[0].NV(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
-            UD.NV.VV(0, TH.NV(2099));
+            UpdateDispatcher.Instance.RaiseYE(0, TH.NV(2099));
 
             SortedDictionary<double, int> sorted = new SortedDictionary<double, int>();
             int progress = 0;
@@ -470,7 +471,7 @@ namespace VoiceAgain
                 }
 
                 progress = (n * 10) / this.MyPlaylist.DBEnvelope.Count;
-                UD.NV.VV(progress, TH.NV(2099));
+                UpdateDispatcher.Instance.RaiseYE(progress, TH.NV(2099));
             }
 
             // MyLSD reads Mean, so MyLME must run first.
@@ -533,9 +534,9 @@ namespace VoiceAgain
             int bitDepth = MyPlaylist.BitDepth;
             int chunkSize = WINDOW_LENGTH * channels * (bitDepth / 8);
 
-            string chunkfilename = Path.Combine(VW.NV.SV, MyPlaylist.TempFile);
+            string chunkfilename = Path.Combine(ConfigSettings.Instance.TempFolder, MyPlaylist.TempFile);
             int progress = 90;
-            UD.NV.VV(progress, TH.NV(2156));
+            UpdateDispatcher.Instance.RaiseYE(progress, TH.NV(2156));
 
             using (FileStream FSin = new FileStream(chunkfilename, FileMode.Open, FileAccess.Read))
             {
@@ -564,7 +565,7 @@ namespace VoiceAgain
 
                         // Maps file position onto 90..100 after the earlier steps.
                         progress = (int)((soFar * 10) / length) + 90;
-                        UD.NV.VV(progress, TH.NV(2156));
+                        UpdateDispatcher.Instance.RaiseYE(progress, TH.NV(2156));
 
                         this.Convert(inData, MyPlaylist.Channels, ref dbData1, ref dbData2);
 
@@ -579,7 +580,7 @@ namespace VoiceAgain
                     }
 
                     progress = 100;
-                    UD.NV.VV(progress, TH.NV(2156));
+                    UpdateDispatcher.Instance.RaiseYE(progress, TH.NV(2156));
 
                     FSout.Flush();
                     FSout.Close();
@@ -618,7 +619,7 @@ namespace VoiceAgain
             int bitDepth = MyPlaylist.BitDepth;
             int chunkSize = WINDOW_LENGTH * channels * (bitDepth / 8);
 
-            string chunkfilename = Path.Combine(VW.NV.SV, MyPlaylist.TempFile);
+            string chunkfilename = Path.Combine(ConfigSettings.Instance.TempFolder, MyPlaylist.TempFile);
 
             using (FileStream FS = new FileStream(chunkfilename, FileMode.Open, FileAccess.Read))
             {
@@ -678,7 +679,7 @@ namespace VoiceAgain
                     }
                     extprog += 1;
                     progress = (extprog * 10) / max + 10;
-                    UD.NV.VV(progress, TH.NV(2213));
+                    UpdateDispatcher.Instance.RaiseYE(progress, TH.NV(2213));
                 }
 
                 for (int ii = 0; ii < MyPlaylist.Mean.Length; ii++)
@@ -700,7 +701,7 @@ namespace VoiceAgain
             int bitDepth = MyPlaylist.BitDepth;
             int chunkSize = WINDOW_LENGTH * channels * (bitDepth / 8);
 
-            string chunkfilename = Path.Combine(VW.NV.SV, MyPlaylist.TempFile);
+            string chunkfilename = Path.Combine(ConfigSettings.Instance.TempFolder, MyPlaylist.TempFile);
             using (FileStream FS = new FileStream(chunkfilename, FileMode.Open, FileAccess.Read))
             {
                 double[] standardDeviation = new double[2048];
@@ -757,7 +758,7 @@ namespace VoiceAgain
                     }
 
                     progress = ((extprog * 10) / Sorted.Count) + 20;
-                    UD.NV.VV(progress, TH.NV(2268));
+                    UpdateDispatcher.Instance.RaiseYE(progress, TH.NV(2268));
 
                     extprog += 1;
                 }

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace ZalriDor.TimeMorph
 {
 	/// <summary>
-	/// Singleton that decodes clips into PCM temp files under UserInfo.AppDataStoragePath, tracks
+	/// Singleton that decodes clips into PCM temp files under A.ConfigSettings.Instance.TempFolder, tracks
 	/// them by ID and caches waveform peaks per channel.
 	/// </summary>
 	public sealed class BufferedFile
@@ -30,7 +30,7 @@ namespace ZalriDor.TimeMorph
 		List<PlaylistHolder> clips = new List<PlaylistHolder>();
 		Dictionary<Guid, PlaylistHolder> fileClips = new Dictionary<Guid, PlaylistHolder>();
 		// one waveform cache per channel
-		Dictionary<int, WaveformVals>[] waveCaches = new Dictionary<int, WaveformVals>[2];
+		Dictionary<int, VoiceAgain.ValueRange>[] waveCaches = new Dictionary<int, VoiceAgain.ValueRange>[2];
 		// the main accompaniment track
 		PlaylistHolder mainAccompaniment = null;
 		List<PlaylistHolder> overdubs = new List<PlaylistHolder>();
@@ -58,8 +58,11 @@ namespace ZalriDor.TimeMorph
 			autoEvent = null;
 			// init stuff
 			pcmInfo = new PO(FileEventCB);
-			waveCaches[0] = new Dictionary<int, WaveformVals>();
-			waveCaches[1] = new Dictionary<int, WaveformVals>();
+			pcmFormat = new QM();
+			waveCaches[0] = new Dictionary<int, VoiceAgain.ValueRange>();
+			waveCaches[1] = new Dictionary<int, VoiceAgain.ValueRange>();
+			VoiceAgain.UpdateDispatcher.Instance.XSRaised += CacheNextWaveData;
+			VoiceAgain.UpdateDispatcher.Instance.WSRaised += ResetHandler;
 		}
 		#endregion
 		#region --"Properties"--
@@ -186,7 +189,7 @@ namespace ZalriDor.TimeMorph
 					if (!m_bStopEncode)
 					{
 						m_bStopEncode = true;
-						FileWriteUD.GetFU.ExceededEncodeThreshold();
+						VoiceAgain.UpdateDispatcher.Instance.RaiseYD();
 						return;
 					}
 				}
@@ -202,7 +205,7 @@ namespace ZalriDor.TimeMorph
 					if (lastPCent != PCent)
 					{
 						lastPCent = PCent;
-						FileWriteUD.GetFU.EncodeToFileProgress(PCent, string.Empty);
+						VoiceAgain.UpdateDispatcher.Instance.RaiseFD(PCent, string.Empty);
 					}
 				}
 			}
@@ -227,7 +230,7 @@ namespace ZalriDor.TimeMorph
 			{
 				bool bRemoved = clips.Remove(ph);
 				// remove with prejudice
-				string filename = Path.Combine(UserInfo.AppDataStoragePath, ph.TempFile);
+				string filename = Path.Combine(A.ConfigSettings.Instance.TempFolder, ph.TempFile);
 				if (File.Exists(filename))
 				{
 					try { File.Delete(filename); } catch { }
@@ -259,6 +262,7 @@ namespace ZalriDor.TimeMorph
 			m_bStopEncode = true;
 
 			CO doAudio = this.audio;
+			if (doAudio != null) doAudio.EndProcess();
 		}
 		public bool HasPlaylistHolder(PlaylistHolder ph)
 		{
@@ -269,7 +273,7 @@ namespace ZalriDor.TimeMorph
 		}
 		public void EncodePlaylistHolderAsync(PlaylistHolder ph)
 		{
-			FileWriteUD.GetFU.Executing(false);
+			VoiceAgain.UpdateDispatcher.Instance.RaiseBE(false);
 			// abort the current operation
 			if (thread != null && thread.IsAlive)
 			{
@@ -290,7 +294,7 @@ namespace ZalriDor.TimeMorph
 			PlaylistHolder ph = obj as PlaylistHolder;
 			bool ch = false;
 			bool ret = BufferedFile.GetBF.LoadPlaylistHolder(ph, -1f, out ch);
-			FileWriteUD.GetFU.Executed(ph);
+			VoiceAgain.UpdateDispatcher.Instance.RaiseED(ph);
 		}
 		public void UnloadSpecificPlaylistHolder(PlaylistHolder ph)
 		{
@@ -298,7 +302,7 @@ namespace ZalriDor.TimeMorph
 			{
 				try
 				{
-					string filename = Path.Combine(UserInfo.AppDataStoragePath, ph.TempFile);
+					string filename = Path.Combine(A.ConfigSettings.Instance.TempFolder, ph.TempFile);
 					File.Delete(filename);
 				}
 				catch
@@ -314,7 +318,7 @@ namespace ZalriDor.TimeMorph
 			{
 				try
 				{
-					string filename = Path.Combine(UserInfo.AppDataStoragePath, ph.TempFile);
+					string filename = Path.Combine(A.ConfigSettings.Instance.TempFolder, ph.TempFile);
 					File.Delete(filename);
 				}
 				catch (Exception ex) 
@@ -337,7 +341,7 @@ namespace ZalriDor.TimeMorph
 			if (fileClips.ContainsKey(ph.ID) == false)
 			{
 				string filename = string.Empty;
-				filename = Path.Combine(UserInfo.AppDataStoragePath, ph.TempFile);
+				filename = Path.Combine(A.ConfigSettings.Instance.TempFolder, ph.TempFile);
 				if (File.Exists(filename))
 				{
 					fileClips.Add(ph.ID, ph);
@@ -373,8 +377,8 @@ namespace ZalriDor.TimeMorph
 						clips.Add(ph);
 						if (!ph.Offline)
 						{
-							DQ wg = new DQ(ph);
-							wg.Generate(true, -1f);
+							VoiceAgain.NoiseReducer wg = new VoiceAgain.NoiseReducer(ph);
+							wg.Analyse(true, -1f);
 						}
 					}
 					overdubs.Add(ph);
@@ -445,7 +449,7 @@ namespace ZalriDor.TimeMorph
 			if (lastPCent != PCent)
 			{
 				lastPCent = PCent;
-				FileWriteUD.GetFU.EncodeToFileProgress(PCent, string.Empty);
+				VoiceAgain.UpdateDispatcher.Instance.RaiseFD(PCent, string.Empty);
 			}
 		}
 		// set the main loaded piece of audio in the multi-track
@@ -494,7 +498,7 @@ namespace ZalriDor.TimeMorph
 			if (fileClips.ContainsKey(ph.ID))
 			{
 				PlaylistHolder phTmp = fileClips[ph.ID];
-				string filename = Path.Combine(UserInfo.AppDataStoragePath, phTmp.TempFile);
+				string filename = Path.Combine(A.ConfigSettings.Instance.TempFolder, phTmp.TempFile);
 				if (File.Exists(filename))
 				{
 					FileInfo fiInfo = new FileInfo(filename);
@@ -556,7 +560,7 @@ namespace ZalriDor.TimeMorph
 		// Start Request Callback 
 		private void CacheEntireWaveCallback(object threadnum)
 		{
-			Dictionary<int, WaveformVals> res = null;
+			Dictionary<int, VoiceAgain.ValueRange> res = null;
 			int ptnum = (int)threadnum;
 			try
 			{
@@ -565,15 +569,15 @@ namespace ZalriDor.TimeMorph
 			catch
 			{
 			}
-			FileWriteUD.GetFU.ReadWaveThresholdCompleted(res, ptnum);
+			VoiceAgain.UpdateDispatcher.Instance.RaiseUS(res, ptnum);
 		}
 		// Wave Form Snapshotter
-		private Dictionary<int, WaveformVals> DoCacheEntireWaveCallback(PlaylistHolder ph, int waveform, int framesPerDisplayUnit, 
+		private Dictionary<int, VoiceAgain.ValueRange> DoCacheEntireWaveCallback(PlaylistHolder ph, int waveform, int framesPerDisplayUnit, 
 																		int startFrame, int len)
 		{
 			bool bFind = false;
 			PlaylistHolder phTmp = ph;
-			string filename = Path.Combine(UserInfo.AppDataStoragePath, phTmp.TempFile);
+			string filename = Path.Combine(A.ConfigSettings.Instance.TempFolder, phTmp.TempFile);
 
 			// does the file exist?
 			if (fileClips.ContainsKey(ph.ID))
@@ -628,7 +632,7 @@ namespace ZalriDor.TimeMorph
 			if (bNeedToDo)
 			{
 				// get the file
-				string filename = Path.Combine(UserInfo.AppDataStoragePath, ph.TempFile);
+				string filename = Path.Combine(A.ConfigSettings.Instance.TempFolder, ph.TempFile);
 				FileInfo fiInfo = new FileInfo(filename);
 				long flen = fiInfo.Length;
 				
@@ -719,7 +723,7 @@ namespace ZalriDor.TimeMorph
 							}
 
 							// make the val and store it
-							WaveformVals wv = new WaveformVals();
+							VoiceAgain.ValueRange wv = new VoiceAgain.ValueRange();
 							// If only one sign was seen, both max and min take that value. If none
 							// was seen, both keep their defaults.
 							if (bHasRchMax)

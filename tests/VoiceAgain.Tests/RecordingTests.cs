@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using A;
+using NAudio.Wave;
+using ZalriDor.TimeMorph;
+using Xunit;
+
+namespace VoiceAgain.Tests
+{
+	public class RecordingTests
+	{
+		private static bool LoadThroughDialog(PlaylistHolder holder, out string message)
+		{
+			bool failed = false;
+			string text = null;
+			using (QS dialog = new QS(holder))
+			{
+				dialog.UnrenderComplete += (h, error, m) => { failed = error; text = m; };
+				dialog.ShowDialog();
+			}
+			message = text;
+			return !failed;
+		}
+
+		[Fact]
+		public void WavFileBecomesARecordingThroughTheLoadDialog()
+		{
+			string folder = TestAudio.Folder();
+			// 8-bit mono input is converted to the holder's 16 bits.
+			string path = Path.Combine(folder, "eight.wav");
+			using (WaveFileWriter writer = new WaveFileWriter(path, new WaveFormat(8000, 8, 1)))
+			{
+				for (int i = 0; i < 8000; i++)
+				{
+					writer.WriteByte((byte)(i % 2 == 0 ? 192 : 64));
+				}
+			}
+			PlaylistHolder holder = new PlaylistHolder(path);
+			string message;
+			Assert.True(LoadThroughDialog(holder, out message), message);
+
+			Assert.Equal(1, holder.Channels);
+			Assert.Equal(8000, holder.SampleRate);
+			short[] pcm = TestAudio.Pcm(Path.Combine(folder, holder.TempFile));
+			Assert.Equal(8000, pcm.Length);
+			Assert.InRange(pcm[0], 16383, 16384);
+			Assert.InRange(pcm[1], -16384, -16383);
+			Assert.Equal(TimeSpan.FromSeconds(1), BufferedFile.GetBF.FetchTimeSpan(holder));
+			Assert.NotEmpty(holder.RMSEnvelope);
+		}
+
+		[Fact]
+		public void FileThatIsNotAudioIsReportedAsAFailure()
+		{
+			string folder = TestAudio.Folder();
+			string path = Path.Combine(folder, "notes.wav");
+			File.WriteAllText(path, "this is not audio");
+			string message;
+			Assert.False(LoadThroughDialog(new PlaylistHolder(path), out message));
+			Assert.False(string.IsNullOrEmpty(message));
+		}
+
+		[Fact]
+		public void PeakRequestIsAnsweredWithTheSignalsRange()
+		{
+			string folder = TestAudio.Folder();
+			// Left channel: a quarter-scale square wave; right channel: half-scale positive.
+			string path = TestAudio.Wav(folder, "peaks.wav", 8000, 2, 8000, (i, c) => c == 0 ? (short)(i % 2 == 0 ? 8192 : -8192) : (short)16384);
+			PlaylistHolder holder = new PlaylistHolder(path);
+			bool loaded;
+			Assert.True(BufferedFile.GetBF.LoadPlaylistHolder(holder, -1, out loaded));
+
+			Dictionary<int, ValueRange>[] answers = new Dictionary<int, ValueRange>[2];
+			CountdownEvent done = new CountdownEvent(1);
+			A.US handler = (peaks, channel) => { answers[channel] = new Dictionary<int, ValueRange>(peaks); done.Signal(); };
+			UpdateDispatcher.Instance.USRaised += handler;
+			try
+			{
+				UpdateDispatcher.Instance.RaiseWS();
+				UpdateDispatcher.Instance.RaiseXS(holder, 0, 10, 0, 10);
+				Assert.True(done.Wait(5000));
+				done.Reset(1);
+				UpdateDispatcher.Instance.RaiseXS(holder, 1, 10, 0, 10);
+				Assert.True(done.Wait(5000));
+			}
+			finally
+			{
+				UpdateDispatcher.Instance.USRaised -= handler;
+			}
+			Assert.Equal(10, answers[0].Count);
+			Assert.Equal(0.25, answers[0][3].MaxVal, 3);
+			Assert.Equal(-0.25, answers[0][3].MinVal, 3);
+			Assert.Equal(0.5, answers[1][7].MaxVal, 3);
+			Assert.Equal(0.5, answers[1][7].MinVal, 3);
+		}
+	}
+}
