@@ -287,6 +287,22 @@ namespace A
 			}
 		}
 
+		/// <summary>
+		/// Whether scrubbing is on in the transport.
+		/// </summary>
+		public bool ScrubEnabled
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.ScrubEnabled, false);
+			}
+			set
+			{
+				SetBool(PrefKey.ScrubEnabled, value);
+			}
+		}
+
 		#endregion
 
 		#region Render settings

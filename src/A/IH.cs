@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 
 using ZalriDor.TimeMorph;
-using ZalriDor.UIControls;
+using VoiceAgain;
 
 namespace A
 {
@@ -16,10 +16,37 @@ namespace A
 	/// </summary>
 	public sealed class IH: Control 
 	{
+		public IH()
+		{
+			InitializeComponent();
+			channelPeaks = new Dictionary<int, ValueRange>[2];
+			colorScheme = (ColorSchemeType)ConfigSettings.Instance.ColorScheme;
+			wavePen = new Pen(ConfigSettings.Instance.GetForeColor(colorScheme), 1.0f);
+			backgroundBrush = new SolidBrush(ConfigSettings.Instance.GetBackColor(colorScheme));
+			textBrush = new SolidBrush(SystemColors.ControlText);
+			textFont = new Font(FontFamily.GenericSansSerif, 8.25f);
+			UpdateDispatcher.Instance.USRaised += OnPeaksReady;
+			UpdateDispatcher.Instance.MDRaised += ApplyColorScheme;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				UpdateDispatcher.Instance.USRaised -= OnPeaksReady;
+				UpdateDispatcher.Instance.MDRaised -= ApplyColorScheme;
+				if (components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose(disposing);
+		}
+
 		/// <summary>
 		/// One peak map per channel, keyed by pixel column; it is filled when the peaks arrive.
 		/// </summary>
-		Dictionary<int, MQ>[]
+		Dictionary<int, ValueRange>[]
 		channelPeaks;
 
 		private void ApplyColorScheme(ZalriDor.TimeMorph.ColorSchemeType colorSchemeType) 
@@ -38,21 +65,21 @@ namespace A
 		/// </summary>
 		public void NV(bool resetCache) 
 		{
-			TimeSpan totalTime = MH.NV.IV;
-			int totalWidth = MH.NV.VV;
+			TimeSpan totalTime = MH.Instance.Duration;
+			int totalWidth = MH.Instance.View;
 			int rectHeight = Height;
 			waveRect = NV(totalTime, totalWidth, rectHeight);
 
-			PlaylistHolder playlist = UD.NV.ajg();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
-				int width = MH.NV.VV;
-				int scrollOffset = UD.NV.NV();
+				int width = MH.Instance.View;
+				int scrollOffset = UpdateDispatcher.Instance.GetBlockSize();
 
 				int visibleEnd = Width + scrollOffset;
 
 				if(resetCache) {
-					UD.NV.YV();
+					UpdateDispatcher.Instance.RaiseWS();
 				}
 
 				channelCount = playlist.Channels;
@@ -61,10 +88,10 @@ namespace A
 					isOffline = false;
 
 					if(2==channelCount) {
-						UD.NV.NV(playlist, 0, width, scrollOffset, visibleEnd);
-						UD.NV.NV(playlist, 1, width, scrollOffset, visibleEnd);
+						UpdateDispatcher.Instance.RaiseXS(playlist, 0, width, scrollOffset, visibleEnd);
+						UpdateDispatcher.Instance.RaiseXS(playlist, 1, width, scrollOffset, visibleEnd);
 					} else {
-						UD.NV.NV(playlist, 0, width, scrollOffset, visibleEnd);
+						UpdateDispatcher.Instance.RaiseXS(playlist, 0, width, scrollOffset, visibleEnd);
 					}
 				} else {
 					isOffline=true;
@@ -75,11 +102,11 @@ namespace A
 					Refresh();
 				}
 			} else {
-				UD.NV.YV();
+				UpdateDispatcher.Instance.RaiseWS();
 			}
 		}	
 		
-		void OnPeaksReady(Dictionary<int, MQ> peaks, int channel) 
+		void OnPeaksReady(Dictionary<int, ValueRange> peaks, int channel) 
 		{
 			// Peaks can arrive on another thread, so the call is re-posted to the UI thread before
 			// any control state is touched.
@@ -119,10 +146,10 @@ namespace A
 			backgroundBrush.Dispose();
 
 			Color
-			waveColor = VW.NV.VV(colorScheme);
+			waveColor = ConfigSettings.Instance.GetForeColor(colorScheme);
 
 			Color
-			backColor = VW.NV.NV(colorScheme);
+			backColor = ConfigSettings.Instance.GetBackColor(colorScheme);
 
 			wavePen = new Pen(waveColor, 1.0f);
 			backgroundBrush = new SolidBrush(backColor);
@@ -141,17 +168,17 @@ namespace A
 
 			DrawAnnotationMarkers(pe.Graphics, ClientRectangle);
 
-			MH.NV.NV(pe.Graphics, Height);
+			MH.Instance.DrawSelection(pe.Graphics, Height);
 		}
 
 		void DrawAnnotationMarkers(Graphics graphics, Rectangle bounds) 
 		{
-			PlaylistHolder playlist = UD.NV.ajg();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
 				foreach(ZalriDor.TimeMorph.Trackview.AnnotationItem item in playlist.Annotations) {
-					int startX = MH.NV.VV(item.Time) - UD.NV.NV();
-					int endX = MH.NV.VV(item.TimeEnd) - UD.NV.NV();
+					int startX = MH.Instance.GetPixelFromPeriod(item.Time) - UpdateDispatcher.Instance.GetBlockSize();
+					int endX = MH.Instance.GetPixelFromPeriod(item.TimeEnd) - UpdateDispatcher.Instance.GetBlockSize();
 					// Markers are clamped to one pixel outside each side, so notes off screen draw
 					// nothing visible and huge offsets stay small.
 					startX = Math.Min(Math.Max(startX, -1), Width+1);
@@ -171,7 +198,7 @@ namespace A
 
 		void DrawWaveform(Graphics graphics, Rectangle clip) 
 		{
-			if(UD.NV.ajg()!=null) {
+			if(UpdateDispatcher.Instance.RaiseGS()!=null) {
 				// The bitmap is only rebuilt after something clears it; size or scroll changes
 				// need a reset through NV or new peaks.
 				if(cacheBitmap==null) {
@@ -242,9 +269,9 @@ namespace A
 			}
 		}
 
-		private void DrawChannel(Graphics graphics, Rectangle bounds, ref Dictionary<int, MQ> peaks)
+		private void DrawChannel(Graphics graphics, Rectangle bounds, ref Dictionary<int, ValueRange> peaks)
 		{
-			MQ previous=null;
+			ValueRange previous=null;
 
 			int 
 			width = bounds.Width,
@@ -259,8 +286,8 @@ namespace A
 			graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
 			int 
-			firstColumn = UD.NV.NV(),
-			endColumn = MH.NV.NV + firstColumn;
+			firstColumn = UpdateDispatcher.Instance.GetBlockSize(),
+			endColumn = MH.Instance.Width + firstColumn;
 
 			for (int column = firstColumn; column < endColumn; column++) {
 				ratio = ((float) column / (float) width);
@@ -269,8 +296,8 @@ namespace A
 				int peakIndex = Convert.ToInt32 (Math.Round ((double) (ratio * peakCount)));
 				if (peakIndex < peaks.Count) {
 					if (peaks.ContainsKey(column)) {
-						MQ current = peaks[column];					
-						int drawX = column + bounds.Left - UD.NV.NV();
+						ValueRange current = peaks[column];					
+						int drawX = column + bounds.Left - UpdateDispatcher.Instance.GetBlockSize();
 
 						// A column with a range is drawn as a vertical bar. When the step before
 						// it was flat, a joining line runs to the bar's max or min, whichever lies
@@ -376,7 +403,7 @@ namespace A
 			if(e.Button==MouseButtons.Left) {
 				bool shiftDown = (ModifierKeys==Keys.Shift);
 
-				MH.NV.NV(mouseX, !shiftDown);
+				MH.Instance.Select(mouseX, !shiftDown);
 			}
 		}
 
@@ -389,12 +416,12 @@ namespace A
 			// does not jitter.
 			if(e.Button==MouseButtons.Left && distance>5)
 			{
-				MH.NV.YV(e.X);
+				MH.Instance.MoveClosest(e.X);
 				return;
 			}
 
 			OH
-			hitZone = MH.NV.aks(e.X);
+			hitZone = MH.Instance.ShouldSelect(e.X);
 
 			switch(hitZone) {
 				case OH.NV: {
@@ -413,7 +440,7 @@ namespace A
 		void OnMouseUpHandler(object sender, MouseEventArgs e) 
 		{
 			if(e.Button==MouseButtons.Left) {
-				MH.NV.ZV(e.X);
+				MH.Instance.MoveOneStep(e.X);
 			}
 		}
 

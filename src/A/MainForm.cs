@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using VoiceAgain;
+using ZalriDor.TimeMorph;
 
 namespace A
 {
@@ -25,11 +27,108 @@ namespace A
 		private ToolStripMenuItem optionsMenuItem;
 		private ToolStripMenuItem helpMenu;
 		private ToolStripMenuItem aboutMenuItem;
+		private ListBox playlistBox;
+		private HijackingManager view;
+		private PlaylistHolder current;
 
 		public MainForm()
 		{
 			ConfigSettings.Instance.Load();
 			this.InitializeComponent();
+			UpdateDispatcher.Instance.GSRaised += GetCurrentRecording;
+		}
+
+		/// <summary>
+		/// The recording shown in the view, the one the hub hands out as current.
+		/// </summary>
+		internal PlaylistHolder GetCurrentRecording()
+		{
+			return current;
+		}
+
+		/// <summary>
+		/// Adds a recording to the playlist (loading its audio where needed) and makes it current.
+		/// </summary>
+		internal void AddRecording(PlaylistHolder holder)
+		{
+			if (!BufferedFile.GetBF.HasPlaylistHolder(holder))
+			{
+				using (QS dialog = new QS(holder))
+				{
+					dialog.ShowDialog(this);
+				}
+			}
+			ShowRecordings();
+			playlistBox.SelectedItem = holder;
+		}
+
+		/// <summary>
+		/// Lists the project's recordings.
+		/// </summary>
+		private void ShowRecordings()
+		{
+			playlistBox.BeginUpdate();
+			playlistBox.Items.Clear();
+			foreach (PlaylistHolder holder in BufferedFile.GetBF.PlayFiles)
+			{
+				playlistBox.Items.Add(holder);
+			}
+			playlistBox.SelectedItem = current;
+			playlistBox.EndUpdate();
+		}
+
+		private void OnPlaylistSelectionChanged(object sender, EventArgs e)
+		{
+			PlaylistHolder holder = playlistBox.SelectedItem as PlaylistHolder;
+			if (holder != current)
+			{
+				SetCurrent(holder);
+			}
+		}
+
+		/// <summary>
+		/// Makes the recording current: its audio is loaded where it is not yet, and the view
+		/// shows its duration, peaks and name.
+		/// </summary>
+		private void SetCurrent(PlaylistHolder holder)
+		{
+			current = holder;
+			if (holder != null)
+			{
+				if (!BufferedFile.GetBF.HasPlaylistHolder(holder))
+				{
+					using (QS dialog = new QS(holder))
+					{
+						dialog.ShowDialog(this);
+					}
+				}
+				BufferedFile.GetBF.LoadPlayFile(holder);
+				TimeSpan duration = BufferedFile.GetBF.FetchTimeSpan(holder);
+				if (duration > TimeSpan.Zero)
+				{
+					MH.Instance.Duration = duration;
+				}
+			}
+			MH.Instance.Start0 = TimeSpan.Zero;
+			MH.Instance.End0 = TimeSpan.Zero;
+			MH.Instance.Start1 = TimeSpan.Zero;
+			MH.Instance.End1 = TimeSpan.Zero;
+			view.Reset();
+		}
+
+		private void OnViewSizeChanged(object sender, EventArgs e)
+		{
+			view.UpdateScrollRange();
+			view.Redraw(true);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				UpdateDispatcher.Instance.GSRaised -= GetCurrentRecording;
+			}
+			base.Dispose(disposing);
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
@@ -60,7 +159,15 @@ namespace A
 			this.optionsMenuItem = new ToolStripMenuItem("&Options...");
 			this.helpMenu = new ToolStripMenuItem("&Help");
 			this.aboutMenuItem = new ToolStripMenuItem("&About...");
+			this.playlistBox = new ListBox();
+			this.view = new HijackingManager();
 			this.SuspendLayout();
+			this.playlistBox.Dock = DockStyle.Left;
+			this.playlistBox.Width = 180;
+			this.playlistBox.IntegralHeight = false;
+			this.playlistBox.SelectedIndexChanged += new EventHandler(this.OnPlaylistSelectionChanged);
+			this.view.Dock = DockStyle.Fill;
+			this.view.SizeChanged += new EventHandler(this.OnViewSizeChanged);
 			this.fileMenu.DropDownItems.AddRange(new ToolStripItem[] {
 				this.addRecordingMenuItem, this.importCdMenuItem, new ToolStripSeparator(),
 				this.openProjectMenuItem, this.saveProjectMenuItem, new ToolStripSeparator(),
@@ -70,6 +177,8 @@ namespace A
 				new ToolStripSeparator(), this.optionsMenuItem});
 			this.helpMenu.DropDownItems.Add(this.aboutMenuItem);
 			this.menuStrip.Items.AddRange(new ToolStripItem[] { this.fileMenu, this.editMenu, this.helpMenu });
+			this.Controls.Add(this.view);
+			this.Controls.Add(this.playlistBox);
 			this.Controls.Add(this.menuStrip);
 			this.MainMenuStrip = this.menuStrip;
 			this.ClientSize = new Size(800, 500);

@@ -94,12 +94,12 @@ namespace A
 			// Seconds and milliseconds are merged into one value with two decimal places. Half a
 			// millisecond is taken off first, so 12 s 340 ms gives 12.3395, which the control then
 			// rounds for display. With 0 ms the result is just under the whole second.
-			double seconds = this.item.Time.Seconds + (double)(this.item.Time.Milliseconds-0.5)/1000;
+			double seconds = this.item.Time.Seconds + (double)this.item.Time.Milliseconds/1000;
 			this.numericUpDownSeconds1.Value = (decimal) seconds;
 
 			this.numericUpDownHours2.Value = this.item.TimeEnd.Hours;
             this.numericUpDownMins2.Value = this.item.TimeEnd.Minutes;
-			double seconds2 = this.item.TimeEnd.Seconds + (double)( ( this.item.TimeEnd.Milliseconds-0.5)/1000);
+			double seconds2 = this.item.TimeEnd.Seconds + (double)this.item.TimeEnd.Milliseconds/1000;
 			this.numericUpDownSecs2.Value = (decimal) seconds2;
 		}
 		/// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ZalriDor.TimeMorph.Trackview;
 using ZalriDor.TimeMorph;
+using VoiceAgain;
 
 namespace A
 {
@@ -23,11 +24,22 @@ namespace A
 
         }
 
+        private void NV(object sender, EventArgs e)
+        {
+            CreateColumns();
+            LoadAnnotations();
+        }
+
+        private void NV(object sender, FormClosedEventArgs e)
+        {
+            ownerView.ZV();
+        }
+
         private void LoadAnnotations()
         {
             // Does nothing when there is no current playlist, so the list and title keep their
             // previous contents.
-            PlaylistHolder playlist = UD.NV.ajg();
+            PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
             if(playlist!=null)
             {
                 // This field now refers to the playlist's own list, so the sort below and later
@@ -70,8 +82,8 @@ namespace A
             foreach(AnnotationItem annotation in annotationList)
             {
                 ListViewItem item = new ListViewItem(annotation.Index.ToString());
-                string startText = MH.NV.NV(annotation.Time);
-                string endText = MH.NV.NV(annotation.TimeEnd);
+                string startText = MH.Instance.GetPeriodDisplay(annotation.Time);
+                string endText = MH.Instance.GetPeriodDisplay(annotation.TimeEnd);
                 ListViewItem.ListViewSubItem timeSubItem = item.SubItems.Add(startText + TH.NV(35154) + endText);
                 item.SubItems.Add(annotation.LabelText);
                 item.Tag = annotation;
@@ -81,7 +93,7 @@ namespace A
             // annotation.
             playButton.Enabled = false;
             stopButton.Enabled = false;
-            if (UD.NV.ajg() != null)
+            if (UpdateDispatcher.Instance.RaiseGS() != null)
             {
                 if (annotationListView.Items.Count > 0)
                 {
@@ -98,10 +110,10 @@ namespace A
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             bool handled = false;
-            if (UD.NV.ajg() != null)
+            if (UpdateDispatcher.Instance.RaiseGS() != null)
             {
                 // 256 and 260 are WM_KEYDOWN and WM_SYSKEYDOWN; key-up and character messages are
-                // passed on to the base handler, and the shortcuts only apply while UD.NV.ajg()
+                // passed on to the base handler, and the shortcuts only apply while UpdateDispatcher.Instance.RaiseGS()
                 // returns a playlist.
                 if (msg.Msg == 256 || msg.Msg == 260)
                 {
@@ -109,61 +121,61 @@ namespace A
                     switch (key)
                     {
                         case Keys.Return:
-                          UD.NV.EV();
+                          UpdateDispatcher.Instance.RaiseCS();
                             handled = true;
                             break;
                         case Keys.Space:
-                            UD.NV.DV();
+                            UpdateDispatcher.Instance.RaiseJE();
                             handled = true;
                             break;
                         case Keys.M:
-                            // The shortcut only acts when MH.NV.VV is greater than MH.NV.NV; with
+                            // The shortcut only acts when MH.Instance.End0 is greater than MH.Instance.Start0; with
                             // an empty or reversed range the key falls through unhandled to the
                             // base class.
-                            if (MH.NV.VV > MH.NV.NV)
+                            if (MH.Instance.End0 > MH.Instance.Start0)
                             {
-                                bool added = UD.NV.NV(MH.NV.k_, MH.NV.k_);
+                                bool added = UpdateDispatcher.Instance.RaiseIE(MH.Instance.Start1, MH.Instance.Start1);
                                 handled = true;
                             }
                             break;
                         case Keys.Back:
-                            UD.NV.QV();
+                            UpdateDispatcher.Instance.RaiseAE();
                             handled = true;
                             break;
                         case Keys.R:
-                            UD.NV.NV(this, !VW.NV.NV);
+                            UpdateDispatcher.Instance.RaiseKD(this, !ConfigSettings.Instance.RepeatToggleState);
 							handled = true;
                             break;
                         case Keys.Add:
-                            UD.NV.ajo(1);
+                            UpdateDispatcher.Instance.RaiseCE(1);
                             handled = true;
                             break;
                         case Keys.Subtract:
-                            UD.NV.ajo(-1);
+                            UpdateDispatcher.Instance.RaiseCE(-1);
                             handled = true;
                             break;
                         case Keys.Multiply:
-                            UD.NV.VV(1);
+                            UpdateDispatcher.Instance.RaisePE(1);
                             handled = true;
                             break;
                         case Keys.Divide:
-                            UD.NV.VV(-1);
+                            UpdateDispatcher.Instance.RaisePE(-1);
                             handled = true;
                             break;
                         case Keys.Home:
-                            UD.NV.XV();
+                            UpdateDispatcher.Instance.RaiseGE();
                             handled = true;
                             break;
                         case Keys.End:
-                            UD.NV.UV();
+                            UpdateDispatcher.Instance.RaiseLE();
                             handled = true;
                             break;
                         case Keys.PageUp:
-                            UD.NV.GV();
+                            UpdateDispatcher.Instance.RaiseRE();
                             handled = true;
                             break;
                         case Keys.PageDown:
-                            UD.NV.AV();
+                            UpdateDispatcher.Instance.RaiseTE();
                             handled = true;
                             break;
                     }
@@ -188,17 +200,17 @@ namespace A
                 AnnotationItem annotation = item.Tag as AnnotationItem;
                 // These assignments run before the UD.NV calls below, so those calls read the
                 // selected annotation's start and end rather than the previous values.
-                MH.NV.k_ = annotation.Time;
-                MH.NV.l_ = annotation.Time;
-                UD.NV.NV(annotation.Time);
-                MH.NV.NV = annotation.Time;
-                MH.NV.VV = annotation.TimeEnd;
-                UD.NV.VV();
+                MH.Instance.Start1 = annotation.Time;
+                MH.Instance.End1 = annotation.Time;
+                UpdateDispatcher.Instance.RaiseDS(annotation.Time);
+                MH.Instance.Start0 = annotation.Time;
+                MH.Instance.End0 = annotation.TimeEnd;
+                UpdateDispatcher.Instance.RaiseNE();
                 // The position is passed to UD.NV.ajp only when UD.NV.ajm() is true; otherwise the
                 // selection sets the range without that extra call.
-                if (UD.NV.ajm())
+                if (UpdateDispatcher.Instance.RaiseQE())
                 {
-                    UD.NV.ajp(annotation.Time);
+                    UpdateDispatcher.Instance.RaiseHE(annotation.Time);
                 }
             }
             else
@@ -234,23 +246,23 @@ namespace A
                 TW dialog = new TW(annotation);
                 if (DialogResult.OK == dialog.ShowDialog(this))
                 {
-                    annotation.LabelText = dialog.NV;
-                    annotation.LabelDetails = dialog.VV;
-                    annotation.Time = dialog.NV;
-                    annotation.TimeEnd = dialog.VV;
-                    string startText = MH.NV.NV(annotation.Time);
-                    string endText = MH.NV.NV(annotation.TimeEnd);
+                    annotation.LabelText = dialog.LabelText;
+                    annotation.LabelDetails = dialog.LabelDetails;
+                    annotation.Time = dialog.TimeStart;
+                    annotation.TimeEnd = dialog.TimeEnd;
+                    string startText = MH.Instance.GetPeriodDisplay(annotation.Time);
+                    string endText = MH.Instance.GetPeriodDisplay(annotation.TimeEnd);
                     // Sub-item 1 is the time span and 2 is the label, matching the order
                     // PopulateList adds them; only this row is updated instead of rebuilding the
                     // list.
                     item.SubItems[1].Text = startText + TH.NV(35154) + endText;
                     item.SubItems[2].Text = annotation.LabelText;
-                    MH.NV.NV = annotation.Time;
-                    MH.NV.VV = annotation.TimeEnd;
+                    MH.Instance.Start0 = annotation.Time;
+                    MH.Instance.End0 = annotation.TimeEnd;
                     // The owner view is refreshed only after the annotation object has been
                     // changed, so it redraws the new values.
                     ownerView.ZV();
-                    UD.NV.PV();
+                    UpdateDispatcher.Instance.RaiseVE();
                 }
             }
         }
@@ -263,7 +275,7 @@ namespace A
         private void OnFormActivated(object sender, EventArgs e)
         {
             Opacity = 1.0;
-            UD.NV.ZV(true);
+            UpdateDispatcher.Instance.RaiseXD(true);
         }
 
         private void OnFormDeactivate(object sender, EventArgs e)
@@ -271,17 +283,17 @@ namespace A
             // While another window is active this one stays visible at 70% opacity; UD.NV.ZV is
             // given the matching focus state.
             Opacity = 0.7;
-            UD.NV.ZV(false);
+            UpdateDispatcher.Instance.RaiseXD(false);
         }
 
         private void OnStopClick(object sender, EventArgs e)
         {
-            UD.NV.NV(false);
+            UpdateDispatcher.Instance.RaiseBE(false);
         }
 
         private void OnPlayClick(object sender, EventArgs e)
         {
-            UD.NV.ZV();
+            UpdateDispatcher.Instance.RaiseJS();
         }
 
         private void OnDeleteToolClick(object sender, EventArgs e)

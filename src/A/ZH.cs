@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 
 using ZalriDor.TimeMorph;
-using ZalriDor.UIControls;
+using VoiceAgain;
 using ZalriDor.TimeMorph.Trackview;
 
 namespace A
@@ -17,6 +17,56 @@ namespace A
 	/// </summary>
 	public sealed class ZH : Control
 	{
+		public ZH()
+		{
+			InitializeComponent();
+			sortedItems = new List<AnnotationItem>();
+			Subscribe(true);
+		}
+
+		/// <summary>
+		/// Attaches (or detaches) the strip's handlers to the hub.
+		/// </summary>
+		void Subscribe(bool attach)
+		{
+			UpdateDispatcher hub = UpdateDispatcher.Instance;
+			if (attach)
+			{
+				hub.IERaised += AddAnnotation;
+				hub.KERaised += HasAnnotationAt;
+				hub.DERaised += RemoveSelected;
+				hub.NDRaised += EditSelected;
+				hub.VDRaised += ShowList;
+				hub.FERaised += GetSelected;
+				hub.OERaised += FindPrevious;
+				hub.MERaised += FindNext;
+			}
+			else
+			{
+				hub.IERaised -= AddAnnotation;
+				hub.KERaised -= HasAnnotationAt;
+				hub.DERaised -= RemoveSelected;
+				hub.NDRaised -= EditSelected;
+				hub.VDRaised -= ShowList;
+				hub.FERaised -= GetSelected;
+				hub.OERaised -= FindPrevious;
+				hub.MERaised -= FindNext;
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				Subscribe(false);
+				if (components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose(disposing);
+		}
+
 		bool AddAnnotation(System.TimeSpan start, System.TimeSpan end)
 		{
 			return YV(start,end);
@@ -93,7 +143,7 @@ namespace A
 		/// </summary>
 		public void YV() 
 		{
-			PlaylistHolder playlist=UD.NV.ajg();
+			PlaylistHolder playlist=UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
 				foreach(AnnotationItem item in playlist.Annotations) {
@@ -124,7 +174,7 @@ namespace A
 
 				AnnotationItem item = new AnnotationItem(index,start,end);
 
-				PlaylistHolder playlist=UD.NV.ajg();
+				PlaylistHolder playlist=UpdateDispatcher.Instance.RaiseGS();
 
 				if(playlist!=null)
 					playlist.Annotations.Add(item);
@@ -132,9 +182,9 @@ namespace A
 				// The sorted copy is rebuilt before the other views are told to refresh, so they
 				// read the new order.
 				RebuildSortedList();
-				UD.NV.BV();
-				UD.NV.VV();
-				UD.NV.YV(true);
+				UpdateDispatcher.Instance.RaiseSE();
+				UpdateDispatcher.Instance.RaiseNE();
+				UpdateDispatcher.Instance.RaiseOD(true);
 			}
 
 			return result;
@@ -144,7 +194,7 @@ namespace A
 		{
 			bool result=false;
 
-			PlaylistHolder playlist = UD.NV.ajg();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
 				foreach(AnnotationItem item in playlist.Annotations) {
@@ -171,7 +221,7 @@ namespace A
 		{
 			bool result=false;
 
-			PlaylistHolder playlist = UD.NV.ajg();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			foreach(AnnotationItem item in playlist.Annotations) {
 				if(item.Index == annotation.Index) {
@@ -179,9 +229,9 @@ namespace A
 					result=true;
 					selectedItem=null;
 					RebuildSortedList();
-					UD.NV.BV();
-					UD.NV.VV();
-					UD.NV.YV(true);
+					UpdateDispatcher.Instance.RaiseSE();
+					UpdateDispatcher.Instance.RaiseNE();
+					UpdateDispatcher.Instance.RaiseOD(true);
 					break;
 				}
 			}
@@ -193,7 +243,7 @@ namespace A
 		{
 			AnnotationItem result=null;
 
-			PlaylistHolder playlist = UD.NV.ajg();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
 				// Scans from the end because later notes are drawn on top; the topmost note under
@@ -215,7 +265,7 @@ namespace A
 		{
 			int result=0;
 
-			PlaylistHolder playlist = UD.NV.ajg();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
 				foreach(AnnotationItem item in playlist.Annotations) {
@@ -237,7 +287,7 @@ namespace A
 			pe.Graphics.DrawLine(SystemPens.ControlDark, 0, Height-1, Width, Height-1);
 			pe.Graphics.DrawLine(SystemPens.ControlLight, Width-1, 0, Width-1, Height-1);
 
-			MH.NV.NV(pe.Graphics, Height);
+			MH.Instance.DrawSelection(pe.Graphics, Height);
 		}
 
 		/// <summary>
@@ -247,7 +297,7 @@ namespace A
 		{
 			sortedItems.Clear();
 
-			PlaylistHolder playlist = UD.NV.ajg();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
 				sortedItems.AddRange(playlist.Annotations);
@@ -276,7 +326,7 @@ namespace A
 
 				// The last note's label may stretch to the end of the recording; the others stop
 				// at the next note's start.
-				TimeSpan nextTime=MH.NV.IV;
+				TimeSpan nextTime=MH.Instance.Duration;
 
 				if(next!=null) {
 					nextTime=next.Time;
@@ -286,7 +336,7 @@ namespace A
 
 				TimeSpan span = nextTime-startTime;
 
-				int labelWidth = MH.NV.VV(span);
+				int labelWidth = MH.Instance.GetPixelFromPeriod(span);
 
 				item.NV(graphics, labelWidth);				
 			}
@@ -298,7 +348,7 @@ namespace A
 
 			Rectangle bounds = ClientRectangle;
 
-			PlaylistHolder playlist = UD.NV.ajg();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
 				// The unselected notes are drawn first and the selected one last, in both passes,
@@ -335,7 +385,7 @@ namespace A
 
 			// Adding is only offered when the selection has a length; with a note selected, only
 			// edit and remove are offered.
-			if(MH.NV.NV!=MH.NV.VV) {
+			if(MH.Instance.Start0!=MH.Instance.End0) {
 				addMenuItem.Enabled=true;
 			}
 
@@ -349,8 +399,8 @@ namespace A
 		void OnAddClick(object sender, EventArgs e) 
 		{
 			if(selectedItem==null) {
-				TimeSpan start = MH.NV.NV;
-				TimeSpan end = MH.NV.VV;
+				TimeSpan start = MH.Instance.Start0;
+				TimeSpan end = MH.Instance.End0;
 
 				// The selection may have been dragged backwards, so the two ends are put in order
 				// before the note is made.
@@ -398,7 +448,7 @@ namespace A
 				hitItem.Selected=true;
 
 				PlaylistHolder
-				playlist = UD.NV.ajg();
+				playlist = UpdateDispatcher.Instance.RaiseGS();
 
 				if(playlist!=null) {
 				   // The hit note is moved to the end of the playlist so it draws on top and wins
@@ -415,7 +465,7 @@ namespace A
 				shiftDown = (ModifierKeys==Keys.Shift);
 
 				// A shift-click extends the current selection instead of starting a new one.
-				MH.NV.NV(mouseX, !shiftDown);
+				MH.Instance.Select(mouseX, !shiftDown);
 			}
 
 			Refresh();
@@ -433,7 +483,7 @@ namespace A
 		{
 			if(e.Button==MouseButtons.Left) {
 				if(selectedItem==null) {
-					MH.NV.YV(e.X);
+					MH.Instance.MoveClosest(e.X);
 					return;
 				}
 			}
@@ -443,7 +493,7 @@ namespace A
 			if(e.Button==MouseButtons.Left && selectedItem!=null) {
 				if(dragHandle==NH.VV) {
 					int
-					limit = MH.NV.VV(MH.NV.IV) - UD.NV.NV();
+					limit = MH.Instance.GetPixelFromPeriod(MH.Instance.Duration) - UpdateDispatcher.Instance.GetBlockSize();
 
 					limit -= selectedItem.ItemRectangleStart.Width/2;
 
@@ -454,7 +504,7 @@ namespace A
 				}
 				else if(dragHandle==NH.YV) {
 					int
-					limit = MH.NV.VV(MH.NV.IV) - UD.NV.NV();
+					limit = MH.Instance.GetPixelFromPeriod(MH.Instance.Duration) - UpdateDispatcher.Instance.GetBlockSize();
 
 					limit += selectedItem.ItemRectangleEnd.Width/2;
 					
@@ -474,15 +524,15 @@ namespace A
 					selectedItem.Time = temp;
 				}
 
-				UD.NV.NV(selectedItem.Time);
+				UpdateDispatcher.Instance.RaiseDS(selectedItem.Time);
 
-				UD.NV.BV();
-				UD.NV.VV();
-				UD.NV.YV(true);
+				UpdateDispatcher.Instance.RaiseSE();
+				UpdateDispatcher.Instance.RaiseNE();
+				UpdateDispatcher.Instance.RaiseOD(true);
 				return;
 			}
 
-			OH hitZone = MH.NV.aks(e.X);
+			OH hitZone = MH.Instance.ShouldSelect(e.X);
 			
 			switch(hitZone) {
 				case OH.NV: {
@@ -502,19 +552,19 @@ namespace A
 		{
 			if(e.Button==MouseButtons.Left) {
 				if(selectedItem==null) {
-					MH.NV.ZV(e.X);
+					MH.Instance.MoveOneStep(e.X);
 					return;
 				}
 
 				RebuildSortedList();
 
 				if(dragHandle==NH.VV) {
-					UD.NV.NV(selectedItem.Time);
-					MH.NV.k_=selectedItem.Time;
+					UpdateDispatcher.Instance.RaiseDS(selectedItem.Time);
+					MH.Instance.Start1=selectedItem.Time;
 				}
 				else {
-					UD.NV.NV(selectedItem.TimeEnd);
-					MH.NV.k_=selectedItem.Time;
+					UpdateDispatcher.Instance.RaiseDS(selectedItem.TimeEnd);
+					MH.Instance.Start1=selectedItem.Time;
 				}
 
 				if(ModifierKeys == Keys.Shift) {
@@ -527,42 +577,42 @@ namespace A
 					// With shift held, an edge outside the selection extends it; an edge inside
 					// moves whichever selection end is nearer the midpoint. Example: selection 10
 					// s to 20 s, edge at 16 s, midpoint 15 s, so the end moves to 16 s.
-					if(edge>MH.NV.VV) {
-						MH.NV.VV=edge;
+					if(edge>MH.Instance.End0) {
+						MH.Instance.End0=edge;
 					}
-					else if(edge<MH.NV.NV){
-						MH.NV.NV=edge;
+					else if(edge<MH.Instance.Start0){
+						MH.Instance.Start0=edge;
 					}
 					else {
-						TimeSpan selectionStart = MH.NV.NV;
+						TimeSpan selectionStart = MH.Instance.Start0;
 
 						TimeSpan
-						middle = TimeSpan.FromMilliseconds((selectionStart.TotalMilliseconds + MH.NV.VV.TotalMilliseconds)/2.0);
+						middle = TimeSpan.FromMilliseconds((selectionStart.TotalMilliseconds + MH.Instance.End0.TotalMilliseconds)/2.0);
 
 						if(edge > middle) {
-							MH.NV.VV=edge;
+							MH.Instance.End0=edge;
 						}
 						else {
-							MH.NV.NV=edge;
+							MH.Instance.Start0=edge;
 						}
 					}
 				}
 				else {
-					MH.NV.NV=selectedItem.Time;
-					MH.NV.VV=selectedItem.TimeEnd;
+					MH.Instance.Start0=selectedItem.Time;
+					MH.Instance.End0=selectedItem.TimeEnd;
 				}
 
 				// The selection ends are put back in order in case shift-extending reversed them.
-				if(MH.NV.NV > MH.NV.VV) {
-					TimeSpan temp = MH.NV.VV;
+				if(MH.Instance.Start0 > MH.Instance.End0) {
+					TimeSpan temp = MH.Instance.End0;
 					
-					MH.NV.VV=MH.NV.NV;
-					MH.NV.NV=temp;
+					MH.Instance.End0=MH.Instance.Start0;
+					MH.Instance.Start0=temp;
 				}
 
-				MH.NV.l_=MH.NV.NV;
-				UD.NV.VV();
-				UD.NV.PV();
+				MH.Instance.End1=MH.Instance.Start0;
+				UpdateDispatcher.Instance.RaiseNE();
+				UpdateDispatcher.Instance.RaiseVE();
 			}
 		}
 
@@ -578,18 +628,18 @@ namespace A
 				if(dialog.ShowDialog(this) == DialogResult.OK) {
 					// The dialog may change the times as well as the text, so the sort order and
 					// selection are refreshed afterwards.
-					selectedItem.LabelText=dialog.NV;
-					selectedItem.LabelDetails=dialog.VV;
-					selectedItem.Time=dialog.NV;
-					selectedItem.TimeEnd=dialog.VV;
-					MH.NV.NV=selectedItem.Time;
-					MH.NV.VV=selectedItem.TimeEnd;
+					selectedItem.LabelText=dialog.LabelText;
+					selectedItem.LabelDetails=dialog.LabelDetails;
+					selectedItem.Time=dialog.TimeStart;
+					selectedItem.TimeEnd=dialog.TimeEnd;
+					MH.Instance.Start0=selectedItem.Time;
+					MH.Instance.End0=selectedItem.TimeEnd;
 
 					RebuildSortedList();
 
-					UD.NV.VV();
-					UD.NV.PV();
-					UD.NV.YV(true);
+					UpdateDispatcher.Instance.RaiseNE();
+					UpdateDispatcher.Instance.RaiseVE();
+					UpdateDispatcher.Instance.RaiseOD(true);
 				}
 			}
 		}

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ZalriDor.TimeMorph;
 using ZalriDor.TimeMorph.Trackview;
+using A;
 
 namespace VoiceAgain
 {
@@ -12,10 +13,75 @@ namespace VoiceAgain
     /// </summary>
     public sealed class HijackingManager : UserControl
     {
+        private delegate void VoidCallback();
+        private delegate void PlainCallback();
+        private delegate void TimeSpanCallback(TimeSpan position);
+        private delegate int IntCallback();
+
+        public HijackingManager()
+        {
+            InitializeComponent();
+            this.scrubCheckbox.Checked = ConfigSettings.Instance.ScrubEnabled;
+            Subscribe(true);
+        }
+
+        /// <summary>
+        /// Attaches (or detaches) the view's handlers to the hub.
+        /// </summary>
+        private void Subscribe(bool attach)
+        {
+            UpdateDispatcher hub = UpdateDispatcher.Instance;
+            if (attach)
+            {
+                hub.BlockSizeRequested += GetScrollValue;
+                hub.DSRaised += UpdatePosition;
+                hub.VERaised += RefreshView;
+                hub.NERaised += this.audioBars.Refresh;
+                hub.SDRaised += StartPlaybackTimer;
+                hub.XERaised += StopPlaybackTimer;
+                hub.TSRaised += OnScrubChanged;
+                hub.AERaised += StepBackward;
+                hub.CSRaised += StepForward;
+                hub.GERaised += GoToStart;
+                hub.LERaised += GoToEnd;
+                hub.RERaised += GoToPreviousMarker;
+                hub.TERaised += GoToNextMarker;
+            }
+            else
+            {
+                hub.BlockSizeRequested -= GetScrollValue;
+                hub.DSRaised -= UpdatePosition;
+                hub.VERaised -= RefreshView;
+                hub.NERaised -= this.audioBars.Refresh;
+                hub.SDRaised -= StartPlaybackTimer;
+                hub.XERaised -= StopPlaybackTimer;
+                hub.TSRaised -= OnScrubChanged;
+                hub.AERaised -= StepBackward;
+                hub.CSRaised -= StepForward;
+                hub.GERaised -= GoToStart;
+                hub.LERaised -= GoToEnd;
+                hub.RERaised -= GoToPreviousMarker;
+                hub.TERaised -= GoToNextMarker;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Subscribe(false);
+                if (components != null)
+                {
+                    components.Dispose();
+                }
+            }
+            base.Dispose(disposing);
+        }
+
         
         public void UpdatePlaylistName()
         {
-            PlaylistHolder playlist = PlayerController.Instance.GetCurrentPlaylist();
+            PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
             if( playlist != null )
             {
@@ -28,8 +94,8 @@ namespace VoiceAgain
         /// </summary>
         public void Reset()
         {
-            TimelineState.Instance.VisibleWidth = this.audioBars.Width;
-            this.audioBars.Clear();
+            MH.Instance.Width = this.audioBars.Width;
+            this.audioBars.NV();
             this.playlistLabel.Text = string.Empty;
             this.timeLabel.Text = "00:00:00:000";
             this.UpdatePlaylistName();
@@ -58,22 +124,22 @@ namespace VoiceAgain
         public void Redraw(bool force)
         {
             // Re-depict with new zoombox and annotation width...
-            TimelineState.Instance.VisibleWidth = this.audioBars.Width;
-            this.audioBars.Redraw( force );
-            this.annotationPanel.Redraw();
+            MH.Instance.Width = this.audioBars.Width;
+            this.audioBars.NV( force );
+            this.annotationPanel.ZV();
             this.annotationPanel.Refresh();
-            this.timingRuler.UpdateScale();
-            this.timingRuler.UpdateLabels();
+            this.timingRuler.Recalculate();
+            this.timingRuler.Refresh();
         }
 
         private void playButton_Click(object sender, System.EventArgs e)
         {
-            PlayerController.Instance.SetPlaying(true);
+            UpdateDispatcher.Instance.RaiseBE(true);
         }
 
         private void pauseButton_Click(object sender, System.EventArgs e)
         {
-            PlayerController.Instance.SetPlaying(false);
+            UpdateDispatcher.Instance.RaiseBE(false);
         }
 
         /// <summary>
@@ -81,10 +147,10 @@ namespace VoiceAgain
         /// </summary>
         private void stopButton_Click(object sender, EventArgs e)
         {
-            if( !PlayerSettings.Instance.RewindOnStop )
+            if( !ConfigSettings.Instance.AutoRewind )
             {
                 // Display slider value...
-                TimelineState.Instance.AnchorPosition = TimelineState.Instance.Position;
+                MH.Instance.End1 = MH.Instance.Start1;
             }
             else
             {
@@ -92,7 +158,7 @@ namespace VoiceAgain
                 // rewound position.
                 ApplyStopRewind();
             }
-            PlayerController.Instance.Stop();
+            UpdateDispatcher.Instance.RaiseES();
         }
 
 
@@ -102,20 +168,20 @@ namespace VoiceAgain
         /// </summary>
         private void ApplyStopRewind()
         {
-            if( PlayerSettings.Instance.RewindOnStop )
+            if( ConfigSettings.Instance.AutoRewind )
             {
-                if( PlayerSettings.Instance.RewindByInterval )
+                if( ConfigSettings.Instance.AutoRewindIntervalMode )
                 {
-                    TimeSpan rewound = TimelineState.Instance.Position - TimeSpan.FromSeconds(PlayerSettings.Instance.RewindInterval);
+                    TimeSpan rewound = MH.Instance.Start1 - TimeSpan.FromSeconds(ConfigSettings.Instance.AutoRewindIntervalValue);
                     if( rewound < TimeSpan.Zero )
                     {
                         rewound = TimeSpan.Zero;
                     }
-                    TimelineState.Instance.Position = rewound;
-                    TimelineState.Instance.AnchorPosition = rewound;
+                    MH.Instance.Start1 = rewound;
+                    MH.Instance.End1 = rewound;
                 }
                 else
-                    TimelineState.Instance.Position = TimelineState.Instance.AnchorPosition;
+                    MH.Instance.Start1 = MH.Instance.End1;
             }
         }
 
@@ -149,8 +215,8 @@ namespace VoiceAgain
                 // the views agree on where playback ended.
                 playBackTimer.Stop();
                 playBackTimer.Enabled = false; // stop this
-                PlayerController.Instance.SetPosition(TimelineState.Instance.Position);
-                PlayerController.Instance.RefreshViews();
+                UpdateDispatcher.Instance.RaiseDS(MH.Instance.Start1);
+                UpdateDispatcher.Instance.RaiseVE();
             }
         }
         
@@ -163,14 +229,14 @@ namespace VoiceAgain
             }
             else
             {
-                this.timeLabel.Text = TimelineState.Instance.FormatTime(position);
+                this.timeLabel.Text = MH.Instance.GetPeriodDisplay(position);
                 // The first visible pixel is taken one to the left, matching the one-pixel margin
                 // used when scrolling left.
-                int firstPixel = PlayerController.Instance.GetFirstVisiblePixel() - 1;
-                int lastPixel = firstPixel + TimelineState.Instance.VisibleWidth;
+                int firstPixel = UpdateDispatcher.Instance.GetBlockSize() - 1;
+                int lastPixel = firstPixel + MH.Instance.Width;
 
-                TimeSpan firstTime = TimelineState.Instance.PixelToTime(firstPixel);
-                TimeSpan lastTime = TimelineState.Instance.PixelToTime(lastPixel);
+                TimeSpan firstTime = MH.Instance.GetPeriodFromPixel(firstPixel);
+                TimeSpan lastTime = MH.Instance.GetPeriodFromPixel(lastPixel);
 
                 this.EnsurePositionVisible(position,this.playBackTimer.Enabled);
             }
@@ -183,10 +249,10 @@ namespace VoiceAgain
         private void EnsurePositionVisible(TimeSpan position, bool playing)
         {
             int scrollValue = this.hScrollBar.Value;
-            int rightPixel = TimelineState.Instance.VisibleWidth + scrollValue;
+            int rightPixel = MH.Instance.Width + scrollValue;
 
-            TimeSpan leftTime = TimelineState.Instance.PixelToTime(scrollValue);
-            TimeSpan rightTime = TimelineState.Instance.PixelToTime(rightPixel);
+            TimeSpan leftTime = MH.Instance.GetPeriodFromPixel(scrollValue);
+            TimeSpan rightTime = MH.Instance.GetPeriodFromPixel(rightPixel);
 
             // A 5 ms tolerance keeps the view from jumping back when the position sits at or just
             // before the left edge, for example after pixel-to-time rounding.
@@ -195,17 +261,17 @@ namespace VoiceAgain
                 // The one-pixel step left keeps the playhead just inside the left edge. The value
                 // is clamped to [0, Maximum - LargeChange], which is the highest value a WinForms
                 // scroll bar can reach by user scrolling.
-                int pixel = TimelineState.Instance.TimeToPixel(position) - 1;
+                int pixel = MH.Instance.GetPixelFromPeriod(position) - 1;
                 this.hScrollBar.Value = Math.Min(Math.Max(0, this.hScrollBar.Maximum - this.hScrollBar.LargeChange), Math.Max(0, pixel));
-                this.audioBars.Redraw(false);
-                this.annotationPanel.Redraw();
+                this.audioBars.NV(false);
+                this.annotationPanel.ZV();
             }
             else
             {
                 if (position > rightTime)
                 {
-                    int visibleWidth = TimelineState.Instance.VisibleWidth;
-                    int pixel = TimelineState.Instance.TimeToPixel( position);
+                    int visibleWidth = MH.Instance.Width;
+                    int pixel = MH.Instance.GetPixelFromPeriod( position);
                     // While playing, the view pages forward so the position lands at the left edge
                     // and playback runs across the whole width. When not playing, the view scrolls
                     // just far enough to show the position at the right edge.
@@ -215,8 +281,8 @@ namespace VoiceAgain
                     }
                     // Cehck down max scroll...
                     this.hScrollBar.Value = Math.Min(this.hScrollBar.Maximum - this.hScrollBar.LargeChange, Math.Max(0, pixel));
-                    this.audioBars.Redraw(false);
-                    this.annotationPanel.Redraw();
+                    this.audioBars.NV(false);
+                    this.annotationPanel.ZV();
                 }
             }
         }
@@ -227,9 +293,9 @@ namespace VoiceAgain
         /// </summary>
         private void playBackTimer_Tick(object sender, System.EventArgs e)
         {
-            TimeSpan position = PlayerController.Instance.GetPlaybackPosition();
-            PlayerController.Instance.SetPosition( position );
-            TimelineState.Instance.Position = position;
+            TimeSpan position = UpdateDispatcher.Instance.RaiseLS();
+            UpdateDispatcher.Instance.RaiseDS( position );
+            MH.Instance.Start1 = position;
 
             this.annotationPanel.Refresh();
             this.audioBars.Refresh();
@@ -238,7 +304,7 @@ namespace VoiceAgain
 
         private void scrubCheckbox_CheckedChanged(object sender, System.EventArgs e)
         {
-            PlayerController.Instance.SetScrub(sender, this.scrubCheckbox.Checked );
+            UpdateDispatcher.Instance.RaiseTS(sender, this.scrubCheckbox.Checked );
         }
 
         /// <summary>
@@ -247,7 +313,7 @@ namespace VoiceAgain
         /// </summary>
         private void OnScrubChanged(object sender, bool enabled)
         {
-            PlayerSettings.Instance.ScrubEnabled = enabled;
+            ConfigSettings.Instance.ScrubEnabled = enabled;
             if( (object)this != sender )
             {
                 scrubCheckbox.Checked = enabled;
@@ -269,7 +335,7 @@ namespace VoiceAgain
         /// </summary>
         public void UpdateScrollRange()
         {
-            int totalWidth = TimelineState.Instance.TotalWidth;
+            int totalWidth = MH.Instance.View;
             int visibleWidth = this.audioBars.Width;
 
             this.hScrollBar.Maximum = totalWidth;
@@ -324,29 +390,29 @@ namespace VoiceAgain
         public void ZoomIn()
         {
             double factor = 1.5f;
-            int durationMs = (int)TimelineState.Instance.Duration.TotalMilliseconds;
+            int durationMs = (int)MH.Instance.Duration.TotalMilliseconds;
             int maxWidth = durationMs * 10;
 
             // Already at the cap (allowing one pixel of rounding), so nothing changes.
-            if (TimelineState.Instance.TotalWidth >= maxWidth - 1)
+            if (MH.Instance.View >= maxWidth - 1)
             {
                 return;
             }
-            if (TimelineState.Instance.TotalWidth * 1.5 > maxWidth)
+            if (MH.Instance.View * 1.5 > maxWidth)
             {
-                factor = (double)maxWidth / (double)TimelineState.Instance.TotalWidth;
+                factor = (double)maxWidth / (double)MH.Instance.View;
             }
 
             // The time under the centre of the view is captured before Zoom changes, so the same
             // time can be re-centred afterwards.
-            int centerPixel = TimelineState.Instance.VisibleWidth / 2 + this.hScrollBar.Value;
-            TimeSpan centerTime = TimelineState.Instance.PixelToTime(centerPixel);
-            TimelineState.Instance.Zoom *= factor;
+            int centerPixel = MH.Instance.Width / 2 + this.hScrollBar.Value;
+            TimeSpan centerTime = MH.Instance.GetPeriodFromPixel(centerPixel);
+            MH.Instance.Zoom *= factor;
             // The scroll range has to follow the new total width before the new value is set.
             // Otherwise the value could exceed the old Maximum.
             this.UpdateScrollRange();
-            int newCenterPixel = TimelineState.Instance.TimeToPixel(centerTime);
-            int newValue = newCenterPixel - TimelineState.Instance.VisibleWidth / 2;
+            int newCenterPixel = MH.Instance.GetPixelFromPeriod(centerTime);
+            int newValue = newCenterPixel - MH.Instance.Width / 2;
             int maxValue = this.hScrollBar.Maximum - this.hScrollBar.LargeChange;
             this.hScrollBar.Value = Math.Max(0, Math.Min(maxValue, newValue));
             this.Redraw(true);
@@ -363,21 +429,21 @@ namespace VoiceAgain
         /// </summary>
         public void ZoomOut()
         {
-            if (TimelineState.Instance.Zoom > 1)
+            if (MH.Instance.Zoom > 1)
             {
-                int centerPixel = TimelineState.Instance.VisibleWidth / 2 + this.hScrollBar.Value;
-                TimeSpan centerTime = TimelineState.Instance.PixelToTime(centerPixel);
-                TimelineState.Instance.Zoom /= 1.5;
+                int centerPixel = MH.Instance.Width / 2 + this.hScrollBar.Value;
+                TimeSpan centerTime = MH.Instance.GetPeriodFromPixel(centerPixel);
+                MH.Instance.Zoom /= 1.5;
 
                 // For example, 1.2 / 1.5 = 0.8 is raised back to 1, the whole-lesson view.
-                if (TimelineState.Instance.Zoom < 1)
+                if (MH.Instance.Zoom < 1)
                 {
-                    TimelineState.Instance.Zoom = 1;
+                    MH.Instance.Zoom = 1;
                 }
 
                 this.UpdateScrollRange();
-                int newCenterPixel = TimelineState.Instance.TimeToPixel(centerTime);
-                int newValue = newCenterPixel - TimelineState.Instance.VisibleWidth / 2;
+                int newCenterPixel = MH.Instance.GetPixelFromPeriod(centerTime);
+                int newValue = newCenterPixel - MH.Instance.Width / 2;
                 int maxValue = this.hScrollBar.Maximum - this.hScrollBar.LargeChange;
                 this.hScrollBar.Value = Math.Max(0, Math.Min(maxValue, newValue));
                 this.Redraw(true);
@@ -390,9 +456,9 @@ namespace VoiceAgain
         /// </summary>
         public void ResetZoom()
         {
-            if (TimelineState.Instance.Zoom > 1)
+            if (MH.Instance.Zoom > 1)
             {
-                TimelineState.Instance.Zoom = 1;
+                MH.Instance.Zoom = 1;
                 this.hScrollBar.Value = 0;
             }
             UpdateScrollRange();
@@ -410,16 +476,16 @@ namespace VoiceAgain
         /// </summary>
         public void GoToStart()
         {
-            TimelineState.Instance.Position = System.TimeSpan.Zero;
-            TimelineState.Instance.AnchorPosition = System.TimeSpan.Zero;
-            TimelineState.Instance.SelectionStart = System.TimeSpan.Zero;
-            TimelineState.Instance.SelectionEnd = System.TimeSpan.Zero;
-            PlayerController.Instance.SetPosition(System.TimeSpan.Zero);
-            PlayerController.Instance.RefreshViews();
+            MH.Instance.Start1 = System.TimeSpan.Zero;
+            MH.Instance.End1 = System.TimeSpan.Zero;
+            MH.Instance.Start0 = System.TimeSpan.Zero;
+            MH.Instance.End0 = System.TimeSpan.Zero;
+            UpdateDispatcher.Instance.RaiseDS(System.TimeSpan.Zero);
+            UpdateDispatcher.Instance.RaiseVE();
 
-            if (PlayerController.Instance.HasSyncedMedia())
+            if (UpdateDispatcher.Instance.RaiseQE())
             {
-                PlayerController.Instance.SeekSyncedMedia(System.TimeSpan.Zero);
+                UpdateDispatcher.Instance.RaiseHE(System.TimeSpan.Zero);
             }
         }
 
@@ -433,19 +499,19 @@ namespace VoiceAgain
         /// </summary>
         public void GoToPreviousMarker()
         {
-            AnnotationItem marker = PlayerController.Instance.GetPreviousAnnotation(TimelineState.Instance.Position);
+            AnnotationItem marker = UpdateDispatcher.Instance.RaiseOE(MH.Instance.Start1);
 
             if( marker != null )
             {
-                TimelineState.Instance.Position = marker.Time;
-                TimelineState.Instance.AnchorPosition = marker.Time;
-                TimelineState.Instance.SelectionStart = marker.Time;
-                TimelineState.Instance.SelectionEnd = marker.TimeEnd;
-                PlayerController.Instance.SetPosition(marker.Time );
-                PlayerController.Instance.RefreshViews();
-                if (PlayerController.Instance.HasSyncedMedia())
+                MH.Instance.Start1 = marker.Time;
+                MH.Instance.End1 = marker.Time;
+                MH.Instance.Start0 = marker.Time;
+                MH.Instance.End0 = marker.TimeEnd;
+                UpdateDispatcher.Instance.RaiseDS(marker.Time );
+                UpdateDispatcher.Instance.RaiseVE();
+                if (UpdateDispatcher.Instance.RaiseQE())
                 {
-                    PlayerController.Instance.SeekSyncedMedia(marker.Time);
+                    UpdateDispatcher.Instance.RaiseHE(marker.Time);
                 }
             }
             else
@@ -468,11 +534,11 @@ namespace VoiceAgain
             if (!this.holding)
             {
                 this.holding = true;
-                PlayerController.Instance.StartFastForward();
+                UpdateDispatcher.Instance.RaiseZD();
                 this.holdSpeed = 2;
                 this.holdStepTicks = 1;
                 this.holdTickCount = 0;
-                PlayerController.Instance.SetShuttleSpeed(this.holdSpeed);
+                UpdateDispatcher.Instance.RaiseHD(this.holdSpeed);
                 this.holdTimer.Enabled = true;
                 this.holdTimer.Start();
             }
@@ -484,11 +550,11 @@ namespace VoiceAgain
             if (!this.holding)
             {
                 this.holding = true;
-                PlayerController.Instance.StartRewind();
+                UpdateDispatcher.Instance.RaiseDD();
                 this.holdSpeed = 2;
                 this.holdStepTicks = 1;
                 this.holdTickCount = 0;
-                PlayerController.Instance.SetShuttleSpeed(this.holdSpeed);
+                UpdateDispatcher.Instance.RaiseHD(this.holdSpeed);
                 this.holdTimer.Enabled = true;
                 this.holdTimer.Start();
             }
@@ -500,18 +566,18 @@ namespace VoiceAgain
         /// </summary>
         private void timeShiftRightButton_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            TimelineState.Instance.AnchorPosition = TimelineState.Instance.Position;
+            MH.Instance.End1 = MH.Instance.Start1;
             this.holdSpeed = 2;
             this.holdStepTicks = 1;
             this.holdTickCount = 0;
 
-            if( PlayerController.Instance.IsPlaying()  )
+            if( UpdateDispatcher.Instance.RaiseQE()  )
             {
-                PlayerController.Instance.SetPlaying( false );
+                UpdateDispatcher.Instance.RaiseBE(false);
             }
             else
             {
-                PlayerController.Instance.Stop();
+                UpdateDispatcher.Instance.RaiseES();
             }
 
             this.holding = false;
@@ -519,18 +585,18 @@ namespace VoiceAgain
         
         private void timeShiftLeftButton_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            TimelineState.Instance.AnchorPosition = TimelineState.Instance.Position;
+            MH.Instance.End1 = MH.Instance.Start1;
             this.holdSpeed = 2;
             this.holdStepTicks = 1;
             this.holdTickCount = 0;
 
-            if( PlayerController.Instance.IsPlaying() )
+            if( UpdateDispatcher.Instance.RaiseQE() )
             {
-                PlayerController.Instance.SetPlaying( false );
+                UpdateDispatcher.Instance.RaiseBE(false);
             }
             else
             {
-                PlayerController.Instance.Stop(); 
+                UpdateDispatcher.Instance.RaiseES(); 
             }
 
             this.holding = false;
@@ -542,19 +608,19 @@ namespace VoiceAgain
         /// </summary>
         public void GoToNextMarker()
         {
-            AnnotationItem marker = PlayerController.Instance.GetNextAnnotation(TimelineState.Instance.Position);
+            AnnotationItem marker = UpdateDispatcher.Instance.RaiseME(MH.Instance.Start1);
 
             if (marker != null)
             {
-                TimelineState.Instance.Position = marker.Time;
-                TimelineState.Instance.AnchorPosition = marker.Time;
-                TimelineState.Instance.SelectionStart = marker.Time;
-                TimelineState.Instance.SelectionEnd = marker.TimeEnd;
-                PlayerController.Instance.SetPosition(marker.Time);
-                PlayerController.Instance.RefreshViews();
-                if (PlayerController.Instance.HasSyncedMedia())
+                MH.Instance.Start1 = marker.Time;
+                MH.Instance.End1 = marker.Time;
+                MH.Instance.Start0 = marker.Time;
+                MH.Instance.End0 = marker.TimeEnd;
+                UpdateDispatcher.Instance.RaiseDS(marker.Time);
+                UpdateDispatcher.Instance.RaiseVE();
+                if (UpdateDispatcher.Instance.RaiseQE())
                 {
-                    PlayerController.Instance.SeekSyncedMedia(marker.Time);
+                    UpdateDispatcher.Instance.RaiseHE(marker.Time);
                 }
             }
             else
@@ -574,15 +640,15 @@ namespace VoiceAgain
         public void GoToEnd()
         {
             // go to the very end...
-            TimelineState.Instance.Position = TimelineState.Instance.Duration;
-            TimelineState.Instance.AnchorPosition = TimelineState.Instance.Duration;
-            TimelineState.Instance.SelectionStart = TimelineState.Instance.Duration;
-            TimelineState.Instance.SelectionEnd = TimelineState.Instance.Duration;
-            PlayerController.Instance.SetPosition(TimelineState.Instance.Duration);
-            PlayerController.Instance.RefreshViews();
-            if (PlayerController.Instance.HasSyncedMedia())
+            MH.Instance.Start1 = MH.Instance.Duration;
+            MH.Instance.End1 = MH.Instance.Duration;
+            MH.Instance.Start0 = MH.Instance.Duration;
+            MH.Instance.End0 = MH.Instance.Duration;
+            UpdateDispatcher.Instance.RaiseDS(MH.Instance.Duration);
+            UpdateDispatcher.Instance.RaiseVE();
+            if (UpdateDispatcher.Instance.RaiseQE())
             {
-                PlayerController.Instance.SeekSyncedMedia(TimelineState.Instance.Duration);
+                UpdateDispatcher.Instance.RaiseHE(MH.Instance.Duration);
             }
         }
 
@@ -597,27 +663,27 @@ namespace VoiceAgain
         /// </summary>
         public void ShiftBackward()
         {
-            TimeSpan shifted = TimelineState.Instance.Position - TimeSpan.FromSeconds(PlayerSettings.Instance.ShiftInterval);
+            TimeSpan shifted = MH.Instance.Start1 - TimeSpan.FromSeconds(ConfigSettings.Instance.InstantReplayValue);
             
             if (shifted < TimeSpan.Zero)
             {
                 shifted = TimeSpan.Zero;
             }
             
-            TimelineState.Instance.Position = shifted;
-            TimelineState.Instance.AnchorPosition = shifted;
-            TimelineState.Instance.SelectionStart = shifted;
-            TimelineState.Instance.SelectionEnd = shifted;
+            MH.Instance.Start1 = shifted;
+            MH.Instance.End1 = shifted;
+            MH.Instance.Start0 = shifted;
+            MH.Instance.End0 = shifted;
             
-            PlayerController.Instance.SetPosition(shifted); // Audio Display...
+            UpdateDispatcher.Instance.RaiseDS(shifted); // Audio Display...
 
-            PlayerController.Instance.RefreshViews();
+            UpdateDispatcher.Instance.RaiseVE();
 
-            PlayerController.Instance.UpdatePlayerDisplay(); // Change Player Display as well
+            UpdateDispatcher.Instance.RaiseHS(); // Change Player Display as well
 
-            if (PlayerController.Instance.HasSyncedMedia())
+            if (UpdateDispatcher.Instance.RaiseQE())
             {
-                PlayerController.Instance.SeekSyncedMedia(shifted);
+                UpdateDispatcher.Instance.RaiseHE(shifted);
             }
         }
 
@@ -626,25 +692,25 @@ namespace VoiceAgain
         /// </summary>
         public void ShiftForward()
         {
-            TimeSpan shifted = TimelineState.Instance.Position + TimeSpan.FromSeconds(PlayerSettings.Instance.ShiftInterval);
+            TimeSpan shifted = MH.Instance.Start1 + TimeSpan.FromSeconds(ConfigSettings.Instance.InstantReplayValue);
             
-            if (shifted > TimelineState.Instance.Duration)
+            if (shifted > MH.Instance.Duration)
             {
-                shifted = TimelineState.Instance.Duration;
+                shifted = MH.Instance.Duration;
             }
             
-            TimelineState.Instance.Position = shifted;
-            TimelineState.Instance.AnchorPosition = shifted;
-            TimelineState.Instance.SelectionStart = shifted;
-            TimelineState.Instance.SelectionEnd = shifted;
+            MH.Instance.Start1 = shifted;
+            MH.Instance.End1 = shifted;
+            MH.Instance.Start0 = shifted;
+            MH.Instance.End0 = shifted;
             
-            PlayerController.Instance.SetPosition(shifted);
-            PlayerController.Instance.RefreshViews();
-            PlayerController.Instance.UpdatePlayerDisplay();
+            UpdateDispatcher.Instance.RaiseDS(shifted);
+            UpdateDispatcher.Instance.RaiseVE();
+            UpdateDispatcher.Instance.RaiseHS();
             
-            if (PlayerController.Instance.HasSyncedMedia())
+            if (UpdateDispatcher.Instance.RaiseQE())
             {
-                PlayerController.Instance.SeekSyncedMedia(shifted);
+                UpdateDispatcher.Instance.RaiseHE(shifted);
             }
         }
 
@@ -662,7 +728,7 @@ namespace VoiceAgain
                 {
                     this.holdSpeed *= 2;
                 }
-                PlayerController.Instance.SetShuttleSpeed(holdSpeed);
+                UpdateDispatcher.Instance.RaiseHD(holdSpeed);
             }
             else
             {
@@ -680,15 +746,15 @@ namespace VoiceAgain
             
             this.mainPanel = new System.Windows.Forms.Panel();
             this.trackPanel = new System.Windows.Forms.Panel();
-            this.audioBars = new AudioBars();
-            this.timingRuler = new TimingRuler();
-            this.annotationPanel = new AnnotationPanel();
+            this.audioBars = new IH();
+            this.timingRuler = new SH();
+            this.annotationPanel = new ZH();
             this.hScrollBar = new System.Windows.Forms.HScrollBar();
             this.playBackTimer = new Timer(this.components);
-            this.headerPanel = new HeaderPanel();
+            this.headerPanel = new KH();
             this.timeLabel = new System.Windows.Forms.Label();
             this.playlistLabel = new System.Windows.Forms.Label();
-            this.buttonPanel = new ButtonPanel();
+            this.buttonPanel = new FH();
             this.offsetButton = new System.Windows.Forms.Button();
             this.expandButton = new System.Windows.Forms.Button();
             this.timeShiftLeftButton = new System.Windows.Forms.Button();
@@ -1002,21 +1068,21 @@ namespace VoiceAgain
         private IContainer components;
         private Label playlistLabel;
         private Panel mainPanel;
-        private ButtonPanel buttonPanel;
+        private FH buttonPanel;
         private Button playButton;
         private Button stopButton;
         private Button pauseButton;
         private CheckBox scrubCheckbox;
         private Button normalizeButton;
         private Button expandButton2;
-        private AudioBars audioBars;
-        private HeaderPanel headerPanel;
+        private IH audioBars;
+        private KH headerPanel;
         private Label timeLabel;
-        private AnnotationPanel annotationPanel;
+        private ZH annotationPanel;
         private HScrollBar hScrollBar;
         private Timer playBackTimer;
         private Panel trackPanel;
-        private TimingRuler timingRuler;
+        private SH timingRuler;
         private Button expandButton;
         private Button timeShiftLeftButton;
         private Button timeShiftRightButton;

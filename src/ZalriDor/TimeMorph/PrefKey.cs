@@ -46,6 +46,7 @@ namespace ZalriDor.TimeMorph
         InstantReplayValue,
         ExclusiveKeystrokeCapture,
         SlowSpeed,
-        FastSpeed
+        FastSpeed,
+        ScrubEnabled
     }
 }
