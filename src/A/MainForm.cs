@@ -116,6 +116,23 @@ namespace A
 			view.Reset();
 		}
 
+		private void OnAddRecordingClick(object sender, EventArgs e)
+		{
+			using (Playlist wizard = new Playlist())
+			{
+				bool failed = true;
+				wizard.PostAnalysisCompleted += delegate(bool error) { failed = error; };
+				if (wizard.ShowDialog(this) == DialogResult.OK && !failed)
+				{
+					PlaylistHolder holder = BufferedFile.GetBF.FindClipWithPath(wizard.Selected);
+					if (holder != null)
+					{
+						AddRecording(holder);
+					}
+				}
+			}
+		}
+
 		private void OnViewSizeChanged(object sender, EventArgs e)
 		{
 			view.UpdateScrollRange();
@@ -146,7 +163,7 @@ namespace A
 		{
 			this.menuStrip = new MenuStrip();
 			this.fileMenu = new ToolStripMenuItem("&File");
-			this.addRecordingMenuItem = new ToolStripMenuItem("&Add recording...");
+			this.addRecordingMenuItem = new ToolStripMenuItem("&Add recording...", null, new EventHandler(this.OnAddRecordingClick));
 			this.importCdMenuItem = new ToolStripMenuItem("&Import CD tracks...");
 			this.openProjectMenuItem = new ToolStripMenuItem("&Open project...");
 			this.saveProjectMenuItem = new ToolStripMenuItem("&Save project");

@@ -5,6 +5,7 @@ using ZalriDor.TimeMorph;
 using System.IO;
 using System.Threading;
 using System.Runtime.InteropServices;
+using A;
 
 namespace VoiceAgain
 {
@@ -42,7 +43,7 @@ namespace VoiceAgain
 
 
         #region MEMBER DATA
-        private List<string> _files;
+        private List<string> _files = new List<string>();
         private Thread _analysisThread;
         private int _noiseReduction;
         private int _audiolevel;
@@ -51,8 +52,8 @@ namespace VoiceAgain
         private bool _updatingVolume = false;
         private bool _bypassProcessing = false;
 
-        private DenoiseAnalysis _volumeAnalysisData;
-        private DenoiseAnalysis _NRAnalysisData;
+        private NoiseReducer _volumeAnalysisData;
+        private NoiseReducer _NRAnalysisData;
         private Thread _processThread;
 
         private PlaylistHolder _playlistHolder;
@@ -63,20 +64,20 @@ namespace VoiceAgain
 
 
         private GCHandle _pin;
-        private DenoiseAnalysis _previewAnalysisData;
+        private NoiseReducer _previewAnalysisData;
 
         #endregion
 
         #region CONTROLS
         private System.ComponentModel.IContainer components;
-        private WizardButtons wizardButtons;
-        private SkinBar headerBar;
-        private SkinBar fileBar;
+        private AI wizardButtons;
+        private KH headerBar;
+        private KH fileBar;
         private Panel filePanel;
         private Label fileTitleLabel;
-        private SkinBar noiseBar;
-        private SkinBar volumeBar;
-        private SkinBar statusBar;
+        private KH noiseBar;
+        private KH volumeBar;
+        private KH statusBar;
         private Panel noisePanel;
         private Label noiseTitleLabel;
         private Label noiseDescriptionLabel;
@@ -119,9 +120,21 @@ namespace VoiceAgain
         private Label statusLabel;
         #endregion
 
+        private delegate void AnalysisCb(int Progress, string Status);
+        private delegate void PrAnCb(int Progress, string Status);
+
         public Playlist()
         {
             InitializeComponent();
+            PlaylistPostprocessFinished += PreLoadFinishedCallback;
+            PostAnalysisCompleted += PostAnalysis;
+            UpdateDispatcher.Instance.FDRaised += AnalysisCallback;
+            UpdateDispatcher.Instance.YERaised += PrePostAnalysisCallback;
+            FormClosed += delegate
+            {
+                UpdateDispatcher.Instance.FDRaised -= AnalysisCallback;
+                UpdateDispatcher.Instance.YERaised -= PrePostAnalysisCallback;
+            };
         }
         #region FORM HANDLERS
         private void Playlist_Load(object sender, EventArgs e)
@@ -168,22 +181,22 @@ namespace VoiceAgain
                 {
                     // Any cached holder for this path is dumped and a new one is built, so
                     // analysis never reuses state loaded for a preview.
-                    PlaylistHolder holder = QuickLoadCache.Instance.GetHolder(file);
+                    PlaylistHolder holder = BufferedFile.GetBF.FindClipWithPath(file);
 
                     if (holder != null)
                     {
                         // jettison all preloaded holder data so we can make a fresh start.
-                        QuickLoadCache.Instance.QuickDump(holder);
+                        BufferedFile.GetBF.RemoveAudioClip(holder);
                     }
                     holder = new PlaylistHolder(file);
 
-                    _volumeAnalysisData = new DenoiseAnalysis(holder);
-                    _NRAnalysisData = new DenoiseAnalysis(holder);
+                    _volumeAnalysisData = new NoiseReducer(holder);
+                    _NRAnalysisData = new NoiseReducer(holder);
 
                     bool timedOut = false;
                     // The -1 here replaces the 5 used for the preview load, so the full file is
                     // loaded rather than a short sample.
-                    bool success = QuickLoadCache.Instance.LoadHolderWithAnalysis(holder, -1, out timedOut);
+                    bool success = BufferedFile.GetBF.LoadPlaylistHolder(holder, -1, out timedOut);
                     _numAnalysis++;
 
 
@@ -198,21 +211,21 @@ namespace VoiceAgain
                         if (_enablePreNRVolume)
                         {
                             holder.AudioVolume = _audiolevel;
-                            _volumeAnalysisData.ProcessVolume(_audiolevel);
+                            _volumeAnalysisData.Copy(_audiolevel);
                         }
 
                         // NR is enabled...
                         holder.NoiseReduction = true;
                         holder.NoiseReductionStrength = _noiseReduction;
                         holder.PreNRVolume = _enablePreNRVolume;
-                        _NRAnalysisData.PreProcess(_noiseReduction);
+                        _NRAnalysisData.Process(_noiseReduction);
 
                         if (!_enablePreNRVolume)
                         {
                             // process volume LAST.
                             holder.AudioVolume = _audiolevel;
-                            DenoiseAnalysis analysis = new DenoiseAnalysis(holder);
-                            _volumeAnalysisData.ProcessVolume(_audiolevel);
+                            NoiseReducer analysis = new NoiseReducer(holder);
+                            _volumeAnalysisData.Copy(_audiolevel);
                         }
 
                         _numAnalysis++;
@@ -251,10 +264,10 @@ namespace VoiceAgain
             }
 
 
-            statusLabel.Text = Resources.Resource2(6412);
+            statusLabel.Text = TH.NV(6412);
             // The value is clamped because ProgressBar.Value throws outside Minimum..Maximum.
             overallProgression.Value = Math.Max(0, Math.Min(100, scaledProgress));
-            percentLabel.Text = overallProgression.Value.ToString() + Resources.Resource2(2815);
+            percentLabel.Text = overallProgression.Value.ToString() + TH.NV(2815);
 
 
 
@@ -275,9 +288,9 @@ namespace VoiceAgain
             float f_scaledProgressFloat = (float)Progress / 100.0f;
             int i_scaledProgress = (int)(f_scaledProgressFloat * 90.0f) + 10;
 
-            statusLabel.Text = Resources.Resource2(6453) + Status;
+            statusLabel.Text = TH.NV(6453) + Status;
             overallProgression.Value = Math.Max(0, Math.Min(100, i_scaledProgress));
-            percentLabel.Text = overallProgression.Value.ToString() + Resources.Resource2(2815);
+            percentLabel.Text = overallProgression.Value.ToString() + TH.NV(2815);
         }
 
         void PostAnalysis(bool error)
@@ -290,7 +303,7 @@ namespace VoiceAgain
             }
 
             // Any preview still playing is reset before the wizard moves on.
-            AudioOutput.Instance.Reset(true);
+            UpdateDispatcher.Instance.RaiseES();
             wizardButtons.Finish();
         }
 
@@ -349,11 +362,11 @@ namespace VoiceAgain
         {
             if (previewCheck.Checked)
             {
-                previewCheck.Text = Resources.Resource2(6466);
+                previewCheck.Text = TH.NV(6466);
                 PreProcess();
                 return;
             }
-            previewCheck.Text = Resources.Resource2(6491);
+            previewCheck.Text = TH.NV(6491);
             StopPreview();
         }
 
@@ -374,7 +387,7 @@ namespace VoiceAgain
             {
                 string file = (string)fileEdit.Text;
                 // firstly, is our target in the cache...
-                PlaylistHolder holder = QuickLoadCache.Instance.GetHolder(file);
+                PlaylistHolder holder = BufferedFile.GetBF.FindClipWithPath(file);
                 if (holder == null)
                 {
                     holder = new PlaylistHolder(file);
@@ -398,7 +411,7 @@ namespace VoiceAgain
 
                 // The 5 limits the load for the preview. The result and timeout flag are not
                 // checked before the event is raised.
-                bool success = QuickLoadCache.Instance.LoadHolderWithAnalysis(holder, 5, out timedOut);
+                bool success = BufferedFile.GetBF.LoadPlaylistHolder(holder, 5, out timedOut);
                 PlaylistPostprocessFinished(holder);
             }
             catch { }
@@ -431,7 +444,7 @@ namespace VoiceAgain
 
             byte[] data = new byte[maxBytes];
 
-            string tempfile = Path.Combine(MainApp.Instance.TempDir, holder.TempFile);
+            string tempfile = Path.Combine(ConfigSettings.Instance.TempFolder, holder.TempFile);
             // This holder is kept so ReleasePreviewHolder can later dump it and delete its temp
             // file.
             _playlistHolder = holder;
@@ -446,7 +459,7 @@ namespace VoiceAgain
                     // once Analyzed is set.
                     if (_previewAnalysisData == null)
                     {
-                        _previewAnalysisData = new DenoiseAnalysis(holder);
+                        _previewAnalysisData = new NoiseReducer(holder);
                     }
 
                     if (noiseEnable.Checked)
@@ -454,24 +467,24 @@ namespace VoiceAgain
                         // we do volume analysis and denoises 
                         if (!_previewAnalysisData.Analyzed)
                         {
-                            _previewAnalysisData.Analyze(false, 5);
-                            _previewAnalysisData.NormalizeSettings();
+                            _previewAnalysisData.Analyse(false, 5);
+                            _previewAnalysisData.CopyMean();
                         }
 
                         if (_enablePreNRVolume)
                         {
-                            data = _previewAnalysisData.ProcessVolume(_audiolevel, data);
+                            data = _previewAnalysisData.Copy(_audiolevel, data);
                         }
 
-                        data = _previewAnalysisData.ProcessDenoise(_noiseReduction, data);
+                        data = _previewAnalysisData.Process(_noiseReduction, data);
 
                         if (!_enablePreNRVolume)
                         {
-                            data = _previewAnalysisData.ProcessVolume(_audiolevel, data);
+                            data = _previewAnalysisData.Copy(_audiolevel, data);
                         }
 
                         // Analyze(true, 5) runs after the sample has been processed in place.
-                        _previewAnalysisData.Analyze(true, 5);
+                        _previewAnalysisData.Analyse(true, 5);
                     }
                 }
 
@@ -490,13 +503,13 @@ namespace VoiceAgain
                 // AudioOutput gets a raw pointer, so the array must not move. The pin holds it in
                 // place until the next preview.
                 _pin = GCHandle.Alloc(data, GCHandleType.Pinned);
-                AudioOutput.Instance.PlayChunk(_pin.AddrOfPinnedObject(), data.Length, true, holder.BitDepth, holder.Channels, holder.SampleRate);
+                UpdateDispatcher.Instance.RaisePS(_pin.AddrOfPinnedObject(), data.Length, true, holder.BitDepth, holder.Channels, holder.SampleRate);
             }
         }
 
         private void StopPreview()
         {
-            AudioOutput.Instance.Stop();
+            UpdateDispatcher.Instance.RaiseES();
         }
 
         private void noiseEnable_CheckedChanged(object sender, EventArgs e)
@@ -577,12 +590,12 @@ namespace VoiceAgain
             // terminate threads...
             if (_NRAnalysisData != null)
             {
-                _NRAnalysisData.Terminate = true;
+                _NRAnalysisData.Cancel = true;
             }
 
             if (_volumeAnalysisData != null)
             {
-                _volumeAnalysisData.Terminate = true;
+                _volumeAnalysisData.Cancel = true;
             }
 
             StopPreview();
@@ -656,8 +669,8 @@ namespace VoiceAgain
             {
                 // The holder is dumped from the cache before its temp file is deleted. A failed
                 // delete is ignored and the reference still cleared.
-                QuickLoadCache.Instance.QuickDump(_playlistHolder);
-                string tempfile = Path.Combine(MainApp.Instance.TempDir, _playlistHolder.TempFile);
+                BufferedFile.GetBF.RemoveAudioClip(_playlistHolder);
+                string tempfile = Path.Combine(ConfigSettings.Instance.TempFolder, _playlistHolder.TempFile);
                 try
                 {
                     File.Delete(tempfile);
@@ -708,5 +721,12 @@ namespace VoiceAgain
         {
 
         }
+    }
+
+    /// <summary>
+    /// Arguments of the audio output's chunk requests.
+    /// </summary>
+    public sealed class ChunkRequestArgs : EventArgs
+    {
     }
 }

@@ -44,7 +44,7 @@ namespace VoiceAgain.Tests
 
 			Assert.Equal(1, holder.Channels);
 			Assert.Equal(8000, holder.SampleRate);
-			short[] pcm = TestAudio.Pcm(Path.Combine(folder, holder.TempFile));
+			short[] pcm = TestAudio.Pcm(Path.Combine(ConfigSettings.Instance.TempFolder, holder.TempFile));
 			Assert.Equal(8000, pcm.Length);
 			Assert.InRange(pcm[0], 16383, 16384);
 			Assert.InRange(pcm[1], -16384, -16383);

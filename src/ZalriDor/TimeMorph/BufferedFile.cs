@@ -520,8 +520,8 @@ namespace ZalriDor.TimeMorph
 		// clear the cached waveform data of both channels
 		public void ClearAllWaveCaches()
 		{
-			waveCaches[0].Clear();
-			waveCaches[1].Clear();
+			lock (waveCaches[0]) waveCaches[0].Clear();
+			lock (waveCaches[1]) waveCaches[1].Clear();
 		}
 		#endregion
 		#region --Cached wave data--
@@ -565,6 +565,8 @@ namespace ZalriDor.TimeMorph
 			try
 			{
 				res = DoCacheEntireWaveCallback(currPh, ptnum, currFramesPerDisplayUnit, currCacheLen, currNumSamples);
+				// The view reads its own copy, while this cache may still be filled or cleared.
+				lock (res) res = new Dictionary<int, VoiceAgain.ValueRange>(res);
 			}
 			catch
 			{
@@ -737,8 +739,9 @@ namespace ZalriDor.TimeMorph
 								wv.MinVal = rchMax;
 
 							wv.Index = i;
-							if (!waveCaches[waveform].ContainsKey(i))
-								waveCaches[waveform].Add(i, wv);
+							lock (waveCaches[waveform])
+								if (!waveCaches[waveform].ContainsKey(i))
+									waveCaches[waveform].Add(i, wv);
 						}
 						else
 						{
