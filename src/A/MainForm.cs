@@ -30,12 +30,57 @@ namespace A
 		private ListBox playlistBox;
 		private HijackingManager view;
 		private PlaylistHolder current;
+		/// <summary>
+		/// The playback controller; it joins the hub for the life of the program.
+		/// </summary>
+		private static YS player;
 
 		public MainForm()
 		{
 			ConfigSettings.Instance.Load();
 			this.InitializeComponent();
-			UpdateDispatcher.Instance.GSRaised += GetCurrentRecording;
+			if (player == null)
+			{
+				player = new YS(this);
+			}
+			UpdateDispatcher hub = UpdateDispatcher.Instance;
+			hub.GSRaised += GetCurrentRecording;
+			hub.BERaised += SetPlaying;
+			hub.JSRaised += Play;
+			hub.JERaised += TogglePlaying;
+			hub.KDRaised += StoreRepeat;
+		}
+
+		/// <summary>
+		/// The transport's play (true) and pause (false): the player plays from the position or
+		/// the selection and the view follows it.
+		/// </summary>
+		private void SetPlaying(bool playing)
+		{
+			if (playing)
+			{
+				UpdateDispatcher.Instance.RaiseBS(false);
+				UpdateDispatcher.Instance.RaiseSD();
+			}
+			else
+			{
+				UpdateDispatcher.Instance.RaiseES();
+			}
+		}
+
+		private void Play()
+		{
+			SetPlaying(true);
+		}
+
+		private void TogglePlaying()
+		{
+			SetPlaying(!UpdateDispatcher.Instance.RaiseQE());
+		}
+
+		private void StoreRepeat(object sender, bool repeatOn)
+		{
+			ConfigSettings.Instance.RepeatToggleState = repeatOn;
 		}
 
 		/// <summary>
@@ -143,7 +188,12 @@ namespace A
 		{
 			if (disposing)
 			{
-				UpdateDispatcher.Instance.GSRaised -= GetCurrentRecording;
+				UpdateDispatcher hub = UpdateDispatcher.Instance;
+				hub.GSRaised -= GetCurrentRecording;
+				hub.BERaised -= SetPlaying;
+				hub.JSRaised -= Play;
+				hub.JERaised -= TogglePlaying;
+				hub.KDRaised -= StoreRepeat;
 			}
 			base.Dispose(disposing);
 		}

@@ -4,6 +4,8 @@ using System.Threading;
 using System.Runtime.InteropServices;
 
 using System.Windows.Forms;
+using VoiceAgain;
+using ZalriDor.TimeMorph;
 
 
 namespace A
@@ -29,6 +31,21 @@ namespace A
             // The playback-ended callback is held in a static field so the delegate stays
             // reachable while native code may call it.
             m_NDLocalCallback = new WM(OnPlaybackEnded);
+            UpdateDispatcher hub = UpdateDispatcher.Instance;
+            hub.HERaised += Seek;
+            hub.BSRaised += StartPlay;
+            hub.PSRaised += QueueBuffer;
+            hub.ZDRaised += StartRecord;
+            hub.DDRaised += StartRecordStart;
+            hub.ESRaised += EndPlay;
+            hub.WDRaised += SetSaveRange;
+            hub.HDRaised += SetPlayerParameter;
+            hub.LSRaised += GetPosition;
+            hub.RSRaised += GetPlayerCounter;
+            hub.QERaised += HandleVolumeChange;
+            hub.WERaised += HandleEnvelopeChange;
+            hub.KDRaised += OnStopChanged;
+            hub.TSRaised += OnEnvelopeEnableChanged;
         }
 
         #region Public Property
@@ -67,7 +84,7 @@ namespace A
                 m_PlaybackNrVolume = value;
                 if (IsPlaying())
                 {
-                    if (BQ.NV.NV != null)
+                    if (BufferedFile.GetBF.PlayFile != null)
                     {
                         m_Player.NV(value);
                     }
@@ -85,7 +102,7 @@ namespace A
                 {
                     if (IsPlaying())
                     {
-                        if (BQ.NV.NV != null)
+                        if (BufferedFile.GetBF.PlayFile != null)
                         {
                             // The previous pinned envelope is freed before a new one is pinned, so
                             // only one handle is held and none leaks across toggles.
@@ -96,9 +113,9 @@ namespace A
                             // The envelope is copied to an array and pinned so the player can read
                             // it through a fixed address; the handle has to stay allocated as long
                             // as the player may use that pointer.
-                            float[] array = BQ.NV.NV.TDEnvelope.ToArray();
+                            float[] array = BufferedFile.GetBF.PlayFile.TDEnvelope.ToArray();
                             m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
-                            m_Player.NV(m_EnvelopeHandle.AddrOfPinnedObject(), BQ.NV.NV.TDEnvelope.Count);
+                            m_Player.NV(m_EnvelopeHandle.AddrOfPinnedObject(), BufferedFile.GetBF.PlayFile.TDEnvelope.Count);
                         }
                     }
                 }
@@ -106,7 +123,7 @@ namespace A
                 {
                     if (IsPlaying())
                     {
-                        if (BQ.NV.NV != null)
+                        if (BufferedFile.GetBF.PlayFile != null)
                         {
                             m_Player.VV();
                             if (m_EnvelopeHandle.IsAllocated)
@@ -191,8 +208,8 @@ namespace A
                 if (seek)
                 {
                     PlaySelection = false;
-                    MH.NV.l_ = TimeSpan.Zero;
-                    MH.NV.k_ = MH.NV.l_;
+                    MH.Instance.End1 = TimeSpan.Zero;
+                    MH.Instance.Start1 = MH.Instance.End1;
                 }
                 else
                 {
@@ -260,8 +277,8 @@ namespace A
 
         void SetSaveRange()
         {
-            TimeSpan start = MH.NV.NV, end = MH.NV.VV;
-            ZalriDor.TimeMorph.PlaylistHolder holder = BQ.NV.NV;
+            TimeSpan start = MH.Instance.Start0, end = MH.Instance.End0;
+            ZalriDor.TimeMorph.PlaylistHolder holder = BufferedFile.GetBF.PlayFile;
             int speed = holder.BytesPerSecond;
             // The selection may have been dragged right to left, so its ends are swapped to keep
             // start not after end.
@@ -276,7 +293,7 @@ namespace A
             // already a multiple of 4.
             long from = (long)(start.TotalSeconds * speed);
             from -= from % 4;
-            string path = Path.Combine(VW.NV.SV, holder.TempFile);
+            string path = Path.Combine(ConfigSettings.Instance.TempFolder, holder.TempFile);
             FileInfo info = new FileInfo(path);
             long size = info.Length;
             long to = size;
@@ -296,7 +313,7 @@ namespace A
         #endregion
         private TimeSpan GetPosition()
         {
-            return TimeSpan.FromSeconds((double)m_Player.NV() / BQ.NV.NV.BytesPerSecond);
+            return TimeSpan.FromSeconds((double)m_Player.NV() / BufferedFile.GetBF.PlayFile.BytesPerSecond);
         }
 
         private int GetPlayerCounter(int which)
@@ -331,8 +348,8 @@ namespace A
         {
             m_IsRecording = true;
             StopPlayback();
-            MH.NV.k_ = start;
-            MH.NV.l_ = start;
+            MH.Instance.Start1 = start;
+            MH.Instance.End1 = start;
 
 
             PlaySelection = true;
@@ -387,7 +404,7 @@ namespace A
 
         void RunPlayback()
         {
-            ZalriDor.TimeMorph.PlaylistHolder holder = BQ.NV.NV;
+            ZalriDor.TimeMorph.PlaylistHolder holder = BufferedFile.GetBF.PlayFile;
             if (holder != null)
             {
                 if (System.IO.File.Exists(holder.Filepath))
@@ -397,23 +414,23 @@ namespace A
                         bool rc;
                         rc = m_Recorder.NV(holder.BitDepth, holder.Channels, holder.SampleRate);
                         rc = m_PcmFileWriter.NV(holder.BitDepth, holder.Channels, holder.SampleRate);
-                        string path = System.IO.Path.Combine(VW.NV.SV, holder.TempFile);
+                        string path = System.IO.Path.Combine(ConfigSettings.Instance.TempFolder, holder.TempFile);
                         if (System.IO.File.Exists(path))
                         {
                             bool pc = false;
                             try
                             {
-                                m_Seek = MH.NV.k_;
+                                m_Seek = MH.Instance.Start1;
                                 // The lock is entered and at once released, so this only waits
                                 // until any holder of that lock has let it go before playback
                                 // opens.
-                                Monitor.Enter(UD.NV.KV(), ref pc);
+                                Monitor.Enter(UpdateDispatcher.Instance.SyncRoot, ref pc);
                             }
                             finally
                             {
                                 if (pc)
                                 {
-                                    Monitor.Exit(UD.NV.KV());
+                                    Monitor.Exit(UpdateDispatcher.Instance.SyncRoot);
                                 }
                             }
                             int bps = holder.Channels;
@@ -448,7 +465,7 @@ namespace A
         /// </summary>
         void StopPlayer()
         {
-            UD.NV.FV();
+            UpdateDispatcher.Instance.RaiseXE();
             bool pc = false; GM gm = null;
             if (m_Player != null)
             {
@@ -478,11 +495,11 @@ namespace A
 
         void OpenPlayback(ZalriDor.TimeMorph.PlaylistHolder holder)
         {
-            string path = System.IO.Path.Combine(VW.NV.SV, holder.TempFile);
+            string path = System.IO.Path.Combine(ConfigSettings.Instance.TempFolder, holder.TempFile);
 
             if (System.IO.File.Exists(path))
             {
-                TimeSpan start = MH.NV.k_, end = MH.NV.IV;
+                TimeSpan start = MH.Instance.Start1, end = MH.Instance.Duration;
                 
                 
 
@@ -490,23 +507,23 @@ namespace A
                 // starts from the cursor.
                 if (PlaySelection)
                 {
-                    if (MH.NV.l_ <= MH.NV.VV && MH.NV.l_ >= MH.NV.NV)
+                    if (MH.Instance.End1 <= MH.Instance.End0 && MH.Instance.End1 >= MH.Instance.Start0)
                     {
-                        start = MH.NV.NV;
-                        end = MH.NV.VV;
+                        start = MH.Instance.Start0;
+                        end = MH.Instance.End0;
                     }
                 }
                 // Record modes override the selection: Record plays from the cursor to the end,
                 // RecordStart plays from zero up to the cursor.
                 if (PlayMode.Record == m_Mode)
                 {
-                    start = MH.NV.k_;
-                    end = MH.NV.IV;
+                    start = MH.Instance.Start1;
+                    end = MH.Instance.Duration;
                 }
                 else if (PlayMode.RecordStart == m_Mode)
                 {
                     start = TimeSpan.Zero;
-                    end = MH.NV.k_;
+                    end = MH.Instance.Start1;
                 }
 
                 // Same frame alignment as the save range: both ends rounded down to a multiple of
@@ -543,7 +560,7 @@ namespace A
 
                 // The mode setup call above is made before the file is opened, and the envelope is
                 // set after opening but before the final start call.
-                bool opn = m_Player.NV(path, from, to, VW.NV.NV, holder.BitDepth, holder.Channels, holder.SampleRate, m_NDLocalCallback);
+                bool opn = m_Player.NV(path, from, to, ConfigSettings.Instance.RepeatToggleState, holder.BitDepth, holder.Channels, holder.SampleRate, m_NDLocalCallback);
 
                 if (EnvelopeEnable)
                 {

@@ -38,6 +38,8 @@ namespace VoiceAgain
                 hub.VERaised += RefreshView;
                 hub.NERaised += this.audioBars.Refresh;
                 hub.SDRaised += StartPlaybackTimer;
+                hub.ZDRaised += StartPlaybackTimer;
+                hub.DDRaised += StartPlaybackTimer;
                 hub.XERaised += StopPlaybackTimer;
                 hub.TSRaised += OnScrubChanged;
                 hub.AERaised += StepBackward;
@@ -54,6 +56,8 @@ namespace VoiceAgain
                 hub.VERaised -= RefreshView;
                 hub.NERaised -= this.audioBars.Refresh;
                 hub.SDRaised -= StartPlaybackTimer;
+                hub.ZDRaised -= StartPlaybackTimer;
+                hub.DDRaised -= StartPlaybackTimer;
                 hub.XERaised -= StopPlaybackTimer;
                 hub.TSRaised -= OnScrubChanged;
                 hub.AERaised -= StepBackward;

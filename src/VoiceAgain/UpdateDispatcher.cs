@@ -30,6 +30,16 @@ namespace VoiceAgain
 			get { return instance; }
 		}
 
+		private readonly object syncRoot = new object();
+
+		/// <summary>
+		/// The lock that the playback code takes while it reads the shared selection.
+		/// </summary>
+		public object SyncRoot
+		{
+			get { return syncRoot; }
+		}
+
 		// The events that someone may subscribe to
 		public event SS BlockSizeRequested;
 		public event ES ESRaised;

@@ -1,0 +1,295 @@
+// Stand-in for the audio device (player GM, recorder ZQ, PCM writer DM, end callback WM) that YS
+// drives. There is no sound card here: nothing is heard or captured. The player keeps the real
+// timing: its position advances in real time (times the shuttle speed, backwards when rewinding)
+// over the range or buffer it was given, loops when repeat is on and calls back at the end.
+using System;
+using System.Diagnostics;
+using System.Threading;
+
+namespace A
+{
+	/// <summary>
+	/// Called when the player reaches the end of what it was given.
+	/// </summary>
+	public delegate void WM();
+
+	/// <summary>
+	/// The player.
+	/// </summary>
+	public sealed class GM
+	{
+		private const int Forward = 0;
+		private const int Shuttle = 1;
+		private const int Rewind = 2;
+
+		private readonly object sync = new object();
+		private Timer clock;
+		private Stopwatch watch;
+		private long from;
+		private long to;
+		private long start;
+		private int bytesPerSecond;
+		private int blockAlign;
+		private bool repeat;
+		private bool playing;
+		private int mode;
+		private int speed = 1;
+		private long played;
+		private WM ended;
+
+		public GM()
+		{
+		}
+
+		/// <summary>
+		/// Repeat: at the end the player starts over instead of stopping.
+		/// </summary>
+		public void NV(bool repeatOn)
+		{
+			repeat = repeatOn;
+		}
+
+		/// <summary>
+		/// The shuttle speed, a multiple of normal speed.
+		/// </summary>
+		public void NV(int value)
+		{
+			lock (sync)
+			{
+				Restart(Position());
+				speed = Math.Max(1, value);
+			}
+		}
+
+		public void KV()
+		{
+			mode = Forward;
+		}
+
+		public void ZV()
+		{
+			mode = Shuttle;
+		}
+
+		public void IV()
+		{
+			mode = Rewind;
+		}
+
+		/// <summary>
+		/// Opens a PCM file's byte range and starts playing it.
+		/// </summary>
+		public bool NV(string path, long from, long to, bool repeatOn, int bitDepth, int channels, int sampleRate, WM callback)
+		{
+			if (!System.IO.File.Exists(path) || to <= from)
+			{
+				return false;
+			}
+			Start(from, to, repeatOn, bitDepth, channels, sampleRate, callback);
+			return true;
+		}
+
+		/// <summary>
+		/// Plays a raw buffer (a preview); the buffer is the whole range.
+		/// </summary>
+		public void NV(IntPtr data, int size, bool repeatOn, int bitDepth, int channels, int sampleRate)
+		{
+			FV();
+			mode = Forward;
+			Start(0, size, repeatOn, bitDepth, channels, sampleRate, null);
+		}
+
+		/// <summary>
+		/// Status: non-zero while playing.
+		/// </summary>
+		public int YV()
+		{
+			return playing ? 1 : 0;
+		}
+
+		/// <summary>
+		/// The position, in bytes from the start of the file.
+		/// </summary>
+		public int NV()
+		{
+			lock (sync)
+			{
+				return (int)Position();
+			}
+		}
+
+		/// <summary>
+		/// Turns the volume envelope off; gives the bytes played since the player was opened.
+		/// </summary>
+		public int VV()
+		{
+			lock (sync)
+			{
+				return (int)(played + (playing ? Elapsed() : 0));
+			}
+		}
+
+		/// <summary>
+		/// Stops the player.
+		/// </summary>
+		public void FV()
+		{
+			lock (sync)
+			{
+				if (playing)
+				{
+					start = Position();
+					played += Elapsed();
+				}
+				playing = false;
+				if (clock != null)
+				{
+					clock.Dispose();
+					clock = null;
+				}
+			}
+		}
+
+		public void OV(long from, long to)
+		{
+			lock (sync)
+			{
+				this.from = from;
+				this.to = to;
+			}
+		}
+
+		// Levels, volumes, mixing and the envelope change only what would be heard.
+		public void ZV(float volume)
+		{
+		}
+
+		public void NV(float volume)
+		{
+		}
+
+		public void YV(float level)
+		{
+		}
+
+		public void VV(float volume)
+		{
+		}
+
+		public void NV(float gain, bool mix)
+		{
+		}
+
+		public void NV(IntPtr envelope, int count)
+		{
+		}
+
+		private void Start(long from, long to, bool repeatOn, int bitDepth, int channels, int sampleRate, WM callback)
+		{
+			lock (sync)
+			{
+				FV();
+				this.from = from;
+				this.to = to;
+				repeat = repeatOn;
+				blockAlign = Math.Max(1, bitDepth / 8 * channels);
+				bytesPerSecond = sampleRate * blockAlign;
+				ended = callback;
+				played = 0;
+				playing = true;
+				Restart(mode == Rewind ? to : from);
+				clock = new Timer(Tick, null, 20, 20);
+			}
+		}
+
+		private void Restart(long position)
+		{
+			start = position;
+			watch = Stopwatch.StartNew();
+		}
+
+		private long Elapsed()
+		{
+			long bytes = (long)(watch.Elapsed.TotalSeconds * bytesPerSecond * (mode == Forward ? 1 : speed));
+			return bytes - bytes % blockAlign;
+		}
+
+		private long Position()
+		{
+			if (!playing)
+			{
+				return start;
+			}
+			long position = mode == Rewind ? start - Elapsed() : start + Elapsed();
+			return Math.Max(from, Math.Min(to, position));
+		}
+
+		private void Tick(object state)
+		{
+			WM callback = null;
+			lock (sync)
+			{
+				if (!playing)
+				{
+					return;
+				}
+				long position = Position();
+				bool atEnd = mode == Rewind ? position <= from : position >= to;
+				if (!atEnd)
+				{
+					return;
+				}
+				if (repeat)
+				{
+					played += Elapsed();
+					Restart(mode == Rewind ? to : from);
+					return;
+				}
+				start = position;
+				played += Elapsed();
+				playing = false;
+				clock.Dispose();
+				clock = null;
+				callback = ended;
+			}
+			if (callback != null)
+			{
+				callback();
+			}
+		}
+	}
+
+	/// <summary>
+	/// The recorder: no input device, so it captures nothing.
+	/// </summary>
+	public sealed class ZQ
+	{
+		public bool NV(int bitDepth, int channels, int sampleRate)
+		{
+			return false;
+		}
+
+		public void NV()
+		{
+		}
+	}
+
+	/// <summary>
+	/// The PCM writer; it is only given a format and closed, so it holds the format.
+	/// </summary>
+	public sealed class DM
+	{
+		private int blockAlign;
+
+		public bool NV(int bitDepth, int channels, int sampleRate)
+		{
+			blockAlign = bitDepth / 8 * channels;
+			return blockAlign > 0 && sampleRate > 0;
+		}
+
+		public void NV()
+		{
+			blockAlign = 0;
+		}
+	}
+}

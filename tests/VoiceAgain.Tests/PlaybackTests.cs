@@ -1,0 +1,76 @@
+using System;
+using System.Windows.Forms;
+using A;
+using ZalriDor.TimeMorph;
+using Xunit;
+
+namespace VoiceAgain.Tests
+{
+	public class PlaybackTests
+	{
+		[Fact]
+		public void PlayFromAPositionAdvancesAndEndsAtTheEndOfTheRecording()
+		{
+			string folder = TestAudio.Folder();
+			string path = TestAudio.Wav(folder, "second.wav", 8000, 1, 8000, (i, c) => (short)(i % 16 * 100));
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				form.AddRecording(new PlaylistHolder(path));
+				UpdateDispatcher hub = UpdateDispatcher.Instance;
+				MH.Instance.Start1 = TimeSpan.FromMilliseconds(500);
+				MH.Instance.End1 = TimeSpan.FromMilliseconds(500);
+
+				hub.RaiseBE(true);
+				Assert.True(hub.RaiseQE());
+				MainWindowTests.PumpUntil(() => false, 200);
+				TimeSpan position = hub.RaiseLS();
+				Assert.InRange(position.TotalMilliseconds, 550, 950);
+
+				MainWindowTests.PumpUntil(() => !hub.RaiseQE(), 3000);
+				Assert.False(hub.RaiseQE());
+				Assert.Equal(TimeSpan.FromSeconds(1), hub.RaiseLS());
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void StopRewindsByIntervalToTheAnchorOrNotAtAll()
+		{
+			ConfigSettings settings = ConfigSettings.Instance;
+			using (Form form = new Form())
+			using (HijackingManager view = new HijackingManager())
+			{
+				form.Controls.Add(view);
+				form.Show();
+				Button stop = Private.Get<Button>(view, "stopButton");
+				MH model = MH.Instance;
+				model.Duration = TimeSpan.FromSeconds(60);
+
+				settings.AutoRewind = false;
+				model.Start1 = TimeSpan.FromSeconds(20);
+				model.End1 = TimeSpan.FromSeconds(5);
+				stop.PerformClick();
+				Assert.Equal(TimeSpan.FromSeconds(20), model.Start1);
+				Assert.Equal(TimeSpan.FromSeconds(20), model.End1);
+
+				settings.AutoRewind = true;
+				settings.AutoRewindIntervalMode = true;
+				settings.AutoRewindIntervalValue = 5;
+				stop.PerformClick();
+				Assert.Equal(TimeSpan.FromSeconds(15), model.Start1);
+				Assert.Equal(TimeSpan.FromSeconds(15), model.End1);
+				model.Start1 = TimeSpan.FromSeconds(3);
+				stop.PerformClick();
+				Assert.Equal(TimeSpan.Zero, model.Start1);
+
+				settings.AutoRewindIntervalMode = false;
+				model.End1 = TimeSpan.FromSeconds(8);
+				model.Start1 = TimeSpan.FromSeconds(30);
+				stop.PerformClick();
+				Assert.Equal(TimeSpan.FromSeconds(8), model.Start1);
+				settings.AutoRewind = false;
+			}
+		}
+	}
+}
