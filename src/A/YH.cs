@@ -324,7 +324,7 @@ namespace A
                         {
                             if (candidate == annotation)
                             {
-                                bool listRemoved = annotationList.Remove(annotation);
+                                bool listRemoved = ownerView.NV(annotation);
                                 removed = (true);
                                 break;
                             }
@@ -334,7 +334,6 @@ namespace A
                         if (removed)
                         {
                             PopulateList();
-                            bool ownerRemoved = ownerView.NV(annotation);
                             ownerView.ZV();
                             // PopulateList clears the items and so the selection, and the buttons
                             // are turned off here to match.

@@ -185,6 +185,7 @@ namespace A
 				UpdateDispatcher.Instance.RaiseSE();
 				UpdateDispatcher.Instance.RaiseNE();
 				UpdateDispatcher.Instance.RaiseOD(true);
+				result=true;
 			}
 
 			return result;

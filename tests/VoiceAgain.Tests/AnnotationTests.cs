@@ -1,0 +1,127 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using A;
+using ZalriDor.TimeMorph;
+using ZalriDor.TimeMorph.Trackview;
+using Xunit;
+
+namespace VoiceAgain.Tests
+{
+	public class AnnotationTests
+	{
+		/// <summary>
+		/// Runs the action on the TW dialog once it is open, then presses OK.
+		/// </summary>
+		private static void OnEditDialog(Action<TW> edit)
+		{
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				TW dialog = Application.OpenForms.OfType<TW>().FirstOrDefault();
+				if (dialog != null && dialog.Visible)
+				{
+					timer.Stop();
+					edit(dialog);
+					Private.Get<Button>(dialog, "buttonOK").PerformClick();
+				}
+			};
+			timer.Start();
+		}
+
+		[Fact]
+		public void NoteIsAddedFromTheSelectionEditedAndRemoved()
+		{
+			string folder = TestAudio.Folder();
+			string path = TestAudio.Wav(folder, "notes.wav", 8000, 1, 80000, (i, c) => (short)(i % 100 * 50));
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				PlaylistHolder holder = new PlaylistHolder(path);
+				form.AddRecording(holder);
+				HijackingManager view = Private.Get<HijackingManager>(form, "view");
+				ZH strip = Private.Get<ZH>(view, "annotationPanel");
+
+				MH.Instance.Start0 = TimeSpan.FromSeconds(4);
+				MH.Instance.End0 = TimeSpan.FromSeconds(2);
+				Private.Get<ToolStripMenuItem>(strip, "addMenuItem").PerformClick();
+				AnnotationItem note = Assert.Single(holder.Annotations);
+				Assert.Equal(TimeSpan.FromSeconds(2), note.Time);
+				Assert.Equal(TimeSpan.FromSeconds(4), note.TimeEnd);
+				Assert.False(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(3)));
+				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(6), TimeSpan.FromSeconds(7)));
+				Assert.Equal(2, holder.Annotations.Count);
+
+				strip.Refresh();
+				Point onNote = new Point(MH.Instance.GetPixelFromPeriod(note.Time) + 5, 10);
+				Private.Call(strip, "OnMouseDownHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, onNote.X, onNote.Y, 0));
+				Private.Call(strip, "OnMouseUpHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, onNote.X, onNote.Y, 0));
+				Assert.Same(note, UpdateDispatcher.Instance.RaiseFE());
+
+				OnEditDialog(dialog =>
+				{
+					Private.Get<TextBox>(dialog, "textBoxName").Text = "intro";
+					Private.Get<NumericUpDown>(dialog, "numericUpDownSeconds1").Value = 1.5m;
+				});
+				Private.Get<ToolStripMenuItem>(strip, "editMenuItem").PerformClick();
+				Assert.Equal("intro", note.LabelText);
+				Assert.Equal(TimeSpan.FromSeconds(1.5), note.Time);
+				Assert.Equal(TimeSpan.FromSeconds(4), note.TimeEnd);
+
+				Private.Get<ToolStripMenuItem>(strip, "reviewMenuItem").PerformClick();
+				YH list = Application.OpenForms.OfType<YH>().Single();
+				Assert.Equal(2, Private.Get<ListView>(list, "annotationListView").Items.Count);
+				Private.Get<ToolStripMenuItem>(strip, "reviewMenuItem").PerformClick();
+				Assert.Single(Application.OpenForms.OfType<YH>());
+				list.Close();
+
+				Private.Get<ToolStripMenuItem>(strip, "removeMenuItem").PerformClick();
+				Assert.DoesNotContain(note, holder.Annotations);
+				Assert.Single(holder.Annotations);
+				form.Close();
+			}
+		}
+
+		[Theory]
+		[InlineData(0, 0)]
+		[InlineData(59, 990)]
+		[InlineData(60, 0)]
+		public void EditDialogGivesBackTheNotesTimes(int seconds, int milliseconds)
+		{
+			TimeSpan time = new TimeSpan(0, 0, 0, seconds, milliseconds);
+			AnnotationItem item = new AnnotationItem(1, time, time + TimeSpan.FromSeconds(1));
+			item.LabelDetails = string.Empty;
+			using (TW dialog = new TW(item))
+			{
+				dialog.Show();
+				Assert.Equal(time, dialog.TimeStart);
+				Assert.Equal(time + TimeSpan.FromSeconds(1), dialog.TimeEnd);
+				dialog.Close();
+			}
+		}
+
+		[Fact]
+		public void NoteEdgesAreHitAndDraggedInPixels()
+		{
+			MH.Instance.Duration = TimeSpan.FromSeconds(10);
+			MH.Instance.Width = 500;
+			MH.Instance.Zoom = 1.0;
+			AnnotationItem item = new AnnotationItem(1, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(6));
+			using (Bitmap bitmap = new Bitmap(500, 30))
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+			{
+				item.VV(graphics, new Rectangle(0, 0, 500, 30));
+			}
+			Assert.Equal(NH.VV, item.NV(new Point(105, 10)));
+			Assert.Equal(NH.YV, item.NV(new Point(295, 10)));
+			Assert.Equal(NH.NV, item.NV(new Point(200, 10)));
+			Assert.Equal(NH.NV, item.NV(new Point(105, 29)));
+
+			item.NV(NH.VV, 161);
+			Assert.Equal(TimeSpan.FromMilliseconds(3010), item.Time);
+			item.NV(NH.YV, 395);
+			Assert.Equal(TimeSpan.FromMilliseconds(8010), item.TimeEnd);
+		}
+	}
+}
