@@ -178,6 +178,18 @@ namespace A
 			}
 		}
 
+		private void OnNoiseReductionClick(object sender, EventArgs e)
+		{
+			if (current != null)
+			{
+				using (NS dialog = new NS(current))
+				{
+					dialog.ShowDialog(this);
+				}
+				view.Redraw(true);
+			}
+		}
+
 		private void OnViewSizeChanged(object sender, EventArgs e)
 		{
 			view.UpdateScrollRange();
@@ -222,7 +234,7 @@ namespace A
 			this.editMenu = new ToolStripMenuItem("&Edit");
 			this.projectPropertiesMenuItem = new ToolStripMenuItem("&Project properties...");
 			this.itemPropertiesMenuItem = new ToolStripMenuItem("&Item properties...");
-			this.noiseReductionMenuItem = new ToolStripMenuItem("&Noise reduction...");
+			this.noiseReductionMenuItem = new ToolStripMenuItem("&Noise reduction...", null, new EventHandler(this.OnNoiseReductionClick));
 			this.optionsMenuItem = new ToolStripMenuItem("&Options...");
 			this.helpMenu = new ToolStripMenuItem("&Help");
 			this.aboutMenuItem = new ToolStripMenuItem("&About...");

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using VoiceAgain;
 
 namespace A
 {
@@ -9,8 +10,8 @@ namespace A
         {
             InitializeComponent();
             m_Holder = holder;
-            m_BeforeProcessor = new DQ(holder);
-            m_AfterProcessor = new DQ(holder);
+            m_BeforeProcessor = new NoiseReducer(holder);
+            m_AfterProcessor = new NoiseReducer(holder);
         }
 
         /// <summary>
@@ -28,11 +29,11 @@ namespace A
 
                 if (!m_Holder.NoiseReduction)
                 {
-                    BQ.NV.IV(m_Holder);
+                    ZalriDor.TimeMorph.BufferedFile.GetBF.LoadSpecificPlaylistHolder(m_Holder);
                 }
                 else
                 {
-                    BQ.NV.IV(m_Holder);
+                    ZalriDor.TimeMorph.BufferedFile.GetBF.LoadSpecificPlaylistHolder(m_Holder);
 
                     // The volume step sits before or after the noise-reduction call depending on
                     // PreNRVolume, which sets whether volume is applied to the signal before or
@@ -40,17 +41,17 @@ namespace A
                     if (m_Holder.PreNRVolume)
                     {
                         // Volume before NR.
-                        m_AfterProcessor.VV(m_Holder.AudioVolume);
+                        m_AfterProcessor.Copy(m_Holder.AudioVolume);
                     }
-                    m_BeforeProcessor.NV(m_Holder.NoiseReductionStrength);
+                    m_BeforeProcessor.Process(m_Holder.NoiseReductionStrength);
                     if (!m_Holder.PreNRVolume)
                     {
-                        new DQ(m_Holder);
+                        new NoiseReducer(m_Holder);
                         // Volume after NR.
-                        m_AfterProcessor.VV(m_Holder.AudioVolume);
+                        m_AfterProcessor.Copy(m_Holder.AudioVolume);
                     }
 
-                    m_BeforeProcessor.NV(true, -1);
+                    m_BeforeProcessor.Analyse(true, -1);
                 }
 
                 #endregion
@@ -64,7 +65,7 @@ namespace A
             {
                 // Completion is always reported, with the first exception message if any step
                 // failed.
-                UD.NV.NV(error, errorMessage);
+                UpdateDispatcher.Instance.RaiseQD(error, errorMessage);
             }
         }
 
@@ -142,6 +143,24 @@ namespace A
 
         #region Form events
 
+        private void NV(object sender, EventArgs e)
+        {
+            UpdateDispatcher hub = UpdateDispatcher.Instance;
+            hub.YERaised += OnNoiseReductionProgress;
+            hub.FDRaised += OnRenderProgress;
+            hub.QDRaised += OnProcessComplete;
+            m_Thread = new System.Threading.Thread(new System.Threading.ThreadStart(DoWork));
+            m_Thread.Start();
+        }
+
+        private void NV(object sender, FormClosingEventArgs e)
+        {
+            UpdateDispatcher hub = UpdateDispatcher.Instance;
+            hub.YERaised -= OnNoiseReductionProgress;
+            hub.FDRaised -= OnRenderProgress;
+            hub.QDRaised -= OnProcessComplete;
+        }
+
         /// <summary>
         /// Both processors are flagged before waiting, so the worker can see the flag and stop
         /// within the 250 ms join; after that the thread reference is dropped whether or not it
@@ -149,8 +168,8 @@ namespace A
         /// </summary>
         private void m_CancelButton_Click(object sender, EventArgs e)
         {
-            m_BeforeProcessor.b_ = true;
-            m_AfterProcessor.b_ = true;
+            m_BeforeProcessor.Cancel = true;
+            m_AfterProcessor.Cancel = true;
             if (m_Thread != null)
             {
                 if (m_Thread.IsAlive)
@@ -162,7 +181,7 @@ namespace A
             // Noise reduction is switched off on the holder before it is handed back, so later
             // playback or rendering of this holder runs without it.
             m_Holder.NoiseReduction = false;
-            UD.NV.YV(m_Holder);
+            UpdateDispatcher.Instance.RaiseZE(m_Holder);
         }
 
         #endregion
@@ -268,8 +287,8 @@ namespace A
 
         private ZalriDor.TimeMorph.PlaylistHolder m_Holder;
         private System.Threading.Thread m_Thread;
-        private DQ m_BeforeProcessor;
-        private DQ m_AfterProcessor;
+        private NoiseReducer m_BeforeProcessor;
+        private NoiseReducer m_AfterProcessor;
 
         private System.ComponentModel.IContainer components = null;
         private Label m_PleaseWaitLabel;

@@ -626,6 +626,7 @@ namespace VoiceAgain
                 int progress = 0;
                 int extprog = 0;
                 int max = Sorted.Count;
+                Array.Clear(MyPlaylist.Mean, 0, MyPlaylist.Mean.Length);
 
                 foreach (KeyValuePair<double, int> kvp in Sorted)
                 {
