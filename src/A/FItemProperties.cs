@@ -35,8 +35,8 @@ namespace A
 			this.copyrightText.Text = item.Copyright;
 			this.notesText.Text = item.Notes;
 			this.filepathText.Text = item.Filepath;
-			TimeSpan duration = BQ.NV.aiu(item);
-			this.durationText.Text = MH.NV.NV(duration);
+			TimeSpan duration = BufferedFile.GetBF.FetchTimeSpan(item);
+			this.durationText.Text = VoiceAgain.MH.Instance.GetPeriodDisplay(duration);
 		}
 
 		public string ItemName

@@ -36,6 +36,26 @@ namespace A
 		/// Starts the load when the dialog opens; state is reset here because the form may be
 		/// reused.
 		/// </summary>
+		public FProgress(string filePath)
+		{
+			this.InitializeComponent();
+			this.filePath = filePath;
+			ProjectFile.Instance.TotalTasksKnown += this.SetTotalTasks;
+			ProjectFile.Instance.Progress += this.TaskStarted;
+			ProjectFile.Instance.Finished += this.LoadFinished;
+			VoiceAgain.UpdateDispatcher.Instance.YERaised += this.UpdateProgress;
+			VoiceAgain.UpdateDispatcher.Instance.FDRaised += this.UpdateSecondHalfProgress;
+		}
+
+		private void ProgressFormClosed(Object sender, FormClosedEventArgs e)
+		{
+			ProjectFile.Instance.TotalTasksKnown -= this.SetTotalTasks;
+			ProjectFile.Instance.Progress -= this.TaskStarted;
+			ProjectFile.Instance.Finished -= this.LoadFinished;
+			VoiceAgain.UpdateDispatcher.Instance.YERaised -= this.UpdateProgress;
+			VoiceAgain.UpdateDispatcher.Instance.FDRaised -= this.UpdateSecondHalfProgress;
+		}
+
 		private void FormLoad(Object sender, EventArgs e)
 		{
 			this.taskIndex = 0;

@@ -30,6 +30,7 @@ namespace A
 		private ListBox playlistBox;
 		private HijackingManager view;
 		private PlaylistHolder current;
+		private bool listing;
 		/// <summary>
 		/// The playback controller; it joins the hub for the life of the program.
 		/// </summary>
@@ -112,6 +113,7 @@ namespace A
 		/// </summary>
 		private void ShowRecordings()
 		{
+			listing = true;
 			playlistBox.BeginUpdate();
 			playlistBox.Items.Clear();
 			foreach (PlaylistHolder holder in BufferedFile.GetBF.PlayFiles)
@@ -120,12 +122,13 @@ namespace A
 			}
 			playlistBox.SelectedItem = current;
 			playlistBox.EndUpdate();
+			listing = false;
 		}
 
 		private void OnPlaylistSelectionChanged(object sender, EventArgs e)
 		{
 			PlaylistHolder holder = playlistBox.SelectedItem as PlaylistHolder;
-			if (holder != current)
+			if (!listing && holder != current)
 			{
 				SetCurrent(holder);
 			}
@@ -190,6 +193,98 @@ namespace A
 			}
 		}
 
+		/// <summary>
+		/// Opens a project: its recordings replace the playlist and the first becomes current.
+		/// </summary>
+		internal void OpenProject(string path)
+		{
+			using (FProgress dialog = new FProgress(path))
+			{
+				dialog.ShowDialog(this);
+				current = null;
+				ShowRecordings();
+				if (playlistBox.Items.Count > 0)
+				{
+					playlistBox.SelectedIndex = 0;
+				}
+				if (dialog.Error)
+				{
+					MessageBox.Show(this, dialog.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
+			}
+		}
+
+		private void OnOpenProjectClick(object sender, EventArgs e)
+		{
+			using (OpenFileDialog dialog = new OpenFileDialog())
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					OpenProject(dialog.FileName);
+				}
+			}
+		}
+
+		private void OnSaveProjectClick(object sender, EventArgs e)
+		{
+			string path = ProjectFile.Instance.FilePath;
+			if (string.IsNullOrEmpty(path))
+			{
+				using (SaveFileDialog dialog = new SaveFileDialog())
+				{
+					if (dialog.ShowDialog(this) != DialogResult.OK)
+					{
+						return;
+					}
+					path = dialog.FileName;
+				}
+			}
+			try
+			{
+				ProjectFile.Instance.Save(path, false);
+				ProjectFile.Instance.DirtyProject = false;
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(this, ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+		}
+
+		private void OnProjectPropertiesClick(object sender, EventArgs e)
+		{
+			using (FProjectProperties dialog = new FProjectProperties())
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					ProjectFile.Instance.Title = dialog.ProjectTitle;
+					ProjectFile.Instance.Details = dialog.ProjectDetails;
+					ProjectFile.Instance.DirtyProject = true;
+				}
+			}
+		}
+
+		private void OnItemPropertiesClick(object sender, EventArgs e)
+		{
+			if (current == null)
+			{
+				return;
+			}
+			using (FItemProperties dialog = new FItemProperties(current))
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					current.Name = dialog.ItemName;
+					current.Details = dialog.Details;
+					current.Writer = dialog.Writer;
+					current.Copyright = dialog.Copyright;
+					current.Notes = dialog.Notes;
+					ProjectFile.Instance.DirtyProject = true;
+					ShowRecordings();
+					view.UpdatePlaylistName();
+				}
+			}
+		}
+
 		private void OnViewSizeChanged(object sender, EventArgs e)
 		{
 			view.UpdateScrollRange();
@@ -227,13 +322,13 @@ namespace A
 			this.fileMenu = new ToolStripMenuItem("&File");
 			this.addRecordingMenuItem = new ToolStripMenuItem("&Add recording...", null, new EventHandler(this.OnAddRecordingClick));
 			this.importCdMenuItem = new ToolStripMenuItem("&Import CD tracks...");
-			this.openProjectMenuItem = new ToolStripMenuItem("&Open project...");
-			this.saveProjectMenuItem = new ToolStripMenuItem("&Save project");
+			this.openProjectMenuItem = new ToolStripMenuItem("&Open project...", null, new EventHandler(this.OnOpenProjectClick));
+			this.saveProjectMenuItem = new ToolStripMenuItem("&Save project", null, new EventHandler(this.OnSaveProjectClick));
 			this.exportMenuItem = new ToolStripMenuItem("&Export...");
 			this.exitMenuItem = new ToolStripMenuItem("E&xit", null, new EventHandler(this.OnExitClick));
 			this.editMenu = new ToolStripMenuItem("&Edit");
-			this.projectPropertiesMenuItem = new ToolStripMenuItem("&Project properties...");
-			this.itemPropertiesMenuItem = new ToolStripMenuItem("&Item properties...");
+			this.projectPropertiesMenuItem = new ToolStripMenuItem("&Project properties...", null, new EventHandler(this.OnProjectPropertiesClick));
+			this.itemPropertiesMenuItem = new ToolStripMenuItem("&Item properties...", null, new EventHandler(this.OnItemPropertiesClick));
 			this.noiseReductionMenuItem = new ToolStripMenuItem("&Noise reduction...", null, new EventHandler(this.OnNoiseReductionClick));
 			this.optionsMenuItem = new ToolStripMenuItem("&Options...");
 			this.helpMenu = new ToolStripMenuItem("&Help");

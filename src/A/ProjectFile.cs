@@ -161,16 +161,16 @@ namespace A
 			root.AppendChild(detailsNode);
 
 			XmlNode playlistNode = doc.CreateElement(TH.NV(17683));
-			foreach (PlaylistHolder item in BQ.NV.NV)
+			foreach (PlaylistHolder item in BufferedFile.GetBF.PlayFiles)
 			{
 				// Gives each item a fresh temp file so the saved project does not share one with
 				// the current session; a failed copy is swallowed and the item still takes the new
 				// name.
 				if (copyTempFiles)
 				{
-					string newTempFile = VW.NV.VV();
-					string source = System.IO.Path.Combine(VW.NV.SV, item.TempFile);
-					string destination = System.IO.Path.Combine(VW.NV.SV, newTempFile);
+					string newTempFile = ConfigSettings.Instance.GetTempFileName();
+					string source = System.IO.Path.Combine(ConfigSettings.Instance.TempFolder, item.TempFile);
+					string destination = System.IO.Path.Combine(ConfigSettings.Instance.TempFolder, newTempFile);
 					try
 					{
 						System.IO.File.Copy(source, destination, true);
@@ -180,7 +180,7 @@ namespace A
 				}
 				item.NV(doc, playlistNode);
 				// Called for every saved item, after it has been serialized.
-				BQ.NV.KV(item);
+				BufferedFile.GetBF.RemovePlayFile(item);
 			}
 			root.AppendChild(playlistNode);
 
@@ -247,7 +247,7 @@ namespace A
 
 						XmlNode playlistNode = root.SelectSingleNode(TH.NV(17683));
 						XmlNodeList itemNodes = playlistNode.SelectNodes(TH.NV(16077));
-						BQ.NV.ais();
+						BufferedFile.GetBF.EmptyWaveData();
 						Int32 index = 0;
 						// Reported before the first item so the progress view can size its
 						// fractions; a count of zero still reports and then finishes with no
@@ -260,10 +260,10 @@ namespace A
 							item.NV(itemNode, directory);
 							this.OnProgress(index, TH.NV(17729) + item.Filename, item.NoiseReduction);
 							bool failed = false;
-							BQ.NV.NV(item, -1d, out failed);
+							BufferedFile.GetBF.LoadPlaylistHolder(item, -1d, out failed);
 							if (!failed)
 							{
-								DQ processor = new DQ(item);
+								VoiceAgain.NoiseReducer processor = new VoiceAgain.NoiseReducer(item);
 								if (item.NoiseReduction)
 								{
 									// PreNRVolume decides whether volume is applied before or
@@ -271,15 +271,15 @@ namespace A
 									// reduction is on.
 									if (item.PreNRVolume)
 									{
-										processor.VV(item.AudioVolume);
+										processor.Copy(item.AudioVolume);
 									}
-									processor.NV(item.NoiseReductionStrength);
+									processor.Process(item.NoiseReductionStrength);
 									if (!item.PreNRVolume)
 									{
-										processor.VV(item.AudioVolume);
+										processor.Copy(item.AudioVolume);
 									}
 								}
-								BQ.NV.KV(item);
+								BufferedFile.GetBF.RemovePlayFile(item);
 							}
 							// Checked after the item is fully processed, so cancelling reports an
 							// error but keeps the items loaded so far.
@@ -298,6 +298,11 @@ namespace A
 						message = TH.NV(17787);
 					}
 				}
+				else
+				{
+					error = true;
+					message = TH.NV(17787);
+				}
 			}
 			catch (Exception e)
 			{
@@ -314,7 +319,7 @@ namespace A
 		{
 			// Signals the audio layer first, then flags the loop so it stops after the current
 			// item.
-			BQ.NV.YV();
+			BufferedFile.GetBF.AbortSave();
 			this.cancelRequested = true;
 		}
 	}

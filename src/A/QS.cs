@@ -79,8 +79,8 @@ namespace A
 		private void QS_Load(object sender, EventArgs e)
 		{
             m_FileNameLabel.Text = TH.NV(6453) + m_Holder.Filename;
-			VoiceAgain.UpdateDispatcher.Instance.FDRaised += OnProgress;
-			FormClosed += delegate { VoiceAgain.UpdateDispatcher.Instance.FDRaised -= OnProgress; };
+			VoiceAgain.UpdateDispatcher.Instance.YERaised += OnProgress;
+			FormClosed += delegate { VoiceAgain.UpdateDispatcher.Instance.YERaised -= OnProgress; };
 			// The work runs on its own thread so the dialog keeps painting and the cancel button
 			// stays usable.
 			m_Thread = new System.Threading.Thread(new System.Threading.ThreadStart(DoWork));

@@ -128,12 +128,12 @@ namespace VoiceAgain
             InitializeComponent();
             PlaylistPostprocessFinished += PreLoadFinishedCallback;
             PostAnalysisCompleted += PostAnalysis;
-            UpdateDispatcher.Instance.FDRaised += AnalysisCallback;
-            UpdateDispatcher.Instance.YERaised += PrePostAnalysisCallback;
+            UpdateDispatcher.Instance.YERaised += AnalysisCallback;
+            UpdateDispatcher.Instance.FDRaised += PrePostAnalysisCallback;
             FormClosed += delegate
             {
-                UpdateDispatcher.Instance.FDRaised -= AnalysisCallback;
-                UpdateDispatcher.Instance.YERaised -= PrePostAnalysisCallback;
+                UpdateDispatcher.Instance.YERaised -= AnalysisCallback;
+                UpdateDispatcher.Instance.FDRaised -= PrePostAnalysisCallback;
             };
         }
         #region FORM HANDLERS

@@ -205,7 +205,7 @@ namespace ZalriDor.TimeMorph
 					if (lastPCent != PCent)
 					{
 						lastPCent = PCent;
-						VoiceAgain.UpdateDispatcher.Instance.RaiseFD(PCent, string.Empty);
+						VoiceAgain.UpdateDispatcher.Instance.RaiseYE(PCent, string.Empty);
 					}
 				}
 			}
@@ -449,7 +449,7 @@ namespace ZalriDor.TimeMorph
 			if (lastPCent != PCent)
 			{
 				lastPCent = PCent;
-				VoiceAgain.UpdateDispatcher.Instance.RaiseFD(PCent, string.Empty);
+				VoiceAgain.UpdateDispatcher.Instance.RaiseYE(PCent, string.Empty);
 			}
 		}
 		// set the main loaded piece of audio in the multi-track

@@ -273,7 +273,7 @@ namespace ZalriDor.TimeMorph
             return Name;
         }
 
-        public void Save(XmlDocument doc, System.Xml.XmlNode parent)
+        public void NV(XmlDocument doc, System.Xml.XmlNode parent)
         {
             // The same culture is used for numbers here and in Load, so decimal separators written
             // in one session parse in another. Booleans and some integers use the default ToString
@@ -417,7 +417,7 @@ namespace ZalriDor.TimeMorph
         /// and read directly, so a missing element throws on the null result, and malformed text
         /// throws from Parse. Fields already assigned before a failure keep their new values.
         /// </summary>
-        public void Load(XmlNode node, string folder)
+        public void NV(XmlNode node, string folder)
         {
             CultureInfo culture = A.NW.NV();
             ID = new Guid(node.SelectSingleNode(A.TH.NV(16102)).InnerText);
