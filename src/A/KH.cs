@@ -6,7 +6,7 @@ namespace A
 	public sealed class KH
 	{
 		private PlaylistHolder holder;
-		private DH renderType;
+		private ZS renderType;
 		private string renderString;
 		private string destinationFile;
 		private bool completed;
@@ -29,7 +29,7 @@ namespace A
 			}
 		}
 
-		public DH RenderType
+		public ZS RenderType
 		{
 			get
 			{

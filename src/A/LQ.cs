@@ -12,7 +12,7 @@ using ZalriDor.TimeMorph.Audio;
 
 namespace A
 {
-    public sealed class HQ : System.Windows.Forms.Form
+    public sealed partial class HQ : System.Windows.Forms.Form
     {
         #region Private Members
 
@@ -77,7 +77,7 @@ namespace A
         private FolderBrowserDialog folderBrowserDialog;
         private CheckBox selectAllCheckBox;
         private ListView reportListView;
-        private JQ progressListView;
+        private ListViewEx progressListView;
         private Label currentFileLabel;
 
         #endregion
@@ -139,12 +139,12 @@ namespace A
 
             // Falls back to the user's documents folder when no output folder has been stored yet,
             // and writes it back so the folder browser starts there too.
-            if (string.IsNullOrEmpty(VW.NV.YV))
+            if (string.IsNullOrEmpty(ConfigSettings.Instance.RenderFolder))
             {
-                VW.NV.YV = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                ConfigSettings.Instance.RenderFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             }
 
-            outputFolderTextBox.Text = VW.NV.YV;
+            outputFolderTextBox.Text = ConfigSettings.Instance.RenderFolder;
         }
 
         private void SetupPlaylistColumns()
@@ -170,7 +170,7 @@ namespace A
         {
             // Offline playlists are never listed, so they can never become render jobs; every
             // listed playlist starts checked.
-            foreach (PlaylistHolder ph in BQ.NV.NV)
+            foreach (PlaylistHolder ph in BufferedFile.GetBF.PlayFiles)
             {
                 if (!ph.Offline)
                 {
@@ -287,7 +287,7 @@ namespace A
             int firstIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(ZS.YV, TH.NV(2356))); 
             int secondIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(ZS.ZV, TH.NV(2377)));
             int thirdIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(ZS.VV, TH.NV(2416))); 
-            ZS fileType = (ZS)VW.NV.NV;
+            ZS fileType = (ZS)ConfigSettings.Instance.RenderFormatType;
             foreach (FileFormatHolder holder in fileTypeComboBox.Items)
             {
                 if (holder.FileType == fileType)
@@ -319,7 +319,7 @@ namespace A
             if (!loadingFileTypes)
             {
                 FileFormatHolder holder = fileTypeComboBox.SelectedItem as FileFormatHolder;
-                VW.NV.NV = (int)(holder.FileType);
+                ConfigSettings.Instance.RenderFormatType = (int)(holder.FileType);
             }
         }
 
@@ -337,7 +337,7 @@ namespace A
             {
                 int filter = (int)(holder.FileType);
                 List<LM> codec = FM.NV(filter);
-                string codecName = VW.NV.ZV;
+                string codecName = ConfigSettings.Instance.RenderFormatString;
                 foreach (LM netCodec in codec)
                 {
                     LM codecInfo = netCodec;
@@ -376,7 +376,7 @@ namespace A
         {
             if (!loadingCodecs)
             {
-                VW.NV.ZV = (string)codecComboBox.SelectedItem;
+                ConfigSettings.Instance.RenderFormatString = (string)codecComboBox.SelectedItem;
             }
         }
 
@@ -390,25 +390,25 @@ namespace A
 
         private void playlistListView_ItemChecked(object sender, ItemCheckedEventArgs e)
         {
-            wizard.NV = false;
+            wizard.NextEnabled = false;
 
             if (playlistListView.CheckedItems.Count > 0)
             {
-                wizard.NV = true;
+                wizard.NextEnabled = true;
             }
         }
 
         private void browseButton_Click(object sender, EventArgs e)
         {
-            if (!string.IsNullOrEmpty(VW.NV.YV))
+            if (!string.IsNullOrEmpty(ConfigSettings.Instance.RenderFolder))
             {
-                folderBrowserDialog.SelectedPath = VW.NV.YV;
+                folderBrowserDialog.SelectedPath = ConfigSettings.Instance.RenderFolder;
             }
 
             if (DialogResult.OK == folderBrowserDialog.ShowDialog(this))
             {
                 outputFolderTextBox.Text = folderBrowserDialog.SelectedPath;
-                VW.NV.YV = outputFolderTextBox.Text;
+                ConfigSettings.Instance.RenderFolder = outputFolderTextBox.Text;
             }
         }
 
@@ -431,13 +431,13 @@ namespace A
             // built.
             if (outputFolderTextBox.Text == string.Empty)
             {
-                wizard.ZV(settingsPage);
+                wizard.GoToPage(settingsPage);
                 DialogResult res = MessageBox.Show(CW.CHOOSE_EXPORT_DIR);
                 return;
             }
 
-            wizard.VV = false;
-            wizard.NV = false;
+            wizard.BackEnabled = false;
+            wizard.NextEnabled = false;
             outputFolder = outputFolderTextBox.Text;
             renderJobs.Clear();
 
@@ -585,7 +585,7 @@ namespace A
                 proObj.Top = 5;
                 proObj.Left = 0;
 
-                progressListView.NV(proObj, 2, row, DockStyle.None);
+                progressListView.AddControlToSubItem(proObj, 2, row, DockStyle.None);
 
                 row++;
             }
@@ -605,7 +605,7 @@ namespace A
             string extension = finfo.Extension;
             // Replace removes every occurrence of the extension text in the name, not only the
             // trailing one.
-            string fileName = initialName.Replace(extension, string.Empty);
+            string fileName = extension.Length == 0 ? initialName : initialName.Replace(extension, string.Empty);
 
             string baseName = fileName + TH.NV(2695); 
 
@@ -679,12 +679,12 @@ namespace A
                 }
 
                 PlaylistHolder ph = job.Holder;
-                renderer.NV(ph.TimeShift, ph.PitchShift, ph.FormantCorrection);
-                renderer.NV(ph.SmartTime, ph.SmartTimeStrength);
-                renderer.NV(ph, job.DestinationFile, job.RenderType, job.RenderString);
+                renderer.SetVolumes(ph.TimeShift, ph.PitchShift, ph.FormantCorrection);
+                renderer.SetEnvelope(ph.SmartTime, ph.SmartTimeStrength);
+                renderer.Save(ph, job.DestinationFile, job.RenderType, job.RenderString);
             }
 
-            renderer.NV();
+            renderer.Release();
 
             OnRenderFinished(false, string.Empty);
         }
@@ -762,7 +762,7 @@ namespace A
                 return;
             }
 
-            wizard.VV();
+            wizard.Next();
         }
 
         #endregion
@@ -771,8 +771,8 @@ namespace A
 
         private void ReportPage_Enter(object sender, EventArgs e)
         {
-            wizard.VV = false;
-            wizard.NV = true;
+            wizard.BackEnabled = false;
+            wizard.NextEnabled = true;
 
             reportListView.Columns.Clear();
             reportListView.Items.Clear();

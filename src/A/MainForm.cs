@@ -285,6 +285,14 @@ namespace A
 			}
 		}
 
+		private void OnExportClick(object sender, EventArgs e)
+		{
+			using (HQ dialog = new HQ())
+			{
+				dialog.ShowDialog(this);
+			}
+		}
+
 		private void OnViewSizeChanged(object sender, EventArgs e)
 		{
 			view.UpdateScrollRange();
@@ -324,7 +332,7 @@ namespace A
 			this.importCdMenuItem = new ToolStripMenuItem("&Import CD tracks...");
 			this.openProjectMenuItem = new ToolStripMenuItem("&Open project...", null, new EventHandler(this.OnOpenProjectClick));
 			this.saveProjectMenuItem = new ToolStripMenuItem("&Save project", null, new EventHandler(this.OnSaveProjectClick));
-			this.exportMenuItem = new ToolStripMenuItem("&Export...");
+			this.exportMenuItem = new ToolStripMenuItem("&Export...", null, new EventHandler(this.OnExportClick));
 			this.exitMenuItem = new ToolStripMenuItem("E&xit", null, new EventHandler(this.OnExitClick));
 			this.editMenu = new ToolStripMenuItem("&Edit");
 			this.projectPropertiesMenuItem = new ToolStripMenuItem("&Project properties...", null, new EventHandler(this.OnProjectPropertiesClick));

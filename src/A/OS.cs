@@ -52,7 +52,7 @@ namespace A
             if (m_Saver != null)
             {
                 m_Saver.NV();
-                m_Saver = null;
+                RenderInitted = false;
             }
             if (m_EnvelopeHandle.IsAllocated)
             {
@@ -81,11 +81,11 @@ namespace A
             int channel = m_Holder.Channels;
             // ChannelMode can force mono or stereo output; otherwise the source channel count is
             // kept.
-            if (IS.Mono == ChannelMode)
+            if (IS.VV == ChannelMode)
             {
                 channel = 1;
             }
-            else if (IS.Stereo == ChannelMode)
+            else if (IS.YV == ChannelMode)
             {
                 channel = 2;
             }
@@ -139,6 +139,10 @@ namespace A
                         {
                             RenderInitted = false;
                         }
+                    }
+                    else
+                    {
+                        OnProcessComplete(true, saveAs);
                     }
                 }
                 else
@@ -217,7 +221,7 @@ namespace A
             try
             {
                 #region Try
-                string path = Path.Combine(VW.NV.SV, m_Holder.TempFile);
+                string path = Path.Combine(ConfigSettings.Instance.TempFolder, m_Holder.TempFile);
 
                 using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
@@ -240,7 +244,7 @@ namespace A
                             prevPct = newPct;
                         }
 
-                        if (!m_Saver.NV)
+                        if (!m_Saver.Ready)
                         {
                             bool ready = m_Saver.VV();
                         }

@@ -3,7 +3,7 @@ namespace A
     /// <summary>
     /// Availability check based on a single PK.NV lookup.
     /// </summary>
-    public sealed class UH
+    public sealed partial class UH
     {
         public static bool IsAvailable()
         {

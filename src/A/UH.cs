@@ -8,11 +8,10 @@ using System.Windows.Forms;
 
 using ZalriDor.TimeMorph;
 using ZalriDor.TimeMorph.Audio;
-using SBControls;
 
 namespace A
 {
-	public sealed class UH : Form
+	public sealed partial class UH : Form
 	{
 		//	Indicates the first time through the page
 		private bool initialized;
@@ -22,7 +21,7 @@ namespace A
 		List<KH> renderQueue;
 		string outputDirectory;
 		//	Our audio manipulator.
-		WH audioManipulator;
+		OS audioManipulator;
 		//	The manipulation thread
 		Thread renderThread;
 		bool abortRender;
@@ -35,11 +34,11 @@ namespace A
 		private event RenderComplete RenderCompleted;
 
 		private IContainer components;
-		private EA wizard;
-		private MA wizardPage1;
-		private MA wizardPage2;
-		private MA wizardPage3;
-		private MA wizardPage4;
+		private AI wizard;
+		private BI wizardPage1;
+		private BI wizardPage2;
+		private BI wizardPage3;
+		private BI wizardPage4;
 		private Panel headerPanel1;
 		private Label headerLabel1;
 		private Panel headerPanel2;
@@ -61,7 +60,7 @@ namespace A
 		private ProgressBar overallProgressBar;
 		private ListView playlistListView;
 		private Button openFolderButton;
-		private MA outputPage;
+		private BI outputPage;
 		private Panel outputHeaderPanel;
 		private Label outputHeaderLabel;
 		private PictureBox outputHeaderPictureBox;
@@ -78,7 +77,7 @@ namespace A
 		private FolderBrowserDialog folderBrowserDialog;
 		private CheckBox selectAllCheckBox;
 		private ListView resultsListView;
-		private RH progressListView;
+		private ListViewEx progressListView;
 		private Label currentFileLabel;
 
 		//Called by the render thread when it completes
@@ -97,26 +96,26 @@ namespace A
 			this.AddPlaylistColumns();
 			this.AddPlaylists();
 			// Falls back to the user's Documents folder when no output folder is saved.
-			if (string.IsNullOrEmpty(NJ.FU.KU))
+			if (string.IsNullOrEmpty(ConfigSettings.Instance.RenderFolder))
 			{
-				NJ.FU.KU = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+				ConfigSettings.Instance.RenderFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 			}
 
-			outputDirectoryTextBox.Text = NJ.FU.KU;
+			outputDirectoryTextBox.Text = ConfigSettings.Instance.RenderFolder;
 		}
 
 		//Adds the columns to the list box.
 		private void AddPlaylistColumns()
 		{
 			ColumnHeader nameColumn = new ColumnHeader();
-			nameColumn.Name = YH.FU(30189);
-			nameColumn.Text = YH.FU(2490);
+			nameColumn.Name = TH.NV(30189);
+			nameColumn.Text = TH.NV(2490);
 			nameColumn.Width = 200;
 			int nameIndex = playlistListView.Columns.Add(nameColumn);
 
 			ColumnHeader fileColumn = new ColumnHeader();
-			fileColumn.Name = YH.FU(30189);
-			fileColumn.Text = YH.FU(4973);
+			fileColumn.Name = TH.NV(30189);
+			fileColumn.Text = TH.NV(4973);
 			fileColumn.Width = 100;
 			int fileIndex = playlistListView.Columns.Add(fileColumn);
 		}
@@ -124,7 +123,7 @@ namespace A
 		//Adds the playlist holders from settings manager.
 		private void AddPlaylists()
 		{
-			foreach (PlaylistHolder holder in MH.FU.FU)
+			foreach (PlaylistHolder holder in BufferedFile.GetBF.PlayFiles)
 			{
 				//Only add if it is not a temporary file
 				if (!holder.Offline)
@@ -167,7 +166,7 @@ namespace A
 				if (renderThread.IsAlive)
 				{
 					//Ask the user if they want to abort the render.
-					if (DialogResult.Yes == MessageBox.Show(KT.ABORT_RENDER_MESSAGE, KT.ABORT_RENDER_CAPTION, MessageBoxButtons.YesNo))
+					if (DialogResult.Yes == MessageBox.Show(CW.ABORT_RENDER_MESSAGE, CW.ABORT_RENDER_CAPTION, MessageBoxButtons.YesNo))
 					{
 						//Ask nicely the thread to stop
 						audioManipulator.AbortThread = true;
@@ -186,7 +185,7 @@ namespace A
 		}
 
 		//Called when the user changes the selections 
-		void FormatPage_Initialize(object sender, AA e)
+		void FormatPage_Initialize(object sender, UI e)
 		{
 			// Rebuilds the format list only on first entry or when the stereo state of the checked
 			// playlists changes; otherwise the user's choice is kept.
@@ -229,13 +228,13 @@ namespace A
 			fileFormatComboBox.Items.Clear();
 
 
-			fileFormatComboBox.Items.Add(new FileFormatHolder(DH.KU, YH.FU(30202)));
-			fileFormatComboBox.Items.Add(new FileFormatHolder(DH.AU, YH.FU(30223)));
-			int added = fileFormatComboBox.Items.Add(new FileFormatHolder(DH.UU, YH.FU(30262)));
+			fileFormatComboBox.Items.Add(new FileFormatHolder(ZS.YV, TH.NV(30202)));
+			fileFormatComboBox.Items.Add(new FileFormatHolder(ZS.ZV, TH.NV(30223)));
+			int added = fileFormatComboBox.Items.Add(new FileFormatHolder(ZS.VV, TH.NV(30262)));
 
 
 			// Read back with the same int cast used when it is saved.
-			DH selectedType = (DH)NJ.FU.FU;
+			ZS selectedType = (ZS)ConfigSettings.Instance.RenderFormatType;
 			foreach (FileFormatHolder format in fileFormatComboBox.Items)
 			{
 				if (format.FileType == selectedType)
@@ -267,7 +266,7 @@ namespace A
 			if (!loadingFileFormats)
 			{
 				FileFormatHolder format = fileFormatComboBox.SelectedItem as FileFormatHolder;
-				NJ.FU.FU = (int)format.FileType;
+				ConfigSettings.Instance.RenderFormatType = (int)format.FileType;
 			}
 		}
 
@@ -284,20 +283,20 @@ namespace A
 			FileFormatHolder format = fileFormatComboBox.SelectedItem as FileFormatHolder;
 			if (format != null)
 			{
-				List<FX> renderFormats = PR.FU((int)format.FileType);
-				string savedRenderString = NJ.FU.AU;
+				List<LM> renderFormats = FM.NV((int)format.FileType);
+				string savedRenderString = ConfigSettings.Instance.RenderFormatString;
 
-				foreach (FX renderFormat in renderFormats)
+				foreach (LM renderFormat in renderFormats)
 				{
-					string renderString = renderFormat.FU;
+					string renderString = renderFormat.NV;
 
 					//Stereo stuff runs in stereo - otherwise runs as mono
-					if (format.FileType == DH.KU || format.FileType == DH.UU)
+					if (format.FileType == ZS.YV || format.FileType == ZS.VV)
 					{
 						if (isStereo)
 						{
-							renderString = renderString.Replace(YH.FU(30283), YH.FU(30292));
-							renderString = renderString.Replace(YH.FU(30305), YH.FU(30314));
+							renderString = renderString.Replace(TH.NV(30283), TH.NV(30292));
+							renderString = renderString.Replace(TH.NV(30305), TH.NV(30314));
 						}
 					}
 
@@ -329,7 +328,7 @@ namespace A
 			if (!loadingRenderStrings)
 			{
 				// Saves the item exactly as shown, stereo rewrite included.
-				NJ.FU.AU = (string)renderStringComboBox.SelectedItem;
+				ConfigSettings.Instance.RenderFormatString = (string)renderStringComboBox.SelectedItem;
 			}
 		}
 
@@ -342,31 +341,31 @@ namespace A
 		void playlistListView_ItemChecked(object sender, ItemCheckedEventArgs e)
 		{
 			//Enable if at least one.
-			wizard.FU = false;
+			wizard.NextEnabled = false;
 			if (playlistListView.CheckedItems.Count > 0)
 			{
-				wizard.FU = true;
+				wizard.NextEnabled = true;
 			}
 		}
 
 		//Called when you choose to select a new output.
 		void browseButton_Click(object sender, EventArgs e)
 		{
-			if (!string.IsNullOrEmpty(NJ.FU.KU))
+			if (!string.IsNullOrEmpty(ConfigSettings.Instance.RenderFolder))
 			{
-				folderBrowserDialog.SelectedPath = NJ.FU.KU;
+				folderBrowserDialog.SelectedPath = ConfigSettings.Instance.RenderFolder;
 			}
 
 			//Did the user confirm.
 			if (DialogResult.OK == folderBrowserDialog.ShowDialog(this))
 			{
 				outputDirectoryTextBox.Text = folderBrowserDialog.SelectedPath;
-				NJ.FU.KU = outputDirectoryTextBox.Text;
+				ConfigSettings.Instance.RenderFolder = outputDirectoryTextBox.Text;
 			}
 		}
 
 		//Called when the user cancels the running screen.
-		void RenderPage_Cancel(object sender, AA e)
+		void RenderPage_Cancel(object sender, UI e)
 		{
 		}
 
@@ -380,14 +379,14 @@ namespace A
 			if (outputDirectoryTextBox.Text == string.Empty)
 			{
 				// Returns to the output page; nothing is queued and no thread is started.
-				wizard.AU(outputPage);
-				DialogResult result = MessageBox.Show(KT.CHOOSE_EXPORT_DIR);
+				wizard.GoToPage(outputPage);
+				DialogResult result = MessageBox.Show(CW.CHOOSE_EXPORT_DIR);
 				return;
 			}
 
 			//Just guard the controls.
-			wizard.UU = false;
-			wizard.FU = false;
+			wizard.BackEnabled = false;
+			wizard.NextEnabled = false;
 
 			//Where the output goes.
 			outputDirectory = outputDirectoryTextBox.Text;
@@ -397,7 +396,7 @@ namespace A
 
 			//Set default initial.
 			audioManipulator.MergeFile = false;
-			audioManipulator.ChannelMode = NH.FU;
+			audioManipulator.ChannelMode = IS.NV;
 
 			//Save all the options selected in the dialog.
 			FileFormatHolder format = fileFormatComboBox.SelectedItem as FileFormatHolder;
@@ -407,7 +406,7 @@ namespace A
 			{
 				audioManipulator.MergeFile = true;
 				//If I merge - one common file name.
-				string mergeName = YH.FU(30327);
+				string mergeName = TH.NV(30327);
 				// Needs outputDirectory and the cleared destinationFiles from above; the merge
 				// name goes through the same numbering, and it is added to the list before any job
 				// is queued.
@@ -418,11 +417,11 @@ namespace A
 				//Only for channel output - stereo - mono does not apply
 				if (isStereo)
 				{
-					audioManipulator.ChannelMode = NH.KU;
+					audioManipulator.ChannelMode = IS.YV;
 				}
 				else
 				{
-					audioManipulator.ChannelMode = NH.UU;
+					audioManipulator.ChannelMode = IS.VV;
 				}
 			}
 
@@ -491,20 +490,20 @@ namespace A
 			progressListView.Columns.Clear();
 
 			ColumnHeader sourceColumn = new ColumnHeader();
-			sourceColumn.Name = YH.FU(30370);
-			sourceColumn.Text = YH.FU(30411);
+			sourceColumn.Name = TH.NV(30370);
+			sourceColumn.Text = TH.NV(30411);
 			sourceColumn.Width = 144;
 			int sourceIndex = progressListView.Columns.Add(sourceColumn);
 
 			ColumnHeader destinationColumn = new ColumnHeader();
-			destinationColumn.Name = YH.FU(30434);
-			destinationColumn.Text = YH.FU(30463);
+			destinationColumn.Name = TH.NV(30434);
+			destinationColumn.Text = TH.NV(30463);
 			destinationColumn.Width = 144;
 			int destinationIndex = progressListView.Columns.Add(destinationColumn);
 
 			ColumnHeader progressColumn = new ColumnHeader();
-			progressColumn.Name = YH.FU(30486);
-			progressColumn.Text = YH.FU(24510);
+			progressColumn.Name = TH.NV(30486);
+			progressColumn.Text = TH.NV(24510);
 			progressColumn.Width = 100;
 			int progressIndex = progressListView.Columns.Add(progressColumn);
 
@@ -531,11 +530,11 @@ namespace A
 				{
 					// In merge mode every job has the same destination, so the bar is keyed by
 					// source file name instead; UpdateProgress must build the same key.
-					progressBar.Name = YH.FU(30519) + sourceInfo.Name;
+					progressBar.Name = TH.NV(30519) + sourceInfo.Name;
 				}
 				else
 				{
-					progressBar.Name = YH.FU(30519) + destinationInfo.Name;
+					progressBar.Name = TH.NV(30519) + destinationInfo.Name;
 				}
 
 				progressBar.Maximum = 100;
@@ -546,20 +545,20 @@ namespace A
 				progressBar.Top = 5;
 				progressBar.Left = 0;
 
-				progressListView.FU(progressBar, 2, index, DockStyle.None);
+				progressListView.AddControlToSubItem(progressBar, 2, index, DockStyle.None);
 
 				index++;
 			}
 		}
 
-		private string GetDestinationFile(string sourceFile, DH fileType)
+		private string GetDestinationFile(string sourceFile, ZS fileType)
 		{
 			string directory = outputDirectory;
 
 			FileInfo sourceInfo = new FileInfo(sourceFile);
 			string name = sourceInfo.Name;
 			string extension = sourceInfo.Extension;
-			string baseName = name.Replace(extension, string.Empty) + YH.FU(30524);
+			string baseName = name.Replace(extension, string.Empty) + TH.NV(30524);
 
 			string destination = string.Empty;
 			bool found = false;
@@ -593,31 +592,31 @@ namespace A
 		}
 
 		//Extension mapping.
-		private string GetExtension(DH fileType)
+		private string GetExtension(ZS fileType)
 		{
 			string extension = string.Empty;
 			switch (fileType)
 			{
-				case DH.KU:
-				extension = YH.FU(5023);
+				case ZS.YV:
+				extension = TH.NV(5023);
 				break;
 
-				case DH.UU:
-				extension = YH.FU(5050);
+				case ZS.VV:
+				extension = TH.NV(5050);
 				break;
 
-				case DH.FU:
-				extension = YH.FU(5041);
+				case ZS.NV:
+				extension = TH.NV(5041);
 				break;
 
-				case DH.AU:
-				extension = YH.FU(5032);
+				case ZS.ZV:
+				extension = TH.NV(5032);
 				break;
 
-				case DH.EU:
+				case ZS.IV:
 				//Does not do cdda files, but left in case I later decide more
 				//file formats.
-				extension = YH.FU(30541);
+				extension = TH.NV(30541);
 				break;
 			}
 
@@ -637,13 +636,13 @@ namespace A
 				}
 
 				PlaylistHolder holder = job.Holder;
-				audioManipulator.FU(holder.TimeShift, holder.PitchShift, holder.FormantCorrection);
-				audioManipulator.FU(holder.SmartTime, holder.SmartTimeStrength);
+				audioManipulator.SetVolumes(holder.TimeShift, holder.PitchShift, holder.FormantCorrection);
+				audioManipulator.SetEnvelope(holder.SmartTime, holder.SmartTimeStrength);
 
-				audioManipulator.FU(holder, job.DestinationFile, job.RenderType, job.RenderString);
+				audioManipulator.Save(holder, job.DestinationFile, job.RenderType, job.RenderString);
 			}
 
-			audioManipulator.FU();
+			audioManipulator.Release();
 			// Reports success with no message after every run, including one stopped by abort.
 			this.OnRenderCompleted(false, string.Empty);
 		}
@@ -651,13 +650,13 @@ namespace A
 		//Called from the render thread shows the user progress.
 		private void UpdateProgress(int percent, string sourceFile, string destinationFile)
 		{
-			PH callback;
+			KS callback;
 			//Because you cannot cross thread access.
 			if (InvokeRequired)
 			{
 				// BeginInvoke queues the update on the UI thread without blocking the render
 				// thread.
-				callback = new PH(this.UpdateProgress);
+				callback = new KS(this.UpdateProgress);
 				BeginInvoke(callback, new object[] { percent, sourceFile, destinationFile });
 				return;
 			}
@@ -672,7 +671,7 @@ namespace A
 
 			//Get individual progress bar and goose it.
 			FileInfo progressInfo = new FileInfo(progressFile);
-			string progressBarName = YH.FU(30519) + progressInfo.Name;
+			string progressBarName = TH.NV(30519) + progressInfo.Name;
 			ProgressBar progressBar = progressListView.Controls[progressBarName] as ProgressBar;
 			if (progressBar != null)
 			{
@@ -687,8 +686,8 @@ namespace A
 			int total = Math.Min(100, Math.Max(0, (int)(currentPart + donePart)));
 			overallProgressBar.Value = total;
 
-			currentFileLabel.Text = YH.FU(30550) + progressInfo.Name;
-			progressLabel.Text = YH.FU(30583) + total + YH.FU(30608);
+			currentFileLabel.Text = TH.NV(30550) + progressInfo.Name;
+			progressLabel.Text = TH.NV(30583) + total + TH.NV(30608);
 		}
 
 		//Sets the holder status - called from the render thread.
@@ -721,7 +720,7 @@ namespace A
 			}
 			else
 			{
-				wizard.UU();
+				wizard.Next();
 			}
 		}
 
@@ -729,27 +728,27 @@ namespace A
 		void ShowResults(object sender, EventArgs e)
 		{
 			//Reset for next time
-			wizard.UU = false;
-			wizard.FU = true;
+			wizard.BackEnabled = false;
+			wizard.NextEnabled = true;
 
 			resultsListView.Columns.Clear();
 			resultsListView.Items.Clear();
 
 			ColumnHeader nameColumn = new ColumnHeader();
-			nameColumn.Name = YH.FU(30629);
-			nameColumn.Text = YH.FU(2490);
+			nameColumn.Name = TH.NV(30629);
+			nameColumn.Text = TH.NV(2490);
 			nameColumn.Width = 100;
 			int nameIndex = resultsListView.Columns.Add(nameColumn);
 
 			ColumnHeader fileColumn = new ColumnHeader();
-			fileColumn.Name = YH.FU(30654);
-			fileColumn.Text = YH.FU(30679);
+			fileColumn.Name = TH.NV(30654);
+			fileColumn.Text = TH.NV(30679);
 			fileColumn.Width = 210;
 			int fileIndex = resultsListView.Columns.Add(fileColumn);
 
 			ColumnHeader statusColumn = new ColumnHeader();
-			statusColumn.Name = YH.FU(30710);
-			statusColumn.Text = YH.FU(30739);
+			statusColumn.Name = TH.NV(30710);
+			statusColumn.Text = TH.NV(30739);
 			statusColumn.Width = 80;
 			int statusIndex = resultsListView.Columns.Add(statusColumn);
 
@@ -768,7 +767,7 @@ namespace A
 				ListViewItem.ListViewSubItem statusSubItem = new ListViewItem.ListViewSubItem();
 				if (job.Completed)
 				{
-					statusSubItem.Text = YH.FU(30752);
+					statusSubItem.Text = TH.NV(30752);
 				}
 				else
 				{
