@@ -293,6 +293,20 @@ namespace A
 			}
 		}
 
+		private void OnImportCdClick(object sender, EventArgs e)
+		{
+			using (CdTrackImportForm dialog = new CdTrackImportForm())
+			{
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					foreach (PlaylistHolder holder in dialog.SelectedTracks)
+					{
+						AddRecording(holder);
+					}
+				}
+			}
+		}
+
 		private void OnViewSizeChanged(object sender, EventArgs e)
 		{
 			view.UpdateScrollRange();
@@ -329,7 +343,7 @@ namespace A
 			this.menuStrip = new MenuStrip();
 			this.fileMenu = new ToolStripMenuItem("&File");
 			this.addRecordingMenuItem = new ToolStripMenuItem("&Add recording...", null, new EventHandler(this.OnAddRecordingClick));
-			this.importCdMenuItem = new ToolStripMenuItem("&Import CD tracks...");
+			this.importCdMenuItem = new ToolStripMenuItem("&Import CD tracks...", null, new EventHandler(this.OnImportCdClick));
 			this.openProjectMenuItem = new ToolStripMenuItem("&Open project...", null, new EventHandler(this.OnOpenProjectClick));
 			this.saveProjectMenuItem = new ToolStripMenuItem("&Save project", null, new EventHandler(this.OnSaveProjectClick));
 			this.exportMenuItem = new ToolStripMenuItem("&Export...", null, new EventHandler(this.OnExportClick));

@@ -40,7 +40,7 @@ namespace VoiceAgain
             discLookup.ZV = TH.NV(1907);
             discLookup.YV = TH.NV(1916);
             discLookup.VV = TH.NV(1957);
-            discLookup.NV = TH.NV(1982);
+            discLookup.ClientVersion = TH.NV(1982);
             discLookup.KV(TH.NV(1989));
             // ShowTracks is subscribed here so every finished scan, on whatever thread, refreshes
             // the list.
@@ -206,7 +206,7 @@ namespace VoiceAgain
             if (System.IO.Directory.Exists(path))
             {
                 string[] entries = System.IO.Directory.GetFileSystemEntries(path);
-                if (entries.GetLength(0) > 1)
+                if (entries.GetLength(0) > 0)
                 {
                     int index = 0;
                     ListViewItem item;

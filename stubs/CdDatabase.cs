@@ -1,0 +1,120 @@
+// Stand-in for the CD drive reader (JV) and the disc database client (TV) with its results (CV,
+// NY, EY, QueryResultCollection) that the CD import form uses. This machine has no CD drive and no
+// disc database server: no drive is listed or opened, and no disc is ever found.
+using System.Collections.Generic;
+
+namespace ZalriDor.CDAudio.Freedb
+{
+	/// <summary>
+	/// A track of a disc entry.
+	/// </summary>
+	public sealed class EY
+	{
+		public string VV { get; set; }
+	}
+
+	/// <summary>
+	/// A disc's details: tracks, title, artist and the rest.
+	/// </summary>
+	public sealed class CV
+	{
+		private readonly List<EY> tracks = new List<EY>();
+
+		public List<EY> NV
+		{
+			get { return tracks; }
+		}
+
+		public string YV { get; set; }
+
+		public string VV { get; set; }
+
+		public string ZV { get; set; }
+	}
+
+	/// <summary>
+	/// One match of a disc query.
+	/// </summary>
+	public sealed class NY
+	{
+	}
+
+	public sealed class QueryResultCollection : List<NY>
+	{
+	}
+
+	/// <summary>
+	/// The CD drive reader: there are no drives.
+	/// </summary>
+	public sealed class JV
+	{
+		/// <summary>
+		/// The letters of the CD drives.
+		/// </summary>
+		public static char[] NV()
+		{
+			return new char[0];
+		}
+
+		public bool NV(char driveLetter)
+		{
+			return false;
+		}
+
+		public bool FV()
+		{
+			return false;
+		}
+
+		public void YV()
+		{
+		}
+
+		public void OV()
+		{
+		}
+
+		public void ZV()
+		{
+		}
+
+		/// <summary>
+		/// The disc's id; there is no disc.
+		/// </summary>
+		public string VV()
+		{
+			return string.Empty;
+		}
+	}
+
+	/// <summary>
+	/// The disc database client: no server answers, so nothing is found.
+	/// </summary>
+	public sealed class TV
+	{
+		public string ZV { get; set; }
+
+		public string YV { get; set; }
+
+		public string VV { get; set; }
+
+		public string ClientVersion { get; set; }
+
+		public void KV(string protocol)
+		{
+		}
+
+		public string NV(string discId, ref NY entry, ref QueryResultCollection results)
+		{
+			entry = null;
+			results = new QueryResultCollection();
+			return string.Empty;
+		}
+
+		public string NV(NY entry, ref CV disc)
+		{
+			disc = null;
+			return string.Empty;
+		}
+	}
+}
