@@ -75,7 +75,8 @@ namespace VoiceAgain.Tests
 
 			Dictionary<int, ValueRange>[] answers = new Dictionary<int, ValueRange>[2];
 			CountdownEvent done = new CountdownEvent(1);
-			A.US handler = (peaks, channel) => { answers[channel] = new Dictionary<int, ValueRange>(peaks); done.Signal(); };
+			// Answers to other views' requests (other sizes) are not this one's.
+			A.US handler = (peaks, channel) => { if (peaks != null && peaks.Count == 10 && answers[channel] == null) { answers[channel] = new Dictionary<int, ValueRange>(peaks); done.Signal(); } };
 			UpdateDispatcher.Instance.USRaised += handler;
 			try
 			{
