@@ -799,6 +799,314 @@ namespace A
 
 		#endregion
 
+		#region Options dialog settings
+
+		/// <summary>
+		/// Playback skips silent passages.
+		/// </summary>
+		public bool SkipSilence
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.SkipSilence, false);
+			}
+			set
+			{
+				SetBool(PrefKey.SkipSilence, value);
+			}
+		}
+
+		/// <summary>
+		/// Playback goes on while recording.
+		/// </summary>
+		public bool PlayWhileRecording
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.PlayWhileRecording, false);
+			}
+			set
+			{
+				SetBool(PrefKey.PlayWhileRecording, value);
+			}
+		}
+
+		/// <summary>
+		/// The toolbar is shown.
+		/// </summary>
+		public bool ShowToolbar
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.ShowToolbar, true);
+			}
+			set
+			{
+				SetBool(PrefKey.ShowToolbar, value);
+			}
+		}
+
+		/// <summary>
+		/// The folder that recordings are written to.
+		/// </summary>
+		public string RecordingFolder
+		{
+			get
+			{
+				return GetString(
+					PrefKey.RecordingFolder);
+			}
+			set
+			{
+				SetString(PrefKey.RecordingFolder, value);
+			}
+		}
+
+		/// <summary>
+		/// Recording plays back what it records.
+		/// </summary>
+		public bool Feedback
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.Feedback, false);
+			}
+			set
+			{
+				SetBool(PrefKey.Feedback, value);
+			}
+		}
+
+		/// <summary>
+		/// The speed is shown over the view.
+		/// </summary>
+		public bool SpeedOverlay
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.SpeedOverlay, false);
+			}
+			set
+			{
+				SetBool(PrefKey.SpeedOverlay, value);
+			}
+		}
+
+		/// <summary>
+		/// The lower limit of the recording level.
+		/// </summary>
+		public int LowerLimit
+		{
+			get
+			{
+				return GetInt(
+					PrefKey.LowerLimit, 50);
+			}
+			set
+			{
+				SetInt(PrefKey.LowerLimit, value);
+			}
+		}
+
+		/// <summary>
+		/// The upper limit of the recording level.
+		/// </summary>
+		public int UpperLimit
+		{
+			get
+			{
+				return GetInt(
+					PrefKey.UpperLimit, 150);
+			}
+			set
+			{
+				SetInt(PrefKey.UpperLimit, value);
+			}
+		}
+
+		/// <summary>
+		/// Instant pace moves forward as well.
+		/// </summary>
+		public bool InstantForward
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.InstantForward, false);
+			}
+			set
+			{
+				SetBool(PrefKey.InstantForward, value);
+			}
+		}
+
+		/// <summary>
+		/// Instant pace is limited in time rather than by speed.
+		/// </summary>
+		public bool InstantPaceTimeLimit
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.InstantPaceTimeLimit, true);
+			}
+			set
+			{
+				SetBool(PrefKey.InstantPaceTimeLimit, value);
+			}
+		}
+
+		/// <summary>
+		/// The instant pace scan duration.
+		/// </summary>
+		public int ScanDuration
+		{
+			get
+			{
+				return GetInt(
+					PrefKey.ScanDuration, 2);
+			}
+			set
+			{
+				SetInt(PrefKey.ScanDuration, value);
+			}
+		}
+
+		/// <summary>
+		/// The instant pace pop frequency.
+		/// </summary>
+		public int PopFrequency
+		{
+			get
+			{
+				return GetInt(
+					PrefKey.PopFrequency, 5);
+			}
+			set
+			{
+				SetInt(PrefKey.PopFrequency, value);
+			}
+		}
+
+		/// <summary>
+		/// The keypad controls playback.
+		/// </summary>
+		public bool KeypadControl
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.KeypadControl, false);
+			}
+			set
+			{
+				SetBool(PrefKey.KeypadControl, value);
+			}
+		}
+
+		/// <summary>
+		/// The start logo is skipped.
+		/// </summary>
+		public bool SkipLogo
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.SkipLogo, false);
+			}
+			set
+			{
+				SetBool(PrefKey.SkipLogo, value);
+			}
+		}
+
+		/// <summary>
+		/// The companion device overrides the shortcut keys.
+		/// </summary>
+		public bool OverrideCompanion
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.OverrideCompanion, false);
+			}
+			set
+			{
+				SetBool(PrefKey.OverrideCompanion, value);
+			}
+		}
+
+		/// <summary>
+		/// The companion device's first hot key address.
+		/// </summary>
+		public string PatientUrl
+		{
+			get
+			{
+				return GetString(
+					PrefKey.PatientUrl);
+			}
+			set
+			{
+				SetString(PrefKey.PatientUrl, value);
+			}
+		}
+
+		/// <summary>
+		/// The companion device's second hot key address.
+		/// </summary>
+		public string ProjectUrl
+		{
+			get
+			{
+				return GetString(
+					PrefKey.ProjectUrl);
+			}
+			set
+			{
+				SetString(PrefKey.ProjectUrl, value);
+			}
+		}
+
+		/// <summary>
+		/// The companion device's third hot key address.
+		/// </summary>
+		public string PhrasesUrl
+		{
+			get
+			{
+				return GetString(
+					PrefKey.PhrasesUrl);
+			}
+			set
+			{
+				SetString(PrefKey.PhrasesUrl, value);
+			}
+		}
+
+		/// <summary>
+		/// The companion device checks for updates.
+		/// </summary>
+		public bool EnableUpdate
+		{
+			get
+			{
+				return this.GetBool(
+					PrefKey.EnableUpdate, false);
+			}
+			set
+			{
+				SetBool(PrefKey.EnableUpdate, value);
+			}
+		}
+
+		#endregion
+
 		#region Configuration singleton.
 
 		/// <summary>

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Timers;
 using System.Windows.Forms;
+using ZalriDor.TMGlue;
 
 namespace A
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using VoiceAgain;
 using ZalriDor.TimeMorph;
+using ZalriDor.TMGlue;
 
 namespace A
 {
@@ -307,6 +308,19 @@ namespace A
 			}
 		}
 
+		private void OnOptionsClick(object sender, EventArgs e)
+		{
+			using (ZW dialog = new ZW())
+			{
+				dialog.DeviceManager = new VM();
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+				{
+					ConfigSettings.Instance.Save();
+					UpdateDispatcher.Instance.RaiseMD((ColorSchemeType)ConfigSettings.Instance.ColorScheme);
+				}
+			}
+		}
+
 		private void OnViewSizeChanged(object sender, EventArgs e)
 		{
 			view.UpdateScrollRange();
@@ -352,7 +366,7 @@ namespace A
 			this.projectPropertiesMenuItem = new ToolStripMenuItem("&Project properties...", null, new EventHandler(this.OnProjectPropertiesClick));
 			this.itemPropertiesMenuItem = new ToolStripMenuItem("&Item properties...", null, new EventHandler(this.OnItemPropertiesClick));
 			this.noiseReductionMenuItem = new ToolStripMenuItem("&Noise reduction...", null, new EventHandler(this.OnNoiseReductionClick));
-			this.optionsMenuItem = new ToolStripMenuItem("&Options...");
+			this.optionsMenuItem = new ToolStripMenuItem("&Options...", null, new EventHandler(this.OnOptionsClick));
 			this.helpMenu = new ToolStripMenuItem("&Help");
 			this.aboutMenuItem = new ToolStripMenuItem("&About...");
 			this.playlistBox = new ListBox();

@@ -411,5 +411,36 @@ namespace A {
                 return ResourceManager.GetString(TH.NV(33788), resourceCulture);
             }
         }
+    
+        
+        internal static string LSEL_COMMAND_NAME_FORMAT {
+            get {
+                return ResourceManager.GetString("LSEL_COMMAND_NAME_FORMAT", resourceCulture);
+            }
+        }
+        
+        internal static string PSEUDO_JOG_NAME_FORMAT {
+            get {
+                return ResourceManager.GetString("PSEUDO_JOG_NAME_FORMAT", resourceCulture);
+            }
+        }
+        
+        internal static string PSEUDO_KEY_NAME_FORMAT {
+            get {
+                return ResourceManager.GetString("PSEUDO_KEY_NAME_FORMAT", resourceCulture);
+            }
+        }
+        
+        internal static string REGISTRY_VALUE_TEXT_FORMAT {
+            get {
+                return ResourceManager.GetString("REGISTRY_VALUE_TEXT_FORMAT", resourceCulture);
+            }
+        }
+        
+        internal static string RSEL_COMMAND_NAME_FORMAT {
+            get {
+                return ResourceManager.GetString("RSEL_COMMAND_NAME_FORMAT", resourceCulture);
+            }
+        }
     }
 }

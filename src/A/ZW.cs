@@ -93,61 +93,61 @@ namespace A
             }
 
             // Playback tab:
-            skipSilenceCheckBox.Checked = VW.NV.YV;
-            playWhileRecordingCheckBox.Checked = VW.NV.VV;
-            showToolbarCheckBox.Checked = VW.NV.MV;
+            skipSilenceCheckBox.Checked = ConfigSettings.Instance.SkipSilence;
+            playWhileRecordingCheckBox.Checked = ConfigSettings.Instance.PlayWhileRecording;
+            showToolbarCheckBox.Checked = ConfigSettings.Instance.ShowToolbar;
 
             // Color scheme:
             colorComboBox.Items.Clear();
             IW scheme = new IW();
-            scheme.Name = VW.NV.ajt(ColorSchemeType.Standard);
+            scheme.Name = ConfigSettings.Instance.GetColorSchemeName(ColorSchemeType.Standard);
             scheme.SchemeType = ColorSchemeType.Standard;
             colorComboBox.Items.Add(scheme);
             scheme = new IW();
-            scheme.Name = VW.NV.ajt(ColorSchemeType.Blue);
+            scheme.Name = ConfigSettings.Instance.GetColorSchemeName(ColorSchemeType.Blue);
             scheme.SchemeType = ColorSchemeType.Blue;
             colorComboBox.Items.Add(scheme);
             scheme = new IW();
-            scheme.Name = VW.NV.ajt(ColorSchemeType.Red);
+            scheme.Name = ConfigSettings.Instance.GetColorSchemeName(ColorSchemeType.Red);
             scheme.SchemeType = ColorSchemeType.Red;
             colorComboBox.Items.Add(scheme);
             scheme = new IW();
-            scheme.Name = VW.NV.ajt(ColorSchemeType.Black);
+            scheme.Name = ConfigSettings.Instance.GetColorSchemeName(ColorSchemeType.Black);
             scheme.SchemeType = ColorSchemeType.Black;
             colorComboBox.Items.Add(scheme);
 
             // Setting the index raises SelectedIndexChanged, which repaints the preview with the
             // loaded scheme.
-            colorComboBox.SelectedIndex = VW.NV.VV;
+            colorComboBox.SelectedIndex = ConfigSettings.Instance.ColorScheme;
 
             // Recording tab:
-            directoryTextBox.Text = VW.NV.SV;
-            feedbackCheckBox.Checked = VW.NV.IV;
-            speedOverlayCheckBox.Checked = VW.NV.ZV;
-            lowerLimitUpDown.Value = VW.NV.OV;
-            upperLimitUpDown.Value = VW.NV.MV;
+            directoryTextBox.Text = ConfigSettings.Instance.RecordingFolder;
+            feedbackCheckBox.Checked = ConfigSettings.Instance.Feedback;
+            speedOverlayCheckBox.Checked = ConfigSettings.Instance.SpeedOverlay;
+            lowerLimitUpDown.Value = ConfigSettings.Instance.LowerLimit;
+            upperLimitUpDown.Value = ConfigSettings.Instance.UpperLimit;
 
             // Instant Pace tab:
-            instantForwardCheckBox.Checked = VW.NV.QV;
-            btnTimeLimit.Checked = VW.NV.SV;
+            instantForwardCheckBox.Checked = ConfigSettings.Instance.InstantForward;
+            btnTimeLimit.Checked = ConfigSettings.Instance.InstantPaceTimeLimit;
             // The two radio buttons share one stored flag, so the second is always the opposite of
             // the first.
             btnSpeedButton.Checked = !btnTimeLimit.Checked;
-            intnudScanDuration.Value = VW.NV.KV;
-            intnudPopFrequency.Value = VW.NV.FV;
+            intnudScanDuration.Value = ConfigSettings.Instance.ScanDuration;
+            intnudPopFrequency.Value = ConfigSettings.Instance.PopFrequency;
 
             // Shortcut Keys tab:
-            keypadControlCheckBox.Checked = VW.NV.FV;
-            skipLogoCheckBox.Checked = VW.NV.EV;
+            keypadControlCheckBox.Checked = ConfigSettings.Instance.KeypadControl;
+            skipLogoCheckBox.Checked = ConfigSettings.Instance.SkipLogo;
 
             // Advanced tab:
-            enableUpdateCheckBox.Checked = VW.NV.OV;
+            enableUpdateCheckBox.Checked = ConfigSettings.Instance.EnableUpdate;
 
             // The list is filled from the stored keymaps here, and OK later rebuilds the stored
             // list from this view, so the view is the only copy being edited.
             RefreshKeymapList();
 
-            overrideCheckBox.Checked = VW.NV.KV;
+            overrideCheckBox.Checked = ConfigSettings.Instance.OverrideCompanion;
 
             if (overrideCheckBox.Checked)
             {
@@ -156,15 +156,15 @@ namespace A
 
             // An empty first URL is taken to mean none have been stored, so all three are filled
             // with defaults for the current device type.
-            if (string.IsNullOrEmpty(VW.NV.f_))
+            if (string.IsNullOrEmpty(ConfigSettings.Instance.PatientUrl))
             {
                 ResetHotKeyURLs();
             }
             else
             {
-                patientUrlTextBox.Text = VW.NV.f_;
-                projectUrlTextBox.Text = VW.NV.HV;
-                phrasesUrlTextBox.Text = VW.NV.WV;
+                patientUrlTextBox.Text = ConfigSettings.Instance.PatientUrl;
+                projectUrlTextBox.Text = ConfigSettings.Instance.ProjectUrl;
+                phrasesUrlTextBox.Text = ConfigSettings.Instance.PhrasesUrl;
             }
 
             // Shortcut key menu:
@@ -194,7 +194,7 @@ namespace A
         private void RefreshKeymapList()
         {
             keymapListView.Items.Clear();
-            foreach (KeymapInfo ki in BD.NV.NV)
+            foreach (KeymapInfo ki in BD.NV.Keymaps)
             {
                 ListViewItem item = new ListViewItem(ki.Command);
                 ListViewItem.ListViewSubItem subItem = new ListViewItem.ListViewSubItem();
@@ -261,13 +261,13 @@ namespace A
                 if (deviceType != m_edeviceType)
                 {
                     m_edeviceType = deviceType;
-                    bool fAvailable = m_edeviceType != YM.NV;
+                    bool fAvailable = m_edeviceType != YM.NotConnected;
 
                     // Text boxes are reloaded from stored settings on each device change, which
                     // discards unsaved edits made in this dialog.
-                    patientUrlTextBox.Text = VW.NV.f_;
-                    projectUrlTextBox.Text = VW.NV.HV;
-                    phrasesUrlTextBox.Text = VW.NV.WV;
+                    patientUrlTextBox.Text = ConfigSettings.Instance.PatientUrl;
+                    projectUrlTextBox.Text = ConfigSettings.Instance.ProjectUrl;
+                    phrasesUrlTextBox.Text = ConfigSettings.Instance.PhrasesUrl;
 
                     urlGroupBox.Enabled = fAvailable;
                     resetDefaultsButton.Enabled = fAvailable;
@@ -288,7 +288,7 @@ namespace A
                         // Only reached when a device is present, but m_deviceManager is
                         // dereferenced without a null check, so DeviceManager must be set before
                         // the override box is checked and the timer ticks.
-                        SM info = m_deviceManager.NV();
+                        SM info = m_deviceManager.GetInfo();
                         productLabel.Text = info.ProductName;
                         UpdateControlStates();
                     }
@@ -323,12 +323,12 @@ namespace A
 
                 // Clears every registration before re-adding the three hot keys, so repeated calls
                 // never leave stale or duplicate registrations for the same key numbers.
-                m_deviceManager.VV();
+                m_deviceManager.Reset();
                 // The numbers 23, 4 and 3 must match the cases in UpdateKeys; changing one here
                 // without the other leaves its indicator image stuck.
-                m_deviceManager.NV(this, 23, patientUrlTextBox.Text, s_opUpdateKeys);
-                m_deviceManager.NV(this, 4, phrasesUrlTextBox.Text, s_opUpdateKeys);
-                m_deviceManager.NV(this, 3, projectUrlTextBox.Text, s_opUpdateKeys);
+                m_deviceManager.Register(this, 23, patientUrlTextBox.Text, s_opUpdateKeys);
+                m_deviceManager.Register(this, 4, phrasesUrlTextBox.Text, s_opUpdateKeys);
+                m_deviceManager.Register(this, 3, projectUrlTextBox.Text, s_opUpdateKeys);
 
                 m_fUpdatingControls = false;
             }
@@ -339,7 +339,7 @@ namespace A
         /// </summary>
         private void UpdateStatusLabel()
         {
-            if (m_edeviceType != YM.NV)
+            if (m_edeviceType != YM.NotConnected)
             {
                 statusLabel.Text = CW.AVAILABLE;
                 if (!overrideCheckBox.Checked)
@@ -419,8 +419,8 @@ namespace A
             // Assumes an item is selected; Load always sets SelectedIndex after filling the list.
             IW scheme = (IW)colorComboBox.SelectedItem;
 
-            Color colorIncomplete = VW.NV.VV(scheme.SchemeType);
-            Color colorComplete = VW.NV.NV(scheme.SchemeType);
+            Color colorIncomplete = ConfigSettings.Instance.GetForeColor(scheme.SchemeType);
+            Color colorComplete = ConfigSettings.Instance.GetBackColor(scheme.SchemeType);
 
             pea.Graphics.Clear(colorComplete);
 
@@ -477,46 +477,46 @@ namespace A
             m_refreshTimer.Enabled = false;
 
             // Playback tab:
-            VW.NV.YV = skipSilenceCheckBox.Checked;
-            VW.NV.VV = playWhileRecordingCheckBox.Checked;
-            VW.NV.MV = showToolbarCheckBox.Checked;
+            ConfigSettings.Instance.SkipSilence = skipSilenceCheckBox.Checked;
+            ConfigSettings.Instance.PlayWhileRecording = playWhileRecordingCheckBox.Checked;
+            ConfigSettings.Instance.ShowToolbar = showToolbarCheckBox.Checked;
 
             // Color scheme:
-            VW.NV.VV = colorComboBox.SelectedIndex;
+            ConfigSettings.Instance.ColorScheme = colorComboBox.SelectedIndex;
 
             // Recording tab:
-            VW.NV.SV = directoryTextBox.Text;
-            VW.NV.IV = feedbackCheckBox.Checked;
-            VW.NV.ZV = speedOverlayCheckBox.Checked;
-            VW.NV.OV = (int)lowerLimitUpDown.Value;
-            VW.NV.MV = (int)upperLimitUpDown.Value;
+            ConfigSettings.Instance.RecordingFolder = directoryTextBox.Text;
+            ConfigSettings.Instance.Feedback = feedbackCheckBox.Checked;
+            ConfigSettings.Instance.SpeedOverlay = speedOverlayCheckBox.Checked;
+            ConfigSettings.Instance.LowerLimit = (int)lowerLimitUpDown.Value;
+            ConfigSettings.Instance.UpperLimit = (int)upperLimitUpDown.Value;
 
             // Instant Pace tab:
-            VW.NV.QV = instantForwardCheckBox.Checked;
-            VW.NV.SV = btnTimeLimit.Checked;
-            VW.NV.KV = (int)intnudScanDuration.Value;
-            VW.NV.FV = (int)intnudPopFrequency.Value;
+            ConfigSettings.Instance.InstantForward = instantForwardCheckBox.Checked;
+            ConfigSettings.Instance.InstantPaceTimeLimit = btnTimeLimit.Checked;
+            ConfigSettings.Instance.ScanDuration = (int)intnudScanDuration.Value;
+            ConfigSettings.Instance.PopFrequency = (int)intnudPopFrequency.Value;
 
             // Shortcut Keys tab:
-            VW.NV.FV = keypadControlCheckBox.Checked;
-            VW.NV.EV = skipLogoCheckBox.Checked;
+            ConfigSettings.Instance.KeypadControl = keypadControlCheckBox.Checked;
+            ConfigSettings.Instance.SkipLogo = skipLogoCheckBox.Checked;
 
             // Advanced tab:
-            VW.NV.KV = overrideCheckBox.Checked;
-            VW.NV.f_ = patientUrlTextBox.Text;
-            VW.NV.HV = projectUrlTextBox.Text;
-            VW.NV.WV = phrasesUrlTextBox.Text;
-            VW.NV.OV = enableUpdateCheckBox.Checked;
+            ConfigSettings.Instance.OverrideCompanion = overrideCheckBox.Checked;
+            ConfigSettings.Instance.PatientUrl = patientUrlTextBox.Text;
+            ConfigSettings.Instance.ProjectUrl = projectUrlTextBox.Text;
+            ConfigSettings.Instance.PhrasesUrl = phrasesUrlTextBox.Text;
+            ConfigSettings.Instance.EnableUpdate = enableUpdateCheckBox.Checked;
 
             // Key shortcuts:
-            BD.NV.NV.Clear();
+            BD.NV.Keymaps.Clear();
             foreach (ListViewItem lvi in keymapListView.Items)
             {
                 KeymapInfo ki = (KeymapInfo)lvi.Tag;
                 // The check box state is copied back onto the same KeymapInfo objects held in the
                 // list items.
                 ki.Enable = lvi.Checked;
-                BD.NV.NV.Add(ki);
+                BD.NV.Keymaps.Add(ki);
             }
 
             // Save the keybindings:
@@ -571,17 +571,17 @@ namespace A
                 // are re-registered afterwards, but the timer is not restarted here.
                 m_refreshTimer.Stop();
                 m_refreshTimer.Enabled = false;
-                m_deviceManager.VV();
+                m_deviceManager.Reset();
 
                 KW dlg = new KW();
 
-                dlg.NV = fTextArea;
-                dlg.NV = m_deviceManager;
-                dlg.g_ = currentText;
-                dlg.NV = dialogCaption;
+                dlg.IsFoot = fTextArea;
+                dlg.KeyMappings = m_deviceManager;
+                dlg.KeyMappings2 = currentText;
+                dlg.KeyDefault = dialogCaption;
                 if (DialogResult.OK == dlg.ShowDialog(this))
                 {
-                    currentText = dlg.g_;
+                    currentText = dlg.KeyMappings2;
                 }
 
                 UpdateControlStates();
@@ -627,13 +627,13 @@ namespace A
                 // Railroad the user back to the defaults, on their request.
                 YM deviceType = BD.NV.ajr();
                 // Device types other than these two leave the text boxes as they were.
-                if (YM.VV == deviceType)
+                if (YM.Dialer == deviceType)
                 {
                     patientUrlTextBox.Text = TH.NV(11814);
                     projectUrlTextBox.Text = TH.NV(11827);
                     phrasesUrlTextBox.Text = TH.NV(11840);
                 }
-                else if (YM.YV == deviceType)
+                else if (YM.Keypad == deviceType)
                 {
                     patientUrlTextBox.Text = TH.NV(11853);
                     projectUrlTextBox.Text = TH.NV(11862);
@@ -691,7 +691,7 @@ namespace A
             // cancelled.
             if (m_deviceManager != null)
             {
-                m_deviceManager.VV();
+                m_deviceManager.Reset();
             }
         }
 

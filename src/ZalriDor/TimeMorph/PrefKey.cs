@@ -47,6 +47,25 @@ namespace ZalriDor.TimeMorph
         ExclusiveKeystrokeCapture,
         SlowSpeed,
         FastSpeed,
-        ScrubEnabled
+        ScrubEnabled,
+        SkipSilence,
+        PlayWhileRecording,
+        ShowToolbar,
+        RecordingFolder,
+        Feedback,
+        SpeedOverlay,
+        LowerLimit,
+        UpperLimit,
+        InstantForward,
+        InstantPaceTimeLimit,
+        ScanDuration,
+        PopFrequency,
+        KeypadControl,
+        SkipLogo,
+        OverrideCompanion,
+        PatientUrl,
+        ProjectUrl,
+        PhrasesUrl,
+        EnableUpdate
     }
 }

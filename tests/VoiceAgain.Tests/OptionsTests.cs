@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using A;
+using ZalriDor.TimeMorph.Keymapping;
+using ZalriDor.TMGlue;
+using Xunit;
+
+namespace VoiceAgain.Tests
+{
+	public class OptionsTests
+	{
+		/// <summary>
+		/// Opens the options from the main window, lets the action change its controls, then
+		/// presses the button.
+		/// </summary>
+		private static void InOptions(MainForm form, Action<ZW> change, string button)
+		{
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				ZW dialog = Application.OpenForms.OfType<ZW>().FirstOrDefault();
+				if (dialog != null && dialog.Visible)
+				{
+					timer.Stop();
+					change(dialog);
+					Private.Get<Button>(dialog, button).PerformClick();
+				}
+			};
+			timer.Start();
+			Private.Get<ToolStripMenuItem>(form, "optionsMenuItem").PerformClick();
+		}
+
+		[Fact]
+		public void OkStoresEachSettingAndCancelStoresNothing()
+		{
+			ConfigSettings settings = ConfigSettings.Instance;
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				InOptions(form, dialog =>
+				{
+					Private.Get<CheckBox>(dialog, "skipSilenceCheckBox").Checked = true;
+					Private.Get<ComboBox>(dialog, "colorComboBox").SelectedIndex = 2;
+					Private.Get<TextBox>(dialog, "directoryTextBox").Text = "/tmp/recordings";
+					Private.Get<NumericUpDown>(dialog, "lowerLimitUpDown").Value = 40;
+					Private.Get<NumericUpDown>(dialog, "upperLimitUpDown").Value = 160;
+					Private.Get<NumericUpDown>(dialog, "intnudScanDuration").Value = 4;
+					Private.Get<NumericUpDown>(dialog, "intnudPopFrequency").Value = 7;
+					Private.Get<CheckBox>(dialog, "keypadControlCheckBox").Checked = true;
+					Private.Get<CheckBox>(dialog, "feedbackCheckBox").Checked = false;
+				}, "okButton");
+
+				settings.SkipSilence = false;
+				settings.ColorScheme = 0;
+				settings.Load();
+				Assert.True(settings.SkipSilence);
+				Assert.Equal(2, settings.ColorScheme);
+				Assert.Equal("/tmp/recordings", settings.RecordingFolder);
+				Assert.Equal(40, settings.LowerLimit);
+				Assert.Equal(160, settings.UpperLimit);
+				Assert.Equal(4, settings.ScanDuration);
+				Assert.Equal(7, settings.PopFrequency);
+				Assert.True(settings.KeypadControl);
+				Assert.False(settings.Feedback);
+
+				InOptions(form, dialog =>
+				{
+					Assert.True(Private.Get<CheckBox>(dialog, "skipSilenceCheckBox").Checked);
+					Assert.Equal(2, Private.Get<ComboBox>(dialog, "colorComboBox").SelectedIndex);
+					Assert.Equal(40, Private.Get<NumericUpDown>(dialog, "lowerLimitUpDown").Value);
+					Assert.True(Private.Get<CheckBox>(dialog, "keypadControlCheckBox").Checked);
+					Private.Get<CheckBox>(dialog, "skipSilenceCheckBox").Checked = false;
+					Private.Get<NumericUpDown>(dialog, "intnudPopFrequency").Value = 9;
+				}, "cancelButton");
+				Assert.True(settings.SkipSilence);
+				Assert.Equal(7, settings.PopFrequency);
+				form.Close();
+			}
+		}
+
+		private static List<KeymapInfo> Stored()
+		{
+			string path = Path.Combine(ConfigSettings.Instance.ConfigFolder, "Keymap.xml");
+			using (StreamReader reader = new StreamReader(path))
+			{
+				return (List<KeymapInfo>)new XmlSerializer(typeof(List<KeymapInfo>)).Deserialize(reader);
+			}
+		}
+
+		[Fact]
+		public void ShortcutsAreAddedRemovedAndResetInTheStore()
+		{
+			BD store = BD.NV;
+			store.ajq();
+			Assert.Equal(new[] { "F9", "F10", "F11", "F12" }, Stored().Select(k => k.Key));
+
+			KeymapInfo added = new KeymapInfo("mark", KeyWatchID.kBBSetBookmarkActionID, "M CNTRL", true);
+			store.Keymaps.Add(added);
+			store.VV();
+			KeymapInfo stored = Stored().Last();
+			Assert.Equal("M CNTRL", stored.Key);
+			Assert.Equal(KeyWatchID.kBBSetBookmarkActionID, stored.CommandID);
+
+			store.Keymaps.RemoveAt(0);
+			store.VV();
+			Assert.Equal(new[] { "F10", "F11", "F12", "M CNTRL" }, Stored().Select(k => k.Key));
+
+			store.ajq();
+			Assert.Equal(4, store.Keymaps.Count);
+			Assert.Equal(new[] { "F9", "F10", "F11", "F12" }, Stored().Select(k => k.Key));
+		}
+
+		[Fact]
+		public void KeyCaptureWritesTheKeyThenItsModifiers()
+		{
+			using (KW dialog = new KW())
+			{
+				dialog.KeyMappings = new VM();
+				Private.Call(dialog, "HandleKeyDown", dialog, new KeyEventArgs(Keys.ControlKey));
+				Private.Call(dialog, "HandleKeyDown", dialog, new KeyEventArgs(Keys.B));
+				Assert.Equal("B CNTRL", dialog.KeyMappings2);
+				Private.Call(dialog, "HandleKeyDown", dialog, new KeyEventArgs(Keys.Escape));
+				Assert.Equal("B CNTRL", dialog.KeyMappings2);
+				Private.Call(dialog, "HandleKeyDown", dialog, new KeyEventArgs(Keys.D7));
+				Assert.Equal("7 CNTRL", dialog.KeyMappings2);
+			}
+		}
+	}
+}
