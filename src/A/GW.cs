@@ -7,6 +7,7 @@ using System.IO;
 using System.Reflection;
 using System.Security.Principal;
 using System.Security.Cryptography;
+using ZalriDor.TMGlue;
 
 namespace A
 {
@@ -148,18 +149,18 @@ namespace A
             infoBox.AppendText(TH.NV(10244) + assemPath + newLine);
             infoBox.AppendText(TH.NV(18861) + JK.NV().ToString() + newLine);
             infoBox.AppendText(newLine);
-            infoBox.AppendText(TH.NV(18896) + VW.NV.FV + newLine);
+            infoBox.AppendText(TH.NV(18896) + ConfigSettings.Instance.KeypadControl + newLine);
 			infoBox.AppendText(newLine);
 			//put in the IPC version that it's connecting to
 			if ( null != connection )
 			{
-				YM eType = connection.NV();
+				YM eType = connection.GetDeviceType();
 				if ( YM.NotConnected != eType )
 				{
-					SM status = connection.NV();
+					SM status = connection.GetInfo();
 					infoBox.AppendText(TH.NV(18933) + status.ProductName + newLine);
 					infoBox.AppendText(TH.NV(18970) + ((YM.Dialer == eType)).ToString() + newLine);
-					infoBox.AppendText(TH.NV(18991) + VW.NV.KV + newLine);
+					infoBox.AppendText(TH.NV(18991) + ConfigSettings.Instance.OverrideCompanion + newLine);
 				}
 				else
 					infoBox.AppendText(TH.NV(19020) + newLine);

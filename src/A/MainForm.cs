@@ -321,6 +321,15 @@ namespace A
 			}
 		}
 
+		private void OnAboutClick(object sender, EventArgs e)
+		{
+			using (AboutForm dialog = new AboutForm())
+			{
+				dialog.Manager = new VM();
+				dialog.ShowDialog(this);
+			}
+		}
+
 		private void OnViewSizeChanged(object sender, EventArgs e)
 		{
 			view.UpdateScrollRange();
@@ -368,7 +377,7 @@ namespace A
 			this.noiseReductionMenuItem = new ToolStripMenuItem("&Noise reduction...", null, new EventHandler(this.OnNoiseReductionClick));
 			this.optionsMenuItem = new ToolStripMenuItem("&Options...", null, new EventHandler(this.OnOptionsClick));
 			this.helpMenu = new ToolStripMenuItem("&Help");
-			this.aboutMenuItem = new ToolStripMenuItem("&About...");
+			this.aboutMenuItem = new ToolStripMenuItem("&About...", null, new EventHandler(this.OnAboutClick));
 			this.playlistBox = new ListBox();
 			this.view = new HijackingManager();
 			this.SuspendLayout();
