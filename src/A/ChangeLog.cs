@@ -116,8 +116,8 @@ namespace A
                 if (System.Threading.Thread.CurrentThread.CurrentUICulture.Name.Length > 1)
                 {
                     string language = System.Threading.Thread.CurrentThread.CurrentUICulture.Name.Substring(0, 2);
-                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(StringTable.Get(10231), "");
-                    path = Path.Combine(path, Path.Combine(language, StringTable.Get(33807)));
+                    string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase).Replace(TH.NV(10231), "");
+                    path = Path.Combine(path, Path.Combine(language, TH.NV(33807)));
 
                     if (File.Exists(path))
                     {
@@ -130,7 +130,7 @@ namespace A
                 if (stream == null)
                 {
                     Assembly assembly = System.Reflection.Assembly.GetEntryAssembly();
-                    stream = assembly.GetManifestResourceStream(StringTable.Get(33832));
+                    stream = assembly.GetManifestResourceStream(TH.NV(33832));
                 }
 
                 if (stream != null)
@@ -141,17 +141,17 @@ namespace A
                     document.XmlResolver = null;
                     document.Load(stream);
 
-                    XmlNode root = document.SelectSingleNode(StringTable.Get(33921));
+                    XmlNode root = document.SelectSingleNode(TH.NV(33921));
 
                     if (root != null)
                     {
-                        XmlNodeList versionNodes = root.SelectNodes(StringTable.Get(33938));
+                        XmlNodeList versionNodes = root.SelectNodes(TH.NV(33938));
 
                         foreach (XmlNode versionNode in versionNodes)
                         {
-                            XmlNode titleNode = versionNode.SelectSingleNode(StringTable.Get(1571));
-                            XmlNode descriptionNode = versionNode.SelectSingleNode(StringTable.Get(33945));
-                            XmlNodeList itemNodes = versionNode.SelectNodes(StringTable.Get(33954));
+                            XmlNode titleNode = versionNode.SelectSingleNode(TH.NV(1571));
+                            XmlNode descriptionNode = versionNode.SelectSingleNode(TH.NV(33945));
+                            XmlNodeList itemNodes = versionNode.SelectNodes(TH.NV(33954));
 
                             // A release node with no title or description node throws here, and
                             // the empty catch then drops every entry read so far.
@@ -177,7 +177,7 @@ namespace A
             // With no entries the form closes itself during Load, so nothing is shown.
             if (entries.Count > 0)
             {
-                int index = Preferences.Instance.ChangeLogIndex;
+                int index = ConfigSettings.Instance.TipOfDayIndex;
                 // A stored index beyond the list, for example after the log got shorter, starts
                 // again at the first entry.
                 if (index >= entries.Count)
@@ -201,7 +201,7 @@ namespace A
                 this.textBox.AppendText(Environment.NewLine);
 
                 this.textBox.ForeColor = Color.Gray;
-                this.textBox.AppendText(StringTable.Get(33961));
+                this.textBox.AppendText(TH.NV(33961));
                 this.textBox.SelectionFont = itemFont;
                 this.textBox.AppendText(Environment.NewLine);
                 this.textBox.ForeColor = Color.Black;
@@ -210,7 +210,7 @@ namespace A
 
                 int trackingId;
                 string trackingSource;
-                Tracking.GetInfo(8705, out trackingId, out trackingSource);
+                PK.VV(8705, out trackingId, out trackingSource);
 
                 int number = 1;
                 foreach (string item in current.Items)
@@ -219,19 +219,19 @@ namespace A
 
                     // When an item contains the separator, only the text before it is formatted
                     // into the link and the rest is appended unchanged.
-                    int separator = item.IndexOf(StringTable.Get(34066));
+                    int separator = item.IndexOf(TH.NV(34066));
                     if (-1 != separator)
                     {
-                        link = string.Format(StringTable.Get(34069), item.Substring(0, separator), trackingId, trackingSource);
+                        link = string.Format(TH.NV(34069), item.Substring(0, separator), trackingId, trackingSource);
                         link += item.Substring(separator);
                     }
-                    else if (-1 == item.IndexOf(StringTable.Get(12120)))
+                    else if (-1 == item.IndexOf(TH.NV(12120)))
                     {
-                        link = string.Format(StringTable.Get(34069), item, trackingId, trackingSource);
+                        link = string.Format(TH.NV(34069), item, trackingId, trackingSource);
                     }
                     else
                     {
-                        link = string.Format(StringTable.Get(34116), item, trackingId, trackingSource);
+                        link = string.Format(TH.NV(34116), item, trackingId, trackingSource);
                     }
 
                     // With several items each link label gets a running number, starting at 1; a
@@ -239,12 +239,12 @@ namespace A
                     if (current.Items.Count > 1)
                     {
                         // The link is inserted just before the last character of the current text.
-                        this.textBox.InsertLink(StringTable.Get(34163) + number, link, this.textBox.Text.Length - 1);
+                        this.textBox.InsertLink(TH.NV(34163) + number, link, this.textBox.Text.Length - 1);
                         ++number;
                     }
                     else
                     {
-                        this.textBox.InsertLink(StringTable.Get(34190), link, this.textBox.Text.Length - 1);
+                        this.textBox.InsertLink(TH.NV(34190), link, this.textBox.Text.Length - 1);
                     }
 
                     this.textBox.AppendText(Environment.NewLine);
@@ -258,7 +258,7 @@ namespace A
                     index = 0;
                 }
 
-                Preferences.Instance.ChangeLogIndex = index;
+                ConfigSettings.Instance.TipOfDayIndex = index;
             }
             else
             {
@@ -271,7 +271,7 @@ namespace A
         {
             // The checkbox state is saved on every close, including when the form closes itself
             // because there are no entries.
-            Preferences.Instance.ShowChangeLog = showCheckBox.Checked;
+            ConfigSettings.Instance.ShowTOD = showCheckBox.Checked;
         }
 
 
@@ -279,8 +279,8 @@ namespace A
         {
             // The part after the first separator is opened; if there is no separator, IndexOf
             // gives -1 and the whole link text is used.
-            string link = e.LinkText.Substring(e.LinkText.IndexOf(StringTable.Get(34066)) + 1);
-            Browser.Open(this, link);
+            string link = e.LinkText.Substring(e.LinkText.IndexOf(TH.NV(34066)) + 1);
+            GD.NV(this, link);
         }
 
 
@@ -310,7 +310,7 @@ namespace A
 
             this.panel.BorderStyle = BorderStyle.Fixed3D;
             this.panel.Location = new Point(9, 8);
-            this.panel.Name = StringTable.Get(34249);
+            this.panel.Name = TH.NV(34249);
             this.panel.Size = new Size(352, 192);
             this.panel.TabIndex = 6;
 
@@ -320,20 +320,20 @@ namespace A
             this.showCheckBox.FlatStyle = FlatStyle.System;
             this.showCheckBox.ImeMode = ImeMode.NoControl;
             this.showCheckBox.Location = new Point(9, 208);
-            this.showCheckBox.Name = StringTable.Get(34268);
+            this.showCheckBox.Name = TH.NV(34268);
             this.showCheckBox.Size = new Size(128, 24);
             this.showCheckBox.TabIndex = 5;
-            this.showCheckBox.Text = StringTable.Get(34291);
+            this.showCheckBox.Text = TH.NV(34291);
 
             this.closeButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             this.closeButton.DialogResult = DialogResult.Cancel;
             this.closeButton.FlatStyle = FlatStyle.System;
             this.closeButton.ImeMode = ImeMode.NoControl;
             this.closeButton.Location = new Point(283, 208);
-            this.closeButton.Name = StringTable.Get(10644);
+            this.closeButton.Name = TH.NV(10644);
             this.closeButton.Size = new Size(75, 23);
             this.closeButton.TabIndex = 4;
-            this.closeButton.Text = StringTable.Get(10661);
+            this.closeButton.Text = TH.NV(10661);
 
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
@@ -343,14 +343,14 @@ namespace A
             this.Controls.Add(this.showCheckBox);
             this.Controls.Add(this.closeButton);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.Icon = (Icon)resources.GetObject(StringTable.Get(31728));
+            this.Icon = (Icon)resources.GetObject(TH.NV(31728));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = StringTable.Get(34332);
+            this.Name = TH.NV(34332);
             this.ShowInTaskbar = false;
             this.SizeGripStyle = SizeGripStyle.Hide;
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = StringTable.Get(34361);
+            this.Text = TH.NV(34361);
             this.Load += new EventHandler(ChangeLogForm_Load);
             this.FormClosed += new FormClosedEventHandler(ChangeLogForm_FormClosed);
             this.ResumeLayout(false);

@@ -330,6 +330,28 @@ namespace A
 			}
 		}
 
+		/// <summary>
+		/// Shows what is new while the setting that its check box stores is on.
+		/// </summary>
+		internal bool ShowChangeLog()
+		{
+			if (!ConfigSettings.Instance.ShowTOD)
+			{
+				return false;
+			}
+			using (ChangeLogForm dialog = new ChangeLogForm())
+			{
+				dialog.ShowDialog(this);
+			}
+			return true;
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			ShowChangeLog();
+		}
+
 		private void OnViewSizeChanged(object sender, EventArgs e)
 		{
 			view.UpdateScrollRange();
