@@ -106,6 +106,25 @@ namespace VoiceAgain.Tests
 		}
 
 		[Fact]
+		public void PreviewPlaysFiveSecondsThroughThePlayer()
+		{
+			string folder = TestAudio.Folder();
+			string path = Tone(folder, "preview.wav", 0.2);
+			using (MainForm form = new MainForm())
+			using (Playlist wizard = new Playlist())
+			{
+				wizard.Show();
+				Private.Get<TextBox>(wizard, "fileEdit").Text = path;
+				Private.Get<CheckBox>(wizard, "previewCheck").Checked = true;
+				MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseQE());
+				Assert.True(UpdateDispatcher.Instance.RaiseQE());
+				Private.Get<CheckBox>(wizard, "previewCheck").Checked = false;
+				Assert.False(UpdateDispatcher.Instance.RaiseQE());
+				wizard.Close();
+			}
+		}
+
+		[Fact]
 		public void FileThatCannotBeReadAddsNothing()
 		{
 			string folder = TestAudio.Folder();
