@@ -98,6 +98,16 @@ namespace A
 		/// </summary>
 		internal void AddRecording(PlaylistHolder holder)
 		{
+			LoadAudio(holder);
+			ShowRecordings();
+			playlistBox.SelectedItem = holder;
+		}
+
+		/// <summary>
+		/// Decodes the recording's audio, with the load dialog, where it is not loaded yet.
+		/// </summary>
+		private void LoadAudio(PlaylistHolder holder)
+		{
 			if (!BufferedFile.GetBF.HasPlaylistHolder(holder))
 			{
 				using (QS dialog = new QS(holder))
@@ -105,8 +115,6 @@ namespace A
 					dialog.ShowDialog(this);
 				}
 			}
-			ShowRecordings();
-			playlistBox.SelectedItem = holder;
 		}
 
 		/// <summary>
@@ -144,13 +152,7 @@ namespace A
 			current = holder;
 			if (holder != null)
 			{
-				if (!BufferedFile.GetBF.HasPlaylistHolder(holder))
-				{
-					using (QS dialog = new QS(holder))
-					{
-						dialog.ShowDialog(this);
-					}
-				}
+				LoadAudio(holder);
 				BufferedFile.GetBF.LoadPlayFile(holder);
 				TimeSpan duration = BufferedFile.GetBF.FetchTimeSpan(holder);
 				if (duration > TimeSpan.Zero)
