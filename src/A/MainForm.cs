@@ -41,6 +41,7 @@ namespace A
 		{
 			ConfigSettings.Instance.Load();
 			this.InitializeComponent();
+			view.SetControlsEnabled(false);
 			if (player == null)
 			{
 				player = new YS(this);
@@ -62,7 +63,10 @@ namespace A
 			if (playing)
 			{
 				UpdateDispatcher.Instance.RaiseBS(false);
-				UpdateDispatcher.Instance.RaiseSD();
+				if (UpdateDispatcher.Instance.RaiseQE())
+				{
+					UpdateDispatcher.Instance.RaiseSD();
+				}
 			}
 			else
 			{
@@ -164,6 +168,7 @@ namespace A
 			MH.Instance.End0 = TimeSpan.Zero;
 			MH.Instance.Start1 = TimeSpan.Zero;
 			MH.Instance.End1 = TimeSpan.Zero;
+			view.SetControlsEnabled(holder != null);
 			view.Reset();
 		}
 

@@ -35,6 +35,23 @@ namespace VoiceAgain.Tests
 		}
 
 		[Fact]
+		public void PlayWithNoRecordingPlaysNothingAndLeavesTheWindowOpen()
+		{
+			BufferedFile.GetBF.LoadPlayFile(null);
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				UpdateDispatcher.Instance.RaiseBE(true);
+				MainWindowTests.PumpUntil(() => false, 200);
+				Assert.True(form.Visible);
+				Assert.False(UpdateDispatcher.Instance.RaiseQE());
+				HijackingManager view = Private.Get<HijackingManager>(form, "view");
+				Assert.False(Private.Get<Timer>(view, "playBackTimer").Enabled);
+				form.Close();
+			}
+		}
+
+		[Fact]
 		public void StopRewindsByIntervalToTheAnchorOrNotAtAll()
 		{
 			ConfigSettings settings = ConfigSettings.Instance;
