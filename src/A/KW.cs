@@ -460,6 +460,32 @@ namespace A
 		/// <param name="key">The pressed key.</param>
 		private void Add( System.Windows.Forms.Keys key, bool add )
 		{
+			string newToken = KeyToken( key );
+
+			// Unlisted keys produce no token and leave the string unchanged.
+			if( newToken.Length > 0 )
+			{
+				string keyString = m_KeyString;
+				// A plain substring search, so any token containing SHIFT or CNTRL counts.
+				bool shift = (-1 != keyString.IndexOf( kShift ));
+				bool cntrl = (-1 != keyString.IndexOf( kCntrl ));
+				// The string is rebuilt with the new key first and the modifiers after it, e.g.
+				// "SHIFT" then pressing A gives "A SHIFT".
+				m_KeyString ="";
+				FormAdd( newToken, true );
+				if( shift )
+					FormAdd( kShift, true );
+				if( cntrl )
+					FormAdd( kCntrl, true );
+			}
+		}
+
+		/// <summary>
+		/// The token a key stands for in the key string: its name, a digit without its "D", SHIFT
+		/// or CNTRL; empty for any other key.
+		/// </summary>
+		internal static string KeyToken( System.Windows.Forms.Keys key )
+		{
 			string newToken = "";
 
 			if( (Keys.A <= key && key <= Keys.Z) ||
@@ -489,23 +515,7 @@ namespace A
 			{
 				newToken = kCntrl;
 			}
-
-			// Unlisted keys produce no token and leave the string unchanged.
-			if( newToken.Length > 0 )
-			{
-				string keyString = m_KeyString;
-				// A plain substring search, so any token containing SHIFT or CNTRL counts.
-				bool shift = (-1 != keyString.IndexOf( kShift ));
-				bool cntrl = (-1 != keyString.IndexOf( kCntrl ));
-				// The string is rebuilt with the new key first and the modifiers after it, e.g.
-				// "SHIFT" then pressing A gives "A SHIFT".
-				m_KeyString ="";
-				FormAdd( newToken, true );
-				if( shift )
-					FormAdd( kShift, true );
-				if( cntrl )
-					FormAdd( kCntrl, true );
-			}
+			return newToken;
 		}
 
 		private void Clear_Click(object sender, EventArgs e)

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using VoiceAgain;
 using ZalriDor.TimeMorph;
+using ZalriDor.TimeMorph.Keymapping;
 using ZalriDor.TMGlue;
 
 namespace A
@@ -353,6 +354,122 @@ namespace A
 			return true;
 		}
 
+		/// <summary>
+		/// A pressed key runs the shortcuts bound to it; 256 and 260 are WM_KEYDOWN and
+		/// WM_SYSKEYDOWN, so key-up and character messages go on to the base handler.
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			if ((msg.Msg == 256 || msg.Msg == 260) && RunShortcuts(keyData, true))
+			{
+				return true;
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
+		}
+
+		/// <summary>
+		/// A released key ends the hold of the shortcuts bound to it (KeyPreview brings it here).
+		/// </summary>
+		protected override void OnKeyUp(KeyEventArgs e)
+		{
+			RunShortcuts(e.KeyData, false);
+			base.OnKeyUp(e);
+		}
+
+		/// <summary>
+		/// Runs each enabled shortcut whose key string, as the key capture dialog writes it,
+		/// is the key's, while a recording is current; false when none is bound to the key.
+		/// </summary>
+		private bool RunShortcuts(Keys keyData, bool down)
+		{
+			string key = KW.KeyToken(keyData & Keys.KeyCode);
+			if (current == null || key.Length == 0)
+			{
+				return false;
+			}
+			if ((keyData & Keys.Shift) != 0)
+			{
+				key += " SHIFT";
+			}
+			if ((keyData & Keys.Control) != 0)
+			{
+				key += " CNTRL";
+			}
+			bool found = false;
+			foreach (KeymapInfo keymap in BD.NV.Keymaps)
+			{
+				if (keymap.Enable && keymap.Key == key)
+				{
+					RunCommand(keymap.CommandID, down);
+					found = true;
+				}
+			}
+			return found;
+		}
+
+		/// <summary>
+		/// A shortcut's command, done by the action the program has for it: stop, rewind and fast
+		/// forward by the view's transport (the latter two held until the key's up), the others
+		/// on the key's down. The speed, skip-silence, tone and volume commands have no action.
+		/// </summary>
+		private void RunCommand(KeyWatchID command, bool down)
+		{
+			if (command == KeyWatchID.kBBStopActionID || command == KeyWatchID.kBBRewindActionID || command == KeyWatchID.kBBFastForwardActionID)
+			{
+				view.PressTransport(command, down);
+				return;
+			}
+			if (!down)
+			{
+				return;
+			}
+			switch (command)
+			{
+				case KeyWatchID.kBBPlayActionID:
+					UpdateDispatcher.Instance.RaiseBE(true);
+					break;
+				case KeyWatchID.kBBInstantReplayActionID:
+					view.ShiftBackward();
+					break;
+				case KeyWatchID.kBBInstantForwardActionID:
+					view.ShiftForward();
+					break;
+				case KeyWatchID.kBBGoToBeginningActionID:
+					view.GoToStart();
+					break;
+				case KeyWatchID.kBBGoToEndActionID:
+					view.GoToEnd();
+					break;
+				case KeyWatchID.kBBSetBookmarkActionID:
+					UpdateDispatcher.Instance.RaiseIE(MH.Instance.Start1, MH.Instance.Start1);
+					break;
+				case KeyWatchID.kBBNextBookmarkActionID:
+					view.GoToNextMarker();
+					break;
+				case KeyWatchID.kBBPreviousBookmarkActionID:
+					view.GoToPreviousMarker();
+					break;
+				case KeyWatchID.kBBNextRecordingActionID:
+					if (playlistBox.SelectedIndex < playlistBox.Items.Count - 1)
+					{
+						playlistBox.SelectedIndex++;
+					}
+					break;
+				case KeyWatchID.kBBPreviousRecordingActionID:
+					if (playlistBox.SelectedIndex > 0)
+					{
+						playlistBox.SelectedIndex--;
+					}
+					break;
+				case KeyWatchID.kBBUIMiniModeActionID:
+					WindowState = FormWindowState.Minimized;
+					break;
+				case KeyWatchID.kBBUIMaxModeActionID:
+					WindowState = FormWindowState.Normal;
+					break;
+			}
+		}
+
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
@@ -429,6 +546,7 @@ namespace A
 			this.Controls.Add(this.playlistBox);
 			this.Controls.Add(this.menuStrip);
 			this.MainMenuStrip = this.menuStrip;
+			this.KeyPreview = true;
 			this.ClientSize = new Size(800, 500);
 			this.StartPosition = FormStartPosition.CenterScreen;
 			this.Text = Application.ProductName;

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using ZalriDor.TimeMorph;
+using ZalriDor.TimeMorph.Keymapping;
 using ZalriDor.TimeMorph.Trackview;
 using A;
 
@@ -604,6 +605,41 @@ namespace VoiceAgain
             }
 
             this.holding = false;
+        }
+
+        /// <summary>
+        /// The transport buttons' own handlers, for shortcut keys: stop on the key's down, and the
+        /// hold-to-shuttle of rewind and fast forward from the key's down to its up.
+        /// </summary>
+        internal void PressTransport(KeyWatchID command, bool down)
+        {
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+            if (command == KeyWatchID.kBBStopActionID && down)
+            {
+                stopButton_Click(this, e);
+            }
+            else if (command == KeyWatchID.kBBRewindActionID)
+            {
+                if (down)
+                {
+                    timeShiftLeftButton_MouseDown(this, e);
+                }
+                else
+                {
+                    timeShiftLeftButton_MouseUp(this, e);
+                }
+            }
+            else if (command == KeyWatchID.kBBFastForwardActionID)
+            {
+                if (down)
+                {
+                    timeShiftRightButton_MouseDown(this, e);
+                }
+                else
+                {
+                    timeShiftRightButton_MouseUp(this, e);
+                }
+            }
         }
 
         /// <summary>

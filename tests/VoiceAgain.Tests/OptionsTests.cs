@@ -114,6 +114,50 @@ namespace VoiceAgain.Tests
 			Assert.Equal(new[] { "F9", "F10", "F11", "F12" }, Stored().Select(k => k.Key));
 		}
 
+		/// <summary>
+		/// Two recordings in the main window, the second current, and the key-down message of the
+		/// key sent to it; true when the window consumed the key.
+		/// </summary>
+		private static bool PressInMainWindow(MainForm form, Keys keyData)
+		{
+			string folder = TestAudio.Folder();
+			form.Show();
+			form.AddRecording(new ZalriDor.TimeMorph.PlaylistHolder(TestAudio.Wav(folder, "one.wav", 8000, 1, 800, (i, c) => 0)));
+			form.AddRecording(new ZalriDor.TimeMorph.PlaylistHolder(TestAudio.Wav(folder, "two.wav", 8000, 1, 800, (i, c) => 0)));
+			Message message = Message.Create(form.Handle, 256, IntPtr.Zero, IntPtr.Zero);
+			return (bool)Private.Call(form, "ProcessCmdKey", message, keyData);
+		}
+
+		[Fact]
+		public void AKeyBoundInTheStoreRunsItsCommandInTheMainWindow()
+		{
+			BD.NV.ajq();
+			BD.NV.Keymaps.Add(new KeymapInfo("back", KeyWatchID.kBBPreviousRecordingActionID, "B CNTRL", true));
+			using (MainForm form = new MainForm())
+			{
+				Assert.True(PressInMainWindow(form, Keys.B | Keys.Control));
+				Assert.Equal("one", UpdateDispatcher.Instance.RaiseGS().Name);
+				form.Close();
+			}
+			BD.NV.ajq();
+		}
+
+		[Fact]
+		public void ADisabledOrUnboundKeyDoesNothing()
+		{
+			BD.NV.ajq();
+			BD.NV.Keymaps.Add(new KeymapInfo("back", KeyWatchID.kBBPreviousRecordingActionID, "B CNTRL", false));
+			using (MainForm form = new MainForm())
+			{
+				Assert.False(PressInMainWindow(form, Keys.B | Keys.Control));
+				Message message = Message.Create(form.Handle, 256, IntPtr.Zero, IntPtr.Zero);
+				Assert.False((bool)Private.Call(form, "ProcessCmdKey", message, Keys.B));
+				Assert.Equal("two", UpdateDispatcher.Instance.RaiseGS().Name);
+				form.Close();
+			}
+			BD.NV.ajq();
+		}
+
 		[Fact]
 		public void KeyCaptureWritesTheKeyThenItsModifiers()
 		{
