@@ -153,6 +153,10 @@ namespace A
 
 			wavePen = new Pen(waveColor, 1.0f);
 			backgroundBrush = new SolidBrush(backColor);
+			if(cacheBitmap!=null) {
+				cacheBitmap.Dispose();
+				cacheBitmap=null;
+			}
 			Refresh();
 		}
 

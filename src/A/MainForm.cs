@@ -53,6 +53,7 @@ namespace A
 			hub.JSRaised += Play;
 			hub.JERaised += TogglePlaying;
 			hub.KDRaised += StoreRepeat;
+			hub.ODRaised += StoreDirty;
 		}
 
 		/// <summary>
@@ -88,6 +89,11 @@ namespace A
 		private void StoreRepeat(object sender, bool repeatOn)
 		{
 			ConfigSettings.Instance.RepeatToggleState = repeatOn;
+		}
+
+		private void StoreDirty(bool dirty)
+		{
+			ProjectFile.Instance.DirtyProject = dirty;
 		}
 
 		/// <summary>
@@ -492,6 +498,7 @@ namespace A
 				hub.JSRaised -= Play;
 				hub.JERaised -= TogglePlaying;
 				hub.KDRaised -= StoreRepeat;
+				hub.ODRaised -= StoreDirty;
 			}
 			base.Dispose(disposing);
 		}

@@ -28,10 +28,12 @@ namespace A
         {
             CreateColumns();
             LoadAnnotations();
+            UpdateDispatcher.Instance.SERaised += LoadAnnotations;
         }
 
         private void NV(object sender, FormClosedEventArgs e)
         {
+            UpdateDispatcher.Instance.SERaised -= LoadAnnotations;
             ownerView.ZV();
         }
 

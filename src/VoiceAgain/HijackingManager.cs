@@ -101,6 +101,7 @@ namespace VoiceAgain
         {
             MH.Instance.Width = this.audioBars.Width;
             this.audioBars.NV();
+            this.annotationPanel.YV();
             this.playlistLabel.Text = string.Empty;
             this.timeLabel.Text = "00:00:00:000";
             this.UpdatePlaylistName();

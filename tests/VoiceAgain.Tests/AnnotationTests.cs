@@ -83,6 +83,49 @@ namespace VoiceAgain.Tests
 			}
 		}
 
+		[Fact]
+		public void ASelectedNoteIsLetGoWhenAnotherRecordingIsMadeCurrent()
+		{
+			string folder = TestAudio.Folder();
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				form.AddRecording(new PlaylistHolder(TestAudio.Wav(folder, "first.wav", 8000, 1, 80000, (i, c) => 0)));
+				ZH strip = Private.Get<ZH>(Private.Get<HijackingManager>(form, "view"), "annotationPanel");
+				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(4)));
+				strip.Refresh();
+				int x = MH.Instance.GetPixelFromPeriod(TimeSpan.FromSeconds(2)) + 5;
+				Private.Call(strip, "OnMouseDownHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, x, 10, 0));
+				Private.Call(strip, "OnMouseUpHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, x, 10, 0));
+				Assert.NotNull(UpdateDispatcher.Instance.RaiseFE());
+
+				form.AddRecording(new PlaylistHolder(TestAudio.Wav(folder, "second.wav", 8000, 1, 80000, (i, c) => 0)));
+				Assert.Null(UpdateDispatcher.Instance.RaiseFE());
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void TheReviewListFollowsNotesAddedWhileItIsOpenAndTheProjectIsMarkedChanged()
+		{
+			string folder = TestAudio.Folder();
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				form.AddRecording(new PlaylistHolder(TestAudio.Wav(folder, "review.wav", 8000, 1, 80000, (i, c) => 0)));
+				ZH strip = Private.Get<ZH>(Private.Get<HijackingManager>(form, "view"), "annotationPanel");
+				Private.Get<ToolStripMenuItem>(strip, "reviewMenuItem").PerformClick();
+				YH list = Application.OpenForms.OfType<YH>().Single();
+				ProjectFile.Instance.DirtyProject = false;
+
+				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(2)));
+				Assert.Single(Private.Get<ListView>(list, "annotationListView").Items);
+				Assert.True(ProjectFile.Instance.DirtyProject);
+				list.Close();
+				form.Close();
+			}
+		}
+
 		[Theory]
 		[InlineData(0, 0)]
 		[InlineData(59, 990)]
