@@ -198,6 +198,13 @@ namespace VoiceAgain
                     // loaded rather than a short sample.
                     bool success = BufferedFile.GetBF.LoadPlaylistHolder(holder, -1, out timedOut);
                     _numAnalysis++;
+                    // A file that does not load is not analysed and leaves the clip list as it was.
+                    if (!success)
+                    {
+                        anError = true;
+                        BufferedFile.GetBF.RemoveAudioClip(holder);
+                        continue;
+                    }
 
 
                     // set up the holder for analysis.
@@ -231,14 +238,19 @@ namespace VoiceAgain
                         _numAnalysis++;
                     }
                 }
-                // Any exception inside the try is swallowed, so this event does not fire if a load
-                // or process step throws.
                 if (PostAnalysisCompleted != null)
                 {
                     PostAnalysisCompleted(anError);
                 }
             }
-            catch { }
+            catch
+            {
+                // A load or process step that throws ends the analysis as an error.
+                if (PostAnalysisCompleted != null)
+                {
+                    PostAnalysisCompleted(true);
+                }
+            }
         }
 
         /// <summary>
@@ -309,7 +321,7 @@ namespace VoiceAgain
 
         private void Playlist_Shown(object sender, EventArgs e)
         {
-            wizardButtons.NextEnabled = true;
+            wizardButtons.NextEnabled = fileEdit.Text.Length > 0;
             wizardButtons.BackEnabled = false;
         }
 

@@ -12,12 +12,18 @@ namespace VoiceAgain.Tests
 	public class AddRecordingTests
 	{
 		/// <summary>
+		/// What the last wizard reported at its end (true for an error); null when it did not end.
+		/// </summary>
+		private static bool? reported;
+
+		/// <summary>
 		/// Opens the add-recording wizard from the main window's command and drives it: the file,
 		/// noise reduction on at strength 0, the volume and its order, then Next.
 		/// </summary>
 		private static PlaylistHolder AddThroughWizard(MainForm form, string path, int volume, bool volumeFirst)
 		{
 			PlaylistHolder before = form.GetCurrentRecording();
+			reported = null;
 			bool driven = false;
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += delegate
@@ -28,6 +34,7 @@ namespace VoiceAgain.Tests
 					return;
 				}
 				driven = true;
+				wizard.PostAnalysisCompleted += error => reported = error;
 				Private.Get<TextBox>(wizard, "fileEdit").Text = path;
 				Private.Get<CheckBox>(wizard, "noiseEnable").Checked = true;
 				Private.Get<NumericUpDown>(wizard, "nrAmountBox").Value = 0;
@@ -125,15 +132,18 @@ namespace VoiceAgain.Tests
 		}
 
 		[Fact]
-		public void FileThatCannotBeReadAddsNothing()
+		public void FileThatCannotBeReadEndsTheWizardWithItsErrorAndAddsNothing()
 		{
 			string folder = TestAudio.Folder();
 			string path = Path.Combine(folder, "broken.wav");
 			File.WriteAllText(path, "not audio at all");
+			int clips = BufferedFile.GetBF.PlayFiles.Count;
 			using (MainForm form = new MainForm())
 			{
 				form.Show();
 				Assert.Null(AddThroughWizard(form, path, 100, false));
+				Assert.Equal(true, reported);
+				Assert.Equal(clips, BufferedFile.GetBF.PlayFiles.Count);
 				Assert.Null(form.GetCurrentRecording());
 				form.Close();
 			}

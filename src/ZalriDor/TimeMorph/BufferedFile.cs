@@ -375,7 +375,8 @@ namespace ZalriDor.TimeMorph
 					if (!bFoundEntry)
 					{
 						clips.Add(ph);
-						if (!ph.Offline)
+						// A file that did not encode has no temp file to analyse.
+						if (bRes && !ph.Offline)
 						{
 							VoiceAgain.NoiseReducer wg = new VoiceAgain.NoiseReducer(ph);
 							wg.Analyse(true, -1f);
