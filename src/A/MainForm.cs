@@ -72,6 +72,8 @@ namespace A
 			}
 			else
 			{
+				// The paused position becomes the anchor, so the next play goes on from it.
+				MH.Instance.End1 = MH.Instance.Start1;
 				UpdateDispatcher.Instance.RaiseES();
 			}
 		}

@@ -35,6 +35,30 @@ namespace VoiceAgain.Tests
 		}
 
 		[Fact]
+		public void PlayAfterPauseGoesOnFromThePausedPoint()
+		{
+			string folder = TestAudio.Folder();
+			string path = TestAudio.Wav(folder, "pause.wav", 8000, 1, 24000, (i, c) => (short)(i % 16 * 100));
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				form.AddRecording(new PlaylistHolder(path));
+				UpdateDispatcher hub = UpdateDispatcher.Instance;
+				hub.RaiseBE(true);
+				MainWindowTests.PumpUntil(() => false, 600);
+				hub.RaiseBE(false);
+				TimeSpan paused = MH.Instance.Start1;
+				Assert.InRange(paused.TotalMilliseconds, 400, 1200);
+
+				hub.RaiseBE(true);
+				MainWindowTests.PumpUntil(() => false, 200);
+				Assert.InRange(hub.RaiseLS(), paused, paused + TimeSpan.FromMilliseconds(700));
+				hub.RaiseBE(false);
+				form.Close();
+			}
+		}
+
+		[Fact]
 		public void PlayWithNoRecordingPlaysNothingAndLeavesTheWindowOpen()
 		{
 			BufferedFile.GetBF.LoadPlayFile(null);
