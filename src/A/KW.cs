@@ -48,8 +48,8 @@ namespace A
 		/// </summary>
 		private static LO m_KeyAdder;
 
-		private const string kShift = "SHIFT";
-		private const string kCntrl = "CNTRL";
+		internal const string kShift = "SHIFT";
+		internal const string kCntrl = "CNTRL";
 
 		private System.Windows.Forms.Label Description;
 		private System.Windows.Forms.Button Cancel;

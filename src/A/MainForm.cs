@@ -397,11 +397,11 @@ namespace A
 			}
 			if ((keyData & Keys.Shift) != 0)
 			{
-				key += " SHIFT";
+				key += " " + KW.kShift;
 			}
 			if ((keyData & Keys.Control) != 0)
 			{
-				key += " CNTRL";
+				key += " " + KW.kCntrl;
 			}
 			bool found = false;
 			foreach (KeymapInfo keymap in BD.NV.Keymaps)

@@ -115,15 +115,36 @@ namespace VoiceAgain.Tests
 		}
 
 		/// <summary>
-		/// Two recordings in the main window, the second current, and the key-down message of the
-		/// key sent to it; true when the window consumed the key.
+		/// Ctrl+B bound (on or off) in the store to the previous recording, and the main window
+		/// with two recordings, the second current; the store's defaults are put back afterwards.
 		/// </summary>
-		private static bool PressInMainWindow(MainForm form, Keys keyData)
+		private static void WithBindingAndTwoRecordings(bool enabled, Action<MainForm> check)
 		{
+			BD.NV.ajq();
+			BD.NV.Keymaps.Add(new KeymapInfo("back", KeyWatchID.kBBPreviousRecordingActionID, "B CNTRL", enabled));
 			string folder = TestAudio.Folder();
-			form.Show();
-			form.AddRecording(new ZalriDor.TimeMorph.PlaylistHolder(TestAudio.Wav(folder, "one.wav", 8000, 1, 800, (i, c) => 0)));
-			form.AddRecording(new ZalriDor.TimeMorph.PlaylistHolder(TestAudio.Wav(folder, "two.wav", 8000, 1, 800, (i, c) => 0)));
+			try
+			{
+				using (MainForm form = new MainForm())
+				{
+					form.Show();
+					form.AddRecording(new ZalriDor.TimeMorph.PlaylistHolder(TestAudio.Wav(folder, "one.wav", 8000, 1, 800, (i, c) => 0)));
+					form.AddRecording(new ZalriDor.TimeMorph.PlaylistHolder(TestAudio.Wav(folder, "two.wav", 8000, 1, 800, (i, c) => 0)));
+					check(form);
+					form.Close();
+				}
+			}
+			finally
+			{
+				BD.NV.ajq();
+			}
+		}
+
+		/// <summary>
+		/// Sends the key's key-down message to the main window; true when the window consumed it.
+		/// </summary>
+		private static bool Press(MainForm form, Keys keyData)
+		{
 			Message message = Message.Create(form.Handle, 256, IntPtr.Zero, IntPtr.Zero);
 			return (bool)Private.Call(form, "ProcessCmdKey", message, keyData);
 		}
@@ -131,31 +152,22 @@ namespace VoiceAgain.Tests
 		[Fact]
 		public void AKeyBoundInTheStoreRunsItsCommandInTheMainWindow()
 		{
-			BD.NV.ajq();
-			BD.NV.Keymaps.Add(new KeymapInfo("back", KeyWatchID.kBBPreviousRecordingActionID, "B CNTRL", true));
-			using (MainForm form = new MainForm())
+			WithBindingAndTwoRecordings(true, form =>
 			{
-				Assert.True(PressInMainWindow(form, Keys.B | Keys.Control));
+				Assert.True(Press(form, Keys.B | Keys.Control));
 				Assert.Equal("one", UpdateDispatcher.Instance.RaiseGS().Name);
-				form.Close();
-			}
-			BD.NV.ajq();
+			});
 		}
 
 		[Fact]
 		public void ADisabledOrUnboundKeyDoesNothing()
 		{
-			BD.NV.ajq();
-			BD.NV.Keymaps.Add(new KeymapInfo("back", KeyWatchID.kBBPreviousRecordingActionID, "B CNTRL", false));
-			using (MainForm form = new MainForm())
+			WithBindingAndTwoRecordings(false, form =>
 			{
-				Assert.False(PressInMainWindow(form, Keys.B | Keys.Control));
-				Message message = Message.Create(form.Handle, 256, IntPtr.Zero, IntPtr.Zero);
-				Assert.False((bool)Private.Call(form, "ProcessCmdKey", message, Keys.B));
+				Assert.False(Press(form, Keys.B | Keys.Control));
+				Assert.False(Press(form, Keys.B));
 				Assert.Equal("two", UpdateDispatcher.Instance.RaiseGS().Name);
-				form.Close();
-			}
-			BD.NV.ajq();
+			});
 		}
 
 		[Fact]
