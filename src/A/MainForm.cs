@@ -196,6 +196,11 @@ namespace A
 					}
 				}
 			}
+			// The wizard's RemoveAudioClip clears the play file, so the current recording is handed back.
+			if (current != null)
+			{
+				BufferedFile.GetBF.LoadPlayFile(current);
+			}
 		}
 
 		private void OnNoiseReductionClick(object sender, EventArgs e)

@@ -148,5 +148,37 @@ namespace VoiceAgain.Tests
 				form.Close();
 			}
 		}
+
+		[Fact]
+		public void CancelledWizardAfterAPreviewLeavesTheCurrentRecordingToPlay()
+		{
+			string folder = TestAudio.Folder();
+			string first = Tone(folder, "current.wav", 0.2);
+			string second = Tone(folder, "previewed.wav", 0.2);
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				form.AddRecording(new PlaylistHolder(first));
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+				timer.Tick += delegate
+				{
+					Playlist wizard = Application.OpenForms.OfType<Playlist>().FirstOrDefault();
+					if (wizard == null || !wizard.Visible)
+					{
+						return;
+					}
+					timer.Stop();
+					Private.Get<TextBox>(wizard, "fileEdit").Text = second;
+					Private.Get<CheckBox>(wizard, "previewCheck").Checked = true;
+					MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseQE());
+					wizard.Close();
+				};
+				timer.Start();
+				Private.Get<ToolStripMenuItem>(form, "addRecordingMenuItem").PerformClick();
+				Assert.NotNull(form.GetCurrentRecording());
+				Assert.Same(form.GetCurrentRecording(), BufferedFile.GetBF.PlayFile);
+				form.Close();
+			}
+		}
 	}
 }
