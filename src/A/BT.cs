@@ -47,7 +47,7 @@ namespace A
         /// </summary>
         public bool o_ 
         {
-            set { cancelled = true; }
+            set { cancelled = value; }
         }
 
         /// <summary>
@@ -311,11 +311,11 @@ namespace A
                 input.Close();
                 try
                 {
-                    File.Copy(tempPath, sourcePath, true); // Overwrite the existing file
-                    File.Delete(tempPath);
+                    if (!cancelled) File.Copy(tempPath, sourcePath, true); // Overwrite the existing file
                 }
-                catch
+                finally
                 {
+                    File.Delete(tempPath);
                 }
             }
             transforms[1].FU();
@@ -551,11 +551,11 @@ namespace A
                 input.Close();
                 try
                 {
-                    File.Copy(tempPath, sourcePath, true); // Overwrite the existing file
-                    File.Delete(tempPath);
+                    if (!cancelled) File.Copy(tempPath, sourcePath, true); // Overwrite the existing file
                 }
-                catch
+                finally
                 {
+                    File.Delete(tempPath);
                 }
             }
         }
@@ -603,7 +603,7 @@ namespace A
                             // reads blocks Count-1, 0, 1 and 2.
                             index = playlist.TDEnvelope.Count + index;
                         }
-                        if (index > playlist.TDEnvelope.Count)
+                        if (index >= playlist.TDEnvelope.Count)
                         {
                             index -= playlist.TDEnvelope.Count;
                         }
@@ -668,7 +668,7 @@ namespace A
                         {
                             index = playlist.TDEnvelope.Count + index;
                         }
-                        if (index > playlist.TDEnvelope.Count)
+                        if (index >= playlist.TDEnvelope.Count)
                         {
                             index -= playlist.TDEnvelope.Count;
                         }
@@ -791,7 +791,7 @@ namespace A
                     short* sample = (short*) bytes;
                     for (int i = 0; i < count; i++)
                     {
-                        *sample = (short)(left[i]*32767.0);
+                        *sample = (short)Math.Max(-32768.0, Math.Min(32767.0, left[i]*32767.0));
                         sample++;
                     }
                 }
@@ -806,9 +806,9 @@ namespace A
                     short* sample = (short*) bytes;
                     for (int i = 0; i < count; i++)
                     {
-                        *sample = (short)(left[i]*32767.0);
+                        *sample = (short)Math.Max(-32768.0, Math.Min(32767.0, left[i]*32767.0));
                         sample++;
-                        *sample = (short)(right[i]*32767.0);
+                        *sample = (short)Math.Max(-32768.0, Math.Min(32767.0, right[i]*32767.0));
                         sample++;                        
                     }
                 }

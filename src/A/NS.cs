@@ -41,7 +41,7 @@ namespace A
                     if (m_Holder.PreNRVolume)
                     {
                         // Volume before NR.
-                        m_AfterProcessor.Copy(m_Holder.AudioVolume);
+                        m_BeforeProcessor.Copy(m_Holder.AudioVolume);
                     }
                     m_BeforeProcessor.Process(m_Holder.NoiseReductionStrength);
                     if (!m_Holder.PreNRVolume)
@@ -136,6 +136,10 @@ namespace A
                 return;
             }
 
+            if (error)
+            {
+                MessageBox.Show(this, errorMessage, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             Close();
         }
 

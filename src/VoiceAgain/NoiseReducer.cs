@@ -41,7 +41,7 @@ namespace VoiceAgain
 
         public bool Cancel
         {
-            set { this._Cancel = true; }
+            set { this._Cancel = value; }
         }
 
         #endregion
@@ -314,15 +314,15 @@ namespace VoiceAgain
                 }
 
                 FSin.Close();
-                // If the copy back fails, the error is ignored and the working file keeps its
-                // earlier contents.
+                // A cancelled pass leaves the working file as it was; a failed copy back is
+                // passed on to the caller. The temp file is removed either way.
                 try
                 {
-                    File.Copy(TempFile, chunkfilename, true);
-                    File.Delete(TempFile);
+                    if (!this._Cancel) File.Copy(TempFile, chunkfilename, true);
                 }
-                catch
+                finally
                 {
+                    File.Delete(TempFile);
                 }
             }
 
@@ -332,7 +332,7 @@ namespace VoiceAgain
 
         /// <summary>
         /// Sliding-window noise subtraction for one channel; returns null when C1 is null, and any
-        /// exception is swallowed so the caller gets whatever was built so far.
+        /// exception is passed on to the caller.
         /// </summary>
         private double[] ProcessChannel(double[] C1, int chan, float fThePitch, int frameNum)
         {
@@ -400,6 +400,7 @@ namespace VoiceAgain
             catch (Exception e)
             {
                 string mess = e.Message;
+                throw;
             }
             return processedC1;
         }
@@ -589,11 +590,11 @@ namespace VoiceAgain
                 FSin.Close();
                 try
                 {
-                    File.Copy(TempFile, chunkfilename, true);
-                    File.Delete(TempFile);
+                    if (!this._Cancel) File.Copy(TempFile, chunkfilename, true);
                 }
-                catch
+                finally
                 {
+                    File.Delete(TempFile);
                 }
             }
         }
@@ -882,7 +883,7 @@ namespace VoiceAgain
         /// <summary>
         /// Inverse of the split. For stereo, C1 holds half the chunk's samples, so C1.Length / 2
         /// gives one pair per frame. For example, 512 pairs make 2048 bytes. Values beyond ±1
-        /// overflow the short cast.
+        /// are clamped to the 16-bit range.
         /// </summary>
         private void Convert(ref double[] C1, ref double[] C2, int channels, ref byte[] output)
         {
@@ -898,7 +899,7 @@ namespace VoiceAgain
 
                         for (int n = 0; n < bufferlength; n++)
                         {
-                            *ptr = (short)(C1[n] * 32767.0);
+                            *ptr = (short)Math.Max(-32768.0, Math.Min(32767.0, C1[n] * 32767.0));
 
                             ptr += 1;
                         }
@@ -917,9 +918,9 @@ namespace VoiceAgain
 
                         for (int n = 0; n < bufferlength; n++)
                         {
-                            *ptr = (short)(C1[n] * 32767.0);
+                            *ptr = (short)Math.Max(-32768.0, Math.Min(32767.0, C1[n] * 32767.0));
                             ptr += 1;
-                            *ptr = (short)(C2[n] * 32767.0);
+                            *ptr = (short)Math.Max(-32768.0, Math.Min(32767.0, C2[n] * 32767.0));
                             ptr += 1;
                         }
                     }

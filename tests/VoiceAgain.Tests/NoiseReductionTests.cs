@@ -71,8 +71,33 @@ namespace VoiceAgain.Tests
 			byte[] louder = new NoiseReducer(holder).Copy(150, data);
 			short[] result = new short[4];
 			Buffer.BlockCopy(louder, 0, result, 0, 8);
-			Assert.Equal(new short[] { 1500, -3000, 32767, -150 }.Take(2), result.Take(2));
-			Assert.Equal(-150, result[3]);
+			Assert.Equal(new short[] { 1500, -3000, 32767, -150 }, result);
+		}
+
+		[Fact]
+		public void ACancelledRunLeavesTheRecordingAsItWasAndCancelCanBeCleared()
+		{
+			string folder = TestAudio.Folder();
+			string path = TestAudio.Wav(folder, "tone.wav", 8000, 1, 16000, (i, c) => (short)(0.45 * 32767 * Math.Sin(2 * Math.PI * 250 * i / 8000.0)));
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				PlaylistHolder holder = new PlaylistHolder(path);
+				form.AddRecording(holder);
+				string working = Path.Combine(ConfigSettings.Instance.TempFolder, holder.TempFile);
+				byte[] original = File.ReadAllBytes(working);
+				NoiseReducer reducer = new NoiseReducer(holder);
+				reducer.Cancel = true;
+				reducer.Process(100);
+				reducer.Copy(50);
+				Assert.Equal(original, File.ReadAllBytes(working));
+				reducer.Cancel = false;
+				reducer.Copy(50);
+				short[] halved = TestAudio.Pcm(working);
+				Assert.Equal(original.Length / 2, halved.Length);
+				Assert.InRange(halved.Max(s => Math.Abs((int)s)) / 32767.0, 0.2, 0.25);
+				form.Close();
+			}
 		}
 
 		[Fact]
