@@ -134,6 +134,7 @@ namespace A
                 }
 
                 if (stream != null)
+                using (stream)
                 {
                     XmlDocument document = new XmlDocument();
                     // Clearing the resolver keeps the XML load from fetching external entities or
@@ -200,11 +201,11 @@ namespace A
                 this.textBox.AppendText(Environment.NewLine);
                 this.textBox.AppendText(Environment.NewLine);
 
-                this.textBox.ForeColor = Color.Gray;
+                this.textBox.SelectionColor = Color.Gray;
                 this.textBox.AppendText(TH.NV(33961));
                 this.textBox.SelectionFont = itemFont;
                 this.textBox.AppendText(Environment.NewLine);
-                this.textBox.ForeColor = Color.Black;
+                this.textBox.SelectionColor = Color.Black;
                 this.textBox.AppendText(Environment.NewLine);
                 this.textBox.AppendText(Environment.NewLine);
 

@@ -1579,13 +1579,15 @@ namespace A
 				XmlSerializer serializer = new 
 					XmlSerializer(
 					typeof(PrefsItem[]));
-				TextWriter writer = new 
-					StreamWriter(ConfigFilePath);
-				// Serialized as a PrefsItem[] so that Load can read it back with a serializer of
-				// the same type.
-				serializer.Serialize(writer, more);
-				writer.Flush();
-				writer.Close();
+				using (TextWriter writer = new 
+					StreamWriter(ConfigFilePath))
+				{
+					// Serialized as a PrefsItem[] so that Load can read it back with a serializer
+					// of the same type.
+					serializer.Serialize(writer, more);
+					writer.Flush();
+					writer.Close();
+				}
 			}
 			catch (Exception ex)
 			{

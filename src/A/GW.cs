@@ -112,11 +112,11 @@ namespace A
 			infoBox.AppendText(TH.NV(18415).Substring(TH.NV(18657).Length));
 			infoBox.AppendText(Environment.Version.ToString() + newLine);
 		
-			// TickCount is milliseconds since the system started. For example, 3,725,000 ms gives
-			// 1 hour, 2 minutes and 5 seconds.
+			// TickCount is milliseconds since the system started, read unsigned past 24.9 days. For
+			// example, 3,725,000 ms gives 1 hour, 2 minutes and 5 seconds; whole days count as hours.
 			int runTime = Environment.TickCount;
-			TimeSpan tSpan = new TimeSpan(0,0,0,0, runTime);
-			string s = tSpan.Hours + TH.NV(18686) + tSpan.Minutes + TH.NV(18703) + tSpan.Seconds + TH.NV(18724);
+			TimeSpan tSpan = TimeSpan.FromMilliseconds((uint)runTime);
+			string s = (int)tSpan.TotalHours + TH.NV(18686) + tSpan.Minutes + TH.NV(18703) + tSpan.Seconds + TH.NV(18724);
 			infoBox.AppendText(TH.NV(18741));
 			infoBox.AppendText(TH.NV(18415).Substring(TH.NV(18770).Length));
 			infoBox.AppendText(s + newLine);

@@ -262,6 +262,7 @@ namespace A
 							stringFormat1.Alignment = StringAlignment.Center;
 							stringFormat1.LineAlignment = StringAlignment.Center;				
 							bitmapGraphics.DrawString(TH.NV(35946), textFont, textBrush, frame, stringFormat1);
+							stringFormat1.Dispose();
 						}
 					
 						bitmapGraphics.SmoothingMode=SmoothingMode.Default;
@@ -347,7 +348,7 @@ namespace A
 									flatY = (int) (halfHeight - current.MaxVal * halfHeight) + bounds.Top;
 
 									float
-									sumVal = previous.MinVal+previous.MaxVal,
+									sumVal = (previous.MinVal+previous.MaxVal)/2,
 									edgeVal = previous.MaxVal;
 
 									if(current.MaxVal<sumVal) {

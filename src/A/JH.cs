@@ -51,8 +51,11 @@ namespace A
 
         private void InitializeComponent()
         {
+            this.components = new Container();
             this.leftPeakTimer = new System.Timers.Timer();
             this.rightPeakTimer = new System.Timers.Timer();
+            this.components.Add(this.leftPeakTimer);
+            this.components.Add(this.rightPeakTimer);
             this.leftPeakTimer.BeginInit();
             this.rightPeakTimer.BeginInit();
             this.leftPeakTimer.AutoReset = false;

@@ -168,6 +168,7 @@ namespace A
 				// Cleanup dereferences m_PrefKeys, so the dialog must have had KeyMappings set
 				// before it is disposed.
 				Cleanup();
+				KeyBoxTimer.Dispose();
 				if(components != null)
 				{
 					components.Dispose();

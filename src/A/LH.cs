@@ -79,8 +79,8 @@ namespace A
                 levelLog = Math.Max(0.0, levelLog);
             }
             // Level 5620 gives log 3.75, minus 2.75 is 1.0, then 1.0/1.755 ≈ 0.57 of the bar.
-            // Levels above the maximum give a fraction over 1 and are not clamped.
-            double fraction = levelLog / this.logRange;
+            // Levels above the maximum are clamped to the full bar.
+            double fraction = Math.Min(1.0, levelLog / this.logRange);
             RectangleF levelRect;
             if (this.orientation == CH.Vertical)
             {
@@ -104,16 +104,16 @@ namespace A
                 if (peakLog > 0.0)
                 {
                     RectangleF peakRect;
-                    double peakFraction = peakLog / this.logRange;
+                    double peakFraction = Math.Min(1.0, peakLog / this.logRange);
                     if (this.orientation == CH.Vertical)
                     {
-                        double y = ((1.0 - peakFraction) * this.bounds.Height) + 1.0;
+                        double y = this.bounds.Top + ((1.0 - peakFraction) * this.bounds.Height) + 1.0;
                         peakRect = new RectangleF(levelRect.Left, (float) y, levelRect.Width, 1f);
                     }
                     else
                     {
-                        // The horizontal peak x is measured from zero, not from bounds.Left.
-                        double x = peakFraction * this.bounds.Width;
+                        // The horizontal peak x is measured from bounds.Left.
+                        double x = this.bounds.Left + peakFraction * this.bounds.Width;
                         peakRect = new RectangleF((float) x, levelRect.Top, 1f, levelRect.Height);
                     }
                     path.AddRectangle(levelRect);

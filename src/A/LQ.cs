@@ -362,8 +362,8 @@ namespace A
                 }
 
                 // When no name matches the stored codec, the first codec is chosen; an empty codec
-                // list still sets index 0 here.
-                if (codecComboBox.SelectedIndex < 0)
+                // list leaves nothing selected.
+                if (codecComboBox.SelectedIndex < 0 && codecComboBox.Items.Count > 0)
                 {
                     codecComboBox.SelectedIndex = 0;
                 }
@@ -439,7 +439,7 @@ namespace A
             wizard.BackEnabled = false;
             wizard.NextEnabled = false;
             outputFolder = outputFolderTextBox.Text;
-            renderJobs.Clear();
+            renderJobs = new List<XQ>();
 
             renderer.MergeFile = false;
             renderer.ChannelMode = IS.NV;
@@ -496,8 +496,8 @@ namespace A
             SetupProgressList();
 
             currentJob = 0;
-            // A render still running from an earlier entry is asked to stop and waited on for at
-            // most 250 ms; the reference is then dropped whether or not it ended.
+            // A render still running from an earlier entry keeps the job list it started with; it
+            // is asked to stop and waited on until it ends.
             if (renderThread != null)
             {
                 if (renderThread.IsAlive)
@@ -505,7 +505,7 @@ namespace A
                     abortRequested = true;
                     renderer.AbortThread = true;
 
-                    bool joined = renderThread.Join(250);
+                    renderThread.Join();
                     renderThread = null;
                 } 
             }

@@ -151,8 +151,9 @@ namespace A
                 }
                 #endregion
             }
-            catch
+            catch (Exception exc)
             {
+                OnProcessComplete(true, exc.Message);
             }
             finally
             {
@@ -191,6 +192,12 @@ namespace A
             {
                 BlockSize /= 2;
                 sizex = 2;
+            }
+            // When stereo source is saved as mono, twice the block is read and each 16-bit pair
+            // is averaged into one sample.
+            else if (audioChannels == 1 && m_Holder.Channels == 2)
+            {
+                BlockSize *= 2;
             }
             byte[] readData = new byte[BlockSize];
 
@@ -248,21 +255,32 @@ namespace A
                         {
                             bool ready = m_Saver.VV();
                         }
-                        // The duplication treats samples as 16-bit shorts; TotalBytes here counts
-                        // samples, as readData.Length / 2.
+                        // The duplication copies each sample's bytes, whatever the bit depth, to both
+                        // channels; TotalBytes here counts samples.
                         if (2 == sizex)
                         {
-                            int TotalBytes = readData.Length / 2;
+                            int sampleBytes = m_Holder.BitDepth / 8;
+                            int TotalBytes = readData.Length / sampleBytes;
 
+                            for (int i = 0; i < TotalBytes; ++i)
+                            {
+                                for (int b = 0; b < sampleBytes; ++b)
+                                {
+                                    m_OutputAudioData[(i * 2) * sampleBytes + b] = readData[i * sampleBytes + b];
+                                    m_OutputAudioData[(i * 2 + 1) * sampleBytes + b] = readData[i * sampleBytes + b];
+                                }
+                            }
+                        }
+                        else if (audioChannels < m_Holder.Channels)
+                        {
                             fixed (byte* pRead = readData, pOut = m_OutputAudioData)
                             {
                                 short* pReadShort = (short*)pRead;
                                 short* pOutShort = (short*)pOut;
 
-                                for (int i = 0; i < TotalBytes; ++i)
+                                for (int i = 0; i < m_OutputAudioData.Length / 2; ++i)
                                 {
-                                    pOutShort[i * 2] = pReadShort[i];
-                                    pOutShort[i * 2 + 1] = pReadShort[i];
+                                    pOutShort[i] = (short)((pReadShort[i * 2] + pReadShort[i * 2 + 1]) / 2);
                                 }
                             }
                         }
@@ -270,9 +288,9 @@ namespace A
                         {
                             Array.Copy(readData, m_OutputAudioData, m_OutputAudioData.Length);
                         }
-                        // Only the bytes actually read, doubled for mono to stereo, are passed on,
-                        // so a short last block writes no stale data.
-                        m_Saver.VV(m_OutputAudioDataHandle.AddrOfPinnedObject(), readDataLen * sizex);
+                        // Only the bytes actually read, doubled for mono to stereo and halved for
+                        // stereo to mono, are passed on, so a short last block writes no stale data.
+                        m_Saver.VV(m_OutputAudioDataHandle.AddrOfPinnedObject(), readDataLen * audioChannels / m_Holder.Channels);
                         readDataLen = fileStream.Read(readData, 0, BlockSize);
                     }
                     fileStream.Close();

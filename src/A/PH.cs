@@ -27,7 +27,11 @@ namespace A
                 Stream manifestResourceStream = callingAssembly.GetManifestResourceStream(TH.NV(0x91c8) + name);
                 if (manifestResourceStream != null)
                 {
-                    image = Image.FromStream(manifestResourceStream);
+                    // Copied, since an image read from a stream needs that stream open for its life.
+                    using (Image streamImage = Image.FromStream(manifestResourceStream))
+                    {
+                        image = new Bitmap(streamImage);
+                    }
                     manifestResourceStream.Close();
                 }
             }

@@ -40,8 +40,10 @@ namespace A
 				//don't care about current process
 				if (p.Id != currentProcess.Id)
 				{
-					//check if the process shares the same path
-					if (p.MainModule.FileName == currentProcess.MainModule.FileName)
+					//check if the process shares the same path (another user's or bitness's module can't be read)
+					string fileName = null;
+					try { fileName = p.MainModule.FileName; } catch (Win32Exception) { }
+					if (fileName == currentProcess.MainModule.FileName)
 					{
 						//retrieve the window handle
 						if (p.MainWindowHandle != IntPtr.Zero)
@@ -200,11 +202,11 @@ namespace A
 
 		/// <summary>
 		/// The splash runs its own message loop on a background thread, so it never keeps the
-		/// process alive. Repeated calls do nothing while a splash exists.
+		/// process alive. Repeated calls do nothing while a splash thread exists.
 		/// </summary>
 		public static void NV(object state)
 		{
-			if (null == splash)
+			if (null == splashThread)
 			{
 				splashState = state;
 				splashThread = new System.Threading.Thread(new System.Threading.ThreadStart(RunSplash));
@@ -219,6 +221,11 @@ namespace A
 		/// </summary>
 		public static void VV(object state)
 		{
+			// A close that comes before the splash thread has made the form waits for it.
+			while (null == splash && null != splashThread && splashThread.IsAlive)
+			{
+				System.Threading.Thread.Sleep(10);
+			}
 			if (null != splash)
 			{
 				splash.IV(state);

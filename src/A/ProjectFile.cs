@@ -94,14 +94,14 @@ namespace A
 
 		public void Clear()
 		{
-			// Waits at most 250 ms for a running load; if it is still alive, the fields below are
-			// reset while it may keep writing Title and Details.
+			// Waits for a running load to stop after its current item, so the fields below are
+			// reset once it no longer writes Title and Details.
 			if (this.loadThread != null)
 			{
 				if (this.loadThread.IsAlive)
 				{
 					this.cancelRequested = true;
-					this.loadThread.Join(250);
+					this.loadThread.Join();
 				}
 			}
 			this.filePath = string.Empty;
@@ -164,8 +164,7 @@ namespace A
 			foreach (PlaylistHolder item in BufferedFile.GetBF.PlayFiles)
 			{
 				// Gives each item a fresh temp file so the saved project does not share one with
-				// the current session; a failed copy is swallowed and the item still takes the new
-				// name.
+				// the current session; after a failed copy the item keeps its earlier temp file.
 				if (copyTempFiles)
 				{
 					string newTempFile = ConfigSettings.Instance.GetTempFileName();
@@ -174,9 +173,9 @@ namespace A
 					try
 					{
 						System.IO.File.Copy(source, destination, true);
+						item.TempFile = newTempFile;
 					}
 					catch { }
-					item.TempFile = newTempFile;
 				}
 				item.NV(doc, playlistNode);
 				// Called for every saved item, after it has been serialized.
@@ -189,14 +188,14 @@ namespace A
 
 		public void Load(String path)
 		{
-			// Same bounded 250 ms wait as Clear; the flag is reset afterwards, so a slow old
-			// thread that has not yet seen it can run on next to the new one.
+			// Same wait as Clear; the flag is reset only once the old thread has ended, so it
+			// never runs on next to the new one.
 			if (this.loadThread != null)
 			{
 				if (this.loadThread.IsAlive)
 				{
 					this.cancelRequested = true;
-					this.loadThread.Join(250);
+					this.loadThread.Join();
 				}
 			}
 

@@ -91,9 +91,8 @@ namespace A
             // the dialog.
             this.numericUpDownHours1.Value = this.item.Time.Hours;
             this.numericUpDownMins1.Value = this.item.Time.Minutes;
-			// Seconds and milliseconds are merged into one value with two decimal places. Half a
-			// millisecond is taken off first, so 12 s 340 ms gives 12.3395, which the control then
-			// rounds for display. With 0 ms the result is just under the whole second.
+			// Seconds and milliseconds are merged into one value, so 12 s 340 ms gives 12.34; the
+			// control rounds it to two decimal places for display only.
 			double seconds = this.item.Time.Seconds + (double)this.item.Time.Milliseconds/1000;
 			this.numericUpDownSeconds1.Value = (decimal) seconds;
 

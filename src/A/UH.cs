@@ -313,7 +313,7 @@ namespace A
 				}
 
 
-				if (renderStringComboBox.SelectedIndex < 0)
+				if (renderStringComboBox.SelectedIndex < 0 && renderStringComboBox.Items.Count > 0)
 				{
 					renderStringComboBox.SelectedIndex = 0;
 				}
@@ -392,7 +392,7 @@ namespace A
 			outputDirectory = outputDirectoryTextBox.Text;
 
 			//Clear out any previous renders
-			renderQueue.Clear();
+			renderQueue = new List<KH>();
 
 			//Set default initial.
 			audioManipulator.MergeFile = false;
@@ -465,9 +465,8 @@ namespace A
 					//Kill it
 					abortRender = true;
 					audioManipulator.AbortThread = true;
-					// Waits at most 250 ms; the reference is dropped whether or not the thread has
-					// ended.
-					bool joined = renderThread.Join(250);
+					// The thread keeps the queue it started with and is waited on until it ends.
+					renderThread.Join();
 					//Release it
 					renderThread = null;
 				}

@@ -136,7 +136,7 @@ namespace A
                             // base class.
                             if (MH.Instance.End0 > MH.Instance.Start0)
                             {
-                                bool added = UpdateDispatcher.Instance.RaiseIE(MH.Instance.Start1, MH.Instance.Start1);
+                                bool added = UpdateDispatcher.Instance.RaiseIE(MH.Instance.Start0, MH.Instance.End0);
                                 handled = true;
                             }
                             break;
@@ -203,7 +203,7 @@ namespace A
                 // These assignments run before the UD.NV calls below, so those calls read the
                 // selected annotation's start and end rather than the previous values.
                 MH.Instance.Start1 = annotation.Time;
-                MH.Instance.End1 = annotation.Time;
+                MH.Instance.End1 = annotation.TimeEnd;
                 UpdateDispatcher.Instance.RaiseDS(annotation.Time);
                 MH.Instance.Start0 = annotation.Time;
                 MH.Instance.End0 = annotation.TimeEnd;

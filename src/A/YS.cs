@@ -104,18 +104,19 @@ namespace A
                     {
                         if (BufferedFile.GetBF.PlayFile != null)
                         {
-                            // The previous pinned envelope is freed before a new one is pinned, so
-                            // only one handle is held and none leaks across toggles.
-                            if (m_EnvelopeHandle.IsAllocated)
-                            {
-                                m_EnvelopeHandle.Free();
-                            }
+                            // The previous pinned envelope is freed once the player holds the new
+                            // one, so only one handle is kept and none leaks across toggles.
+                            GCHandle previous = m_EnvelopeHandle;
                             // The envelope is copied to an array and pinned so the player can read
                             // it through a fixed address; the handle has to stay allocated as long
                             // as the player may use that pointer.
                             float[] array = BufferedFile.GetBF.PlayFile.TDEnvelope.ToArray();
                             m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
                             m_Player.NV(m_EnvelopeHandle.AddrOfPinnedObject(), BufferedFile.GetBF.PlayFile.TDEnvelope.Count);
+                            if (previous.IsAllocated)
+                            {
+                                previous.Free();
+                            }
                         }
                     }
                 }
@@ -503,14 +504,16 @@ namespace A
                 
                 
 
-                // A selection is played only when the cursor lies inside it; otherwise playback
-                // starts from the cursor.
+                // A selection, in whichever direction it was dragged, is played only when the
+                // cursor lies inside it; otherwise playback starts from the cursor.
                 if (PlaySelection)
                 {
-                    if (MH.Instance.End1 <= MH.Instance.End0 && MH.Instance.End1 >= MH.Instance.Start0)
+                    TimeSpan low = MH.Instance.Start0 <= MH.Instance.End0 ? MH.Instance.Start0 : MH.Instance.End0;
+                    TimeSpan high = MH.Instance.Start0 <= MH.Instance.End0 ? MH.Instance.End0 : MH.Instance.Start0;
+                    if (MH.Instance.End1 <= high && MH.Instance.End1 >= low)
                     {
-                        start = MH.Instance.Start0;
-                        end = MH.Instance.End0;
+                        start = low;
+                        end = high;
                     }
                 }
                 // Record modes override the selection: Record plays from the cursor to the end,
@@ -537,7 +540,7 @@ namespace A
                 #endregion
 
                 long to = size;
-                if (end != start)
+                if (end != start || PlayMode.RecordStart == m_Mode)
                 {
                     to = (long)(end.TotalSeconds * holder.BytesPerSecond);
                 }

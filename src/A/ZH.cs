@@ -565,7 +565,7 @@ namespace A
 				}
 				else {
 					UpdateDispatcher.Instance.RaiseDS(selectedItem.TimeEnd);
-					MH.Instance.Start1=selectedItem.Time;
+					MH.Instance.Start1=selectedItem.TimeEnd;
 				}
 
 				if(ModifierKeys == Keys.Shift) {

@@ -283,11 +283,9 @@ namespace A
                     enableUpdateCheckBox.Enabled = fAvailable;
                     updateGroupBox.Enabled = fAvailable;
 
-                    if (fAvailable)
+                    if (fAvailable && m_deviceManager != null)
                     {
-                        // Only reached when a device is present, but m_deviceManager is
-                        // dereferenced without a null check, so DeviceManager must be set before
-                        // the override box is checked and the timer ticks.
+                        // Only reached when a device is present and a device manager is set.
                         SM info = m_deviceManager.GetInfo();
                         productLabel.Text = info.ProductName;
                         UpdateControlStates();
@@ -317,7 +315,7 @@ namespace A
             // The flag guards against re-entry if registering a hot key leads back into this
             // method; it is reset only on normal return, so an exception here leaves later calls
             // as no-ops.
-            if (!m_fUpdatingControls)
+            if (!m_fUpdatingControls && m_deviceManager != null)
             {
                 m_fUpdatingControls = true;
 
@@ -450,9 +448,8 @@ namespace A
                     pea.Graphics.DrawLine(penTicks, X0 + span / 4, _base - amplitude, X0 + span * 3 / 4, _base + amplitude);
                     pea.Graphics.DrawLine(penTicks, X0 + span * 3 / 4, _base + amplitude, n, _base);
                 }  // for i...
-                // This line starts at spanLeft, so it is drawn over the whole wave section as well
-                // as to the right edge.
-                pea.Graphics.DrawLine(penTicks, spanLeft, _base, previewPanel.Width, _base);
+                // The base line goes on from the end of the wave to the right edge.
+                pea.Graphics.DrawLine(penTicks, spanRight, _base, previewPanel.Width, _base);
             }
 
             pea.Graphics.SmoothingMode = SmoothingMode.Default;
@@ -568,7 +565,7 @@ namespace A
             if (m_deviceManager != null)
             {
                 // Polling is paused and hot keys unregistered while the input dialog is open; they
-                // are re-registered afterwards, but the timer is not restarted here.
+                // are re-registered and polling restarted afterwards.
                 m_refreshTimer.Stop();
                 m_refreshTimer.Enabled = false;
                 m_deviceManager.Reset();
@@ -585,6 +582,8 @@ namespace A
                 }
 
                 UpdateControlStates();
+                m_refreshTimer.Enabled = true;
+                m_refreshTimer.Start();
             }
 
             return currentText;
