@@ -76,10 +76,12 @@ namespace VoiceAgain
 
         private void OnDetailsButtonClick(object sender, EventArgs e)
         {
-            GW dialog = new GW();
-            dialog.j_ = manager;
+            using (GW dialog = new GW())
+            {
+                dialog.j_ = manager;
 
-            dialog.ShowDialog(this);
+                dialog.ShowDialog(this);
+            }
         }
 
         private void OnWebsiteLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

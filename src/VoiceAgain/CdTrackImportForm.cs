@@ -199,7 +199,7 @@ namespace VoiceAgain
         }
 
         /// <summary>
-        /// Lists nothing when the path is missing or holds one entry or fewer.
+        /// Lists nothing when the path is missing or holds no entry.
         /// </summary>
         private void AddTracks(string path, CV disc)
         {

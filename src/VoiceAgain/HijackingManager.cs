@@ -567,12 +567,13 @@ namespace VoiceAgain
         }
 
         /// <summary>
-        /// Releasing the button makes the reached position the new anchor and resets the ramp to
-        /// speed 2. Playback is paused if it was playing; otherwise the shuttle is stopped.
+        /// Releasing the button makes the reached position the new anchor, stops the hold timer and
+        /// resets the ramp to speed 2. Playback is paused if it was playing; otherwise the shuttle is stopped.
         /// </summary>
         private void timeShiftRightButton_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             MH.Instance.End1 = MH.Instance.Start1;
+            this.holdTimer.Stop();
             this.holdSpeed = 2;
             this.holdStepTicks = 1;
             this.holdTickCount = 0;
@@ -592,6 +593,7 @@ namespace VoiceAgain
         private void timeShiftLeftButton_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             MH.Instance.End1 = MH.Instance.Start1;
+            this.holdTimer.Stop();
             this.holdSpeed = 2;
             this.holdStepTicks = 1;
             this.holdTickCount = 0;

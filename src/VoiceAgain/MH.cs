@@ -261,16 +261,16 @@ namespace VoiceAgain
 		{
 			string s = string.Empty;
 
-			// Hours appear only when the total is over one hour. Minutes and seconds are then
+			// Hours appear only when the total is one hour or more. Minutes and seconds are then
 			// zero-padded, and times under a minute show unpadded seconds. Example: 75.5 s gives
 			// "01", separator, "15", separator, "50".
-			if (value.TotalHours > 1)
+			if (value.TotalHours >= 1)
 			{
 				s += ((int)Math.Floor(value.TotalHours)).ToString().PadLeft(2, '0');
 				s += TH.NV(1644);
 			}
 
-			if (value.TotalMinutes > 1)
+			if (value.TotalMinutes >= 1)
 			{
 				s += value.Minutes.ToString().PadLeft(2, '0');
 				s += TH.NV(1644);

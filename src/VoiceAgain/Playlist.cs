@@ -467,8 +467,8 @@ namespace VoiceAgain
                 // now handle any processing...
                 if (!_bypassProcessing)
                 {
-                    // The analysis object is created once and reused. Later previews skip Analyze
-                    // once Analyzed is set.
+                    // The analysis object is made for the previewed holder and reused while that
+                    // holder stays; later previews skip Analyze once Analyzed is set.
                     if (_previewAnalysisData == null)
                     {
                         _previewAnalysisData = new NoiseReducer(holder);
@@ -689,6 +689,7 @@ namespace VoiceAgain
                 }
                 catch { }
                 _playlistHolder = null;
+                _previewAnalysisData = null;
             }
         }
         #endregion

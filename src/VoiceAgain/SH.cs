@@ -80,6 +80,9 @@ namespace VoiceAgain
 				m_bitmap = null;
 			}
 
+			// Ticks of an earlier duration go, even when there is nothing to measure now.
+			m_steps.Clear();
+
 			// Verify.
 			if (MH.Instance.Duration > TimeSpan.Zero)
 			{
@@ -234,8 +237,8 @@ namespace VoiceAgain
 								// Declare.
 								for (int up = 1; up <= 6; up++)
 								{
-									// Steps of 30 also use fifths, alternating two tick types.
-									int posi = (enough * up) / 5 + top0;
+									// Steps of 30 use sixths, alternating two tick types.
+									int posi = (enough * up) / 6 + top0;
 									if (up != 6)
 									{
 										if (up%2 == 0)

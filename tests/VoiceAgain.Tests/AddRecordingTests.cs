@@ -127,6 +127,14 @@ namespace VoiceAgain.Tests
 				Assert.True(UpdateDispatcher.Instance.RaiseQE());
 				Private.Get<CheckBox>(wizard, "previewCheck").Checked = false;
 				Assert.False(UpdateDispatcher.Instance.RaiseQE());
+
+				// Another file previewed with noise reduction is analysed for itself.
+				Private.Get<CheckBox>(wizard, "noiseEnable").Checked = true;
+				Private.Get<TextBox>(wizard, "fileEdit").Text = Tone(folder, "other.wav", 0.4);
+				Private.Get<CheckBox>(wizard, "previewCheck").Checked = true;
+				MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseQE());
+				NoiseReducer analysis = Private.Get<NoiseReducer>(wizard, "_previewAnalysisData");
+				Assert.Same(Private.Get<PlaylistHolder>(wizard, "_playlistHolder"), Private.Get<PlaylistHolder>(analysis, "MyPlaylist"));
 				wizard.Close();
 			}
 		}

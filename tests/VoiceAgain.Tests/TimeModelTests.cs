@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using A;
 using Xunit;
 
@@ -81,6 +82,21 @@ namespace VoiceAgain.Tests
 			Assert.Equal(TimeSpan.FromSeconds(4), model.End0);
 			Assert.Equal(TimeSpan.FromSeconds(2), model.Start1);
 			Assert.Equal(TimeSpan.FromMilliseconds(8010), model.End1);
+		}
+
+		[Fact]
+		public void TheRulerDropsItsTicksOnceTheDurationIsZero()
+		{
+			MH model = Model(0, 0);
+			using (SH ruler = new SH { Width = 500, Height = 30 })
+			{
+				ruler.CreateControl();
+				ruler.Recalculate();
+				Assert.NotEmpty(Private.Get<List<DH>>(ruler, "m_steps"));
+				model.Duration = TimeSpan.Zero;
+				ruler.Recalculate();
+				Assert.Empty(Private.Get<List<DH>>(ruler, "m_steps"));
+			}
 		}
 	}
 }
