@@ -74,11 +74,16 @@ namespace VoiceAgain.Tests
 				Assert.Equal(2, Private.Get<ListView>(list, "annotationListView").Items.Count);
 				Private.Get<ToolStripMenuItem>(strip, "reviewMenuItem").PerformClick();
 				Assert.Single(Application.OpenForms.OfType<YH>());
+				// M in the list adds a note over the selection.
+				MH.Instance.Start0 = TimeSpan.FromSeconds(8);
+				MH.Instance.End0 = TimeSpan.FromSeconds(9);
+				Private.Call(list, "ProcessCmdKey", Message.Create(list.Handle, 256, IntPtr.Zero, IntPtr.Zero), Keys.M);
+				Assert.Contains(holder.Annotations, n => n.Time == TimeSpan.FromSeconds(8) && n.TimeEnd == TimeSpan.FromSeconds(9));
 				list.Close();
 
 				Private.Get<ToolStripMenuItem>(strip, "removeMenuItem").PerformClick();
 				Assert.DoesNotContain(note, holder.Annotations);
-				Assert.Single(holder.Annotations);
+				Assert.Equal(2, holder.Annotations.Count);
 				form.Close();
 			}
 		}

@@ -35,6 +35,30 @@ namespace VoiceAgain.Tests
 		}
 
 		[Fact]
+		public void PlayInsideASelectionDraggedRightToLeftPlaysTheSelection()
+		{
+			string folder = TestAudio.Folder();
+			string path = TestAudio.Wav(folder, "selection.wav", 8000, 1, 24000, (i, c) => (short)(i % 16 * 100));
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				form.AddRecording(new PlaylistHolder(path));
+				UpdateDispatcher hub = UpdateDispatcher.Instance;
+				MH.Instance.Start0 = TimeSpan.FromSeconds(2);
+				MH.Instance.End0 = TimeSpan.FromSeconds(1);
+				MH.Instance.Start1 = TimeSpan.FromSeconds(1.5);
+				MH.Instance.End1 = TimeSpan.FromSeconds(1.5);
+
+				hub.RaiseBE(true);
+				MainWindowTests.PumpUntil(() => false, 200);
+				Assert.InRange(hub.RaiseLS().TotalMilliseconds, 1050, 1500);
+				MainWindowTests.PumpUntil(() => !hub.RaiseQE(), 3000);
+				Assert.Equal(TimeSpan.FromSeconds(2), hub.RaiseLS());
+				form.Close();
+			}
+		}
+
+		[Fact]
 		public void PlayAfterPauseGoesOnFromThePausedPoint()
 		{
 			string folder = TestAudio.Folder();
