@@ -130,11 +130,14 @@ namespace VoiceAgain.Tests
 
 				// Another file previewed with noise reduction is analysed for itself.
 				Private.Get<CheckBox>(wizard, "noiseEnable").Checked = true;
-				Private.Get<TextBox>(wizard, "fileEdit").Text = Tone(folder, "other.wav", 0.4);
+				// Ten seconds at 44.1 kHz stereo: the preview decodes two-second chunks up to the five
+				// seconds it needs, and no more.
+				Private.Get<TextBox>(wizard, "fileEdit").Text = TestAudio.Wav(folder, "other.wav", 44100, 2, 441000, (i, c) => (short)(i % 100 * 50));
 				Private.Get<CheckBox>(wizard, "previewCheck").Checked = true;
 				MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseQE());
-				NoiseReducer analysis = Private.Get<NoiseReducer>(wizard, "_previewAnalysisData");
-				Assert.Same(Private.Get<PlaylistHolder>(wizard, "_playlistHolder"), Private.Get<PlaylistHolder>(analysis, "MyPlaylist"));
+				PlaylistHolder previewed = Private.Get<PlaylistHolder>(wizard, "_playlistHolder");
+				Assert.Same(previewed, Private.Get<PlaylistHolder>(Private.Get<NoiseReducer>(wizard, "_previewAnalysisData"), "MyPlaylist"));
+				Assert.Equal(6 * 176400, new FileInfo(Path.Combine(ConfigSettings.Instance.TempFolder, previewed.TempFile)).Length);
 				wizard.Close();
 			}
 		}

@@ -160,6 +160,10 @@ namespace VoiceAgain.Tests
 			using (Graphics graphics = Graphics.FromImage(bitmap))
 			{
 				item.VV(graphics, new Rectangle(0, 0, 500, 30));
+				// A short label that fits is shown whole.
+				item.LabelText = "ab";
+				item.NV(graphics, 400);
+				Assert.Equal("ab", Private.Get<string>(item, "_displayText"));
 			}
 			Assert.Equal(NH.VV, item.NV(new Point(105, 10)));
 			Assert.Equal(NH.YV, item.NV(new Point(295, 10)));

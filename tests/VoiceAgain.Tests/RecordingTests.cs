@@ -67,8 +67,9 @@ namespace VoiceAgain.Tests
 		public void PeakRequestIsAnsweredWithTheSignalsRange()
 		{
 			string folder = TestAudio.Folder();
-			// Left channel: a quarter-scale square wave; right channel: half-scale positive.
-			string path = TestAudio.Wav(folder, "peaks.wav", 8000, 2, 8000, (i, c) => c == 0 ? (short)(i % 2 == 0 ? 8192 : -8192) : (short)16384);
+			// Left channel: a quarter-scale square wave; right channel: half-scale positive in the
+			// second half of each of the ten slices, which are long enough to be scanned in steps.
+			string path = TestAudio.Wav(folder, "peaks.wav", 8000, 2, 32000, (i, c) => c == 0 ? (short)(i % 2 == 0 ? 8192 : -8192) : (short)(i % 3200 < 1600 ? 0 : 16384));
 			PlaylistHolder holder = new PlaylistHolder(path);
 			bool loaded;
 			Assert.True(BufferedFile.GetBF.LoadPlaylistHolder(holder, -1, out loaded));

@@ -100,6 +100,7 @@ namespace ZalriDor.TimeMorph
 			audio = new CO();
 
 			int bits = 0, chans = 0, freq = 0;
+			Exception failure = null;
 			if (audio.InitFileRead(filename))
 			{
 				try
@@ -145,27 +146,32 @@ namespace ZalriDor.TimeMorph
 
 								audio.EndProcess();
 								pinnedArray.Free();
+								// did it finish successfully
+								ret = true;
 							}
 						}
-						// did it finish successfully
-						ret = true;
 					}
 				}
-				catch
+				catch (Exception e)
 				{
+					failure = e;
 				}
 				finally
 				{
-					// close the output file
+					// close the output file; a failed one is removed, so no partial file is
+					// later taken for the whole recording
 					if (fsOut != null)
 					{
 						fsOut.Flush();
 						fsOut.Close();
+						if (!ret) File.Delete(outFilename);
 					}
 				}
 
 				pcmFormat.ShutDown();
 				audio.ShutDown();
+				// The cause of a failure goes to the caller once the decoder is shut down.
+				if (failure != null) throw failure;
 			}
 
 			return ret;
@@ -182,16 +188,16 @@ namespace ZalriDor.TimeMorph
 			}
 			else
 			{
-				// Once the byte cap is reached, the threshold event is raised one time only,
-				// because m_bStopEncode guards it.
+				// Once the byte cap is reached nothing more is written, and the threshold event is
+				// raised one time only, because m_bStopEncode guards it.
 				if (this.totalBytes >= timeLess)
 				{
 					if (!m_bStopEncode)
 					{
 						m_bStopEncode = true;
 						VoiceAgain.UpdateDispatcher.Instance.RaiseYD();
-						return;
 					}
+					return;
 				}
 				// write the file
 				fsOut.Write(encodeArr, 0, totalBytes);
@@ -531,8 +537,8 @@ namespace ZalriDor.TimeMorph
 		{
 			// stop whatever is currently running for that waveform number
 			currPh = ph;
-			// Both channel threads share these fields. The new thread reads them when it starts,
-			// so a later call can change what an earlier thread sees.
+			// Both channel threads share these fields; each thread is handed its own copy of the
+			// values when it starts, so a later call cannot change what an earlier thread sees.
 			currThreadWave = waveform;
 			currFramesPerDisplayUnit = framesPerDisplayUnit;
 			currCacheLen = startFrame;
@@ -556,16 +562,17 @@ namespace ZalriDor.TimeMorph
 			// spawn the thread
 			ParameterizedThreadStart pts = new ParameterizedThreadStart(this.CacheEntireWaveCallback);
 			spawned[waveform] = new Thread(pts);
-			spawned[waveform].Start(waveform);
+			spawned[waveform].Start(new object[] { ph, waveform, framesPerDisplayUnit, startFrame, len });
 		}
 		// Start Request Callback 
 		private void CacheEntireWaveCallback(object threadnum)
 		{
 			Dictionary<int, VoiceAgain.ValueRange> res = null;
-			int ptnum = (int)threadnum;
+			object[] args = (object[])threadnum;
+			int ptnum = (int)args[1];
 			try
 			{
-				res = DoCacheEntireWaveCallback(currPh, ptnum, currFramesPerDisplayUnit, currCacheLen, currNumSamples);
+				res = DoCacheEntireWaveCallback((PlaylistHolder)args[0], ptnum, (int)args[2], (int)args[3], (int)args[4]);
 				// The view reads its own copy, while this cache may still be filled or cleared.
 				lock (res) res = new Dictionary<int, VoiceAgain.ValueRange>(res);
 			}
@@ -721,7 +728,7 @@ namespace ZalriDor.TimeMorph
 										bHasLchMin = true;
 									}
 
-									spt += channel;		// move the ptr over by the appropriate increment
+									spt += channel * iterAvg;		// move the ptr over by the appropriate increment
 								}
 							}
 

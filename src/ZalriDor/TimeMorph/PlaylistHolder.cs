@@ -82,9 +82,8 @@ namespace ZalriDor.TimeMorph
             TempFile = A.ConfigSettings.Instance.GetTempFileName();
             FileInfo fileInfo = new FileInfo(filepath);
             string ext = fileInfo.Extension;
-            // Replace removes every occurrence of the extension text, not only the trailing one.
-            // For example, "a.mp3.mp3" becomes "a", not "a.mp3".
-            Name = ext.Length == 0 ? fileInfo.Name : fileInfo.Name.Replace(ext, string.Empty);
+            // Only the trailing extension is cut. For example, "a.mp3.mp3" becomes "a.mp3".
+            Name = ext.Length == 0 ? fileInfo.Name : fileInfo.Name.Substring(0, fileInfo.Name.Length - ext.Length);
             Filename = fileInfo.Name;
             IsCDTrack = false;
             // A track index of -1 and a drive of '\0' mean the item is a file, not a CD track.
@@ -314,7 +313,8 @@ namespace ZalriDor.TimeMorph
             tempCDTrackIndexItem.InnerText = CDTrackIndex.ToString();
             playlistItem.AppendChild(tempCDTrackIndexItem);
             XmlNode tempCDDriveItem = doc.CreateElement(A.TH.NV(16268));
-            tempCDDriveItem.InnerText = CDDrive.ToString();
+            // A file's drive '\0' is not allowed in XML text, so it is written as empty.
+            tempCDDriveItem.InnerText = CDDrive == '\0' ? string.Empty : CDDrive.ToString();
             playlistItem.AppendChild(tempCDDriveItem);
             XmlNode tempChannelsItem = doc.CreateElement(A.TH.NV(16283));
             tempChannelsItem.InnerText = Channels.ToString();
@@ -432,10 +432,9 @@ namespace ZalriDor.TimeMorph
             // bool.Parse accepts the "True"/"False" text produced by bool.ToString in Save.
             IsCDTrack = bool.Parse(node.SelectSingleNode(A.TH.NV(16224)).InnerText);
             CDTrackIndex = int.Parse(node.SelectSingleNode(A.TH.NV(16243)).InnerText);
-            // char.Parse needs exactly one character. The default drive '\0' is written as a
-            // single control character, so it round-trips only if the XML writer and reader keep
-            // it.
-            CDDrive = char.Parse(node.SelectSingleNode(A.TH.NV(16268)).InnerText);
+            // char.Parse needs exactly one character; the default drive '\0' is written as empty.
+            string drive = node.SelectSingleNode(A.TH.NV(16268)).InnerText;
+            CDDrive = drive.Length == 0 ? '\0' : char.Parse(drive);
             Channels = int.Parse(node.SelectSingleNode(A.TH.NV(16283)).InnerText);
             SampleRate = int.Parse(node.SelectSingleNode(A.TH.NV(16300)).InnerText);
             BitDepth = int.Parse(node.SelectSingleNode(A.TH.NV(16321)).InnerText);

@@ -172,6 +172,8 @@ namespace ZalriDor.Toe
 					else
 						decrypted.Capacity = DecryptedLen;
 				}
+				// Emptied, not only rewound, so a shorter image keeps no bytes of an earlier one.
+				decrypted.SetLength(0);
 				decrypted.Position = 0;
 
 				ICryptoTransform transform = des.CreateDecryptor();
@@ -190,6 +192,8 @@ namespace ZalriDor.Toe
 				int lastRead = fileIn.Read(inBlock, 0, (int)(fileIn.Length - pos));
 				byte[] finalBlock = transform.TransformFinalBlock(inBlock, 0, (int)(fileIn.Length - pos));
 				decrypted.Write(finalBlock, 0, finalBlock.Length);
+				transform.Dispose();
+				des.Dispose();
 				infile = decrypted;
 				infile.Position = 0;
 				result = decrypted;
@@ -204,6 +208,7 @@ namespace ZalriDor.Toe
 					else
 						inflated.Capacity = UncompressedLen;
 				}
+				inflated.SetLength(0);
 				inflated.Position = 0;
 
 				DeflateStream dstm = new DeflateStream(infile, CompressionMode.Decompress);
@@ -217,7 +222,7 @@ namespace ZalriDor.Toe
 					{
 						inflated.Write(msg, 0, readmsg);
 					}
-				} while (readmsg >= readbuf);
+				} while (readmsg > 0);
 				result = inflated;
 			}
 

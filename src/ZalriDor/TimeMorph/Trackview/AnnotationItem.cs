@@ -259,7 +259,8 @@ namespace ZalriDor.TimeMorph.Trackview
                         size = g.MeasureString( this._displayText, this._font);
                     }
 
-                    if ( iLength == 0 )
+                    // A label of three characters or fewer that fits is kept as it is.
+                    if ( iLength == 0 && (size.Width > this.SpaceForText || this._displayText != this.LabelText) )
                     {
                         this._displayText = string.Empty;
                     }
@@ -382,6 +383,7 @@ namespace ZalriDor.TimeMorph.Trackview
             {
                 graphics.DrawString( this._displayText, this._font, Brushes.Black, new Point( drawRect.Right+2, drawRect.Top+1 ) );
             }
+            sf.Dispose();
         }
 
         /// <summary>
