@@ -332,7 +332,7 @@ namespace VoiceAgain
 
         /// <summary>
         /// Sliding-window noise subtraction for one channel; returns null when C1 is null, and any
-        /// exception is passed on to the caller.
+        /// exception is swallowed so the caller gets whatever was built so far.
         /// </summary>
         private double[] ProcessChannel(double[] C1, int chan, float fThePitch, int frameNum)
         {
@@ -400,7 +400,6 @@ namespace VoiceAgain
             catch (Exception e)
             {
                 string mess = e.Message;
-                throw;
             }
             return processedC1;
         }
