@@ -34,13 +34,8 @@ namespace ZalriDor.TimeMorph
 		// the main accompaniment track
 		PlaylistHolder mainAccompaniment = null;
 		List<PlaylistHolder> overdubs = new List<PlaylistHolder>();
-		PlaylistHolder currPh = null;
 		Thread[] spawned = new Thread[2];
 		FileStream[] sstreams = new FileStream[2];
-		int currThreadWave;
-		int currNumSamples;
-		int currCacheLen;
-		int currFramesPerDisplayUnit;
 		Form parent;
 		static BufferedFile me;
 		#endregion
@@ -536,13 +531,8 @@ namespace ZalriDor.TimeMorph
 		private void CacheNextWaveData(PlaylistHolder ph, int waveform, int framesPerDisplayUnit, int startFrame, int len)
 		{
 			// stop whatever is currently running for that waveform number
-			currPh = ph;
-			// Both channel threads share these fields; each thread is handed its own copy of the
-			// values when it starts, so a later call cannot change what an earlier thread sees.
-			currThreadWave = waveform;
-			currFramesPerDisplayUnit = framesPerDisplayUnit;
-			currCacheLen = startFrame;
-			currNumSamples = len;
+			// Each thread is handed its own copy of the request when it starts, so a later call
+			// cannot change what an earlier thread sees.
 			if (spawned[waveform] != null)
 			{
 				if (spawned[waveform].IsAlive)
