@@ -439,6 +439,21 @@ namespace A
             wizard.BackEnabled = false;
             wizard.NextEnabled = false;
             outputFolder = outputFolderTextBox.Text;
+            // A render still running from an earlier entry is asked to stop and waited on until it
+            // ends, before the job list and counter are set anew, so its last job finishes in its
+            // own list.
+            if (renderThread != null)
+            {
+                if (renderThread.IsAlive)
+                {
+                    abortRequested = true;
+                    renderer.AbortThread = true;
+
+                    renderThread.Join();
+                    renderThread = null;
+                } 
+            }
+
             renderJobs = new List<XQ>();
 
             renderer.MergeFile = false;
@@ -496,19 +511,6 @@ namespace A
             SetupProgressList();
 
             currentJob = 0;
-            // A render still running from an earlier entry keeps the job list it started with; it
-            // is asked to stop and waited on until it ends.
-            if (renderThread != null)
-            {
-                if (renderThread.IsAlive)
-                {
-                    abortRequested = true;
-                    renderer.AbortThread = true;
-
-                    renderThread.Join();
-                    renderThread = null;
-                } 
-            }
 
             // Both abort flags are reset before the new thread starts, so it does not stop at once
             // on a stale request.
@@ -686,7 +688,10 @@ namespace A
 
             renderer.Release();
 
-            OnRenderFinished(false, string.Empty);
+            // A stopped render moves the wizard on no more: the form is closing, or a new render
+            // has taken the page.
+            if (!abortRequested)
+                OnRenderFinished(false, string.Empty);
         }
 
         /// <summary>

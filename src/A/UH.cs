@@ -391,6 +391,23 @@ namespace A
 			//Where the output goes.
 			outputDirectory = outputDirectoryTextBox.Text;
 
+			//Check if already trying to render
+			if (renderThread != null)
+			{
+				//Check if it is still running
+				if (renderThread.IsAlive)
+				{
+					//Kill it
+					abortRender = true;
+					audioManipulator.AbortThread = true;
+					// The thread is waited on until it ends, before the queue and index are set
+					// anew, so its last job finishes in its own queue.
+					renderThread.Join();
+					//Release it
+					renderThread = null;
+				}
+			}
+
 			//Clear out any previous renders
 			renderQueue = new List<KH>();
 
@@ -455,22 +472,6 @@ namespace A
 
 			// SetHolderStatus and UpdateProgress both rely on this starting at 0 for each run.
 			currentIndex = 0;
-
-			//Check if already trying to render
-			if (renderThread != null)
-			{
-				//Check if it is still running
-				if (renderThread.IsAlive)
-				{
-					//Kill it
-					abortRender = true;
-					audioManipulator.AbortThread = true;
-					// The thread keeps the queue it started with and is waited on until it ends.
-					renderThread.Join();
-					//Release it
-					renderThread = null;
-				}
-			}
 
 			//OK to go.
 			abortRender = false;
@@ -642,8 +643,10 @@ namespace A
 			}
 
 			audioManipulator.Release();
-			// Reports success with no message after every run, including one stopped by abort.
-			this.OnRenderCompleted(false, string.Empty);
+			// Reports success with no message after every run, except one stopped by abort: the
+			// form is closing, or a new render has taken the page.
+			if (!abortRender)
+				this.OnRenderCompleted(false, string.Empty);
 		}
 
 		//Called from the render thread shows the user progress.
