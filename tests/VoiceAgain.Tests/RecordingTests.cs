@@ -61,6 +61,13 @@ namespace VoiceAgain.Tests
 			string message;
 			Assert.False(LoadThroughDialog(new PlaylistHolder(path), out message));
 			Assert.False(string.IsNullOrEmpty(message));
+
+			// After a load that worked, a temp folder that is gone is reported as such.
+			string wav = TestAudio.Wav(folder, "tone.wav", 8000, 1, 800, (i, c) => (short)(i * 10));
+			Assert.True(LoadThroughDialog(new PlaylistHolder(wav), out message), message);
+			ConfigSettings.Instance.TempFolder = Path.Combine(folder, "gone");
+			Assert.False(LoadThroughDialog(new PlaylistHolder(wav), out message));
+			Assert.Contains("gone", message);
 		}
 
 		[Fact]

@@ -154,11 +154,13 @@ namespace ZalriDor.TimeMorph
 				finally
 				{
 					// close the output file; a failed one is removed, so no partial file is
-					// later taken for the whole recording
+					// later taken for the whole recording, and a closed one is let go, so the
+					// next decode does not flush it again
 					if (fsOut != null)
 					{
 						fsOut.Flush();
 						fsOut.Close();
+						fsOut = null;
 						if (!ret) File.Delete(outFilename);
 					}
 				}
