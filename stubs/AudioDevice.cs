@@ -1,4 +1,4 @@
-// Stand-in for the audio device (player GM, recorder ZQ, PCM writer DM, end callback WM) that YS
+// Stand-in for the audio device (player GM, recorder ZQ, PCM writer DM, end callback WM) that Player
 // drives. There is no sound card here: nothing is heard or captured. The player keeps the real
 // timing: its position advances in real time (times the shuttle speed, backwards when rewinding)
 // over the range or buffer it was given, loops when repeat is on and calls back at the end.

@@ -1,4 +1,4 @@
-// Replacement for the outside audio encoder (FM) and its codec list (LM) that OS and the export
+// Replacement for the outside audio encoder (FM) and its codec list (LM) that Renderer and the export
 // wizard use. Every file type is written as a PCM WAV file through NAudio.Core, whatever type and
 // codec were chosen (no compressed encoder is at hand). A recording's time shift (a speed factor)
 // and pitch shift are applied through NWaves (phase-vocoder time stretch, pitch-shift effect).

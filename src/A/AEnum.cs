@@ -9,9 +9,9 @@ namespace A
     }
 
     /// <summary>
-    /// Bar direction used by JH and LH; Horizontal is the default.
+    /// Bar direction used by LevelMeter and LevelBar; Horizontal is the default.
     /// </summary>
-    public enum CH
+    public enum BarOrientation
     {
         Horizontal,
         Vertical
@@ -26,14 +26,14 @@ namespace A
         IV
     }
 
-    public enum IS
+    public enum ChannelMode
     {
         NV,
         VV,
         YV
     }
 
-    public enum NH
+    public enum HitZone
     {
         NV,
         VV,
@@ -47,7 +47,7 @@ namespace A
         YV
     }
 
-    public enum YW
+    public enum OptionsTab
     {
         NV,
         VV,
@@ -56,9 +56,9 @@ namespace A
     }
 
     /// <summary>
-    /// Numbering starts at 1, so default(ZS) is zero and matches no named member.
+    /// Numbering starts at 1, so default(RenderFileType) is zero and matches no named member.
     /// </summary>
-    public enum ZS
+    public enum RenderFileType
     {
         NV = 1,
         VV,

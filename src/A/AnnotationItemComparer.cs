@@ -7,10 +7,10 @@ namespace A
     /// <summary>
     /// Class for comparing TimeSpan instances of two AnnotationItem items. Key classifier is AnnotationItem.
     /// </summary>
-    public sealed class VH : IComparer<AnnotationItem>
+    public sealed class AnnotationItemComparer : IComparer<AnnotationItem>
     {
         #region Constructor
-        public VH()
+        public AnnotationItemComparer()
         {
         }
         #endregion Constructor

@@ -281,7 +281,7 @@ namespace A
             // The part after the first separator is opened; if there is no separator, IndexOf
             // gives -1 and the whole link text is used.
             string link = e.LinkText.Substring(e.LinkText.IndexOf(TH.NV(34066)) + 1);
-            GD.NV(this, link);
+            Browser.Open(this, link);
         }
 
 

@@ -157,7 +157,7 @@ namespace A
 			}
 			catch (Exception)
 			{
-				MessageBox.Show(CW.TEMPORARY_FOLDER_UNABLE);
+				MessageBox.Show(Resources.TEMPORARY_FOLDER_UNABLE);
 			}
 
 			return folder;

@@ -147,7 +147,7 @@ namespace A
             assemPath = assemPath.Replace(TH.NV(10231), "");
 
             infoBox.AppendText(TH.NV(10244) + assemPath + newLine);
-            infoBox.AppendText(TH.NV(18861) + JK.NV().ToString() + newLine);
+            infoBox.AppendText(TH.NV(18861) + ProgramInfo.IsAdministrator().ToString() + newLine);
             infoBox.AppendText(newLine);
             infoBox.AppendText(TH.NV(18896) + ConfigSettings.Instance.KeypadControl + newLine);
 			infoBox.AppendText(newLine);

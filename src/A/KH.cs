@@ -6,7 +6,7 @@ namespace A
 	public sealed class KH
 	{
 		private PlaylistHolder holder;
-		private ZS renderType;
+		private RenderFileType renderType;
 		private string renderString;
 		private string destinationFile;
 		private bool completed;
@@ -29,7 +29,7 @@ namespace A
 			}
 		}
 
-		public ZS RenderType
+		public RenderFileType RenderType
 		{
 			get
 			{

@@ -36,7 +36,7 @@ namespace A
 		/// <summary>
 		/// The playback controller; it joins the hub for the life of the program.
 		/// </summary>
-		private static YS player;
+		private static Player player;
 
 		public MainForm()
 		{
@@ -45,7 +45,7 @@ namespace A
 			view.SetControlsEnabled(false);
 			if (player == null)
 			{
-				player = new YS(this);
+				player = new Player(this);
 			}
 			UpdateDispatcher hub = UpdateDispatcher.Instance;
 			hub.GSRaised += GetCurrentRecording;
@@ -123,7 +123,7 @@ namespace A
 		{
 			if (!BufferedFile.GetBF.HasPlaylistHolder(holder))
 			{
-				using (QS dialog = new QS(holder))
+				using (LoadDialog dialog = new LoadDialog(holder))
 				{
 					dialog.ShowDialog(this);
 				}
@@ -207,7 +207,7 @@ namespace A
 		{
 			if (current != null)
 			{
-				using (NS dialog = new NS(current))
+				using (NoiseReductionDialog dialog = new NoiseReductionDialog(current))
 				{
 					dialog.ShowDialog(this);
 				}
@@ -309,7 +309,7 @@ namespace A
 
 		private void OnExportClick(object sender, EventArgs e)
 		{
-			using (HQ dialog = new HQ())
+			using (ExportWizard dialog = new ExportWizard())
 			{
 				dialog.ShowDialog(this);
 			}
@@ -331,7 +331,7 @@ namespace A
 
 		private void OnOptionsClick(object sender, EventArgs e)
 		{
-			using (ZW dialog = new ZW())
+			using (OptionsDialog dialog = new OptionsDialog())
 			{
 				dialog.DeviceManager = new VM();
 				if (dialog.ShowDialog(this) == DialogResult.OK)
@@ -395,18 +395,18 @@ namespace A
 		/// </summary>
 		private bool RunShortcuts(Keys keyData, bool down)
 		{
-			string key = KW.KeyToken(keyData & Keys.KeyCode);
+			string key = KeyMappingForm.KeyToken(keyData & Keys.KeyCode);
 			if (current == null || key.Length == 0)
 			{
 				return false;
 			}
 			if ((keyData & Keys.Shift) != 0)
 			{
-				key += " " + KW.kShift;
+				key += " " + KeyMappingForm.kShift;
 			}
 			if ((keyData & Keys.Control) != 0)
 			{
-				key += " " + KW.kCntrl;
+				key += " " + KeyMappingForm.kCntrl;
 			}
 			bool found = false;
 			foreach (KeymapInfo keymap in BD.NV.Keymaps)

@@ -142,22 +142,22 @@ namespace A
 
 			case NK.NotConnected:
 				url = TH.NV(18047);
-				out_string = licenseName + TH.NV(18042) + CW.ABOUT_NOTCONNECTED;
+				out_string = licenseName + TH.NV(18042) + Resources.ABOUT_NOTCONNECTED;
 				break;
 
 			case NK.Expired:
 				url = TH.NV(18086);
-				out_string = string.Format(CW.ABOUT_DAYSLEFT, num, num2, num3);
+				out_string = string.Format(Resources.ABOUT_DAYSLEFT, num, num2, num3);
 				break;
 
 			case NK.Expired2:
 				url = TH.NV(18086);
-				out_string = CW.ABOUT_EXPIRED2;
+				out_string = Resources.ABOUT_EXPIRED2;
 				break;
 
 			case NK.Nag:
 				url = TH.NV(18135);
-				out_string = string.Format(CW.ABOUT_DAYSLEFT, num, num2, num3);
+				out_string = string.Format(Resources.ABOUT_DAYSLEFT, num, num2, num3);
 				break;
 			}
 
@@ -167,7 +167,7 @@ namespace A
 		public static void NV(int productId)
 		{
 			// The licence is removed only if the user answers Yes.
-			if (DialogResult.Yes == MessageBox.Show(CW.DELETELICENSE_TEXT, CW.DELETELICENSE_TITLE, MessageBoxButtons.YesNo))
+			if (DialogResult.Yes == MessageBox.Show(Resources.DELETELICENSE_TEXT, Resources.DELETELICENSE_TITLE, MessageBoxButtons.YesNo))
 			{
 				PK.YV(productId);
 			}

@@ -9,13 +9,13 @@ namespace A {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal sealed class CW {
+    internal sealed class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
         private static global::System.Globalization.CultureInfo resourceCulture;
         
-        internal CW() {
+        internal Resources() {
         }
         
         /// <summary>
@@ -25,7 +25,7 @@ namespace A {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(TH.NV(31801), typeof(CW).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(TH.NV(31801), typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

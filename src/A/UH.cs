@@ -21,7 +21,7 @@ namespace A
 		List<KH> renderQueue;
 		string outputDirectory;
 		//	Our audio manipulator.
-		OS audioManipulator;
+		Renderer audioManipulator;
 		//	The manipulation thread
 		Thread renderThread;
 		bool abortRender;
@@ -34,11 +34,11 @@ namespace A
 		private event RenderComplete RenderCompleted;
 
 		private IContainer components;
-		private AI wizard;
-		private BI wizardPage1;
-		private BI wizardPage2;
-		private BI wizardPage3;
-		private BI wizardPage4;
+		private Wizard wizard;
+		private WizardPage wizardPage1;
+		private WizardPage wizardPage2;
+		private WizardPage wizardPage3;
+		private WizardPage wizardPage4;
 		private Panel headerPanel1;
 		private Label headerLabel1;
 		private Panel headerPanel2;
@@ -60,7 +60,7 @@ namespace A
 		private ProgressBar overallProgressBar;
 		private ListView playlistListView;
 		private Button openFolderButton;
-		private BI outputPage;
+		private WizardPage outputPage;
 		private Panel outputHeaderPanel;
 		private Label outputHeaderLabel;
 		private PictureBox outputHeaderPictureBox;
@@ -166,7 +166,7 @@ namespace A
 				if (renderThread.IsAlive)
 				{
 					//Ask the user if they want to abort the render.
-					if (DialogResult.Yes == MessageBox.Show(CW.ABORT_RENDER_MESSAGE, CW.ABORT_RENDER_CAPTION, MessageBoxButtons.YesNo))
+					if (DialogResult.Yes == MessageBox.Show(Resources.ABORT_RENDER_MESSAGE, Resources.ABORT_RENDER_CAPTION, MessageBoxButtons.YesNo))
 					{
 						//Ask nicely the thread to stop
 						audioManipulator.AbortThread = true;
@@ -185,7 +185,7 @@ namespace A
 		}
 
 		//Called when the user changes the selections 
-		void FormatPage_Initialize(object sender, UI e)
+		void FormatPage_Initialize(object sender, WizardPageEventArgs e)
 		{
 			// Rebuilds the format list only on first entry or when the stereo state of the checked
 			// playlists changes; otherwise the user's choice is kept.
@@ -228,13 +228,13 @@ namespace A
 			fileFormatComboBox.Items.Clear();
 
 
-			fileFormatComboBox.Items.Add(new FileFormatHolder(ZS.YV, TH.NV(30202)));
-			fileFormatComboBox.Items.Add(new FileFormatHolder(ZS.ZV, TH.NV(30223)));
-			int added = fileFormatComboBox.Items.Add(new FileFormatHolder(ZS.VV, TH.NV(30262)));
+			fileFormatComboBox.Items.Add(new FileFormatHolder(RenderFileType.YV, TH.NV(30202)));
+			fileFormatComboBox.Items.Add(new FileFormatHolder(RenderFileType.ZV, TH.NV(30223)));
+			int added = fileFormatComboBox.Items.Add(new FileFormatHolder(RenderFileType.VV, TH.NV(30262)));
 
 
 			// Read back with the same int cast used when it is saved.
-			ZS selectedType = (ZS)ConfigSettings.Instance.RenderFormatType;
+			RenderFileType selectedType = (RenderFileType)ConfigSettings.Instance.RenderFormatType;
 			foreach (FileFormatHolder format in fileFormatComboBox.Items)
 			{
 				if (format.FileType == selectedType)
@@ -291,7 +291,7 @@ namespace A
 					string renderString = renderFormat.NV;
 
 					//Stereo stuff runs in stereo - otherwise runs as mono
-					if (format.FileType == ZS.YV || format.FileType == ZS.VV)
+					if (format.FileType == RenderFileType.YV || format.FileType == RenderFileType.VV)
 					{
 						if (isStereo)
 						{
@@ -365,7 +365,7 @@ namespace A
 		}
 
 		//Called when the user cancels the running screen.
-		void RenderPage_Cancel(object sender, UI e)
+		void RenderPage_Cancel(object sender, WizardPageEventArgs e)
 		{
 		}
 
@@ -380,7 +380,7 @@ namespace A
 			{
 				// Returns to the output page; nothing is queued and no thread is started.
 				wizard.GoToPage(outputPage);
-				DialogResult result = MessageBox.Show(CW.CHOOSE_EXPORT_DIR);
+				DialogResult result = MessageBox.Show(Resources.CHOOSE_EXPORT_DIR);
 				return;
 			}
 
@@ -413,7 +413,7 @@ namespace A
 
 			//Set default initial.
 			audioManipulator.MergeFile = false;
-			audioManipulator.ChannelMode = IS.NV;
+			audioManipulator.ChannelMode = ChannelMode.NV;
 
 			//Save all the options selected in the dialog.
 			FileFormatHolder format = fileFormatComboBox.SelectedItem as FileFormatHolder;
@@ -434,11 +434,11 @@ namespace A
 				//Only for channel output - stereo - mono does not apply
 				if (isStereo)
 				{
-					audioManipulator.ChannelMode = IS.YV;
+					audioManipulator.ChannelMode = ChannelMode.YV;
 				}
 				else
 				{
-					audioManipulator.ChannelMode = IS.VV;
+					audioManipulator.ChannelMode = ChannelMode.VV;
 				}
 			}
 
@@ -551,7 +551,7 @@ namespace A
 			}
 		}
 
-		private string GetDestinationFile(string sourceFile, ZS fileType)
+		private string GetDestinationFile(string sourceFile, RenderFileType fileType)
 		{
 			string directory = outputDirectory;
 
@@ -592,28 +592,28 @@ namespace A
 		}
 
 		//Extension mapping.
-		private string GetExtension(ZS fileType)
+		private string GetExtension(RenderFileType fileType)
 		{
 			string extension = string.Empty;
 			switch (fileType)
 			{
-				case ZS.YV:
+				case RenderFileType.YV:
 				extension = TH.NV(5023);
 				break;
 
-				case ZS.VV:
+				case RenderFileType.VV:
 				extension = TH.NV(5050);
 				break;
 
-				case ZS.NV:
+				case RenderFileType.NV:
 				extension = TH.NV(5041);
 				break;
 
-				case ZS.ZV:
+				case RenderFileType.ZV:
 				extension = TH.NV(5032);
 				break;
 
-				case ZS.IV:
+				case RenderFileType.IV:
 				//Does not do cdda files, but left in case I later decide more
 				//file formats.
 				extension = TH.NV(30541);

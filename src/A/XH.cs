@@ -7,7 +7,7 @@ namespace A
 
     /// <summary>
     /// Dialog showing a picture and a link; clicking the picture or the visit button opens the
-    /// stored link through GD.NV.
+    /// stored link through Browser.Open.
     /// </summary>
     public sealed class XH : Form
     {
@@ -89,7 +89,7 @@ namespace A
             // Nothing opens while the link is empty.
             if (this.linkUrl.Length > 0)
             {
-                GD.NV((Form) this, this.linkUrl);
+                Browser.Open((Form) this, this.linkUrl);
             }
         }
 

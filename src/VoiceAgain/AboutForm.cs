@@ -92,12 +92,12 @@ namespace VoiceAgain
             // The format string gets the link base, the code and the id as arguments 0, 1 and 2 in
             // that order.
             string address = string.Format(TH.NV(1), linkBase, code, id);
-            GD.NV(this, address);
+            Browser.Open(this, address);
         }
 
         private void OnEmailLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            GD.YV(this, TH.NV(48));
+            Browser.OpenMail(this, TH.NV(48));
         }
 
         private void OnLicenseLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -70,10 +70,10 @@ namespace VoiceAgain
         {
             driveComboBox.Items.Clear();
             char[] driveLetters = JV.NV();
-            EQ drive;
+            CdDriveItem drive;
             foreach (char driveLetter in driveLetters)
             {
-                drive = new EQ(driveLetter);
+                drive = new CdDriveItem(driveLetter);
                 driveComboBox.Items.Add(drive);
             }
             if (driveComboBox.Items.Count > 0)
@@ -136,7 +136,7 @@ namespace VoiceAgain
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(string.Format(CW.CD_DRIVE_NOT_READY + TH.NV(1423), ex.Message));
+                    MessageBox.Show(string.Format(Resources.CD_DRIVE_NOT_READY + TH.NV(1423), ex.Message));
                     succeeded = false;
                 }
                 discEntry = null;
@@ -149,7 +149,7 @@ namespace VoiceAgain
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(string.Format(CW.CD_UNABLE_TO_GET_INFO + TH.NV(1423), ex.Message));
+                        MessageBox.Show(string.Format(Resources.CD_UNABLE_TO_GET_INFO + TH.NV(1423), ex.Message));
                         succeeded = false;
                     }
                 }
@@ -192,7 +192,7 @@ namespace VoiceAgain
                 return;
             }
             trackListView.Items.Clear();
-            EQ drive = driveComboBox.SelectedItem as EQ;
+            CdDriveItem drive = driveComboBox.SelectedItem as CdDriveItem;
             // Assumes a drive is selected; a null selection would throw here.
             AddTracks(drive.DriveLetter + TH.NV(1510), discInfo);
             ShowDiscInfo(discInfo);
@@ -269,7 +269,7 @@ namespace VoiceAgain
                 holder.IsCDTrack = true;
                 holder.CDTrackIndex = trackNumber;
 
-                EQ drive = driveComboBox.SelectedItem as EQ;
+                CdDriveItem drive = driveComboBox.SelectedItem as CdDriveItem;
                 if (drive != null)
                 {
                     holder.CDDrive = drive.DriveLetter;
@@ -300,18 +300,18 @@ namespace VoiceAgain
             if (driveComboBox.Items.Count > 0)
             {
                 // Assumes the selected item is a drive; a null selection would throw on Info.
-                EQ drive = driveComboBox.SelectedItem as EQ;
+                CdDriveItem drive = driveComboBox.SelectedItem as CdDriveItem;
                 if (drive.Info.IsReady)
                 {
                     cdDrive = new JV();
                     if (!cdDrive.NV(drive.DriveLetter))
                     {
-                        MessageBox.Show(string.Format(CW.CD_CANNOT_ACCESS_DRIVE + TH.NV(1423), drive.DriveLetter));
+                        MessageBox.Show(string.Format(Resources.CD_CANNOT_ACCESS_DRIVE + TH.NV(1423), drive.DriveLetter));
                         return false;
                     }
                     if (!cdDrive.FV())
                     {
-                        MessageBox.Show(string.Format(CW.CD_DRIVE_NOT_READY_CHECKIT + TH.NV(1423), drive.DriveLetter));
+                        MessageBox.Show(string.Format(Resources.CD_DRIVE_NOT_READY_CHECKIT + TH.NV(1423), drive.DriveLetter));
                         return false;
                     }
                     cdDrive.YV();

@@ -100,8 +100,8 @@ namespace VoiceAgain
         public void Reset()
         {
             MH.Instance.Width = this.audioBars.Width;
-            this.audioBars.NV();
-            this.annotationPanel.YV();
+            this.audioBars.Clear();
+            this.annotationPanel.DeselectAll();
             this.playlistLabel.Text = string.Empty;
             this.timeLabel.Text = "00:00:00:000";
             this.UpdatePlaylistName();
@@ -131,8 +131,8 @@ namespace VoiceAgain
         {
             // Re-depict with new zoombox and annotation width...
             MH.Instance.Width = this.audioBars.Width;
-            this.audioBars.NV( force );
-            this.annotationPanel.ZV();
+            this.audioBars.Redraw( force );
+            this.annotationPanel.Redraw();
             this.annotationPanel.Refresh();
             this.timingRuler.Recalculate();
             this.timingRuler.Refresh();
@@ -269,8 +269,8 @@ namespace VoiceAgain
                 // scroll bar can reach by user scrolling.
                 int pixel = MH.Instance.GetPixelFromPeriod(position) - 1;
                 this.hScrollBar.Value = Math.Min(Math.Max(0, this.hScrollBar.Maximum - this.hScrollBar.LargeChange), Math.Max(0, pixel));
-                this.audioBars.NV(false);
-                this.annotationPanel.ZV();
+                this.audioBars.Redraw(false);
+                this.annotationPanel.Redraw();
             }
             else
             {
@@ -287,8 +287,8 @@ namespace VoiceAgain
                     }
                     // Cehck down max scroll...
                     this.hScrollBar.Value = Math.Min(this.hScrollBar.Maximum - this.hScrollBar.LargeChange, Math.Max(0, pixel));
-                    this.audioBars.NV(false);
-                    this.annotationPanel.ZV();
+                    this.audioBars.Redraw(false);
+                    this.annotationPanel.Redraw();
                 }
             }
         }
@@ -789,9 +789,9 @@ namespace VoiceAgain
             
             this.mainPanel = new System.Windows.Forms.Panel();
             this.trackPanel = new System.Windows.Forms.Panel();
-            this.audioBars = new IH();
+            this.audioBars = new AudioBars();
             this.timingRuler = new SH();
-            this.annotationPanel = new ZH();
+            this.annotationPanel = new AnnotationPanel();
             this.hScrollBar = new System.Windows.Forms.HScrollBar();
             this.playBackTimer = new Timer(this.components);
             this.headerPanel = new KH();
@@ -1118,10 +1118,10 @@ namespace VoiceAgain
         private CheckBox scrubCheckbox;
         private Button normalizeButton;
         private Button expandButton2;
-        private IH audioBars;
+        private AudioBars audioBars;
         private KH headerPanel;
         private Label timeLabel;
-        private ZH annotationPanel;
+        private AnnotationPanel annotationPanel;
         private HScrollBar hScrollBar;
         private Timer playBackTimer;
         private Panel trackPanel;

@@ -18,7 +18,7 @@ namespace VoiceAgain
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.wizardButtons = new AI();
+            this.wizardButtons = new Wizard();
             this.headerBar = new KH();
             this.fileBar = new KH();
             this.noiseBar = new KH();

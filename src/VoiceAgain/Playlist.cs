@@ -70,7 +70,7 @@ namespace VoiceAgain
 
         #region CONTROLS
         private System.ComponentModel.IContainer components;
-        private AI wizardButtons;
+        private Wizard wizardButtons;
         private KH headerBar;
         private KH fileBar;
         private Panel filePanel;

@@ -40,7 +40,7 @@ namespace VoiceAgain.Tests
 				Private.Get<NumericUpDown>(wizard, "nrAmountBox").Value = 0;
 				Private.Get<NumericUpDown>(wizard, "volumeAmountBox").Value = volume;
 				Private.Get<RadioButton>(wizard, volumeFirst ? "nrVolumeProcessButton" : "nrNoiseProcessButton").Checked = true;
-				Private.Get<AI>(wizard, "wizardButtons").Controls.OfType<Panel>().Last().Controls.OfType<Button>().ElementAt(1).PerformClick();
+				Private.Get<Wizard>(wizard, "wizardButtons").Controls.OfType<Panel>().Last().Controls.OfType<Button>().ElementAt(1).PerformClick();
 				Thread analysis = Private.Get<Thread>(wizard, "_analysisThread");
 				analysis.Join(20000);
 				MainWindowTests.PumpUntil(() => wizard.IsDisposed || !wizard.Visible, 2000);

@@ -12,14 +12,14 @@ namespace VoiceAgain.Tests
 	public class AnnotationTests
 	{
 		/// <summary>
-		/// Runs the action on the TW dialog once it is open, then presses OK.
+		/// Runs the action on the FormLabelTextInput dialog once it is open, then presses OK.
 		/// </summary>
-		private static void OnEditDialog(Action<TW> edit)
+		private static void OnEditDialog(Action<FormLabelTextInput> edit)
 		{
 			Timer timer = new Timer { Interval = 50 };
 			timer.Tick += delegate
 			{
-				TW dialog = Application.OpenForms.OfType<TW>().FirstOrDefault();
+				FormLabelTextInput dialog = Application.OpenForms.OfType<FormLabelTextInput>().FirstOrDefault();
 				if (dialog != null && dialog.Visible)
 				{
 					timer.Stop();
@@ -41,7 +41,7 @@ namespace VoiceAgain.Tests
 				PlaylistHolder holder = new PlaylistHolder(path);
 				form.AddRecording(holder);
 				HijackingManager view = Private.Get<HijackingManager>(form, "view");
-				ZH strip = Private.Get<ZH>(view, "annotationPanel");
+				AnnotationPanel strip = Private.Get<AnnotationPanel>(view, "annotationPanel");
 
 				MH.Instance.Start0 = TimeSpan.FromSeconds(4);
 				MH.Instance.End0 = TimeSpan.FromSeconds(2);
@@ -70,10 +70,10 @@ namespace VoiceAgain.Tests
 				Assert.Equal(TimeSpan.FromSeconds(4), note.TimeEnd);
 
 				Private.Get<ToolStripMenuItem>(strip, "reviewMenuItem").PerformClick();
-				YH list = Application.OpenForms.OfType<YH>().Single();
+				AnnotationListForm list = Application.OpenForms.OfType<AnnotationListForm>().Single();
 				Assert.Equal(2, Private.Get<ListView>(list, "annotationListView").Items.Count);
 				Private.Get<ToolStripMenuItem>(strip, "reviewMenuItem").PerformClick();
-				Assert.Single(Application.OpenForms.OfType<YH>());
+				Assert.Single(Application.OpenForms.OfType<AnnotationListForm>());
 				// M in the list adds a note over the selection.
 				MH.Instance.Start0 = TimeSpan.FromSeconds(8);
 				MH.Instance.End0 = TimeSpan.FromSeconds(9);
@@ -96,7 +96,7 @@ namespace VoiceAgain.Tests
 			{
 				form.Show();
 				form.AddRecording(new PlaylistHolder(TestAudio.Wav(folder, "first.wav", 8000, 1, 80000, (i, c) => 0)));
-				ZH strip = Private.Get<ZH>(Private.Get<HijackingManager>(form, "view"), "annotationPanel");
+				AnnotationPanel strip = Private.Get<AnnotationPanel>(Private.Get<HijackingManager>(form, "view"), "annotationPanel");
 				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(4)));
 				strip.Refresh();
 				int x = MH.Instance.GetPixelFromPeriod(TimeSpan.FromSeconds(2)) + 5;
@@ -118,9 +118,9 @@ namespace VoiceAgain.Tests
 			{
 				form.Show();
 				form.AddRecording(new PlaylistHolder(TestAudio.Wav(folder, "review.wav", 8000, 1, 80000, (i, c) => 0)));
-				ZH strip = Private.Get<ZH>(Private.Get<HijackingManager>(form, "view"), "annotationPanel");
+				AnnotationPanel strip = Private.Get<AnnotationPanel>(Private.Get<HijackingManager>(form, "view"), "annotationPanel");
 				Private.Get<ToolStripMenuItem>(strip, "reviewMenuItem").PerformClick();
-				YH list = Application.OpenForms.OfType<YH>().Single();
+				AnnotationListForm list = Application.OpenForms.OfType<AnnotationListForm>().Single();
 				ProjectFile.Instance.DirtyProject = false;
 
 				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(2)));
@@ -140,7 +140,7 @@ namespace VoiceAgain.Tests
 			TimeSpan time = new TimeSpan(0, 0, 0, seconds, milliseconds);
 			AnnotationItem item = new AnnotationItem(1, time, time + TimeSpan.FromSeconds(1));
 			item.LabelDetails = string.Empty;
-			using (TW dialog = new TW(item))
+			using (FormLabelTextInput dialog = new FormLabelTextInput(item))
 			{
 				dialog.Show();
 				Assert.Equal(time, dialog.TimeStart);
@@ -165,14 +165,14 @@ namespace VoiceAgain.Tests
 				item.NV(graphics, 400);
 				Assert.Equal("ab", Private.Get<string>(item, "_displayText"));
 			}
-			Assert.Equal(NH.VV, item.NV(new Point(105, 10)));
-			Assert.Equal(NH.YV, item.NV(new Point(295, 10)));
-			Assert.Equal(NH.NV, item.NV(new Point(200, 10)));
-			Assert.Equal(NH.NV, item.NV(new Point(105, 29)));
+			Assert.Equal(HitZone.VV, item.NV(new Point(105, 10)));
+			Assert.Equal(HitZone.YV, item.NV(new Point(295, 10)));
+			Assert.Equal(HitZone.NV, item.NV(new Point(200, 10)));
+			Assert.Equal(HitZone.NV, item.NV(new Point(105, 29)));
 
-			item.NV(NH.VV, 161);
+			item.NV(HitZone.VV, 161);
 			Assert.Equal(TimeSpan.FromMilliseconds(3010), item.Time);
-			item.NV(NH.YV, 395);
+			item.NV(HitZone.YV, 395);
 			Assert.Equal(TimeSpan.FromMilliseconds(8010), item.TimeEnd);
 		}
 	}

@@ -29,7 +29,7 @@ namespace VoiceAgain.Tests
 			{
 				form.Show();
 				ComboBox drives = Private.Get<ComboBox>(form, "driveComboBox");
-				drives.Items.Add(new EQ('D'));
+				drives.Items.Add(new CdDriveItem('D'));
 				drives.SelectedIndex = 0;
 				MainWindowTests.PumpUntil(() => false, 200);
 				Assert.Empty(Private.Get<ListView>(form, "trackListView").Items);

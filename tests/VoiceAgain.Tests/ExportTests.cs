@@ -16,19 +16,19 @@ namespace VoiceAgain.Tests
 		/// Opens the export wizard from the main window and goes through its pages with only the
 		/// given recordings checked, into the folder; gives back the render jobs it reported.
 		/// </summary>
-		private static List<XQ> Export(MainForm form, string folder, params PlaylistHolder[] holders)
+		private static List<ExportJob> Export(MainForm form, string folder, params PlaylistHolder[] holders)
 		{
-			List<XQ> jobs = null;
+			List<ExportJob> jobs = null;
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += delegate
 			{
-				HQ wizard = Application.OpenForms.OfType<HQ>().FirstOrDefault();
+				ExportWizard wizard = Application.OpenForms.OfType<ExportWizard>().FirstOrDefault();
 				if (wizard == null || !wizard.Visible)
 				{
 					return;
 				}
 				timer.Stop();
-				AI pages = Private.Get<AI>(wizard, "wizard");
+				Wizard pages = Private.Get<Wizard>(wizard, "wizard");
 				Button next = pages.Controls.OfType<Panel>().Last().Controls.OfType<Button>().ElementAt(1);
 				next.PerformClick();
 				foreach (ListViewItem item in Private.Get<ListView>(wizard, "playlistListView").Items)
@@ -39,8 +39,8 @@ namespace VoiceAgain.Tests
 				Private.Get<ComboBox>(wizard, "fileTypeComboBox").SelectedIndex = 1;
 				Private.Get<TextBox>(wizard, "outputFolderTextBox").Text = folder;
 				next.PerformClick();
-				jobs = Private.Get<List<XQ>>(wizard, "renderJobs");
-				MainWindowTests.PumpUntil(() => pages.CurrentPage == Private.Get<BI>(wizard, "page4"), 20000);
+				jobs = Private.Get<List<ExportJob>>(wizard, "renderJobs");
+				MainWindowTests.PumpUntil(() => pages.CurrentPage == Private.Get<WizardPage>(wizard, "page4"), 20000);
 				next.PerformClick();
 			};
 			timer.Start();
@@ -69,7 +69,7 @@ namespace VoiceAgain.Tests
 				PlaylistHolder two = new PlaylistHolder(TestAudio.Wav(folder, "two.wav", 8000, 1, 12000, (i, c) => (short)(i % 30 * 300)));
 				form.AddRecording(one);
 				form.AddRecording(two);
-				List<XQ> jobs = Export(form, output, one, two);
+				List<ExportJob> jobs = Export(form, output, one, two);
 				Assert.All(jobs, job => Assert.True(job.Completed, job.ErrorMessage));
 				Assert.Equal(8000 + 512, Frames(Path.Combine(output, "one1")));
 				Assert.Equal(12000 + 512, Frames(Path.Combine(output, "two1")));
@@ -92,7 +92,7 @@ namespace VoiceAgain.Tests
 				PlaylistHolder second = new PlaylistHolder(TestAudio.Wav(Path.Combine(folder, "b"), "same.wav", 8000, 1, 4000, (i, c) => (short)(-i * 2)));
 				form.AddRecording(first);
 				form.AddRecording(second);
-				List<XQ> jobs = Export(form, output, first, second);
+				List<ExportJob> jobs = Export(form, output, first, second);
 				Assert.Equal(new[] { "same2", "same3" }, jobs.Select(job => Path.GetFileName(job.DestinationFile)).OrderBy(n => n));
 				Assert.Equal("taken", File.ReadAllText(Path.Combine(output, "same1")));
 				form.Close();
@@ -114,9 +114,9 @@ namespace VoiceAgain.Tests
 				PlaylistHolder fine = new PlaylistHolder(TestAudio.Wav(folder, "fine.wav", 8000, 1, 4000, (i, c) => (short)(-i * 2)));
 				form.AddRecording(blocked);
 				form.AddRecording(fine);
-				List<XQ> jobs = Export(form, output, blocked, fine);
-				XQ blockedJob = jobs.Single(job => job.Holder == blocked);
-				XQ fineJob = jobs.Single(job => job.Holder == fine);
+				List<ExportJob> jobs = Export(form, output, blocked, fine);
+				ExportJob blockedJob = jobs.Single(job => job.Holder == blocked);
+				ExportJob fineJob = jobs.Single(job => job.Holder == fine);
 				Assert.False(blockedJob.Completed);
 				Assert.False(string.IsNullOrEmpty(blockedJob.ErrorMessage));
 				Assert.True(fineJob.Completed);

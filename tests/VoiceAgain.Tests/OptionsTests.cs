@@ -17,12 +17,12 @@ namespace VoiceAgain.Tests
 		/// Opens the options from the main window, lets the action change its controls, then
 		/// presses the button.
 		/// </summary>
-		private static void InOptions(MainForm form, Action<ZW> change, string button)
+		private static void InOptions(MainForm form, Action<OptionsDialog> change, string button)
 		{
 			Timer timer = new Timer { Interval = 50 };
 			timer.Tick += delegate
 			{
-				ZW dialog = Application.OpenForms.OfType<ZW>().FirstOrDefault();
+				OptionsDialog dialog = Application.OpenForms.OfType<OptionsDialog>().FirstOrDefault();
 				if (dialog != null && dialog.Visible)
 				{
 					timer.Stop();
@@ -173,7 +173,7 @@ namespace VoiceAgain.Tests
 		[Fact]
 		public void KeyCaptureWritesTheKeyThenItsModifiers()
 		{
-			using (KW dialog = new KW())
+			using (KeyMappingForm dialog = new KeyMappingForm())
 			{
 				dialog.KeyMappings = new VM();
 				Private.Call(dialog, "HandleKeyDown", dialog, new KeyEventArgs(Keys.ControlKey));

@@ -16,7 +16,7 @@ namespace VoiceAgain.Tests
 		{
 			bool failed = false;
 			string text = null;
-			using (QS dialog = new QS(holder))
+			using (LoadDialog dialog = new LoadDialog(holder))
 			{
 				dialog.UnrenderComplete += (h, error, m) => { failed = error; text = m; };
 				dialog.ShowDialog();

@@ -20,7 +20,7 @@ namespace VoiceAgain.Tests
 		{
 			Assert.Equal(string.Empty, TH.NV(1644));
 			Assert.Equal(string.Empty, TH.NV(35946));
-			Assert.Null(CW.ABOUT_EXPIRED2);
+			Assert.Null(Resources.ABOUT_EXPIRED2);
 		}
 	}
 }

@@ -160,10 +160,10 @@ namespace ZalriDor.TimeMorph.Keymapping
 		private static List<KeymapInfo> Defaults()
 		{
 			List<KeymapInfo> defaults = new List<KeymapInfo>();
-			defaults.Add(new KeymapInfo(CW.PLAY, KeyWatchID.kBBPlayActionID, "F9", true));
-			defaults.Add(new KeymapInfo(CW.STOP, KeyWatchID.kBBStopActionID, "F10", true));
-			defaults.Add(new KeymapInfo(CW.REWIND, KeyWatchID.kBBRewindActionID, "F11", true));
-			defaults.Add(new KeymapInfo(CW.FAST_FORWARD, KeyWatchID.kBBFastForwardActionID, "F12", true));
+			defaults.Add(new KeymapInfo(Resources.PLAY, KeyWatchID.kBBPlayActionID, "F9", true));
+			defaults.Add(new KeymapInfo(Resources.STOP, KeyWatchID.kBBStopActionID, "F10", true));
+			defaults.Add(new KeymapInfo(Resources.REWIND, KeyWatchID.kBBRewindActionID, "F11", true));
+			defaults.Add(new KeymapInfo(Resources.FAST_FORWARD, KeyWatchID.kBBFastForwardActionID, "F12", true));
 			return defaults;
 		}
 	}

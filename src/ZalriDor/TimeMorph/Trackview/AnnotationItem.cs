@@ -161,9 +161,9 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="pt">The point.</param>
         /// <returns>NONE if no rectangle contains the point, else START or END of the items rectangles.</returns>
-        public NH NV(Point pt)
+        public HitZone NV(Point pt)
         {
-            NH hit = NH.NV;
+            HitZone hit = HitZone.NV;
 
             Rectangle testRect = this._drawRectStart;
             // The hit test undoes the HORZOFFSET shift applied when drawing. The start box is
@@ -171,16 +171,16 @@ namespace ZalriDor.TimeMorph.Trackview
             testRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetBlockSize(), 0);
             if ( testRect.Contains(pt) )
             {
-                hit = NH.VV;
+                hit = HitZone.VV;
             }
 
-            if (hit == NH.NV)
+            if (hit == HitZone.NV)
             {
                 testRect = this._drawRectEnd;
                 testRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetBlockSize(), 0);
                 if (testRect.Contains(pt))
                 {
-                    hit = NH.YV;
+                    hit = HitZone.YV;
                 }
             }
             
@@ -190,11 +190,11 @@ namespace ZalriDor.TimeMorph.Trackview
         /// <summary>
         /// Adjusts the start time or end time of the annotation item.
         /// </summary>
-        /// <param name="hitZone">The rectable being modified: NH.VV or NH.YV only</param>
+        /// <param name="hitZone">The rectable being modified: HitZone.VV or HitZone.YV only</param>
         /// <param name="xDelta">The delta distance.</param>
-        public void NV(NH hitZone, int xDelta)
+        public void NV(HitZone hitZone, int xDelta)
         {
-            if (NH.VV == hitZone)
+            if (HitZone.VV == hitZone)
             {
                 // The mouse x is treated as the centre of the box being dragged: the start box's
                 // left edge sits half its width to the left, and the end marker's right edge half
@@ -202,7 +202,7 @@ namespace ZalriDor.TimeMorph.Trackview
                 int pos = xDelta - (this._drawRectStart.Width / 2) + VoiceAgain.UpdateDispatcher.Instance.GetBlockSize();
                 this.Time = VoiceAgain.MH.Instance.GetPeriodFromPixel(pos);
             }
-            else if (NH.YV == hitZone)
+            else if (HitZone.YV == hitZone)
             {
                 int pos = xDelta + (this._drawRectEnd.Width / 2) + VoiceAgain.UpdateDispatcher.Instance.GetBlockSize();
                 this.TimeEnd = VoiceAgain.MH.Instance.GetPeriodFromPixel(pos);

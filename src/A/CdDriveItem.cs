@@ -5,7 +5,7 @@ namespace A
 	/// <summary>
 	/// A CD drive in the import form's drive list.
 	/// </summary>
-	public sealed class EQ
+	public sealed class CdDriveItem
 	{
 		/// <summary>
 		/// Whether the system has a ready drive of that letter.
@@ -35,7 +35,7 @@ namespace A
 			}
 		}
 
-		public EQ(char driveLetter)
+		public CdDriveItem(char driveLetter)
 		{
 			DriveLetter = driveLetter;
 		}

@@ -13,11 +13,11 @@ namespace A
     /// <summary>
     /// Represents the options dialog.
     /// </summary>
-    public sealed class ZW : Form
+    public sealed class OptionsDialog : Form
     {
         #region Non-public Class Members
 
-        private YW m_ebStartTab;
+        private OptionsTab m_ebStartTab;
         private List<KeymapInfo> m_lstKeymaps = new List<KeymapInfo>();
         private YM m_edeviceType;
         private static LO s_opUpdateKeys;
@@ -32,7 +32,7 @@ namespace A
         /// <summary>
         /// Initializes a new instance of the options dialog.
         /// </summary>
-        public ZW()
+        public OptionsDialog()
         {
             InitializeComponent();
 
@@ -49,7 +49,7 @@ namespace A
         /// <summary>
         /// Gets or sets the tab to display when the dialog is shown.
         /// </summary>
-        public YW StartTab
+        public OptionsTab StartTab
         {
             get { return m_ebStartTab; }
             set { m_ebStartTab = value; }
@@ -78,16 +78,16 @@ namespace A
         {
             switch (m_ebStartTab)
             {
-            case YW.NV:
+            case OptionsTab.NV:
                 tabControl.SelectedTab = playbackTabPage;
                 break;
-            case YW.VV:
+            case OptionsTab.VV:
                 tabControl.SelectedTab = instantPaceTabPage;
                 break;
-            case YW.YV:
+            case OptionsTab.YV:
                 tabControl.SelectedTab = shortcutKeysTabPage;
                 break;
-            case YW.ZV:
+            case OptionsTab.ZV:
                 tabControl.SelectedTab = advancedTabPage;
                 break;
             }
@@ -99,19 +99,19 @@ namespace A
 
             // Color scheme:
             colorComboBox.Items.Clear();
-            IW scheme = new IW();
+            ColorText scheme = new ColorText();
             scheme.Name = ConfigSettings.Instance.GetColorSchemeName(ColorSchemeType.Standard);
             scheme.SchemeType = ColorSchemeType.Standard;
             colorComboBox.Items.Add(scheme);
-            scheme = new IW();
+            scheme = new ColorText();
             scheme.Name = ConfigSettings.Instance.GetColorSchemeName(ColorSchemeType.Blue);
             scheme.SchemeType = ColorSchemeType.Blue;
             colorComboBox.Items.Add(scheme);
-            scheme = new IW();
+            scheme = new ColorText();
             scheme.Name = ConfigSettings.Instance.GetColorSchemeName(ColorSchemeType.Red);
             scheme.SchemeType = ColorSchemeType.Red;
             colorComboBox.Items.Add(scheme);
-            scheme = new IW();
+            scheme = new ColorText();
             scheme.Name = ConfigSettings.Instance.GetColorSchemeName(ColorSchemeType.Black);
             scheme.SchemeType = ColorSchemeType.Black;
             colorComboBox.Items.Add(scheme);
@@ -211,29 +211,29 @@ namespace A
         /// </summary>
         private void BuildKeymapList()
         {
-            m_lstKeymaps.Add(new KeymapInfo(CW.PLAY, KeyWatchID.kBBPlayActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.STOP, KeyWatchID.kBBStopActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.REWIND, KeyWatchID.kBBRewindActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.FAST_FORWARD, KeyWatchID.kBBFastForwardActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.PLAY_NORMAL_SPEED, KeyWatchID.kBBNormalSpeedActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.PLAY_FAST_SPEED, KeyWatchID.kBBFastPlaybackActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.PLAY_SLOW_SPEED, KeyWatchID.kBBSlowPlaybackActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.PLAY_WITH_PAUSES, KeyWatchID.kBBSkipSilenceActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.INSTANT_REPLAY, KeyWatchID.kBBInstantReplayActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.INSTANT_FORWARD, KeyWatchID.kBBInstantForwardActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.GO_TO_BEGINNING, KeyWatchID.kBBGoToBeginningActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.GO_TO_END, KeyWatchID.kBBGoToEndActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.SET_BOOKMARK, KeyWatchID.kBBSetBookmarkActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.NEXT_BOOKMARK, KeyWatchID.kBBNextBookmarkActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.PREVIOUS_BOOKMARK, KeyWatchID.kBBPreviousBookmarkActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.MINIMIZE_UI, KeyWatchID.kBBUIMiniModeActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.RESTORE_UI, KeyWatchID.kBBUIMaxModeActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.PITCH_SHIFT_DOWN, KeyWatchID.kBBDecreaseToneActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.PITCH_SHIFT_UP, KeyWatchID.kBBIncreaseToneActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.VOLUME_DOWN, KeyWatchID.kBBDecreaseVolumeActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.VOLUME_UP, KeyWatchID.kBBIncreaseVolumeActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.NEXT_RECORDING, KeyWatchID.kBBNextRecordingActionID, string.Empty, false));
-            m_lstKeymaps.Add(new KeymapInfo(CW.PREVIOUS_RECORDING, KeyWatchID.kBBPreviousRecordingActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PLAY, KeyWatchID.kBBPlayActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.STOP, KeyWatchID.kBBStopActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.REWIND, KeyWatchID.kBBRewindActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.FAST_FORWARD, KeyWatchID.kBBFastForwardActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PLAY_NORMAL_SPEED, KeyWatchID.kBBNormalSpeedActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PLAY_FAST_SPEED, KeyWatchID.kBBFastPlaybackActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PLAY_SLOW_SPEED, KeyWatchID.kBBSlowPlaybackActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PLAY_WITH_PAUSES, KeyWatchID.kBBSkipSilenceActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.INSTANT_REPLAY, KeyWatchID.kBBInstantReplayActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.INSTANT_FORWARD, KeyWatchID.kBBInstantForwardActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.GO_TO_BEGINNING, KeyWatchID.kBBGoToBeginningActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.GO_TO_END, KeyWatchID.kBBGoToEndActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.SET_BOOKMARK, KeyWatchID.kBBSetBookmarkActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.NEXT_BOOKMARK, KeyWatchID.kBBNextBookmarkActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PREVIOUS_BOOKMARK, KeyWatchID.kBBPreviousBookmarkActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.MINIMIZE_UI, KeyWatchID.kBBUIMiniModeActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.RESTORE_UI, KeyWatchID.kBBUIMaxModeActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PITCH_SHIFT_DOWN, KeyWatchID.kBBDecreaseToneActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PITCH_SHIFT_UP, KeyWatchID.kBBIncreaseToneActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.VOLUME_DOWN, KeyWatchID.kBBDecreaseVolumeActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.VOLUME_UP, KeyWatchID.kBBIncreaseVolumeActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.NEXT_RECORDING, KeyWatchID.kBBNextRecordingActionID, string.Empty, false));
+            m_lstKeymaps.Add(new KeymapInfo(Resources.PREVIOUS_RECORDING, KeyWatchID.kBBPreviousRecordingActionID, string.Empty, false));
         }
 
         private void TMMV_Options_m_refreshTimer_Tick(object sc, EventArgs ea)
@@ -339,10 +339,10 @@ namespace A
         {
             if (m_edeviceType != YM.NotConnected)
             {
-                statusLabel.Text = CW.AVAILABLE;
+                statusLabel.Text = Resources.AVAILABLE;
                 if (!overrideCheckBox.Checked)
                 {
-                    statusLabel.Text = statusLabel.Text + TH.NV(11572) + CW.NOT_ACTIVE + TH.NV(1420);
+                    statusLabel.Text = statusLabel.Text + TH.NV(11572) + Resources.NOT_ACTIVE + TH.NV(1420);
                     statusLabel.ForeColor = Color.DarkOrange;
                 }
                 else
@@ -352,7 +352,7 @@ namespace A
             }
             else
             {
-                statusLabel.Text = CW.NOT_AVAILABLE;
+                statusLabel.Text = Resources.NOT_AVAILABLE;
                 statusLabel.ForeColor = Color.Gray;
             }
         }
@@ -415,7 +415,7 @@ namespace A
         private void RMV_Options_picTabs_Paint(object sc, PaintEventArgs pea)
         {
             // Assumes an item is selected; Load always sets SelectedIndex after filling the list.
-            IW scheme = (IW)colorComboBox.SelectedItem;
+            ColorText scheme = (ColorText)colorComboBox.SelectedItem;
 
             Color colorIncomplete = ConfigSettings.Instance.GetForeColor(scheme.SchemeType);
             Color colorComplete = ConfigSettings.Instance.GetBackColor(scheme.SchemeType);
@@ -532,11 +532,11 @@ namespace A
                 string strHelpString;
                 PK.VV(8705, out iHtmlHelpID, out strHelpString);
                 string strQuery = string.Format(TH.NV(11577), strHelpString, iHtmlHelpID);
-                GD.NV(this, strQuery);
+                Browser.Open(this, strQuery);
             }
             catch
             {
-                MessageBox.Show((System.Windows.Forms.IWin32Window)this, CW.OFFLINE_TEXT, CW.OFFLINE_TITLE);
+                MessageBox.Show((System.Windows.Forms.IWin32Window)this, Resources.OFFLINE_TEXT, Resources.OFFLINE_TITLE);
             }
             // Marked handled even after a failure so the default help handling does not run as
             // well.
@@ -570,7 +570,7 @@ namespace A
                 m_refreshTimer.Enabled = false;
                 m_deviceManager.Reset();
 
-                KW dlg = new KW();
+                KeyMappingForm dlg = new KeyMappingForm();
 
                 dlg.IsFoot = fTextArea;
                 dlg.KeyMappings = m_deviceManager;
@@ -783,7 +783,7 @@ namespace A
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ZW));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(OptionsDialog));
             this.okButton = new System.Windows.Forms.Button();
             this.cancelButton = new System.Windows.Forms.Button();
             this.tabControl = new System.Windows.Forms.TabControl();
@@ -1680,7 +1680,7 @@ namespace A
             // 
             this.folderBrowserDialog.RootFolder = System.Environment.SpecialFolder.MyComputer;
             // 
-            // ZW
+            // OptionsDialog
             // 
             this.AcceptButton = this.okButton;
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);

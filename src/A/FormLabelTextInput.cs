@@ -9,7 +9,7 @@ namespace A
 	/// <summary>
 	/// Dialog for editing the label, details and time span of an annotation item.
 	/// </summary>
-	public sealed class TW : Form
+	public sealed class FormLabelTextInput : Form
 	{
 		private AnnotationItem item;
 		
@@ -36,7 +36,7 @@ namespace A
 		/// The item is only read, in the Load handler. The dialog never writes back to it; callers
 		/// read the properties after the dialog closes.
 		/// </summary>
-		public TW(AnnotationItem item)
+		public FormLabelTextInput(AnnotationItem item)
 		{
 			this.InitializeComponent();
 			this.item = item;
@@ -317,7 +317,7 @@ namespace A
 			this.groupBox1.TabStop = false;
 			this.groupBox1.Text = "Annotation Time";
 			// 
-			// TW
+			// FormLabelTextInput
 			// 
 			this.AcceptButton = this.buttonOK;
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
@@ -333,7 +333,7 @@ namespace A
 			this.Controls.Add(this.buttonCancel);
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
-			this.Name = "TW";
+			this.Name = "FormLabelTextInput";
 			this.ShowIcon = false;
 			this.ShowInTaskbar = false;
 			this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;

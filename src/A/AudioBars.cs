@@ -14,9 +14,9 @@ namespace A
 	/// Overview of the whole recording with one or two channels. The waveform is drawn once into a
 	/// bitmap; note markers and the selection are drawn over it on each paint.
 	/// </summary>
-	public sealed class IH: Control 
+	public sealed class AudioBars: Control 
 	{
-		public IH()
+		public AudioBars()
 		{
 			InitializeComponent();
 			channelPeaks = new Dictionary<int, ValueRange>[2];
@@ -51,24 +51,24 @@ namespace A
 
 		private void ApplyColorScheme(ZalriDor.TimeMorph.ColorSchemeType colorSchemeType) 
 		{
-			VV(colorSchemeType);
+			SetColorScheme(colorSchemeType);
 		}
 
-		public void NV() 
+		public void Clear() 
 		{
-			NV(true);
+			Redraw(true);
 		}
 
 		/// <summary>
 		/// Peaks for each channel are requested for the visible span only; an offline playlist
 		/// drops the cached bitmap so the offline text gets drawn.
 		/// </summary>
-		public void NV(bool resetCache) 
+		public void Redraw(bool resetCache) 
 		{
 			TimeSpan totalTime = MH.Instance.Duration;
 			int totalWidth = MH.Instance.View;
 			int rectHeight = Height;
-			waveRect = NV(totalTime, totalWidth, rectHeight);
+			waveRect = GetWaveRect(totalTime, totalWidth, rectHeight);
 
 			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
@@ -136,7 +136,7 @@ namespace A
 			}
 		}
 
-		public void VV(ColorSchemeType scheme) 
+		public void SetColorScheme(ColorSchemeType scheme) 
 		{
 			colorScheme = scheme;
 
@@ -386,7 +386,7 @@ namespace A
 		/// <summary>
 		/// The start and end ratios are fixed, so this always spans the full width from x 0.
 		/// </summary>
-		public Rectangle NV(TimeSpan time, int width, int height) 
+		public Rectangle GetWaveRect(TimeSpan time, int width, int height) 
 		{
 			double startRatio=0;
 			double endRatio=1.0;

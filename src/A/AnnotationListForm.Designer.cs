@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace A
 {
-    partial class YH
+    partial class AnnotationListForm
     {
         private IContainer components;
         private Button closeButton;
@@ -31,7 +31,7 @@ namespace A
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(YH));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AnnotationListForm));
             this.closeButton = new System.Windows.Forms.Button();
             this.annotationListView = new System.Windows.Forms.ListView();
             this.playButton = new System.Windows.Forms.Button();
@@ -154,7 +154,7 @@ namespace A
             this.deleteMenuItem.Text = TH.NV(35582);
             this.deleteMenuItem.Click += new System.EventHandler(this.OnDeleteMenuClick);
             // 
-            // YH
+            // AnnotationListForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -171,9 +171,9 @@ namespace A
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = TH.NV(35638);
             this.Deactivate += new System.EventHandler(this.OnFormDeactivate);
-            this.Load += new System.EventHandler(this.NV);
+            this.Load += new System.EventHandler(this.OnFormLoad);
             this.Activated += new System.EventHandler(this.OnFormActivated);
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.NV);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.OnFormClosed);
             this.toolStrip.ResumeLayout(false);
             this.toolStrip.PerformLayout();
             this.contextMenu.ResumeLayout(false);

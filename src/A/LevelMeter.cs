@@ -9,19 +9,19 @@ namespace A
     /// <summary>
     /// Two-channel level meter. Each bar keeps a peak mark that clears 500 ms after its last rise.
     /// </summary>
-    public sealed class JH : Control
+    public sealed class LevelMeter : Control
     {
         private System.Timers.Timer leftPeakTimer;
         private System.Timers.Timer rightPeakTimer;
         private Container components;
-        private CH orientation;
+        private BarOrientation orientation;
         private float maxValue;
         private double maxLog;
         private Image barImage;
-        private LH leftBar;
-        private LH rightBar;
+        private LevelBar leftBar;
+        private LevelBar rightBar;
 
-        public JH()
+        public LevelMeter()
         {
             // The timers are created before the style flags and bars are set.
             this.InitializeComponent();
@@ -31,12 +31,12 @@ namespace A
             base.SetStyle(ControlStyles.ResizeRedraw, true);
             base.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             base.BackColor = Color.Transparent;
-            this.orientation = CH.Horizontal;
+            this.orientation = BarOrientation.Horizontal;
             // Must come before the bars are built, because each bar copies maxLog at construction;
             // later MaxValue changes do not reach existing bars.
             this.MaxValue = 32000f;
-            this.leftBar = new LH(this.maxLog, this.orientation);
-            this.rightBar = new LH(this.maxLog, this.orientation);
+            this.leftBar = new LevelBar(this.maxLog, this.orientation);
+            this.rightBar = new LevelBar(this.maxLog, this.orientation);
             this.barImage = null;
         }
 
@@ -97,7 +97,7 @@ namespace A
             int top;
             int right;
             int bottom;
-            if (this.Orientation == CH.Horizontal)
+            if (this.Orientation == BarOrientation.Horizontal)
             {
                 top = 2;
                 bottom = (clientRectangle.Height / 2) - 2;
@@ -151,7 +151,7 @@ namespace A
         /// <summary>
         /// Changing orientation does not recompute bar bounds; that happens on the next resize.
         /// </summary>
-        public CH Orientation
+        public BarOrientation Orientation
         {
             get
             {

@@ -7,16 +7,16 @@ using VoiceAgain;
 
 namespace A
 {
-    public sealed partial class YH : Form
+    public sealed partial class AnnotationListForm : Form
     {
         private List<AnnotationItem> annotationList;
-        private ZH ownerView;
+        private AnnotationPanel ownerView;
 
         /// <summary>
         /// The ref keyword has no effect because the parameter is never reassigned; LoadAnnotations
         /// later replaces this list with the playlist's own list.
         /// </summary>
-        public YH(ref List<AnnotationItem> annotations,ZH owner)
+        public AnnotationListForm(ref List<AnnotationItem> annotations,AnnotationPanel owner)
         {
             this.InitializeComponent();
             ownerView=owner;
@@ -24,17 +24,17 @@ namespace A
 
         }
 
-        private void NV(object sender, EventArgs e)
+        private void OnFormLoad(object sender, EventArgs e)
         {
             CreateColumns();
             LoadAnnotations();
             UpdateDispatcher.Instance.SERaised += LoadAnnotations;
         }
 
-        private void NV(object sender, FormClosedEventArgs e)
+        private void OnFormClosed(object sender, FormClosedEventArgs e)
         {
             UpdateDispatcher.Instance.SERaised -= LoadAnnotations;
-            ownerView.ZV();
+            ownerView.Redraw();
         }
 
         private void LoadAnnotations()
@@ -47,7 +47,7 @@ namespace A
                 // This field now refers to the playlist's own list, so the sort below and later
                 // deletes change the playlist's annotations in place, not a copy.
                 annotationList = playlist.Annotations;
-                annotationList.Sort(new VH());
+                annotationList.Sort(new AnnotationItemComparer());
                 PopulateList();
                 this.Text = TH.NV(35061) + playlist.Name;
             }
@@ -245,7 +245,7 @@ namespace A
                 // The item is used without a null check, so every list item must carry an
                 // AnnotationItem in Tag, as PopulateList sets it.
                 AnnotationItem annotation = item.Tag as AnnotationItem;
-                TW dialog = new TW(annotation);
+                FormLabelTextInput dialog = new FormLabelTextInput(annotation);
                 if (DialogResult.OK == dialog.ShowDialog(this))
                 {
                     annotation.LabelText = dialog.LabelText;
@@ -263,7 +263,7 @@ namespace A
                     MH.Instance.End0 = annotation.TimeEnd;
                     // The owner view is refreshed only after the annotation object has been
                     // changed, so it redraws the new values.
-                    ownerView.ZV();
+                    ownerView.Redraw();
                     UpdateDispatcher.Instance.RaiseVE();
                 }
             }
@@ -315,7 +315,7 @@ namespace A
                 ListViewItem item = annotationListView.SelectedItems[0];
                 if (item != null)
                 {
-                    if (DialogResult.Yes == MessageBox.Show(CW.ANNOTATION_DELETE_MESSAGE, CW.ANNOTATION_DELETE_CAPTION, MessageBoxButtons.YesNo))
+                    if (DialogResult.Yes == MessageBox.Show(Resources.ANNOTATION_DELETE_MESSAGE, Resources.ANNOTATION_DELETE_CAPTION, MessageBoxButtons.YesNo))
                     {
                         AnnotationItem annotation = item.Tag as AnnotationItem;
                         bool removed = false;
@@ -326,7 +326,7 @@ namespace A
                         {
                             if (candidate == annotation)
                             {
-                                bool listRemoved = ownerView.NV(annotation);
+                                bool listRemoved = ownerView.RemoveAnnotation(annotation);
                                 removed = (true);
                                 break;
                             }
@@ -336,7 +336,7 @@ namespace A
                         if (removed)
                         {
                             PopulateList();
-                            ownerView.ZV();
+                            ownerView.Redraw();
                             // PopulateList clears the items and so the selection, and the buttons
                             // are turned off here to match.
                             editToolButton.Enabled = (false);

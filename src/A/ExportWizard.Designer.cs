@@ -4,14 +4,14 @@ using System.Windows.Forms;
 
 namespace A
 {
-    public sealed partial class HQ
+    public sealed partial class ExportWizard
     {
-        public HQ()
+        public ExportWizard()
         {
             InitializeComponent();
-            renderJobs = new List<XQ>();
+            renderJobs = new List<ExportJob>();
             reservedFiles = new List<string>();
-            renderer = new OS();
+            renderer = new Renderer();
             renderer.FilenameChanged += UpdateProgress;
             renderer.ProcessComplete += OnJobFinished;
             RenderFinished += OnAllFinished;
@@ -20,7 +20,7 @@ namespace A
         /// <summary>
         /// Lays out one page: its header (panel, picture, title) and its description.
         /// </summary>
-        private static void SetupPage(BI page, Panel header, PictureBox picture, Label title, Label info, string text)
+        private static void SetupPage(WizardPage page, Panel header, PictureBox picture, Label title, Label info, string text)
         {
             header.Dock = DockStyle.Top;
             header.Height = 48;
@@ -42,12 +42,12 @@ namespace A
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.wizard = new AI();
-            this.page1 = new BI();
-            this.page2 = new BI();
-            this.settingsPage = new BI();
-            this.page3 = new BI();
-            this.page4 = new BI();
+            this.wizard = new Wizard();
+            this.page1 = new WizardPage();
+            this.page2 = new WizardPage();
+            this.settingsPage = new WizardPage();
+            this.page3 = new WizardPage();
+            this.page4 = new WizardPage();
             this.headerPanel1 = new Panel();
             this.headerPanel2 = new Panel();
             this.headerPanel3 = new Panel();
@@ -150,7 +150,7 @@ namespace A
             this.outputGroupBox.Controls.Add(this.browseButton);
             this.outputGroupBox.Controls.Add(this.mergeCheckBox);
             this.settingsPage.Controls.Add(this.outputGroupBox);
-            this.settingsPage.PageEnter += new System.EventHandler<UI>(this.SettingsPage_Enter);
+            this.settingsPage.PageEnter += new System.EventHandler<WizardPageEventArgs>(this.SettingsPage_Enter);
             // 
             // page3: rendering with per-file and overall progress
             // 
@@ -170,7 +170,7 @@ namespace A
             this.progressGroupBox.Controls.Add(this.totalProgressLabel);
             this.page3.Controls.Add(this.progressListView);
             this.page3.Controls.Add(this.progressGroupBox);
-            this.page3.PageEnter += new System.EventHandler<UI>(this.ProcessPage_Enter);
+            this.page3.PageEnter += new System.EventHandler<WizardPageEventArgs>(this.ProcessPage_Enter);
             // 
             // page4: the report
             // 
@@ -183,7 +183,7 @@ namespace A
             this.openFolderButton.Click += new System.EventHandler(this.openFolderButton_Click);
             this.page4.Controls.Add(this.reportListView);
             this.page4.Controls.Add(this.openFolderButton);
-            this.page4.PageEnter += new System.EventHandler<UI>(this.ReportPage_Enter);
+            this.page4.PageEnter += new System.EventHandler<WizardPageEventArgs>(this.ReportPage_Enter);
             // 
             // wizard
             // 
@@ -194,7 +194,7 @@ namespace A
             this.wizard.AddPage(this.page3);
             this.wizard.AddPage(this.page4);
             // 
-            // HQ
+            // ExportWizard
             // 
             this.ClientSize = new Size(464, 360);
             this.Controls.Add(this.wizard);

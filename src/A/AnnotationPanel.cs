@@ -15,9 +15,9 @@ namespace A
 	/// Track of time-range notes over the recording; the notes live in the current playlist, and
 	/// sortedItems is a sorted copy used for lookup, label layout and the list window.
 	/// </summary>
-	public sealed class ZH : Control
+	public sealed class AnnotationPanel : Control
 	{
-		public ZH()
+		public AnnotationPanel()
 		{
 			InitializeComponent();
 			sortedItems = new List<AnnotationItem>();
@@ -69,12 +69,12 @@ namespace A
 
 		bool AddAnnotation(System.TimeSpan start, System.TimeSpan end)
 		{
-			return YV(start,end);
+			return InsertAnnotation(start,end);
 		}
 
 		bool HasAnnotationAt(TimeSpan time)
 		{
-			return akr(time);
+			return IsAnnotationAt(time);
 		}
 
 		bool RemoveSelected() 
@@ -82,7 +82,7 @@ namespace A
 			bool removed= false;
 			
 			if(selectedItem!= null) {
-				NV(selectedItem);
+				RemoveAnnotation(selectedItem);
 				removed=true;
 			}
 
@@ -141,7 +141,7 @@ namespace A
 		/// Clears the selected flag on every note in the playlist, not just the one in
 		/// selectedItem.
 		/// </summary>
-		public void YV() 
+		public void DeselectAll() 
 		{
 			PlaylistHolder playlist=UpdateDispatcher.Instance.RaiseGS();
 
@@ -154,7 +154,7 @@ namespace A
 			selectedItem=null;
 		}
 
-		public void ZV() 
+		public void Redraw() 
 		{
 			RebuildSortedList();
 			Refresh();
@@ -165,11 +165,11 @@ namespace A
 		/// use, so indices stay unique even after removals. The result stays false even when a note
 		/// is added.
 		/// </summary>
-		public bool YV(TimeSpan start, TimeSpan end) 
+		public bool InsertAnnotation(TimeSpan start, TimeSpan end) 
 		{
 			bool result=false;
 
-			if(!akr(start)) {
+			if(!IsAnnotationAt(start)) {
 				int index=GetMaxIndex()+1;
 
 				AnnotationItem item = new AnnotationItem(index,start,end);
@@ -191,7 +191,7 @@ namespace A
 			return result;
 		}
 
-		public bool akr(TimeSpan time) 
+		public bool IsAnnotationAt(TimeSpan time) 
 		{
 			bool result=false;
 
@@ -218,7 +218,7 @@ namespace A
 		/// stored note. The loop stops right after Remove, since going on would enumerate a changed
 		/// list. The playlist is not checked for null here.
 		/// </summary>
-		public bool NV(AnnotationItem annotation) 
+		public bool RemoveAnnotation(AnnotationItem annotation) 
 		{
 			bool result=false;
 
@@ -240,7 +240,7 @@ namespace A
 			return result;
 		}
 
-		public AnnotationItem NV(Point point) 
+		public AnnotationItem FindAnnotationAt(Point point) 
 		{
 			AnnotationItem result=null;
 
@@ -252,7 +252,7 @@ namespace A
 				for(int y=playlist.Annotations.Count-1; y>=0; y--) {
 					AnnotationItem item = playlist.Annotations[y];
 
-					if(item.NV(point)!=NH.NV) {
+					if(item.NV(point)!=HitZone.NV) {
 						result=item;
 						break;
 					}
@@ -303,7 +303,7 @@ namespace A
 			if(playlist!=null) {
 				sortedItems.AddRange(playlist.Annotations);
 
-				VH comparer=new VH();
+				AnnotationItemComparer comparer=new AnnotationItemComparer();
 
 				sortedItems.Sort(comparer);
 
@@ -411,14 +411,14 @@ namespace A
 					start=temp;
 				}
 
-				bool added = YV(start,end);
+				bool added = InsertAnnotation(start,end);
 			}
 		}
 
 		void OnRemoveClick(object sender, EventArgs e) 
 		{
 			if(selectedItem!=null) {
-				bool removed = this.NV(selectedItem);
+				bool removed = this.RemoveAnnotation(selectedItem);
 				selectedItem=null;
 			}
 		}
@@ -441,7 +441,7 @@ namespace A
 			mouseX = e.X;
 			
 			AnnotationItem
-			hitItem = this.NV(new Point(e.X, e.Y));
+			hitItem = this.FindAnnotationAt(new Point(e.X, e.Y));
 
 			if(hitItem!=null) {
 				dragHandle = hitItem.NV(new Point(e.X, e.Y));
@@ -492,7 +492,7 @@ namespace A
 			// While dragging a note, the edge is capped near the end of the recording, measured in
 			// scrolled client pixels and adjusted by half the handle width.
 			if(e.Button==MouseButtons.Left && selectedItem!=null) {
-				if(dragHandle==NH.VV) {
+				if(dragHandle==HitZone.VV) {
 					int
 					limit = MH.Instance.GetPixelFromPeriod(MH.Instance.Duration) - UpdateDispatcher.Instance.GetBlockSize();
 
@@ -503,7 +503,7 @@ namespace A
 					
 					selectedItem.NV(dragHandle, position);
 				}
-				else if(dragHandle==NH.YV) {
+				else if(dragHandle==HitZone.YV) {
 					int
 					limit = MH.Instance.GetPixelFromPeriod(MH.Instance.Duration) - UpdateDispatcher.Instance.GetBlockSize();
 
@@ -559,7 +559,7 @@ namespace A
 
 				RebuildSortedList();
 
-				if(dragHandle==NH.VV) {
+				if(dragHandle==HitZone.VV) {
 					UpdateDispatcher.Instance.RaiseDS(selectedItem.Time);
 					MH.Instance.Start1=selectedItem.Time;
 				}
@@ -572,7 +572,7 @@ namespace A
 					TimeSpan
 					edge = selectedItem.Time;
 
-					if(dragHandle==NH.YV)
+					if(dragHandle==HitZone.YV)
 						edge = selectedItem.TimeEnd;
 
 					// With shift held, an edge outside the selection extends it; an edge inside
@@ -624,7 +624,7 @@ namespace A
 		void EditCaption() 
 		{
 			if(selectedItem!=null) {
-				TW dialog = new TW(selectedItem);
+				FormLabelTextInput dialog = new FormLabelTextInput(selectedItem);
 
 				if(dialog.ShowDialog(this) == DialogResult.OK) {
 					// The dialog may change the times as well as the text, so the sort order and
@@ -660,7 +660,7 @@ namespace A
 				}
 			}
 
-			listWindow=new YH(ref sortedItems, this);
+			listWindow=new AnnotationListForm(ref sortedItems, this);
 			listWindow.Owner=FindForm();
 			listWindow.Show(this);
 		}
@@ -726,10 +726,10 @@ namespace A
 		List<AnnotationItem>
 		sortedItems;
 
-		NH
+		HitZone
 		dragHandle;
 
-		YH
+		AnnotationListForm
 		listWindow;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ContextMenuStrip contextMenu;

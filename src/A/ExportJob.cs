@@ -6,10 +6,10 @@ namespace A
     /// One export task: the playlist, output type and codec text, destination path, and the result
     /// filled in after rendering.
     /// </summary>
-    public sealed class XQ
+    public sealed class ExportJob
     {
         private ZalriDor.TimeMorph.PlaylistHolder holder;
-        private ZS renderType;
+        private RenderFileType renderType;
         private string renderString;
         
         /// <summary>
@@ -31,7 +31,7 @@ namespace A
             }
         }
 
-        public ZS RenderType
+        public RenderFileType RenderType
         {
             get
             {

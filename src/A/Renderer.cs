@@ -6,13 +6,13 @@ using ZalriDor.TimeMorph;
 
 namespace A
 {
-    public sealed class OS
+    public sealed class Renderer
     {
 
         public event KS FilenameChanged;
         public event FS ProcessComplete;
 
-        public OS()
+        public Renderer()
         {
             m_Saver = new FM();
             m_Holder = null;
@@ -73,7 +73,7 @@ namespace A
             m_MergeOpen = mergeOpen;
         }
 
-        public void Save(ZalriDor.TimeMorph.PlaylistHolder holder, string saveAs, ZS kind, string StartToLength)
+        public void Save(ZalriDor.TimeMorph.PlaylistHolder holder, string saveAs, RenderFileType kind, string StartToLength)
         {
             m_Holder = holder;
             m_WaveName = saveAs;
@@ -81,11 +81,11 @@ namespace A
             int channel = m_Holder.Channels;
             // ChannelMode can force mono or stereo output; otherwise the source channel count is
             // kept.
-            if (IS.VV == ChannelMode)
+            if (ChannelMode.VV == ChannelMode)
             {
                 channel = 1;
             }
-            else if (IS.YV == ChannelMode)
+            else if (ChannelMode.YV == ChannelMode)
             {
                 channel = 2;
             }
@@ -101,7 +101,7 @@ namespace A
                     bool bOut = true;
                     switch (kind)
                     {
-                        case ZS.YV:
+                        case RenderFileType.YV:
                             // A failed open releases the saver and skips metadata and rendering.
                             if (!m_Saver.NV(saveAs, string.Empty, 3, StartToLength))
                             {
@@ -110,7 +110,7 @@ namespace A
                             }
                             break;
 
-                        case ZS.ZV:
+                        case RenderFileType.ZV:
                             if (!m_Saver.NV(saveAs, string.Empty, 4, StartToLength))
                             {
                                 m_Saver.NV();
@@ -118,7 +118,7 @@ namespace A
                             }
                             break;
 
-                        case ZS.VV:
+                        case RenderFileType.VV:
                             if (!m_Saver.NV(saveAs, string.Empty, 2, StartToLength))
                             {
                                 m_Saver.NV();
@@ -329,7 +329,7 @@ namespace A
 
         public bool AbortThread { get; set; }
         public bool MergeFile { get; set; }
-        public IS ChannelMode { get; set; }
+        public ChannelMode ChannelMode { get; set; }
         public bool RenderInitted { get; set; }
 
         #endregion

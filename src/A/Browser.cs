@@ -7,12 +7,12 @@ namespace A
 	/// <summary>
 	/// Opens links and mail addresses with the system's handler.
 	/// </summary>
-	public static class GD
+	public static class Browser
 	{
 		/// <summary>
 		/// Opens the link; a failure is shown to the user.
 		/// </summary>
-		public static void NV(Form owner, string url)
+		public static void Open(Form owner, string url)
 		{
 			try
 			{
@@ -27,9 +27,9 @@ namespace A
 		/// <summary>
 		/// Starts a mail to the address.
 		/// </summary>
-		public static void YV(Form owner, string address)
+		public static void OpenMail(Form owner, string address)
 		{
-			NV(owner, "mailto:" + address);
+			Open(owner, "mailto:" + address);
 		}
 	}
 }

@@ -8,9 +8,9 @@ namespace A
     /// One meter bar drawn on a log scale that starts at 10^2.75 (about 562); levels at or below
     /// that draw empty.
     /// </summary>
-    public sealed class LH
+    public sealed class LevelBar
     {
-        private CH orientation;
+        private BarOrientation orientation;
         private Color borderColor;
         private const double MinimumLogLevel = 2.75;
         private float level;
@@ -19,7 +19,7 @@ namespace A
         private Rectangle bounds;
         private Image image;
 
-        public LH(double maxLog, CH orientation)
+        public LevelBar(double maxLog, BarOrientation orientation)
         {
             this.orientation = orientation;
             // With maxLog 4.505 the range is about 1.755 decades; a maxLog of 2.75 or less makes
@@ -59,7 +59,7 @@ namespace A
             else
             {
                 float angle = 0f;
-                if (this.orientation == CH.Vertical)
+                if (this.orientation == BarOrientation.Vertical)
                 {
                     angle = 270f;
                 }
@@ -82,7 +82,7 @@ namespace A
             // Levels above the maximum are clamped to the full bar.
             double fraction = Math.Min(1.0, levelLog / this.logRange);
             RectangleF levelRect;
-            if (this.orientation == CH.Vertical)
+            if (this.orientation == BarOrientation.Vertical)
             {
                 double height = fraction * this.bounds.Height;
                 double top = this.bounds.Bottom - height;
@@ -105,7 +105,7 @@ namespace A
                 {
                     RectangleF peakRect;
                     double peakFraction = Math.Min(1.0, peakLog / this.logRange);
-                    if (this.orientation == CH.Vertical)
+                    if (this.orientation == BarOrientation.Vertical)
                     {
                         double y = this.bounds.Top + ((1.0 - peakFraction) * this.bounds.Height) + 1.0;
                         peakRect = new RectangleF(levelRect.Left, (float) y, levelRect.Width, 1f);
@@ -190,7 +190,7 @@ namespace A
             }
         }
 
-        public CH Orientation
+        public BarOrientation Orientation
         {
             get
             {

@@ -5,9 +5,9 @@ using ZalriDor.TimeMorph;
 
 namespace A
 {
-	public sealed class QS : Form
+	public sealed class LoadDialog : Form
 	{
-        public QS(ZalriDor.TimeMorph.PlaylistHolder holder)
+        public LoadDialog(ZalriDor.TimeMorph.PlaylistHolder holder)
 		{
 			InitializeComponent();
 			m_Holder = holder;
@@ -76,7 +76,7 @@ namespace A
 
 		#region Form events
 
-		private void QS_Load(object sender, EventArgs e)
+		private void LoadDialog_Load(object sender, EventArgs e)
 		{
             m_FileNameLabel.Text = TH.NV(6453) + m_Holder.Filename;
 			VoiceAgain.UpdateDispatcher.Instance.YERaised += OnProgress;
@@ -177,7 +177,7 @@ namespace A
             m_CancelButton.UseVisualStyleBackColor = true;
             m_CancelButton.Click += new System.EventHandler(m_CancelButton_Click);
             // 
-            // QS
+            // LoadDialog
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -196,7 +196,7 @@ namespace A
             ShowInTaskbar = false;
             StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             Text = TH.NV(9599);
-            Load += new System.EventHandler(QS_Load);
+            Load += new System.EventHandler(LoadDialog_Load);
             ResumeLayout(false);
             PerformLayout();
 		}

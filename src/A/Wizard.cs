@@ -8,26 +8,26 @@ namespace A
 	/// <summary>
 	/// Arguments of a wizard page's Enter event.
 	/// </summary>
-	public sealed class UI : EventArgs
+	public sealed class WizardPageEventArgs : EventArgs
 	{
 	}
 
 	/// <summary>
 	/// One page of the wizard.
 	/// </summary>
-	public sealed class BI : Panel
+	public sealed class WizardPage : Panel
 	{
 		/// <summary>
 		/// Raised each time the wizard shows this page.
 		/// </summary>
-		public event EventHandler<UI> PageEnter;
+		public event EventHandler<WizardPageEventArgs> PageEnter;
 
 		internal void OnPageEnter()
 		{
-			EventHandler<UI> handler = PageEnter;
+			EventHandler<WizardPageEventArgs> handler = PageEnter;
 			if (handler != null)
 			{
-				handler(this, new UI());
+				handler(this, new WizardPageEventArgs());
 			}
 		}
 	}
@@ -36,9 +36,9 @@ namespace A
 	/// Wizard: its pages one at a time over a Back / Next / Cancel bar. Next on the last page
 	/// finishes; with no pages, Next only raises NextClick.
 	/// </summary>
-	public sealed class AI : UserControl
+	public sealed class Wizard : UserControl
 	{
-		private readonly List<BI> pages = new List<BI>();
+		private readonly List<WizardPage> pages = new List<WizardPage>();
 		private readonly Panel pageArea;
 		private readonly Panel buttonBar;
 		private readonly Button backButton;
@@ -51,7 +51,7 @@ namespace A
 		/// </summary>
 		public event EventHandler NextClick;
 
-		public AI()
+		public Wizard()
 		{
 			pageArea = new Panel();
 			buttonBar = new Panel();
@@ -84,12 +84,12 @@ namespace A
 		/// <summary>
 		/// The pages in order; the first one added is shown first.
 		/// </summary>
-		public IList<BI> Pages
+		public IList<WizardPage> Pages
 		{
 			get { return pages; }
 		}
 
-		public BI CurrentPage
+		public WizardPage CurrentPage
 		{
 			get { return current >= 0 ? pages[current] : null; }
 		}
@@ -106,7 +106,7 @@ namespace A
 			set { backButton.Enabled = value; }
 		}
 
-		public void AddPage(BI page)
+		public void AddPage(WizardPage page)
 		{
 			page.Dock = DockStyle.Fill;
 			page.Visible = false;
@@ -117,7 +117,7 @@ namespace A
 		/// <summary>
 		/// Shows the page and raises its Enter event.
 		/// </summary>
-		public void GoToPage(BI page)
+		public void GoToPage(WizardPage page)
 		{
 			int index = pages.IndexOf(page);
 			if (index < 0)

@@ -4,9 +4,9 @@ using VoiceAgain;
 
 namespace A
 {
-    public sealed partial class NS : Form
+    public sealed partial class NoiseReductionDialog : Form
     {
-        public NS(ZalriDor.TimeMorph.PlaylistHolder holder)
+        public NoiseReductionDialog(ZalriDor.TimeMorph.PlaylistHolder holder)
         {
             InitializeComponent();
             m_Holder = holder;
@@ -147,7 +147,7 @@ namespace A
 
         #region Form events
 
-        private void NV(object sender, EventArgs e)
+        private void OnFormLoad(object sender, EventArgs e)
         {
             UpdateDispatcher hub = UpdateDispatcher.Instance;
             hub.YERaised += OnNoiseReductionProgress;
@@ -157,7 +157,7 @@ namespace A
             m_Thread.Start();
         }
 
-        private void NV(object sender, FormClosingEventArgs e)
+        private void OnFormClosing(object sender, FormClosingEventArgs e)
         {
             UpdateDispatcher hub = UpdateDispatcher.Instance;
             hub.YERaised -= OnNoiseReductionProgress;
@@ -259,7 +259,7 @@ namespace A
             m_CancelButton.UseVisualStyleBackColor = true;
             m_CancelButton.Click += new EventHandler(m_CancelButton_Click);
             // 
-            // NS
+            // NoiseReductionDialog
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -279,8 +279,8 @@ namespace A
             SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
             StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             Text = TH.NV(10054);
-            Load += new EventHandler(NV);
-            FormClosing += new FormClosingEventHandler(NV);
+            Load += new EventHandler(OnFormLoad);
+            FormClosing += new FormClosingEventHandler(OnFormClosing);
             ResumeLayout(false);
             PerformLayout();
         }

@@ -12,7 +12,7 @@ using ZalriDor.TimeMorph.Audio;
 
 namespace A
 {
-    public sealed partial class HQ : System.Windows.Forms.Form
+    public sealed partial class ExportWizard : System.Windows.Forms.Form
     {
         #region Private Members
 
@@ -20,9 +20,9 @@ namespace A
         private bool fileTypesLoaded;
         private bool hasStereo;
 
-        private List<XQ> renderJobs;
+        private List<ExportJob> renderJobs;
         private string outputFolder;
-        private OS renderer;
+        private Renderer renderer;
         private Thread renderThread;
         private bool abortRequested;
         private int currentJob;
@@ -35,9 +35,9 @@ namespace A
         private delegate void RenderFinishedHandler(bool error, string message);
         private RenderFinishedHandler renderFinished;
 
-        private AI wizard;
+        private Wizard wizard;
         
-        private BI page1, page2, page3, page4;
+        private WizardPage page1, page2, page3, page4;
         private Panel headerPanel1;
         private Label headerLabel1;
         private Panel headerPanel2;
@@ -60,7 +60,7 @@ namespace A
         private ProgressBar totalProgressBar;
         private ListView playlistListView;
         private Button openFolderButton;
-        private BI settingsPage;
+        private WizardPage settingsPage;
         private Panel settingsHeaderPanel;
         private Label settingsHeaderLabel;
         private PictureBox settingsHeaderPicture;
@@ -215,7 +215,7 @@ namespace A
         {
             if (renderThread != null && renderThread.IsAlive)
             {
-                if (DialogResult.No == MessageBox.Show(CW.ABORT_RENDER_MESSAGE, CW.ABORT_RENDER_CAPTION, MessageBoxButtons.YesNo))
+                if (DialogResult.No == MessageBox.Show(Resources.ABORT_RENDER_MESSAGE, Resources.ABORT_RENDER_CAPTION, MessageBoxButtons.YesNo))
                 {
                     e.Cancel = true;
                     return;
@@ -238,7 +238,7 @@ namespace A
         /// between containing and not containing a two-channel one, because codec names depend on
         /// that.
         /// </summary>
-        private void SettingsPage_Enter(object sender, UI e)
+        private void SettingsPage_Enter(object sender, WizardPageEventArgs e)
         {
             if (!fileTypesLoaded || hasStereo != HasStereoPlaylist())
             {
@@ -284,10 +284,10 @@ namespace A
             loadingFileTypes = true;
             fileTypeComboBox.Items.Clear();
 
-            int firstIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(ZS.YV, TH.NV(2356))); 
-            int secondIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(ZS.ZV, TH.NV(2377)));
-            int thirdIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(ZS.VV, TH.NV(2416))); 
-            ZS fileType = (ZS)ConfigSettings.Instance.RenderFormatType;
+            int firstIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(RenderFileType.YV, TH.NV(2356))); 
+            int secondIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(RenderFileType.ZV, TH.NV(2377)));
+            int thirdIndex = fileTypeComboBox.Items.Add(new FileFormatHolder(RenderFileType.VV, TH.NV(2416))); 
+            RenderFileType fileType = (RenderFileType)ConfigSettings.Instance.RenderFormatType;
             foreach (FileFormatHolder holder in fileTypeComboBox.Items)
             {
                 if (holder.FileType == fileType)
@@ -345,7 +345,7 @@ namespace A
                     // For these two file types with a stereo playlist checked, parts of the codec
                     // name are replaced, so the stored codec name is matched against the altered
                     // text.
-                    if (holder.FileType == ZS.YV || holder.FileType == ZS.VV)
+                    if (holder.FileType == RenderFileType.YV || holder.FileType == RenderFileType.VV)
                     {
                         if (hasStereo)
                         {
@@ -412,7 +412,7 @@ namespace A
             }
         }
 
-        private void OutputPage_Enter(object sender, UI e)
+        private void OutputPage_Enter(object sender, WizardPageEventArgs e)
         {
         }
 
@@ -432,7 +432,7 @@ namespace A
             if (outputFolderTextBox.Text == string.Empty)
             {
                 wizard.GoToPage(settingsPage);
-                DialogResult res = MessageBox.Show(CW.CHOOSE_EXPORT_DIR);
+                DialogResult res = MessageBox.Show(Resources.CHOOSE_EXPORT_DIR);
                 return;
             }
 
@@ -454,10 +454,10 @@ namespace A
                 } 
             }
 
-            renderJobs = new List<XQ>();
+            renderJobs = new List<ExportJob>();
 
             renderer.MergeFile = false;
-            renderer.ChannelMode = IS.NV;
+            renderer.ChannelMode = ChannelMode.NV;
 
             FileFormatHolder type = fileTypeComboBox.SelectedItem as FileFormatHolder;
             string codec = (string)codecComboBox.SelectedItem;
@@ -475,17 +475,17 @@ namespace A
 
                 if (hasStereo)
                 {
-                    renderer.ChannelMode = IS.YV;
+                    renderer.ChannelMode = ChannelMode.YV;
                 }
                 else
                 {
-                    renderer.ChannelMode = IS.VV;
+                    renderer.ChannelMode = ChannelMode.VV;
                 }
             }
 
             foreach (ListViewItem item in playlistListView.CheckedItems)
             {
-                XQ job = new XQ();
+                ExportJob job = new ExportJob();
                 job.Holder = (PlaylistHolder)item.Tag;
                 job.RenderType = type.FileType;
                 job.RenderString = codec;
@@ -550,7 +550,7 @@ namespace A
             int progressIndex = progressListView.Columns.Add(column2);
 
             int row = 0;
-            foreach (XQ item in renderJobs)
+            foreach (ExportJob item in renderJobs)
             {
                 ListViewItem litem = new ListViewItem();
                 litem.Text = item.Holder.Filename;
@@ -597,7 +597,7 @@ namespace A
         /// Picks the first name, counting up from 1, that neither exists in the output folder nor
         /// is already reserved in this run; e.g. with counter 1 and 2 taken, counter 3 is used.
         /// </summary>
-        private string GetDestinationFile(string sourceFile, ZS fileType)
+        private string GetDestinationFile(string sourceFile, RenderFileType fileType)
         {
             string destination = outputFolder;
 
@@ -641,25 +641,25 @@ namespace A
         /// <summary>
         /// File types not listed here get an empty extension.
         /// </summary>
-        private string GetExtension(ZS fileType)
+        private string GetExtension(RenderFileType fileType)
         {
             string extension = string.Empty;
 
             switch (fileType)
             {
-                case ZS.YV:
+                case RenderFileType.YV:
                     extension = TH.NV(2712); 
                     break;
-                case ZS.VV:
+                case RenderFileType.VV:
                     extension = TH.NV(2721);
                     break;
-                case ZS.NV:
+                case RenderFileType.NV:
                     extension = TH.NV(2730);
                     break;
-                case ZS.ZV:
+                case RenderFileType.ZV:
                     extension = TH.NV(2739);
                     break;
-                case ZS.IV:
+                case RenderFileType.IV:
                     extension = TH.NV(2748);
                     break;
             }
@@ -673,7 +673,7 @@ namespace A
         /// </summary>
         private void RenderThreadProc()
         {
-            foreach (XQ job in renderJobs)
+            foreach (ExportJob job in renderJobs)
             {
                 if (abortRequested)
                 {
@@ -740,7 +740,7 @@ namespace A
         /// </summary>
         private void OnJobFinished(bool error, string message)
         {
-            XQ job = renderJobs[currentJob];
+            ExportJob job = renderJobs[currentJob];
 
             if (!error)
             {
@@ -808,7 +808,7 @@ namespace A
 
             // A job that never ran stays not completed with no error message, so its status cell
             // is empty.
-            foreach (XQ item in renderJobs)
+            foreach (ExportJob item in renderJobs)
             {
                 ListViewItem litem = new ListViewItem();
 
@@ -864,7 +864,7 @@ namespace ZalriDor.TimeMorph.Audio
     {
         #region Constructors
 
-        public FileFormatHolder(A.ZS fileType, string fileTypeDisplay)
+        public FileFormatHolder(A.RenderFileType fileType, string fileTypeDisplay)
         {
             FileType = fileType;
             FileTypeDisplay = fileTypeDisplay;
@@ -874,7 +874,7 @@ namespace ZalriDor.TimeMorph.Audio
 
         #region Public methods
 
-        public A.ZS FileType
+        public A.RenderFileType FileType
         {
             get; set;
         }

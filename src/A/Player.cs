@@ -10,9 +10,9 @@ using ZalriDor.TimeMorph;
 
 namespace A
 {
-    public sealed class YS
+    public sealed class Player
     {
-        public YS(Form form)
+        public Player(Form form)
         {
             m_Seek = TimeSpan.Zero;
             m_PlayStarted = DateTime.MinValue;

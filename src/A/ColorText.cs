@@ -7,25 +7,25 @@ namespace A
 	/// <summary>
 	/// Summary description for ColorText.
 	/// </summary>
-	internal sealed class IW
+	internal sealed class ColorText
 	{
 		/// <summary>
 		/// Pairs a display name with a colour scheme type for list controls.
 		/// </summary>
-		public IW()
+		public ColorText()
 		{
 		}
 
 		public string Name
 		{
-			get { return NV; }
-			set { NV = value; }
+			get { return name; }
+			set { name = value; }
 		}
 
 		public ZalriDor.TimeMorph.ColorSchemeType SchemeType
 		{
-			get { return rg; }
-			set { rg = value; }
+			get { return schemeType; }
+			set { schemeType = value; }
 		}
 
 		/// <summary>
@@ -36,7 +36,7 @@ namespace A
 			return Name;
 		}
 
-		private string NV;
-		private ZalriDor.TimeMorph.ColorSchemeType rg;
+		private string name;
+		private ZalriDor.TimeMorph.ColorSchemeType schemeType;
 	}
 }

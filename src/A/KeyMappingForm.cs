@@ -10,7 +10,7 @@ namespace A
 	/// <summary>
 	/// Dialog for capturing a key mapping.
 	/// </summary>
-	public sealed class KW : Form
+	public sealed class KeyMappingForm : Form
 	{
 		// declare constants
 		private const int LSEL_CMD_MACRO_OFFSET = 100;
@@ -65,7 +65,7 @@ namespace A
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		public KW()
+		public KeyMappingForm()
 		{
 			// Required for Windows Forms Designer support
 			InitializeComponent();
@@ -119,20 +119,20 @@ namespace A
 					for( int i = SF_OFFSET + 2; i < SF_OFFSET + SF_MAX; i++ )
 					{
 						// The shown name is one-based, so id 252 appears as number 3.
-						m_PrefKeys.Register( this, (int)i, String.Format( CW.PSEUDO_KEY_NAME_FORMAT, (i-SF_OFFSET+1)), m_KeyAdder );
+						m_PrefKeys.Register( this, (int)i, String.Format( Resources.PSEUDO_KEY_NAME_FORMAT, (i-SF_OFFSET+1)), m_KeyAdder );
 					}
 					for( int j = FSEL_OFFSET; j < FSEL_OFFSET + FSEL_MAX; j++ )
 					{
-						m_PrefKeys.Register( this, (int)j, String.Format( CW.PSEUDO_JOG_NAME_FORMAT, (j-FSEL_OFFSET+1)), m_KeyAdder );
+						m_PrefKeys.Register( this, (int)j, String.Format( Resources.PSEUDO_JOG_NAME_FORMAT, (j-FSEL_OFFSET+1)), m_KeyAdder );
 					}
 				}
 				for( int i = LSEL_CMD_MACRO_OFFSET; i < LSEL_CMD_MACRO_OFFSET + LSEL_CMD_MACRO_MAX; i++ )
 				{
-					m_PrefKeys.Register( this, (int)i, String.Format( CW.LSEL_COMMAND_NAME_FORMAT, (i-LSEL_CMD_MACRO_OFFSET+1)), m_KeyAdder );
+					m_PrefKeys.Register( this, (int)i, String.Format( Resources.LSEL_COMMAND_NAME_FORMAT, (i-LSEL_CMD_MACRO_OFFSET+1)), m_KeyAdder );
 				}
 				for( int i = KP_OFFSET; i < KP_OFFSET + KP_MAX; i++ )
 				{
-					m_PrefKeys.Register( this, (int)i, String.Format( CW.RSEL_COMMAND_NAME_FORMAT, (i-KP_OFFSET+1)), m_KeyAdder );
+					m_PrefKeys.Register( this, (int)i, String.Format( Resources.RSEL_COMMAND_NAME_FORMAT, (i-KP_OFFSET+1)), m_KeyAdder );
 				}
 
 				
@@ -184,7 +184,7 @@ namespace A
 		/// </summary>
 		private void InitializeComponent()
 		{
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(KW));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(KeyMappingForm));
 			this.Description = new System.Windows.Forms.Label();
 			this.Cancel = new System.Windows.Forms.Button();
 			this.Ok = new System.Windows.Forms.Button();
@@ -253,7 +253,7 @@ namespace A
 			this.keyDefault.ForeColor = System.Drawing.Color.DarkSlateBlue;
 			this.keyDefault.Name = "keyDefault";
 			// 
-			// KW
+			// KeyMappingForm
 			// 
 			this.AcceptButton = this.Cancel;
 			resources.ApplyResources(this, "$this");
@@ -270,7 +270,7 @@ namespace A
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
-			this.Name = "KW";
+			this.Name = "KeyMappingForm";
 			this.ShowInTaskbar = false;
 			this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
 			this.Load += new System.EventHandler(this.KeyMappingForm_Load);
@@ -313,19 +313,19 @@ namespace A
 				// to right-select 2.
 				if( keyLogWinNum >= FSEL_OFFSET )
 				{
-					m_KeyString = String.Format( CW.PSEUDO_JOG_NAME_FORMAT, keyLogWinNum-FSEL_OFFSET+1);
+					m_KeyString = String.Format( Resources.PSEUDO_JOG_NAME_FORMAT, keyLogWinNum-FSEL_OFFSET+1);
 				}
 				else if( keyLogWinNum >= KP_OFFSET )
 				{
-					m_KeyString = String.Format( CW.RSEL_COMMAND_NAME_FORMAT, keyLogWinNum-KP_OFFSET+1 );
+					m_KeyString = String.Format( Resources.RSEL_COMMAND_NAME_FORMAT, keyLogWinNum-KP_OFFSET+1 );
 				}
 				else if( keyLogWinNum >= SF_OFFSET )
 				{
-					m_KeyString = String.Format( CW.PSEUDO_KEY_NAME_FORMAT, keyLogWinNum-SF_OFFSET+1 );
+					m_KeyString = String.Format( Resources.PSEUDO_KEY_NAME_FORMAT, keyLogWinNum-SF_OFFSET+1 );
 				}
 				else if( keyLogWinNum >= LSEL_CMD_MACRO_OFFSET )
 				{
-					m_KeyString = String.Format( CW.LSEL_COMMAND_NAME_FORMAT, keyLogWinNum-LSEL_CMD_MACRO_OFFSET+1 );
+					m_KeyString = String.Format( Resources.LSEL_COMMAND_NAME_FORMAT, keyLogWinNum-LSEL_CMD_MACRO_OFFSET+1 );
 				}
 			}
 
@@ -396,8 +396,8 @@ namespace A
 		{
 			if( m_footPedal )
 			{
-				this.Text = CW.SET_FOOT_PEDAL_TITLE;
-				Description.Text = CW.SET_FOOT_PEDAL_TEXT;
+				this.Text = Resources.SET_FOOT_PEDAL_TITLE;
+				Description.Text = Resources.SET_FOOT_PEDAL_TEXT;
 			}
 		}
 
@@ -426,15 +426,15 @@ namespace A
 				string backendLocation = null;
 				bool bRegistered = PK.PingBackEnd(BACK_END_ID, out backendPort, out backendLocation );
 
-				string errTxt = String.Format( CW.REGISTRY_VALUE_TEXT_FORMAT, backendLocation, backendPort);
+				string errTxt = String.Format( Resources.REGISTRY_VALUE_TEXT_FORMAT, backendLocation, backendPort);
 
-				GD.NV( this, errTxt );
+				Browser.Open( this, errTxt );
 			}
 			catch
 			{
 				// Any failure pinging the backend or showing its status falls back to the offline
 				// message.
-				MessageBox.Show( this, CW.OFFLINE_TEXT, CW.OFFLINE_TITLE );
+				MessageBox.Show( this, Resources.OFFLINE_TEXT, Resources.OFFLINE_TITLE );
 			}
 
 			// Marked handled so the default help processing does not run as well.
