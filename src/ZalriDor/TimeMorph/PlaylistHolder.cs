@@ -277,7 +277,7 @@ namespace ZalriDor.TimeMorph
             // The same culture is used for numbers here and in Load, so decimal separators written
             // in one session parse in another. Booleans and some integers use the default ToString
             // without it.
-            CultureInfo culture = A.NW.NV();
+            CultureInfo culture = CultureInfo.InvariantCulture;
             XmlNode playlistItem = doc.CreateElement(A.TH.NV(16077));
             XmlNode idItem = doc.CreateElement(A.TH.NV(16102));
             idItem.InnerText = ID.ToString();
@@ -419,7 +419,7 @@ namespace ZalriDor.TimeMorph
         /// </summary>
         public void NV(XmlNode node, string folder)
         {
-            CultureInfo culture = A.NW.NV();
+            CultureInfo culture = CultureInfo.InvariantCulture;
             ID = new Guid(node.SelectSingleNode(A.TH.NV(16102)).InnerText);
             Name = node.SelectSingleNode(A.TH.NV(2338)).InnerText;
             Details = node.SelectSingleNode(A.TH.NV(16107)).InnerText;

@@ -36,7 +36,7 @@ namespace ZalriDor.TimeMorph.Preferences
 			int defValue = 0;
 			// Int, bool and double values and defaults are written with the same format provider
 			// that DoubleValue parses with.
-			System.IFormatProvider cult = A.NW.NV();
+			System.IFormatProvider cult = System.Globalization.CultureInfo.InvariantCulture;
 
 			_key = key;
 			_value = val.ToString( cult );
@@ -53,7 +53,7 @@ namespace ZalriDor.TimeMorph.Preferences
 		public PrefsItem( string key, bool val )
 		{
 			bool defValue = false;
-			System.IFormatProvider cult = A.NW.NV();
+			System.IFormatProvider cult = System.Globalization.CultureInfo.InvariantCulture;
 
 			_key = key;
 			_value = val.ToString( cult );
@@ -70,7 +70,7 @@ namespace ZalriDor.TimeMorph.Preferences
 		public PrefsItem( string key, double val )
 		{
 			double defValue = 0.0;
-			System.IFormatProvider cult = A.NW.NV();
+			System.IFormatProvider cult = System.Globalization.CultureInfo.InvariantCulture;
 
 			_key = key;
 			_value = val.ToString( cult );
@@ -159,7 +159,7 @@ namespace ZalriDor.TimeMorph.Preferences
 		{
 			get
 			{
-				System.IFormatProvider cult = A.NW.NV();
+				System.IFormatProvider cult = System.Globalization.CultureInfo.InvariantCulture;
 				double returnValue;
 				if( _value != string.Empty )
 				{
@@ -180,7 +180,7 @@ namespace ZalriDor.TimeMorph.Preferences
 			}
 			set
 			{
-				System.IFormatProvider cult = A.NW.NV();
+				System.IFormatProvider cult = System.Globalization.CultureInfo.InvariantCulture;
 				_value = value.ToString( cult );
 			}
 		}
