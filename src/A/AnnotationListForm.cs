@@ -327,7 +327,7 @@ namespace A
                             if (candidate == annotation)
                             {
                                 bool listRemoved = ownerView.RemoveAnnotation(annotation);
-                                removed = (true);
+                                removed = true;
                                 break;
                             }
                         }
@@ -339,8 +339,8 @@ namespace A
                             ownerView.Redraw();
                             // PopulateList clears the items and so the selection, and the buttons
                             // are turned off here to match.
-                            editToolButton.Enabled = (false);
-                            deleteToolButton.Enabled = (false);
+                            editToolButton.Enabled = false;
+                            deleteToolButton.Enabled = false;
                         }
                     }
                 }
@@ -355,13 +355,13 @@ namespace A
         {
             if (annotationListView.SelectedItems.Count > 0)
             {
-                editMenuItem.Enabled = (true);
-                deleteMenuItem.Enabled = (true);
+                editMenuItem.Enabled = true;
+                deleteMenuItem.Enabled = true;
             }
             else
             {
-                editMenuItem.Enabled = (false);
-                deleteMenuItem.Enabled = (false);
+                editMenuItem.Enabled = false;
+                deleteMenuItem.Enabled = false;
             }
         }
     }

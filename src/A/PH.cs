@@ -44,21 +44,20 @@ namespace A
         /// </summary>
         internal static bool SegmentIntersectsRectangle(Point start, Point end, Rectangle rect)
         {
-            bool flag = false;
-            flag = SegmentsIntersect(start, end, new Point(rect.Left, rect.Top), new Point(rect.Right, rect.Top));
-            if (!flag)
+            bool intersects = SegmentsIntersect(start, end, new Point(rect.Left, rect.Top), new Point(rect.Right, rect.Top));
+            if (!intersects)
             {
-                flag = SegmentsIntersect(start, end, new Point(rect.Right, rect.Top), new Point(rect.Right, rect.Bottom));
+                intersects = SegmentsIntersect(start, end, new Point(rect.Right, rect.Top), new Point(rect.Right, rect.Bottom));
             }
-            if (!flag)
+            if (!intersects)
             {
-                flag = SegmentsIntersect(start, end, new Point(rect.Right, rect.Bottom), new Point(rect.Left, rect.Bottom));
+                intersects = SegmentsIntersect(start, end, new Point(rect.Right, rect.Bottom), new Point(rect.Left, rect.Bottom));
             }
-            if (!flag)
+            if (!intersects)
             {
-                flag = SegmentsIntersect(start, end, new Point(rect.Left, rect.Bottom), new Point(rect.Left, rect.Top));
+                intersects = SegmentsIntersect(start, end, new Point(rect.Left, rect.Bottom), new Point(rect.Left, rect.Top));
             }
-            return flag;
+            return intersects;
         }
 
         /// <summary>
@@ -67,7 +66,7 @@ namespace A
         /// </summary>
         internal static bool SegmentsIntersect(Point firstStart, Point firstEnd, Point secondStart, Point secondEnd)
         {
-            bool flag = false;
+            bool intersects = false;
             float x1 = firstStart.X;
             float x2 = firstEnd.X;
             float x3 = secondStart.X;
@@ -95,10 +94,10 @@ namespace A
                 int secondMaxY = Math.Max(secondEnd.Y, secondStart.Y);
                 if (((((firstMinX <= crossX) && (crossX <= firstMaxX)) && ((firstMinY <= crossY) && (crossY <= firstMaxY))) && ((secondMinX <= crossX) && (crossX <= secondMaxX))) && ((secondMinY <= crossY) && (crossY <= secondMaxY)))
                 {
-                    flag = true;
+                    intersects = true;
                 }
             }
-            return flag;
+            return intersects;
         }
 
         /// <summary>
@@ -140,12 +139,12 @@ namespace A
         /// </summary>
         internal static GraphicsPath CreateBottomRoundedPath(Rectangle bounds, int radius)
         {
-            int num = 2 * radius;
-            Rectangle rect = new Rectangle(bounds.Location, new Size(num, num));
+            int diameter = 2 * radius;
+            Rectangle rect = new Rectangle(bounds.Location, new Size(diameter, diameter));
             GraphicsPath path = new GraphicsPath();
             path.AddLine(bounds.Left, bounds.Top, bounds.Right, bounds.Top);
-            rect.X = bounds.Right - num;
-            rect.Y = bounds.Bottom - num;
+            rect.X = bounds.Right - diameter;
+            rect.Y = bounds.Bottom - diameter;
             path.AddArc(rect, 0f, 90f);
             rect.X = bounds.Left;
             path.AddArc(rect, 90f, 90f);
@@ -159,13 +158,13 @@ namespace A
         /// </summary>
         internal static GraphicsPath CreateRoundedPath(Rectangle bounds, int radius)
         {
-            int num = 2 * radius;
-            Rectangle rect = new Rectangle(bounds.Location, new Size(num, num));
+            int diameter = 2 * radius;
+            Rectangle rect = new Rectangle(bounds.Location, new Size(diameter, diameter));
             GraphicsPath path = new GraphicsPath();
             path.AddArc(rect, 180f, 90f);
-            rect.X = bounds.Right - num;
+            rect.X = bounds.Right - diameter;
             path.AddArc(rect, 270f, 90f);
-            rect.Y = bounds.Bottom - num;
+            rect.Y = bounds.Bottom - diameter;
             path.AddArc(rect, 0f, 90f);
             rect.X = bounds.Left;
             path.AddArc(rect, 90f, 90f);

@@ -89,7 +89,7 @@ namespace A
             // Nothing opens while the link is empty.
             if (this.linkUrl.Length > 0)
             {
-                Browser.Open((Form) this, this.linkUrl);
+                Browser.Open(this, this.linkUrl);
             }
         }
 
