@@ -290,7 +290,7 @@ namespace A
                         // 60. The profile steps before it cover 0..30, and volume change covers
                         // 90..100.
                         int progress = (int)(totalRead * 60 / totalLength) + 30;
-                        TJ.FU.UU(progress, AnnotationListForm.FU(29914));
+                        TJ.FU.UU(progress, YH.FU(29914));
 
                         SplitChannels(block, playlist.Channels, ref left, ref right);
                         double[] processedLeft = ReduceNoise(left, 0, strength, blockIndex); // left
@@ -440,7 +440,7 @@ namespace A
             // Noise profile: accumulates Mean and StandardDeviation from the spectra around every
             // block whose dB value is above zero. It reports progress 0..10 while sorting.
             bool ready = transforms[0].FU(yo * 4, 4, playlist.BitDepth, playlist.Channels, playlist.SampleRate);
-            TJ.FU.UU(0, AnnotationListForm.FU(29963));
+            TJ.FU.UU(0, YH.FU(29963));
             SortedDictionary<double, int> sorted = new SortedDictionary<double, int>();
             int progress = 0;
             for (int i = 0; i < playlist.DBEnvelope.Count; i++)
@@ -462,7 +462,7 @@ namespace A
                     sorted.Add(key, i);
                 }
                 progress = (i*10)/playlist.DBEnvelope.Count;
-                TJ.FU.UU(progress, AnnotationListForm.FU(29963));
+                TJ.FU.UU(progress, YH.FU(29963));
             }
 
             ComputeMean(ref sorted);
@@ -511,7 +511,7 @@ namespace A
             int blockSize = yo * channels * (bitDepth / 8);
             string sourcePath = Path.Combine(NJ.FU.ZU, playlist.TempFile);
             int progress = 90;
-            TJ.FU.UU(progress, AnnotationListForm.FU(30020));
+            TJ.FU.UU(progress, YH.FU(30020));
             using (FileStream input = new FileStream(sourcePath, FileMode.Open, FileAccess.Read))
             {
                 Int64 totalLength = input.Length;
@@ -534,7 +534,7 @@ namespace A
                         // This stage reports 90..100; for example, halfway through the file gives
                         // 95.
                         progress = (int)(totalRead*10/totalLength)+90;
-                        TJ.FU.UU(progress, AnnotationListForm.FU(30020));
+                        TJ.FU.UU(progress, YH.FU(30020));
 
                         SplitChannels(block, playlist.Channels, ref left, ref right);
                         double[] scaledLeft = Scale(left, gain); // left
@@ -544,7 +544,7 @@ namespace A
                         bytesRead = input.Read(block, 0, blockSize);
                     }
                     progress = 100;
-                    TJ.FU.UU(progress, AnnotationListForm.FU(30020));
+                    TJ.FU.UU(progress, YH.FU(30020));
                     output.Flush();
                     output.Close();
                 }
@@ -629,7 +629,7 @@ namespace A
                     processedCount++;
                     // This stage reports 10..20.
                     progress = (processedCount*10)/total+10;
-                    TJ.FU.UU(progress, AnnotationListForm.FU(30077));
+                    TJ.FU.UU(progress, YH.FU(30077));
                 }
                 for (int k = 0; k < playlist.Mean.Length; k++)
                 {
@@ -695,7 +695,7 @@ namespace A
                     // This stage reports 20..30. processedCount is incremented after reporting, so
                     // the first report is 20.
                     progress = (processedCount*10)/total+20;
-                    TJ.FU.UU(progress, AnnotationListForm.FU(30132));
+                    TJ.FU.UU(progress, YH.FU(30132));
                     processedCount++;
                 }
                 for (int k = 0; k < squaredSums.Length; k++)
