@@ -17,7 +17,7 @@ namespace A
         Vertical
     }
 
-    public enum EH
+    public enum LinePointLevel
     {
         NV,
         VV,
@@ -40,7 +40,7 @@ namespace A
         YV
     }
 
-    public enum OH
+    public enum SelectionEdge
     {
         NV,
         VV,

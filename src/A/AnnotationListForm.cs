@@ -84,8 +84,8 @@ namespace A
             foreach(AnnotationItem annotation in annotationList)
             {
                 ListViewItem item = new ListViewItem(annotation.Index.ToString());
-                string startText = MH.Instance.GetPeriodDisplay(annotation.Time);
-                string endText = MH.Instance.GetPeriodDisplay(annotation.TimeEnd);
+                string startText = TimelineState.Instance.GetPeriodDisplay(annotation.Time);
+                string endText = TimelineState.Instance.GetPeriodDisplay(annotation.TimeEnd);
                 ListViewItem.ListViewSubItem timeSubItem = item.SubItems.Add(startText + TH.NV(35154) + endText);
                 item.SubItems.Add(annotation.LabelText);
                 item.Tag = annotation;
@@ -131,12 +131,12 @@ namespace A
                             handled = true;
                             break;
                         case Keys.M:
-                            // The shortcut only acts when MH.Instance.End0 is greater than MH.Instance.Start0; with
+                            // The shortcut only acts when SelectionEnd is greater than SelectionStart; with
                             // an empty or reversed range the key falls through unhandled to the
                             // base class.
-                            if (MH.Instance.End0 > MH.Instance.Start0)
+                            if (TimelineState.Instance.SelectionEnd > TimelineState.Instance.SelectionStart)
                             {
-                                bool added = UpdateDispatcher.Instance.RaiseIE(MH.Instance.Start0, MH.Instance.End0);
+                                bool added = UpdateDispatcher.Instance.RaiseIE(TimelineState.Instance.SelectionStart, TimelineState.Instance.SelectionEnd);
                                 handled = true;
                             }
                             break;
@@ -202,11 +202,11 @@ namespace A
                 AnnotationItem annotation = item.Tag as AnnotationItem;
                 // These assignments run before the UD.NV calls below, so those calls read the
                 // selected annotation's start and end rather than the previous values.
-                MH.Instance.Start1 = annotation.Time;
-                MH.Instance.End1 = annotation.TimeEnd;
+                TimelineState.Instance.Position = annotation.Time;
+                TimelineState.Instance.AnchorPosition = annotation.TimeEnd;
                 UpdateDispatcher.Instance.RaiseDS(annotation.Time);
-                MH.Instance.Start0 = annotation.Time;
-                MH.Instance.End0 = annotation.TimeEnd;
+                TimelineState.Instance.SelectionStart = annotation.Time;
+                TimelineState.Instance.SelectionEnd = annotation.TimeEnd;
                 UpdateDispatcher.Instance.RaiseNE();
                 // The position is passed to UD.NV.ajp only when UD.NV.ajm() is true; otherwise the
                 // selection sets the range without that extra call.
@@ -252,15 +252,15 @@ namespace A
                     annotation.LabelDetails = dialog.LabelDetails;
                     annotation.Time = dialog.TimeStart;
                     annotation.TimeEnd = dialog.TimeEnd;
-                    string startText = MH.Instance.GetPeriodDisplay(annotation.Time);
-                    string endText = MH.Instance.GetPeriodDisplay(annotation.TimeEnd);
+                    string startText = TimelineState.Instance.GetPeriodDisplay(annotation.Time);
+                    string endText = TimelineState.Instance.GetPeriodDisplay(annotation.TimeEnd);
                     // Sub-item 1 is the time span and 2 is the label, matching the order
                     // PopulateList adds them; only this row is updated instead of rebuilding the
                     // list.
                     item.SubItems[1].Text = startText + TH.NV(35154) + endText;
                     item.SubItems[2].Text = annotation.LabelText;
-                    MH.Instance.Start0 = annotation.Time;
-                    MH.Instance.End0 = annotation.TimeEnd;
+                    TimelineState.Instance.SelectionStart = annotation.Time;
+                    TimelineState.Instance.SelectionEnd = annotation.TimeEnd;
                     // The owner view is refreshed only after the annotation object has been
                     // changed, so it redraws the new values.
                     ownerView.Redraw();

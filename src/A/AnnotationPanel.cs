@@ -288,7 +288,7 @@ namespace A
 			pe.Graphics.DrawLine(SystemPens.ControlDark, 0, Height-1, Width, Height-1);
 			pe.Graphics.DrawLine(SystemPens.ControlLight, Width-1, 0, Width-1, Height-1);
 
-			MH.Instance.DrawSelection(pe.Graphics, Height);
+			TimelineState.Instance.DrawSelection(pe.Graphics, Height);
 		}
 
 		/// <summary>
@@ -327,7 +327,7 @@ namespace A
 
 				// The last note's label may stretch to the end of the recording; the others stop
 				// at the next note's start.
-				TimeSpan nextTime=MH.Instance.Duration;
+				TimeSpan nextTime=TimelineState.Instance.Duration;
 
 				if(next!=null) {
 					nextTime=next.Time;
@@ -337,7 +337,7 @@ namespace A
 
 				TimeSpan span = nextTime-startTime;
 
-				int labelWidth = MH.Instance.GetPixelFromPeriod(span);
+				int labelWidth = TimelineState.Instance.GetPixelFromPeriod(span);
 
 				item.NV(graphics, labelWidth);				
 			}
@@ -386,7 +386,7 @@ namespace A
 
 			// Adding is only offered when the selection has a length; with a note selected, only
 			// edit and remove are offered.
-			if(MH.Instance.Start0!=MH.Instance.End0) {
+			if(TimelineState.Instance.SelectionStart!=TimelineState.Instance.SelectionEnd) {
 				addMenuItem.Enabled=true;
 			}
 
@@ -400,8 +400,8 @@ namespace A
 		void OnAddClick(object sender, EventArgs e) 
 		{
 			if(selectedItem==null) {
-				TimeSpan start = MH.Instance.Start0;
-				TimeSpan end = MH.Instance.End0;
+				TimeSpan start = TimelineState.Instance.SelectionStart;
+				TimeSpan end = TimelineState.Instance.SelectionEnd;
 
 				// The selection may have been dragged backwards, so the two ends are put in order
 				// before the note is made.
@@ -466,7 +466,7 @@ namespace A
 				shiftDown = (ModifierKeys==Keys.Shift);
 
 				// A shift-click extends the current selection instead of starting a new one.
-				MH.Instance.Select(mouseX, !shiftDown);
+				TimelineState.Instance.Select(mouseX, !shiftDown);
 			}
 
 			Refresh();
@@ -484,7 +484,7 @@ namespace A
 		{
 			if(e.Button==MouseButtons.Left) {
 				if(selectedItem==null) {
-					MH.Instance.MoveClosest(e.X);
+					TimelineState.Instance.MoveClosest(e.X);
 					return;
 				}
 			}
@@ -494,7 +494,7 @@ namespace A
 			if(e.Button==MouseButtons.Left && selectedItem!=null) {
 				if(dragHandle==HitZone.VV) {
 					int
-					limit = MH.Instance.GetPixelFromPeriod(MH.Instance.Duration) - UpdateDispatcher.Instance.GetBlockSize();
+					limit = TimelineState.Instance.GetPixelFromPeriod(TimelineState.Instance.Duration) - UpdateDispatcher.Instance.GetScrollOffset();
 
 					limit -= selectedItem.ItemRectangleStart.Width/2;
 
@@ -505,7 +505,7 @@ namespace A
 				}
 				else if(dragHandle==HitZone.YV) {
 					int
-					limit = MH.Instance.GetPixelFromPeriod(MH.Instance.Duration) - UpdateDispatcher.Instance.GetBlockSize();
+					limit = TimelineState.Instance.GetPixelFromPeriod(TimelineState.Instance.Duration) - UpdateDispatcher.Instance.GetScrollOffset();
 
 					limit += selectedItem.ItemRectangleEnd.Width/2;
 					
@@ -533,16 +533,16 @@ namespace A
 				return;
 			}
 
-			OH hitZone = MH.Instance.ShouldSelect(e.X);
+			SelectionEdge hitZone = TimelineState.Instance.ShouldSelect(e.X);
 			
 			switch(hitZone) {
-				case OH.NV: {
+				case SelectionEdge.NV: {
 					Cursor = Cursors.Default;
 					break;
 				}
 				
-				case OH.VV:
-				case OH.YV: {
+				case SelectionEdge.VV:
+				case SelectionEdge.YV: {
 					Cursor = Cursors.VSplit;
 					break;
 				}
@@ -553,7 +553,7 @@ namespace A
 		{
 			if(e.Button==MouseButtons.Left) {
 				if(selectedItem==null) {
-					MH.Instance.MoveOneStep(e.X);
+					TimelineState.Instance.MoveOneStep(e.X);
 					return;
 				}
 
@@ -561,11 +561,11 @@ namespace A
 
 				if(dragHandle==HitZone.VV) {
 					UpdateDispatcher.Instance.RaiseDS(selectedItem.Time);
-					MH.Instance.Start1=selectedItem.Time;
+					TimelineState.Instance.Position=selectedItem.Time;
 				}
 				else {
 					UpdateDispatcher.Instance.RaiseDS(selectedItem.TimeEnd);
-					MH.Instance.Start1=selectedItem.TimeEnd;
+					TimelineState.Instance.Position=selectedItem.TimeEnd;
 				}
 
 				if(ModifierKeys == Keys.Shift) {
@@ -578,40 +578,40 @@ namespace A
 					// With shift held, an edge outside the selection extends it; an edge inside
 					// moves whichever selection end is nearer the midpoint. Example: selection 10
 					// s to 20 s, edge at 16 s, midpoint 15 s, so the end moves to 16 s.
-					if(edge>MH.Instance.End0) {
-						MH.Instance.End0=edge;
+					if(edge>TimelineState.Instance.SelectionEnd) {
+						TimelineState.Instance.SelectionEnd=edge;
 					}
-					else if(edge<MH.Instance.Start0){
-						MH.Instance.Start0=edge;
+					else if(edge<TimelineState.Instance.SelectionStart){
+						TimelineState.Instance.SelectionStart=edge;
 					}
 					else {
-						TimeSpan selectionStart = MH.Instance.Start0;
+						TimeSpan selectionStart = TimelineState.Instance.SelectionStart;
 
 						TimeSpan
-						middle = TimeSpan.FromMilliseconds((selectionStart.TotalMilliseconds + MH.Instance.End0.TotalMilliseconds)/2.0);
+						middle = TimeSpan.FromMilliseconds((selectionStart.TotalMilliseconds + TimelineState.Instance.SelectionEnd.TotalMilliseconds)/2.0);
 
 						if(edge > middle) {
-							MH.Instance.End0=edge;
+							TimelineState.Instance.SelectionEnd=edge;
 						}
 						else {
-							MH.Instance.Start0=edge;
+							TimelineState.Instance.SelectionStart=edge;
 						}
 					}
 				}
 				else {
-					MH.Instance.Start0=selectedItem.Time;
-					MH.Instance.End0=selectedItem.TimeEnd;
+					TimelineState.Instance.SelectionStart=selectedItem.Time;
+					TimelineState.Instance.SelectionEnd=selectedItem.TimeEnd;
 				}
 
 				// The selection ends are put back in order in case shift-extending reversed them.
-				if(MH.Instance.Start0 > MH.Instance.End0) {
-					TimeSpan temp = MH.Instance.End0;
+				if(TimelineState.Instance.SelectionStart > TimelineState.Instance.SelectionEnd) {
+					TimeSpan temp = TimelineState.Instance.SelectionEnd;
 					
-					MH.Instance.End0=MH.Instance.Start0;
-					MH.Instance.Start0=temp;
+					TimelineState.Instance.SelectionEnd=TimelineState.Instance.SelectionStart;
+					TimelineState.Instance.SelectionStart=temp;
 				}
 
-				MH.Instance.End1=MH.Instance.Start0;
+				TimelineState.Instance.AnchorPosition=TimelineState.Instance.SelectionStart;
 				UpdateDispatcher.Instance.RaiseNE();
 				UpdateDispatcher.Instance.RaiseVE();
 			}
@@ -633,8 +633,8 @@ namespace A
 					selectedItem.LabelDetails=dialog.LabelDetails;
 					selectedItem.Time=dialog.TimeStart;
 					selectedItem.TimeEnd=dialog.TimeEnd;
-					MH.Instance.Start0=selectedItem.Time;
-					MH.Instance.End0=selectedItem.TimeEnd;
+					TimelineState.Instance.SelectionStart=selectedItem.Time;
+					TimelineState.Instance.SelectionEnd=selectedItem.TimeEnd;
 
 					RebuildSortedList();
 

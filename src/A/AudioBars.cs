@@ -65,16 +65,16 @@ namespace A
 		/// </summary>
 		public void Redraw(bool resetCache) 
 		{
-			TimeSpan totalTime = MH.Instance.Duration;
-			int totalWidth = MH.Instance.View;
+			TimeSpan totalTime = TimelineState.Instance.Duration;
+			int totalWidth = TimelineState.Instance.TotalWidth;
 			int rectHeight = Height;
 			waveRect = GetWaveRect(totalTime, totalWidth, rectHeight);
 
 			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
 
 			if(playlist!=null) {
-				int width = MH.Instance.View;
-				int scrollOffset = UpdateDispatcher.Instance.GetBlockSize();
+				int width = TimelineState.Instance.TotalWidth;
+				int scrollOffset = UpdateDispatcher.Instance.GetScrollOffset();
 
 				int visibleEnd = Width + scrollOffset;
 
@@ -172,7 +172,7 @@ namespace A
 
 			DrawAnnotationMarkers(pe.Graphics, ClientRectangle);
 
-			MH.Instance.DrawSelection(pe.Graphics, Height);
+			TimelineState.Instance.DrawSelection(pe.Graphics, Height);
 		}
 
 		void DrawAnnotationMarkers(Graphics graphics, Rectangle bounds) 
@@ -181,8 +181,8 @@ namespace A
 
 			if(playlist!=null) {
 				foreach(ZalriDor.TimeMorph.Trackview.AnnotationItem item in playlist.Annotations) {
-					int startX = MH.Instance.GetPixelFromPeriod(item.Time) - UpdateDispatcher.Instance.GetBlockSize();
-					int endX = MH.Instance.GetPixelFromPeriod(item.TimeEnd) - UpdateDispatcher.Instance.GetBlockSize();
+					int startX = TimelineState.Instance.GetPixelFromPeriod(item.Time) - UpdateDispatcher.Instance.GetScrollOffset();
+					int endX = TimelineState.Instance.GetPixelFromPeriod(item.TimeEnd) - UpdateDispatcher.Instance.GetScrollOffset();
 					// Markers are clamped to one pixel outside each side, so notes off screen draw
 					// nothing visible and huge offsets stay small.
 					startX = Math.Min(Math.Max(startX, -1), Width+1);
@@ -291,8 +291,8 @@ namespace A
 			graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
 			int 
-			firstColumn = UpdateDispatcher.Instance.GetBlockSize(),
-			endColumn = MH.Instance.Width + firstColumn;
+			firstColumn = UpdateDispatcher.Instance.GetScrollOffset(),
+			endColumn = TimelineState.Instance.VisibleWidth + firstColumn;
 
 			for (int column = firstColumn; column < endColumn; column++) {
 				ratio = ((float) column / (float) width);
@@ -302,7 +302,7 @@ namespace A
 				if (peakIndex < peaks.Count) {
 					if (peaks.ContainsKey(column)) {
 						ValueRange current = peaks[column];					
-						int drawX = column + bounds.Left - UpdateDispatcher.Instance.GetBlockSize();
+						int drawX = column + bounds.Left - UpdateDispatcher.Instance.GetScrollOffset();
 
 						// A column with a range is drawn as a vertical bar. When the step before
 						// it was flat, a joining line runs to the bar's max or min, whichever lies
@@ -408,7 +408,7 @@ namespace A
 			if(e.Button==MouseButtons.Left) {
 				bool shiftDown = (ModifierKeys==Keys.Shift);
 
-				MH.Instance.Select(mouseX, !shiftDown);
+				TimelineState.Instance.Select(mouseX, !shiftDown);
 			}
 		}
 
@@ -421,21 +421,21 @@ namespace A
 			// does not jitter.
 			if(e.Button==MouseButtons.Left && distance>5)
 			{
-				MH.Instance.MoveClosest(e.X);
+				TimelineState.Instance.MoveClosest(e.X);
 				return;
 			}
 
-			OH
-			hitZone = MH.Instance.ShouldSelect(e.X);
+			SelectionEdge
+			hitZone = TimelineState.Instance.ShouldSelect(e.X);
 
 			switch(hitZone) {
-				case OH.NV: {
+				case SelectionEdge.NV: {
 					Cursor = Cursors.Default;
 					break;
 				}
 				
-				case OH.VV:
-				case OH.YV: {
+				case SelectionEdge.VV:
+				case SelectionEdge.YV: {
 					Cursor = Cursors.VSplit;
 					break;
 				}
@@ -445,7 +445,7 @@ namespace A
 		void OnMouseUpHandler(object sender, MouseEventArgs e) 
 		{
 			if(e.Button==MouseButtons.Left) {
-				MH.Instance.MoveOneStep(e.X);
+				TimelineState.Instance.MoveOneStep(e.X);
 			}
 		}
 

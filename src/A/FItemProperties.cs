@@ -36,7 +36,7 @@ namespace A
 			this.notesText.Text = item.Notes;
 			this.filepathText.Text = item.Filepath;
 			TimeSpan duration = BufferedFile.GetBF.FetchTimeSpan(item);
-			this.durationText.Text = VoiceAgain.MH.Instance.GetPeriodDisplay(duration);
+			this.durationText.Text = VoiceAgain.TimelineState.Instance.GetPeriodDisplay(duration);
 		}
 
 		public string ItemName

@@ -73,7 +73,7 @@ namespace A
 			else
 			{
 				// The paused position becomes the anchor, so the next play goes on from it.
-				MH.Instance.End1 = MH.Instance.Start1;
+				TimelineState.Instance.AnchorPosition = TimelineState.Instance.Position;
 				UpdateDispatcher.Instance.RaiseES();
 			}
 		}
@@ -170,13 +170,13 @@ namespace A
 				TimeSpan duration = BufferedFile.GetBF.FetchTimeSpan(holder);
 				if (duration > TimeSpan.Zero)
 				{
-					MH.Instance.Duration = duration;
+					TimelineState.Instance.Duration = duration;
 				}
 			}
-			MH.Instance.Start0 = TimeSpan.Zero;
-			MH.Instance.End0 = TimeSpan.Zero;
-			MH.Instance.Start1 = TimeSpan.Zero;
-			MH.Instance.End1 = TimeSpan.Zero;
+			TimelineState.Instance.SelectionStart = TimeSpan.Zero;
+			TimelineState.Instance.SelectionEnd = TimeSpan.Zero;
+			TimelineState.Instance.Position = TimeSpan.Zero;
+			TimelineState.Instance.AnchorPosition = TimeSpan.Zero;
 			view.SetControlsEnabled(holder != null);
 			view.Reset();
 		}
@@ -454,7 +454,7 @@ namespace A
 					view.GoToEnd();
 					break;
 				case KeyWatchID.kBBSetBookmarkActionID:
-					UpdateDispatcher.Instance.RaiseIE(MH.Instance.Start1, MH.Instance.Start1);
+					UpdateDispatcher.Instance.RaiseIE(TimelineState.Instance.Position, TimelineState.Instance.Position);
 					break;
 				case KeyWatchID.kBBNextBookmarkActionID:
 					view.GoToNextMarker();

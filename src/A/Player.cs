@@ -209,8 +209,8 @@ namespace A
                 if (seek)
                 {
                     PlaySelection = false;
-                    MH.Instance.End1 = TimeSpan.Zero;
-                    MH.Instance.Start1 = MH.Instance.End1;
+                    TimelineState.Instance.AnchorPosition = TimeSpan.Zero;
+                    TimelineState.Instance.Position = TimelineState.Instance.AnchorPosition;
                 }
                 else
                 {
@@ -278,7 +278,7 @@ namespace A
 
         void SetSaveRange()
         {
-            TimeSpan start = MH.Instance.Start0, end = MH.Instance.End0;
+            TimeSpan start = TimelineState.Instance.SelectionStart, end = TimelineState.Instance.SelectionEnd;
             ZalriDor.TimeMorph.PlaylistHolder holder = BufferedFile.GetBF.PlayFile;
             int speed = holder.BytesPerSecond;
             // The selection may have been dragged right to left, so its ends are swapped to keep
@@ -349,8 +349,8 @@ namespace A
         {
             m_IsRecording = true;
             StopPlayback();
-            MH.Instance.Start1 = start;
-            MH.Instance.End1 = start;
+            TimelineState.Instance.Position = start;
+            TimelineState.Instance.AnchorPosition = start;
 
 
             PlaySelection = true;
@@ -421,7 +421,7 @@ namespace A
                             bool pc = false;
                             try
                             {
-                                m_Seek = MH.Instance.Start1;
+                                m_Seek = TimelineState.Instance.Position;
                                 // The lock is entered and at once released, so this only waits
                                 // until any holder of that lock has let it go before playback
                                 // opens.
@@ -500,7 +500,7 @@ namespace A
 
             if (System.IO.File.Exists(path))
             {
-                TimeSpan start = MH.Instance.Start1, end = MH.Instance.Duration;
+                TimeSpan start = TimelineState.Instance.Position, end = TimelineState.Instance.Duration;
                 
                 
 
@@ -508,9 +508,9 @@ namespace A
                 // cursor lies inside it; otherwise playback starts from the cursor.
                 if (PlaySelection)
                 {
-                    TimeSpan low = MH.Instance.Start0 <= MH.Instance.End0 ? MH.Instance.Start0 : MH.Instance.End0;
-                    TimeSpan high = MH.Instance.Start0 <= MH.Instance.End0 ? MH.Instance.End0 : MH.Instance.Start0;
-                    if (MH.Instance.End1 <= high && MH.Instance.End1 >= low)
+                    TimeSpan low = TimelineState.Instance.SelectionStart <= TimelineState.Instance.SelectionEnd ? TimelineState.Instance.SelectionStart : TimelineState.Instance.SelectionEnd;
+                    TimeSpan high = TimelineState.Instance.SelectionStart <= TimelineState.Instance.SelectionEnd ? TimelineState.Instance.SelectionEnd : TimelineState.Instance.SelectionStart;
+                    if (TimelineState.Instance.AnchorPosition <= high && TimelineState.Instance.AnchorPosition >= low)
                     {
                         start = low;
                         end = high;
@@ -520,13 +520,13 @@ namespace A
                 // RecordStart plays from zero up to the cursor.
                 if (PlayMode.Record == m_Mode)
                 {
-                    start = MH.Instance.Start1;
-                    end = MH.Instance.Duration;
+                    start = TimelineState.Instance.Position;
+                    end = TimelineState.Instance.Duration;
                 }
                 else if (PlayMode.RecordStart == m_Mode)
                 {
                     start = TimeSpan.Zero;
-                    end = MH.Instance.Start1;
+                    end = TimelineState.Instance.Position;
                 }
 
                 // Same frame alignment as the save range: both ends rounded down to a multiple of

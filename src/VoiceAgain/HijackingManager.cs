@@ -34,7 +34,7 @@ namespace VoiceAgain
             UpdateDispatcher hub = UpdateDispatcher.Instance;
             if (attach)
             {
-                hub.BlockSizeRequested += GetScrollValue;
+                hub.ScrollOffsetRequested += GetScrollValue;
                 hub.DSRaised += UpdatePosition;
                 hub.VERaised += RefreshView;
                 hub.NERaised += this.audioBars.Refresh;
@@ -52,7 +52,7 @@ namespace VoiceAgain
             }
             else
             {
-                hub.BlockSizeRequested -= GetScrollValue;
+                hub.ScrollOffsetRequested -= GetScrollValue;
                 hub.DSRaised -= UpdatePosition;
                 hub.VERaised -= RefreshView;
                 hub.NERaised -= this.audioBars.Refresh;
@@ -99,7 +99,7 @@ namespace VoiceAgain
         /// </summary>
         public void Reset()
         {
-            MH.Instance.Width = this.audioBars.Width;
+            TimelineState.Instance.VisibleWidth = this.audioBars.Width;
             this.audioBars.Clear();
             this.annotationPanel.DeselectAll();
             this.playlistLabel.Text = string.Empty;
@@ -130,7 +130,7 @@ namespace VoiceAgain
         public void Redraw(bool force)
         {
             // Re-depict with new zoombox and annotation width...
-            MH.Instance.Width = this.audioBars.Width;
+            TimelineState.Instance.VisibleWidth = this.audioBars.Width;
             this.audioBars.Redraw( force );
             this.annotationPanel.Redraw();
             this.annotationPanel.Refresh();
@@ -156,7 +156,7 @@ namespace VoiceAgain
             if( !ConfigSettings.Instance.AutoRewind )
             {
                 // Display slider value...
-                MH.Instance.End1 = MH.Instance.Start1;
+                TimelineState.Instance.AnchorPosition = TimelineState.Instance.Position;
             }
             else
             {
@@ -178,16 +178,16 @@ namespace VoiceAgain
             {
                 if( ConfigSettings.Instance.AutoRewindIntervalMode )
                 {
-                    TimeSpan rewound = MH.Instance.Start1 - TimeSpan.FromSeconds(ConfigSettings.Instance.AutoRewindIntervalValue);
+                    TimeSpan rewound = TimelineState.Instance.Position - TimeSpan.FromSeconds(ConfigSettings.Instance.AutoRewindIntervalValue);
                     if( rewound < TimeSpan.Zero )
                     {
                         rewound = TimeSpan.Zero;
                     }
-                    MH.Instance.Start1 = rewound;
-                    MH.Instance.End1 = rewound;
+                    TimelineState.Instance.Position = rewound;
+                    TimelineState.Instance.AnchorPosition = rewound;
                 }
                 else
-                    MH.Instance.Start1 = MH.Instance.End1;
+                    TimelineState.Instance.Position = TimelineState.Instance.AnchorPosition;
             }
         }
 
@@ -221,7 +221,7 @@ namespace VoiceAgain
                 // the views agree on where playback ended.
                 playBackTimer.Stop();
                 playBackTimer.Enabled = false; // stop this
-                UpdateDispatcher.Instance.RaiseDS(MH.Instance.Start1);
+                UpdateDispatcher.Instance.RaiseDS(TimelineState.Instance.Position);
                 UpdateDispatcher.Instance.RaiseVE();
             }
         }
@@ -235,14 +235,14 @@ namespace VoiceAgain
             }
             else
             {
-                this.timeLabel.Text = MH.Instance.GetPeriodDisplay(position);
+                this.timeLabel.Text = TimelineState.Instance.GetPeriodDisplay(position);
                 // The first visible pixel is taken one to the left, matching the one-pixel margin
                 // used when scrolling left.
-                int firstPixel = UpdateDispatcher.Instance.GetBlockSize() - 1;
-                int lastPixel = firstPixel + MH.Instance.Width;
+                int firstPixel = UpdateDispatcher.Instance.GetScrollOffset() - 1;
+                int lastPixel = firstPixel + TimelineState.Instance.VisibleWidth;
 
-                TimeSpan firstTime = MH.Instance.GetPeriodFromPixel(firstPixel);
-                TimeSpan lastTime = MH.Instance.GetPeriodFromPixel(lastPixel);
+                TimeSpan firstTime = TimelineState.Instance.GetPeriodFromPixel(firstPixel);
+                TimeSpan lastTime = TimelineState.Instance.GetPeriodFromPixel(lastPixel);
 
                 this.EnsurePositionVisible(position,this.playBackTimer.Enabled);
             }
@@ -255,10 +255,10 @@ namespace VoiceAgain
         private void EnsurePositionVisible(TimeSpan position, bool playing)
         {
             int scrollValue = this.hScrollBar.Value;
-            int rightPixel = MH.Instance.Width + scrollValue;
+            int rightPixel = TimelineState.Instance.VisibleWidth + scrollValue;
 
-            TimeSpan leftTime = MH.Instance.GetPeriodFromPixel(scrollValue);
-            TimeSpan rightTime = MH.Instance.GetPeriodFromPixel(rightPixel);
+            TimeSpan leftTime = TimelineState.Instance.GetPeriodFromPixel(scrollValue);
+            TimeSpan rightTime = TimelineState.Instance.GetPeriodFromPixel(rightPixel);
 
             // A 5 ms tolerance keeps the view from jumping back when the position sits at or just
             // before the left edge, for example after pixel-to-time rounding.
@@ -267,7 +267,7 @@ namespace VoiceAgain
                 // The one-pixel step left keeps the playhead just inside the left edge. The value
                 // is clamped to [0, Maximum - LargeChange], which is the highest value a WinForms
                 // scroll bar can reach by user scrolling.
-                int pixel = MH.Instance.GetPixelFromPeriod(position) - 1;
+                int pixel = TimelineState.Instance.GetPixelFromPeriod(position) - 1;
                 this.hScrollBar.Value = Math.Min(Math.Max(0, this.hScrollBar.Maximum - this.hScrollBar.LargeChange), Math.Max(0, pixel));
                 this.audioBars.Redraw(false);
                 this.annotationPanel.Redraw();
@@ -276,8 +276,8 @@ namespace VoiceAgain
             {
                 if (position > rightTime)
                 {
-                    int visibleWidth = MH.Instance.Width;
-                    int pixel = MH.Instance.GetPixelFromPeriod( position);
+                    int visibleWidth = TimelineState.Instance.VisibleWidth;
+                    int pixel = TimelineState.Instance.GetPixelFromPeriod( position);
                     // While playing, the view pages forward so the position lands at the left edge
                     // and playback runs across the whole width. When not playing, the view scrolls
                     // just far enough to show the position at the right edge.
@@ -301,7 +301,7 @@ namespace VoiceAgain
         {
             TimeSpan position = UpdateDispatcher.Instance.RaiseLS();
             UpdateDispatcher.Instance.RaiseDS( position );
-            MH.Instance.Start1 = position;
+            TimelineState.Instance.Position = position;
 
             this.annotationPanel.Refresh();
             this.audioBars.Refresh();
@@ -341,7 +341,7 @@ namespace VoiceAgain
         /// </summary>
         public void UpdateScrollRange()
         {
-            int totalWidth = MH.Instance.View;
+            int totalWidth = TimelineState.Instance.TotalWidth;
             int visibleWidth = this.audioBars.Width;
 
             this.hScrollBar.Maximum = totalWidth;
@@ -396,29 +396,29 @@ namespace VoiceAgain
         public void ZoomIn()
         {
             double factor = 1.5f;
-            int durationMs = (int)MH.Instance.Duration.TotalMilliseconds;
+            int durationMs = (int)TimelineState.Instance.Duration.TotalMilliseconds;
             int maxWidth = durationMs * 10;
 
             // Already at the cap (allowing one pixel of rounding), so nothing changes.
-            if (MH.Instance.View >= maxWidth - 1)
+            if (TimelineState.Instance.TotalWidth >= maxWidth - 1)
             {
                 return;
             }
-            if (MH.Instance.View * 1.5 > maxWidth)
+            if (TimelineState.Instance.TotalWidth * 1.5 > maxWidth)
             {
-                factor = (double)maxWidth / (double)MH.Instance.View;
+                factor = (double)maxWidth / (double)TimelineState.Instance.TotalWidth;
             }
 
             // The time under the centre of the view is captured before Zoom changes, so the same
             // time can be re-centred afterwards.
-            int centerPixel = MH.Instance.Width / 2 + this.hScrollBar.Value;
-            TimeSpan centerTime = MH.Instance.GetPeriodFromPixel(centerPixel);
-            MH.Instance.Zoom *= factor;
+            int centerPixel = TimelineState.Instance.VisibleWidth / 2 + this.hScrollBar.Value;
+            TimeSpan centerTime = TimelineState.Instance.GetPeriodFromPixel(centerPixel);
+            TimelineState.Instance.Zoom *= factor;
             // The scroll range has to follow the new total width before the new value is set.
             // Otherwise the value could exceed the old Maximum.
             this.UpdateScrollRange();
-            int newCenterPixel = MH.Instance.GetPixelFromPeriod(centerTime);
-            int newValue = newCenterPixel - MH.Instance.Width / 2;
+            int newCenterPixel = TimelineState.Instance.GetPixelFromPeriod(centerTime);
+            int newValue = newCenterPixel - TimelineState.Instance.VisibleWidth / 2;
             int maxValue = this.hScrollBar.Maximum - this.hScrollBar.LargeChange;
             this.hScrollBar.Value = Math.Max(0, Math.Min(maxValue, newValue));
             this.Redraw(true);
@@ -435,21 +435,21 @@ namespace VoiceAgain
         /// </summary>
         public void ZoomOut()
         {
-            if (MH.Instance.Zoom > 1)
+            if (TimelineState.Instance.Zoom > 1)
             {
-                int centerPixel = MH.Instance.Width / 2 + this.hScrollBar.Value;
-                TimeSpan centerTime = MH.Instance.GetPeriodFromPixel(centerPixel);
-                MH.Instance.Zoom /= 1.5;
+                int centerPixel = TimelineState.Instance.VisibleWidth / 2 + this.hScrollBar.Value;
+                TimeSpan centerTime = TimelineState.Instance.GetPeriodFromPixel(centerPixel);
+                TimelineState.Instance.Zoom /= 1.5;
 
                 // For example, 1.2 / 1.5 = 0.8 is raised back to 1, the whole-lesson view.
-                if (MH.Instance.Zoom < 1)
+                if (TimelineState.Instance.Zoom < 1)
                 {
-                    MH.Instance.Zoom = 1;
+                    TimelineState.Instance.Zoom = 1;
                 }
 
                 this.UpdateScrollRange();
-                int newCenterPixel = MH.Instance.GetPixelFromPeriod(centerTime);
-                int newValue = newCenterPixel - MH.Instance.Width / 2;
+                int newCenterPixel = TimelineState.Instance.GetPixelFromPeriod(centerTime);
+                int newValue = newCenterPixel - TimelineState.Instance.VisibleWidth / 2;
                 int maxValue = this.hScrollBar.Maximum - this.hScrollBar.LargeChange;
                 this.hScrollBar.Value = Math.Max(0, Math.Min(maxValue, newValue));
                 this.Redraw(true);
@@ -462,9 +462,9 @@ namespace VoiceAgain
         /// </summary>
         public void ResetZoom()
         {
-            if (MH.Instance.Zoom > 1)
+            if (TimelineState.Instance.Zoom > 1)
             {
-                MH.Instance.Zoom = 1;
+                TimelineState.Instance.Zoom = 1;
                 this.hScrollBar.Value = 0;
             }
             UpdateScrollRange();
@@ -482,10 +482,10 @@ namespace VoiceAgain
         /// </summary>
         public void GoToStart()
         {
-            MH.Instance.Start1 = System.TimeSpan.Zero;
-            MH.Instance.End1 = System.TimeSpan.Zero;
-            MH.Instance.Start0 = System.TimeSpan.Zero;
-            MH.Instance.End0 = System.TimeSpan.Zero;
+            TimelineState.Instance.Position = System.TimeSpan.Zero;
+            TimelineState.Instance.AnchorPosition = System.TimeSpan.Zero;
+            TimelineState.Instance.SelectionStart = System.TimeSpan.Zero;
+            TimelineState.Instance.SelectionEnd = System.TimeSpan.Zero;
             UpdateDispatcher.Instance.RaiseDS(System.TimeSpan.Zero);
             UpdateDispatcher.Instance.RaiseVE();
 
@@ -505,14 +505,14 @@ namespace VoiceAgain
         /// </summary>
         public void GoToPreviousMarker()
         {
-            AnnotationItem marker = UpdateDispatcher.Instance.RaiseOE(MH.Instance.Start1);
+            AnnotationItem marker = UpdateDispatcher.Instance.RaiseOE(TimelineState.Instance.Position);
 
             if( marker != null )
             {
-                MH.Instance.Start1 = marker.Time;
-                MH.Instance.End1 = marker.Time;
-                MH.Instance.Start0 = marker.Time;
-                MH.Instance.End0 = marker.TimeEnd;
+                TimelineState.Instance.Position = marker.Time;
+                TimelineState.Instance.AnchorPosition = marker.Time;
+                TimelineState.Instance.SelectionStart = marker.Time;
+                TimelineState.Instance.SelectionEnd = marker.TimeEnd;
                 UpdateDispatcher.Instance.RaiseDS(marker.Time );
                 UpdateDispatcher.Instance.RaiseVE();
                 if (UpdateDispatcher.Instance.RaiseQE())
@@ -572,7 +572,7 @@ namespace VoiceAgain
         /// </summary>
         private void timeShiftRightButton_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            MH.Instance.End1 = MH.Instance.Start1;
+            TimelineState.Instance.AnchorPosition = TimelineState.Instance.Position;
             this.holdTimer.Stop();
             this.holdSpeed = 2;
             this.holdStepTicks = 1;
@@ -592,7 +592,7 @@ namespace VoiceAgain
         
         private void timeShiftLeftButton_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            MH.Instance.End1 = MH.Instance.Start1;
+            TimelineState.Instance.AnchorPosition = TimelineState.Instance.Position;
             this.holdTimer.Stop();
             this.holdSpeed = 2;
             this.holdStepTicks = 1;
@@ -651,14 +651,14 @@ namespace VoiceAgain
         /// </summary>
         public void GoToNextMarker()
         {
-            AnnotationItem marker = UpdateDispatcher.Instance.RaiseME(MH.Instance.Start1);
+            AnnotationItem marker = UpdateDispatcher.Instance.RaiseME(TimelineState.Instance.Position);
 
             if (marker != null)
             {
-                MH.Instance.Start1 = marker.Time;
-                MH.Instance.End1 = marker.Time;
-                MH.Instance.Start0 = marker.Time;
-                MH.Instance.End0 = marker.TimeEnd;
+                TimelineState.Instance.Position = marker.Time;
+                TimelineState.Instance.AnchorPosition = marker.Time;
+                TimelineState.Instance.SelectionStart = marker.Time;
+                TimelineState.Instance.SelectionEnd = marker.TimeEnd;
                 UpdateDispatcher.Instance.RaiseDS(marker.Time);
                 UpdateDispatcher.Instance.RaiseVE();
                 if (UpdateDispatcher.Instance.RaiseQE())
@@ -683,15 +683,15 @@ namespace VoiceAgain
         public void GoToEnd()
         {
             // go to the very end...
-            MH.Instance.Start1 = MH.Instance.Duration;
-            MH.Instance.End1 = MH.Instance.Duration;
-            MH.Instance.Start0 = MH.Instance.Duration;
-            MH.Instance.End0 = MH.Instance.Duration;
-            UpdateDispatcher.Instance.RaiseDS(MH.Instance.Duration);
+            TimelineState.Instance.Position = TimelineState.Instance.Duration;
+            TimelineState.Instance.AnchorPosition = TimelineState.Instance.Duration;
+            TimelineState.Instance.SelectionStart = TimelineState.Instance.Duration;
+            TimelineState.Instance.SelectionEnd = TimelineState.Instance.Duration;
+            UpdateDispatcher.Instance.RaiseDS(TimelineState.Instance.Duration);
             UpdateDispatcher.Instance.RaiseVE();
             if (UpdateDispatcher.Instance.RaiseQE())
             {
-                UpdateDispatcher.Instance.RaiseHE(MH.Instance.Duration);
+                UpdateDispatcher.Instance.RaiseHE(TimelineState.Instance.Duration);
             }
         }
 
@@ -706,17 +706,17 @@ namespace VoiceAgain
         /// </summary>
         public void ShiftBackward()
         {
-            TimeSpan shifted = MH.Instance.Start1 - TimeSpan.FromSeconds(ConfigSettings.Instance.InstantReplayValue);
+            TimeSpan shifted = TimelineState.Instance.Position - TimeSpan.FromSeconds(ConfigSettings.Instance.InstantReplayValue);
             
             if (shifted < TimeSpan.Zero)
             {
                 shifted = TimeSpan.Zero;
             }
             
-            MH.Instance.Start1 = shifted;
-            MH.Instance.End1 = shifted;
-            MH.Instance.Start0 = shifted;
-            MH.Instance.End0 = shifted;
+            TimelineState.Instance.Position = shifted;
+            TimelineState.Instance.AnchorPosition = shifted;
+            TimelineState.Instance.SelectionStart = shifted;
+            TimelineState.Instance.SelectionEnd = shifted;
             
             UpdateDispatcher.Instance.RaiseDS(shifted); // Audio Display...
 
@@ -735,17 +735,17 @@ namespace VoiceAgain
         /// </summary>
         public void ShiftForward()
         {
-            TimeSpan shifted = MH.Instance.Start1 + TimeSpan.FromSeconds(ConfigSettings.Instance.InstantReplayValue);
+            TimeSpan shifted = TimelineState.Instance.Position + TimeSpan.FromSeconds(ConfigSettings.Instance.InstantReplayValue);
             
-            if (shifted > MH.Instance.Duration)
+            if (shifted > TimelineState.Instance.Duration)
             {
-                shifted = MH.Instance.Duration;
+                shifted = TimelineState.Instance.Duration;
             }
             
-            MH.Instance.Start1 = shifted;
-            MH.Instance.End1 = shifted;
-            MH.Instance.Start0 = shifted;
-            MH.Instance.End0 = shifted;
+            TimelineState.Instance.Position = shifted;
+            TimelineState.Instance.AnchorPosition = shifted;
+            TimelineState.Instance.SelectionStart = shifted;
+            TimelineState.Instance.SelectionEnd = shifted;
             
             UpdateDispatcher.Instance.RaiseDS(shifted);
             UpdateDispatcher.Instance.RaiseVE();
@@ -790,14 +790,14 @@ namespace VoiceAgain
             this.mainPanel = new System.Windows.Forms.Panel();
             this.trackPanel = new System.Windows.Forms.Panel();
             this.audioBars = new AudioBars();
-            this.timingRuler = new SH();
+            this.timingRuler = new TimingRuler();
             this.annotationPanel = new AnnotationPanel();
             this.hScrollBar = new System.Windows.Forms.HScrollBar();
             this.playBackTimer = new Timer(this.components);
-            this.headerPanel = new KH();
+            this.headerPanel = new HeaderPanel();
             this.timeLabel = new System.Windows.Forms.Label();
             this.playlistLabel = new System.Windows.Forms.Label();
-            this.buttonPanel = new FH();
+            this.buttonPanel = new ButtonPanel();
             this.offsetButton = new System.Windows.Forms.Button();
             this.expandButton = new System.Windows.Forms.Button();
             this.timeShiftLeftButton = new System.Windows.Forms.Button();
@@ -1111,7 +1111,7 @@ namespace VoiceAgain
         private IContainer components;
         private Label playlistLabel;
         private Panel mainPanel;
-        private FH buttonPanel;
+        private ButtonPanel buttonPanel;
         private Button playButton;
         private Button stopButton;
         private Button pauseButton;
@@ -1119,13 +1119,13 @@ namespace VoiceAgain
         private Button normalizeButton;
         private Button expandButton2;
         private AudioBars audioBars;
-        private KH headerPanel;
+        private HeaderPanel headerPanel;
         private Label timeLabel;
         private AnnotationPanel annotationPanel;
         private HScrollBar hScrollBar;
         private Timer playBackTimer;
         private Panel trackPanel;
-        private SH timingRuler;
+        private TimingRuler timingRuler;
         private Button expandButton;
         private Button timeShiftLeftButton;
         private Button timeShiftRightButton;

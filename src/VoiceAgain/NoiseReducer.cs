@@ -10,7 +10,7 @@ namespace VoiceAgain
     {
         private ZalriDor.TimeMorph.PlaylistHolder MyPlaylist = null;
         private double[][] samples = new double[2][];
-        private VQ[] MyDecomps = new VQ[2];
+        private ShortTimeFourierTransform[] MyDecomps = new ShortTimeFourierTransform[2];
         public static int WINDOW_LENGTH = 512;
         private bool _Cancel = false;
         private bool _Analyzed = false;
@@ -24,8 +24,8 @@ namespace VoiceAgain
             samples[1] = new double[WINDOW_LENGTH * 4];
             Array.Clear(samples[0], 0, samples[0].Length);
             Array.Clear(samples[1], 0, samples[1].Length);
-            MyDecomps[0] = new VQ();
-            MyDecomps[1] = new VQ();
+            MyDecomps[0] = new ShortTimeFourierTransform();
+            MyDecomps[1] = new ShortTimeFourierTransform();
             this._Cancel = false;
         }
 
@@ -196,8 +196,8 @@ namespace VoiceAgain
 
             byte[] retVal = new byte[data.Length];
 
-            bool init1 = MyDecomps[0].NV(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
-            bool init2 = MyDecomps[1].NV(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
+            bool init1 = MyDecomps[0].Init(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
+            bool init2 = MyDecomps[1].Init(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
 
             int channels = MyPlaylist.Channels;
             int bitDepth = MyPlaylist.BitDepth;
@@ -238,8 +238,8 @@ namespace VoiceAgain
                 progress++;
             }
 
-            MyDecomps[1].NV();
-            MyDecomps[0].NV();
+            MyDecomps[1].Release();
+            MyDecomps[0].Release();
 
             return retVal;
         }
@@ -255,8 +255,8 @@ namespace VoiceAgain
 
             CopyMean();
 
-            bool init1 = MyDecomps[0].NV(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
-            bool init2 = MyDecomps[1].NV(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
+            bool init1 = MyDecomps[0].Init(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
+            bool init2 = MyDecomps[1].Init(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
 
             int channels = MyPlaylist.Channels;
             int bitDepth = MyPlaylist.BitDepth;
@@ -326,8 +326,8 @@ namespace VoiceAgain
                 }
             }
 
-            MyDecomps[1].NV();
-            MyDecomps[0].NV();
+            MyDecomps[1].Release();
+            MyDecomps[0].Release();
         }
 
         /// <summary>
@@ -357,7 +357,7 @@ namespace VoiceAgain
                         samples[chan][ii + WINDOW_LENGTH * 3] = Warp(C1[ii]);
                     }
 
-                    MyDecomps[chan].VV(samples[chan], complext);
+                    MyDecomps[chan].Forward(samples[chan], complext);
 
                     // Entries are read as pairs (x, y), so 1024 pairs span the 2048-element array.
                     for (int ii = 0; ii < 1024; ii++)
@@ -394,7 +394,7 @@ namespace VoiceAgain
                             }
                         }
                     }
-                    MyDecomps[chan].YV(complext, processedC1);
+                    MyDecomps[chan].Inverse(complext, processedC1);
                 }
             }
             catch (Exception e)
@@ -447,7 +447,7 @@ namespace VoiceAgain
         /// </summary>
         public void CopyMean()
         {
-            bool init1 = MyDecomps[0].NV(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
+            bool init1 = MyDecomps[0].Init(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
             UpdateDispatcher.Instance.RaiseFD(0, TH.NV(2099));
 
             SortedDictionary<double, int> sorted = new SortedDictionary<double, int>();
@@ -478,7 +478,7 @@ namespace VoiceAgain
             this.MyLME(ref sorted);
             this.MyLSD(ref sorted);
 
-            MyDecomps[0].NV();
+            MyDecomps[0].Release();
         }
 
         /// <summary>
@@ -672,7 +672,7 @@ namespace VoiceAgain
                     }
                     double[] complex = new double[2048];
                     double[] floats9 = new double[2048];
-                    MyDecomps[0].NV(fset, complex, floats9);
+                    MyDecomps[0].Spectrum(fset, complex, floats9);
 
                     for (int ii = 0; ii < complex.Length; ii++)
                     {
@@ -750,7 +750,7 @@ namespace VoiceAgain
 
                     double[] complex = new double[2048];
                     double[] floats9 = new double[2048];
-                    MyDecomps[0].NV(fset, complex, floats9);
+                    MyDecomps[0].Spectrum(fset, complex, floats9);
 
                     for (int ii = 0; ii < complex.Length; ii++)
                     {

@@ -19,11 +19,11 @@ namespace VoiceAgain
         {
             this.components = new System.ComponentModel.Container();
             this.wizardButtons = new Wizard();
-            this.headerBar = new KH();
-            this.fileBar = new KH();
-            this.noiseBar = new KH();
-            this.volumeBar = new KH();
-            this.statusBar = new KH();
+            this.headerBar = new HeaderPanel();
+            this.fileBar = new HeaderPanel();
+            this.noiseBar = new HeaderPanel();
+            this.volumeBar = new HeaderPanel();
+            this.statusBar = new HeaderPanel();
             this.filePanel = new Panel();
             this.noisePanel = new Panel();
             this.volumePanel = new Panel();

@@ -71,13 +71,13 @@ namespace VoiceAgain
         #region CONTROLS
         private System.ComponentModel.IContainer components;
         private Wizard wizardButtons;
-        private KH headerBar;
-        private KH fileBar;
+        private HeaderPanel headerBar;
+        private HeaderPanel fileBar;
         private Panel filePanel;
         private Label fileTitleLabel;
-        private KH noiseBar;
-        private KH volumeBar;
-        private KH statusBar;
+        private HeaderPanel noiseBar;
+        private HeaderPanel volumeBar;
+        private HeaderPanel statusBar;
         private Panel noisePanel;
         private Label noiseTitleLabel;
         private Label noiseDescriptionLabel;

@@ -41,7 +41,7 @@ namespace VoiceAgain
 		}
 
 		// The events that someone may subscribe to
-		public event SS BlockSizeRequested;
+		public event SS ScrollOffsetRequested;
 		public event ES ESRaised;
 		public event DS DSRaised;
 		public event WS WSRaised;
@@ -101,17 +101,16 @@ namespace VoiceAgain
 
 		/// <summary>
 		/// With several subscribers, every handler runs but only the value from the last one added
-		/// is returned. With no subscriber, the result is 0, so callers must be ready for a zero
-		/// block size rather than dividing by it or allocating with it.
+		/// is returned. With no subscriber, the result is 0, the offset of an unscrolled view.
 		/// </summary>
-		public int GetBlockSize()
+		public int GetScrollOffset()
 		{
-			int blockSize = 0;
+			int scrollOffset = 0;
 
-			if (this.BlockSizeRequested != null)
-				blockSize = this.BlockSizeRequested();
+			if (this.ScrollOffsetRequested != null)
+				scrollOffset = this.ScrollOffsetRequested();
 
-			return blockSize;
+			return scrollOffset;
 		}
 
 		/// <summary>

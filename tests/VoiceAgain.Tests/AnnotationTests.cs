@@ -43,8 +43,8 @@ namespace VoiceAgain.Tests
 				HijackingManager view = Private.Get<HijackingManager>(form, "view");
 				AnnotationPanel strip = Private.Get<AnnotationPanel>(view, "annotationPanel");
 
-				MH.Instance.Start0 = TimeSpan.FromSeconds(4);
-				MH.Instance.End0 = TimeSpan.FromSeconds(2);
+				TimelineState.Instance.SelectionStart = TimeSpan.FromSeconds(4);
+				TimelineState.Instance.SelectionEnd = TimeSpan.FromSeconds(2);
 				Private.Get<ToolStripMenuItem>(strip, "addMenuItem").PerformClick();
 				AnnotationItem note = Assert.Single(holder.Annotations);
 				Assert.Equal(TimeSpan.FromSeconds(2), note.Time);
@@ -54,7 +54,7 @@ namespace VoiceAgain.Tests
 				Assert.Equal(2, holder.Annotations.Count);
 
 				strip.Refresh();
-				Point onNote = new Point(MH.Instance.GetPixelFromPeriod(note.Time) + 5, 10);
+				Point onNote = new Point(TimelineState.Instance.GetPixelFromPeriod(note.Time) + 5, 10);
 				Private.Call(strip, "OnMouseDownHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, onNote.X, onNote.Y, 0));
 				Private.Call(strip, "OnMouseUpHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, onNote.X, onNote.Y, 0));
 				Assert.Same(note, UpdateDispatcher.Instance.RaiseFE());
@@ -75,8 +75,8 @@ namespace VoiceAgain.Tests
 				Private.Get<ToolStripMenuItem>(strip, "reviewMenuItem").PerformClick();
 				Assert.Single(Application.OpenForms.OfType<AnnotationListForm>());
 				// M in the list adds a note over the selection.
-				MH.Instance.Start0 = TimeSpan.FromSeconds(8);
-				MH.Instance.End0 = TimeSpan.FromSeconds(9);
+				TimelineState.Instance.SelectionStart = TimeSpan.FromSeconds(8);
+				TimelineState.Instance.SelectionEnd = TimeSpan.FromSeconds(9);
 				Private.Call(list, "ProcessCmdKey", Message.Create(list.Handle, 256, IntPtr.Zero, IntPtr.Zero), Keys.M);
 				Assert.Contains(holder.Annotations, n => n.Time == TimeSpan.FromSeconds(8) && n.TimeEnd == TimeSpan.FromSeconds(9));
 				list.Close();
@@ -99,7 +99,7 @@ namespace VoiceAgain.Tests
 				AnnotationPanel strip = Private.Get<AnnotationPanel>(Private.Get<HijackingManager>(form, "view"), "annotationPanel");
 				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(4)));
 				strip.Refresh();
-				int x = MH.Instance.GetPixelFromPeriod(TimeSpan.FromSeconds(2)) + 5;
+				int x = TimelineState.Instance.GetPixelFromPeriod(TimeSpan.FromSeconds(2)) + 5;
 				Private.Call(strip, "OnMouseDownHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, x, 10, 0));
 				Private.Call(strip, "OnMouseUpHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, x, 10, 0));
 				Assert.NotNull(UpdateDispatcher.Instance.RaiseFE());
@@ -152,9 +152,9 @@ namespace VoiceAgain.Tests
 		[Fact]
 		public void NoteEdgesAreHitAndDraggedInPixels()
 		{
-			MH.Instance.Duration = TimeSpan.FromSeconds(10);
-			MH.Instance.Width = 500;
-			MH.Instance.Zoom = 1.0;
+			TimelineState.Instance.Duration = TimeSpan.FromSeconds(10);
+			TimelineState.Instance.VisibleWidth = 500;
+			TimelineState.Instance.Zoom = 1.0;
 			AnnotationItem item = new AnnotationItem(1, TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(6));
 			using (Bitmap bitmap = new Bitmap(500, 30))
 			using (Graphics graphics = Graphics.FromImage(bitmap))

@@ -39,7 +39,7 @@ namespace VoiceAgain.Tests
 					Assert.Same(holder, form.GetCurrentRecording());
 					Assert.Same(holder, UpdateDispatcher.Instance.RaiseGS());
 					Assert.Same(holder, BufferedFile.GetBF.PlayFile);
-					Assert.Equal(TimeSpan.FromSeconds(2), MH.Instance.Duration);
+					Assert.Equal(TimeSpan.FromSeconds(2), TimelineState.Instance.Duration);
 					lock (channels) Assert.Equal(2, channels.Count);
 					form.Close();
 				}
@@ -59,18 +59,18 @@ namespace VoiceAgain.Tests
 				view.Dock = DockStyle.Fill;
 				form.Controls.Add(view);
 				form.Show();
-				MH.Instance.Duration = TimeSpan.FromMilliseconds(100);
+				TimelineState.Instance.Duration = TimeSpan.FromMilliseconds(100);
 				view.Reset();
 				for (int i = 0; i < 20; i++)
 				{
 					view.ZoomIn();
 				}
-				Assert.InRange(MH.Instance.View, 999, 1000);
+				Assert.InRange(TimelineState.Instance.TotalWidth, 999, 1000);
 				for (int i = 0; i < 30; i++)
 				{
 					view.ZoomOut();
 				}
-				Assert.Equal(1.0, MH.Instance.Zoom);
+				Assert.Equal(1.0, TimelineState.Instance.Zoom);
 			}
 		}
 
@@ -82,17 +82,17 @@ namespace VoiceAgain.Tests
 			{
 				form.Controls.Add(view);
 				form.Show();
-				MH.Instance.Duration = TimeSpan.FromSeconds(30);
-				MH.Instance.Start0 = TimeSpan.FromSeconds(3);
-				MH.Instance.End0 = TimeSpan.FromSeconds(9);
+				TimelineState.Instance.Duration = TimeSpan.FromSeconds(30);
+				TimelineState.Instance.SelectionStart = TimeSpan.FromSeconds(3);
+				TimelineState.Instance.SelectionEnd = TimeSpan.FromSeconds(9);
 				view.GoToEnd();
-				Assert.Equal(TimeSpan.FromSeconds(30), MH.Instance.Start1);
-				Assert.Equal(TimeSpan.FromSeconds(30), MH.Instance.End1);
-				Assert.Equal(MH.Instance.Start0, MH.Instance.End0);
+				Assert.Equal(TimeSpan.FromSeconds(30), TimelineState.Instance.Position);
+				Assert.Equal(TimeSpan.FromSeconds(30), TimelineState.Instance.AnchorPosition);
+				Assert.Equal(TimelineState.Instance.SelectionStart, TimelineState.Instance.SelectionEnd);
 				view.GoToStart();
-				Assert.Equal(TimeSpan.Zero, MH.Instance.Start1);
-				Assert.Equal(TimeSpan.Zero, MH.Instance.Start0);
-				Assert.Equal(TimeSpan.Zero, MH.Instance.End0);
+				Assert.Equal(TimeSpan.Zero, TimelineState.Instance.Position);
+				Assert.Equal(TimeSpan.Zero, TimelineState.Instance.SelectionStart);
+				Assert.Equal(TimeSpan.Zero, TimelineState.Instance.SelectionEnd);
 			}
 		}
 	}

@@ -18,8 +18,8 @@ namespace VoiceAgain.Tests
 				form.Show();
 				form.AddRecording(new PlaylistHolder(path));
 				UpdateDispatcher hub = UpdateDispatcher.Instance;
-				MH.Instance.Start1 = TimeSpan.FromMilliseconds(500);
-				MH.Instance.End1 = TimeSpan.FromMilliseconds(500);
+				TimelineState.Instance.Position = TimeSpan.FromMilliseconds(500);
+				TimelineState.Instance.AnchorPosition = TimeSpan.FromMilliseconds(500);
 
 				hub.RaiseBE(true);
 				Assert.True(hub.RaiseQE());
@@ -44,10 +44,10 @@ namespace VoiceAgain.Tests
 				form.Show();
 				form.AddRecording(new PlaylistHolder(path));
 				UpdateDispatcher hub = UpdateDispatcher.Instance;
-				MH.Instance.Start0 = TimeSpan.FromSeconds(2);
-				MH.Instance.End0 = TimeSpan.FromSeconds(1);
-				MH.Instance.Start1 = TimeSpan.FromSeconds(1.5);
-				MH.Instance.End1 = TimeSpan.FromSeconds(1.5);
+				TimelineState.Instance.SelectionStart = TimeSpan.FromSeconds(2);
+				TimelineState.Instance.SelectionEnd = TimeSpan.FromSeconds(1);
+				TimelineState.Instance.Position = TimeSpan.FromSeconds(1.5);
+				TimelineState.Instance.AnchorPosition = TimeSpan.FromSeconds(1.5);
 
 				hub.RaiseBE(true);
 				MainWindowTests.PumpUntil(() => false, 200);
@@ -71,7 +71,7 @@ namespace VoiceAgain.Tests
 				hub.RaiseBE(true);
 				MainWindowTests.PumpUntil(() => false, 600);
 				hub.RaiseBE(false);
-				TimeSpan paused = MH.Instance.Start1;
+				TimeSpan paused = TimelineState.Instance.Position;
 				Assert.InRange(paused.TotalMilliseconds, 400, 1200);
 
 				hub.RaiseBE(true);
@@ -109,31 +109,31 @@ namespace VoiceAgain.Tests
 				form.Controls.Add(view);
 				form.Show();
 				Button stop = Private.Get<Button>(view, "stopButton");
-				MH model = MH.Instance;
+				TimelineState model = TimelineState.Instance;
 				model.Duration = TimeSpan.FromSeconds(60);
 
 				settings.AutoRewind = false;
-				model.Start1 = TimeSpan.FromSeconds(20);
-				model.End1 = TimeSpan.FromSeconds(5);
+				model.Position = TimeSpan.FromSeconds(20);
+				model.AnchorPosition = TimeSpan.FromSeconds(5);
 				stop.PerformClick();
-				Assert.Equal(TimeSpan.FromSeconds(20), model.Start1);
-				Assert.Equal(TimeSpan.FromSeconds(20), model.End1);
+				Assert.Equal(TimeSpan.FromSeconds(20), model.Position);
+				Assert.Equal(TimeSpan.FromSeconds(20), model.AnchorPosition);
 
 				settings.AutoRewind = true;
 				settings.AutoRewindIntervalMode = true;
 				settings.AutoRewindIntervalValue = 5;
 				stop.PerformClick();
-				Assert.Equal(TimeSpan.FromSeconds(15), model.Start1);
-				Assert.Equal(TimeSpan.FromSeconds(15), model.End1);
-				model.Start1 = TimeSpan.FromSeconds(3);
+				Assert.Equal(TimeSpan.FromSeconds(15), model.Position);
+				Assert.Equal(TimeSpan.FromSeconds(15), model.AnchorPosition);
+				model.Position = TimeSpan.FromSeconds(3);
 				stop.PerformClick();
-				Assert.Equal(TimeSpan.Zero, model.Start1);
+				Assert.Equal(TimeSpan.Zero, model.Position);
 
 				settings.AutoRewindIntervalMode = false;
-				model.End1 = TimeSpan.FromSeconds(8);
-				model.Start1 = TimeSpan.FromSeconds(30);
+				model.AnchorPosition = TimeSpan.FromSeconds(8);
+				model.Position = TimeSpan.FromSeconds(30);
 				stop.PerformClick();
-				Assert.Equal(TimeSpan.FromSeconds(8), model.Start1);
+				Assert.Equal(TimeSpan.FromSeconds(8), model.Position);
 				settings.AutoRewind = false;
 			}
 		}

@@ -168,7 +168,7 @@ namespace ZalriDor.TimeMorph.Trackview
             Rectangle testRect = this._drawRectStart;
             // The hit test undoes the HORZOFFSET shift applied when drawing. The start box is
             // tested first, so where the two boxes overlap, START wins.
-            testRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetBlockSize(), 0);
+            testRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetScrollOffset(), 0);
             if ( testRect.Contains(pt) )
             {
                 hit = HitZone.VV;
@@ -177,7 +177,7 @@ namespace ZalriDor.TimeMorph.Trackview
             if (hit == HitZone.NV)
             {
                 testRect = this._drawRectEnd;
-                testRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetBlockSize(), 0);
+                testRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetScrollOffset(), 0);
                 if (testRect.Contains(pt))
                 {
                     hit = HitZone.YV;
@@ -199,13 +199,13 @@ namespace ZalriDor.TimeMorph.Trackview
                 // The mouse x is treated as the centre of the box being dragged: the start box's
                 // left edge sits half its width to the left, and the end marker's right edge half
                 // its width to the right.
-                int pos = xDelta - (this._drawRectStart.Width / 2) + VoiceAgain.UpdateDispatcher.Instance.GetBlockSize();
-                this.Time = VoiceAgain.MH.Instance.GetPeriodFromPixel(pos);
+                int pos = xDelta - (this._drawRectStart.Width / 2) + VoiceAgain.UpdateDispatcher.Instance.GetScrollOffset();
+                this.Time = VoiceAgain.TimelineState.Instance.GetPeriodFromPixel(pos);
             }
             else if (HitZone.YV == hitZone)
             {
-                int pos = xDelta + (this._drawRectEnd.Width / 2) + VoiceAgain.UpdateDispatcher.Instance.GetBlockSize();
-                this.TimeEnd = VoiceAgain.MH.Instance.GetPeriodFromPixel(pos);
+                int pos = xDelta + (this._drawRectEnd.Width / 2) + VoiceAgain.UpdateDispatcher.Instance.GetScrollOffset();
+                this.TimeEnd = VoiceAgain.TimelineState.Instance.GetPeriodFromPixel(pos);
             }
         }
 
@@ -228,7 +228,7 @@ namespace ZalriDor.TimeMorph.Trackview
                 TimeSpan startTime = this.Time;
                 TimeSpan width = this.TimeEnd - startTime;
                 // The 10 px taken off leaves room for the end marker, which is 10 px wide.
-                int annotationLength = VoiceAgain.MH.Instance.GetPixelFromPeriod(width) - 10;
+                int annotationLength = VoiceAgain.TimelineState.Instance.GetPixelFromPeriod(width) - 10;
 
                 // nextPosition will be used to limit the duration to the next annotation item in the chain.
                 if ( annotationLength < nextPosition )
@@ -286,11 +286,11 @@ namespace ZalriDor.TimeMorph.Trackview
             // Positions are clamped to the range -1000 to 5000 px so far off-screen times do not
             // produce huge rectangles. An end before the start gives a negative width, and then
             // nothing is filled.
-            int startX = Math.Min(5000, Math.Max(-1000, VoiceAgain.MH.Instance.GetPixelFromPeriod(this.Time)));
-            int endX = Math.Min(5000, Math.Max(-1000, VoiceAgain.MH.Instance.GetPixelFromPeriod(this.TimeEnd)));
+            int startX = Math.Min(5000, Math.Max(-1000, VoiceAgain.TimelineState.Instance.GetPixelFromPeriod(this.Time)));
+            int endX = Math.Min(5000, Math.Max(-1000, VoiceAgain.TimelineState.Instance.GetPixelFromPeriod(this.TimeEnd)));
             Color bkgndLabelColor = Color.FromArgb( 70, this.LabelColor);
             Rectangle drawRect = new Rectangle( startX, annotationRect.Top + 3, endX - startX, annotationRect.Height - 6);
-            drawRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetBlockSize(), 0);
+            drawRect.Offset(-VoiceAgain.UpdateDispatcher.Instance.GetScrollOffset(), 0);
 
             using (var bkgndBrush = new SolidBrush(bkgndLabelColor))
             {
@@ -307,8 +307,8 @@ namespace ZalriDor.TimeMorph.Trackview
         {
             // Evaluate along left-edge and right-edge, start and end times, respectively.
             // Constrain to reasonable limits so DrawString and Rectangle objects will function properly.
-            int startX = Math.Min(5000, Math.Max(-1000, VoiceAgain.MH.Instance.GetPixelFromPeriod(this.Time)));
-            int endX = Math.Min(5000, Math.Max(-1000, VoiceAgain.MH.Instance.GetPixelFromPeriod(this.TimeEnd)));
+            int startX = Math.Min(5000, Math.Max(-1000, VoiceAgain.TimelineState.Instance.GetPixelFromPeriod(this.Time)));
+            int endX = Math.Min(5000, Math.Max(-1000, VoiceAgain.TimelineState.Instance.GetPixelFromPeriod(this.TimeEnd)));
 
             // The rectangles are kept in unshifted timeline coordinates. Hit testing and dragging
             // take HORZOFFSET back off, so the two must stay in step.
@@ -318,7 +318,7 @@ namespace ZalriDor.TimeMorph.Trackview
             Rectangle firstDrawRect = this._drawRectEnd;
             Rectangle lastDrawRect = this._drawRectStart;
 
-            int xOffset = VoiceAgain.UpdateDispatcher.Instance.GetBlockSize();
+            int xOffset = VoiceAgain.UpdateDispatcher.Instance.GetScrollOffset();
 
             // The pens and brush are created once from LabelColor and cached. If LabelColor
             // changes later, the cached ones keep the old colour.

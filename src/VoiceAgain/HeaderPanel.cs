@@ -9,12 +9,12 @@ namespace VoiceAgain
 	/// <summary>
 	/// This is the WaveTransportPanel that is opaque.
 	/// </summary>
-	public sealed class KH : Panel
+	public sealed class HeaderPanel : Panel
 	{
 		// This is the controls container.
 		private System.ComponentModel.IContainer components;
 
-		public KH()
+		public HeaderPanel()
 		{
 			// Required for Windows.Forms Class Composition Designer support
 			InitializeComponent();

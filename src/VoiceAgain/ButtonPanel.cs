@@ -9,12 +9,12 @@ namespace VoiceAgain
 	/// <summary>
 	/// This is the WaveTransportPanel that is opaque.
 	/// </summary>
-	public sealed class FH : Panel
+	public sealed class ButtonPanel : Panel
 	{
 		// This is the controls container.
 		private System.ComponentModel.IContainer components;
 
-		public FH()
+		public ButtonPanel()
 		{
 			// Required for Windows.Forms Class Composition Designer support
 			InitializeComponent();

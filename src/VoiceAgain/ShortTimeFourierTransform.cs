@@ -7,7 +7,7 @@ namespace VoiceAgain
 	/// the last fftSize samples (sqrt-Hann weighted), each inverse transform overlap-adds the
 	/// weighted result and gives back the next hop (fftSize / overlap) of finished samples.
 	/// </summary>
-	public sealed class VQ
+	public sealed class ShortTimeFourierTransform
 	{
 		private int m_size;
 		private int m_hop;
@@ -18,7 +18,7 @@ namespace VoiceAgain
 		/// <summary>
 		/// Prepares a transform of fftSize points (a power of two) with the given overlap.
 		/// </summary>
-		public bool NV(int fftSize, int overlap, int bitDepth, int channels, int sampleRate)
+		public bool Init(int fftSize, int overlap, int bitDepth, int channels, int sampleRate)
 		{
 			if (fftSize < 2 || (fftSize & (fftSize - 1)) != 0 || overlap < 1)
 			{
@@ -44,7 +44,7 @@ namespace VoiceAgain
 		/// <summary>
 		/// Releases the state.
 		/// </summary>
-		public void NV()
+		public void Release()
 		{
 			m_window = null;
 			m_overlap = null;
@@ -53,7 +53,7 @@ namespace VoiceAgain
 		/// <summary>
 		/// Forward transform of the windowed samples into interleaved (re, im) pairs.
 		/// </summary>
-		public void VV(double[] samples, double[] complex)
+		public void Forward(double[] samples, double[] complex)
 		{
 			for (int n = 0; n < m_size; n++)
 			{
@@ -67,7 +67,7 @@ namespace VoiceAgain
 		/// Inverse transform of a spectrum whose first half holds the positive frequencies; the
 		/// negative ones are rebuilt as their conjugates. The next hop of output goes to samples.
 		/// </summary>
-		public void YV(double[] complex, double[] samples)
+		public void Inverse(double[] complex, double[] samples)
 		{
 			for (int k = 1; k < m_size / 2; k++)
 			{
@@ -89,10 +89,10 @@ namespace VoiceAgain
 		/// Magnitude spectrum of the windowed samples, on the scale the noise reducer compares
 		/// with (twice the modulus), and the phase of each bin.
 		/// </summary>
-		public void NV(double[] samples, double[] magnitudes, double[] phases)
+		public void Spectrum(double[] samples, double[] magnitudes, double[] phases)
 		{
 			double[] complex = new double[2 * m_size];
-			VV(samples, complex);
+			Forward(samples, complex);
 			int count = Math.Min(m_size, magnitudes.Length);
 			for (int k = 0; k < count; k++)
 			{

@@ -9,33 +9,33 @@ namespace VoiceAgain
 	/// <summary>
 	/// Support variables across wave windows.
 	/// </summary>
-	public sealed class MH
+	public sealed class TimelineState
 	{
 		/// <summary>
 		/// The single shared instance holds the selection, duration and zoom that every wave window
 		/// reads, so changes made here show in all views.
 		/// </summary>
-		private static MH m_instance;
+		private static TimelineState m_instance;
 
 		/// <summary>
 		/// The current move mode.
 		/// </summary>
-		private OH m_mode;
+		private SelectionEdge m_mode;
 
 		#region creator
 
 		/// <summary>
 		/// Static constructor.
 		/// </summary>
-		static MH()
+		static TimelineState()
 		{
-			m_instance = new MH();
+			m_instance = new TimelineState();
 		}
 
 		/// <summary>
 		/// Private constructor
 		/// </summary>
-		private MH()
+		private TimelineState()
 		{
 		}
 
@@ -46,7 +46,7 @@ namespace VoiceAgain
 		/// <summary>
 		/// Get the singleton.
 		/// </summary>
-		public static MH Instance
+		public static TimelineState Instance
 		{
 			get
 			{
@@ -57,64 +57,64 @@ namespace VoiceAgain
 		/// <summary>
 		/// This is the selection
 		/// </summary>
-		private TimeSpan m_start0 = new TimeSpan(0);
-		public TimeSpan Start0
+		private TimeSpan m_selectionStart = new TimeSpan(0);
+		public TimeSpan SelectionStart
 		{
 			get
 			{
-				return m_start0;
+				return m_selectionStart;
 			}
 			set
 			{
-				m_start0 = value;
+				m_selectionStart = value;
 			}
 		}
 
 		/// <summary>
 		/// This is the selection
 		/// </summary>
-		private TimeSpan m_end0 = new TimeSpan(0);
-		public TimeSpan End0
+		private TimeSpan m_selectionEnd = new TimeSpan(0);
+		public TimeSpan SelectionEnd
 		{
 			get
 			{
-				return m_end0;
+				return m_selectionEnd;
 			}
 			set
 			{
-				m_end0 = value;
+				m_selectionEnd = value;
 			}
 		}
 
 		/// <summary>
-		/// This is the selection
+		/// This is the play position.
 		/// </summary>
-		private TimeSpan m_start1 = new TimeSpan(0);
-		public TimeSpan Start1
+		private TimeSpan m_position = new TimeSpan(0);
+		public TimeSpan Position
 		{
 			get
 			{
-				return m_start1;
+				return m_position;
 			}
 			set
 			{
-				m_start1 = value;
+				m_position = value;
 			}
 		}
 
 		/// <summary>
-		/// This is the selection
+		/// This is the anchor that the position goes back to.
 		/// </summary>
-		private TimeSpan m_end1 = new TimeSpan(0);
-		public TimeSpan End1
+		private TimeSpan m_anchorPosition = new TimeSpan(0);
+		public TimeSpan AnchorPosition
 		{
 			get
 			{
-				return m_end1;
+				return m_anchorPosition;
 			}
 			set
 			{
-				m_end1 = value;
+				m_anchorPosition = value;
 			}
 		}
 
@@ -137,16 +137,16 @@ namespace VoiceAgain
 		/// <summary>
 		/// This is the width of the wave view.
 		/// </summary>
-		private int m_width = 500;
-		public int Width
+		private int m_visibleWidth = 500;
+		public int VisibleWidth
 		{
 			get
 			{
-				return m_width;
+				return m_visibleWidth;
 			}
 			set
 			{
-				m_width = value;
+				m_visibleWidth = value;
 			}
 		}
 
@@ -169,13 +169,13 @@ namespace VoiceAgain
 		/// <summary>
 		/// Get the calculated view width.
 		/// </summary>
-		public int View
+		public int TotalWidth
 		{
 			get
 			{
 				// The full scrollable width in pixels, truncated. For example, width 500 at zoom
 				// 2.5 gives 1250.
-				return (int)(m_width * m_zoom);
+				return (int)(m_visibleWidth * m_zoom);
 			}
 		}
 
@@ -204,7 +204,7 @@ namespace VoiceAgain
 		public TimeSpan GetPeriodFromPixel(int x)
 		{
 			// Get the current view.
-			int tw = View;
+			int tw = TotalWidth;
 
 			// The pixel is clamped to 0..View, so positions off either end map to the start or end
 			// of the duration.
@@ -245,12 +245,12 @@ namespace VoiceAgain
 			}
 
 			// Get the current view.
-			int tw = View;
+			int tw = TotalWidth;
 
 			// And calculate the factor.
 			double factor0 = period.TotalMilliseconds / m_duration.TotalMilliseconds;
 
-			int x = (int)(View * factor0 + .5);
+			int x = (int)(TotalWidth * factor0 + .5);
 			return x;
 		}
 
@@ -318,14 +318,14 @@ namespace VoiceAgain
 		public void Select(int x, bool select)
 		{
 			// Id
-			int id = x + UpdateDispatcher.Instance.GetBlockSize();
+			int id = x + UpdateDispatcher.Instance.GetScrollOffset();
 
 			// Calculate the period.
 			TimeSpan period = GetPeriodFromPixel(id);
 
 			// Correct.
-			TimeSpan left0 = this.Start0;
-			TimeSpan right0 = this.End0;
+			TimeSpan left0 = this.SelectionStart;
+			TimeSpan right0 = this.SelectionEnd;
 			// The start and end may be stored in either order, so the code orders them before the
 			// hit test and writes them back ordered.
 			if (left0 > right0)
@@ -340,25 +340,25 @@ namespace VoiceAgain
 			int current1 = this.GetPixelFromPeriod(right0);
 
 			// Hit?
-			m_mode = OH.NV;
+			m_mode = SelectionEdge.NV;
 			// A press within 4 pixels of an edge grabs that edge, and the left edge wins when both
 			// are that close. Otherwise a new selection starts.
 			if (Math.Abs(current0 - id) < 5)
 			{
-				m_mode = OH.VV;
+				m_mode = SelectionEdge.VV;
 			}
 			else if (Math.Abs(current1 - id) < 5)
 			{
-				m_mode = OH.YV;
+				m_mode = SelectionEdge.YV;
 			}
 
 			// Update.
-			m_end1 = period;
+			m_anchorPosition = period;
 			// The secondary markers collapse onto the click point.
-			m_start1 = m_end1;
+			m_position = m_anchorPosition;
 
 			// Zero?
-			if (m_mode == OH.NV)
+			if (m_mode == SelectionEdge.NV)
 			{
 				// A plain click starts an empty selection at the click. With shift held (select
 				// false), the existing start is kept and the end moves to the click.
@@ -373,18 +373,18 @@ namespace VoiceAgain
 					right0 = period;
 				}
 			}
-			else if (OH.VV == m_mode)
+			else if (SelectionEdge.VV == m_mode)
 			{
 				left0 = period;
 			}
-			else if (OH.YV == m_mode)
+			else if (SelectionEdge.YV == m_mode)
 			{
 				right0 = period;
 			}
 
 			// Update.
-			this.Start0 = left0;
-			this.End0 = right0;
+			this.SelectionStart = left0;
+			this.SelectionEnd = right0;
 
 			// Redraw.
 			UpdateDispatcher.Instance.RaiseHS();
@@ -394,20 +394,20 @@ namespace VoiceAgain
 		/// <summary>
 		/// Calculate the mode for that location.
 		/// </summary>
-		public OH ShouldSelect(int x)
+		public SelectionEdge ShouldSelect(int x)
 		{
 			// Returns the drag mode without changing state, so hovering can set the cursor. Any
 			// exception falls back to no edge.
-			OH mode = OH.NV;
+			SelectionEdge mode = SelectionEdge.NV;
 
 			try
 			{
 				// Id
-				int id = x + UpdateDispatcher.Instance.GetBlockSize();
+				int id = x + UpdateDispatcher.Instance.GetScrollOffset();
 
 				// Correct.
-				TimeSpan left0 = this.Start0;
-				TimeSpan right0 = this.End0;
+				TimeSpan left0 = this.SelectionStart;
+				TimeSpan right0 = this.SelectionEnd;
 				if (left0 > right0)
 				{
 					TimeSpan holder = right0;
@@ -421,11 +421,11 @@ namespace VoiceAgain
 
 				if (Math.Abs(current0 - id) < 5)
 				{
-					mode = OH.VV;
+					mode = SelectionEdge.VV;
 				}
 				else if (Math.Abs(current1 - id) < 5)
 				{
-					mode = OH.YV;
+					mode = SelectionEdge.YV;
 				}
 			}
 			catch
@@ -443,17 +443,17 @@ namespace VoiceAgain
 		public void MoveClosest(int x)
 		{
 			// Id
-			int id = x + UpdateDispatcher.Instance.GetBlockSize();
+			int id = x + UpdateDispatcher.Instance.GetScrollOffset();
 
 			// Calculate the period.
-			TimeSpan period = MH.Instance.GetPeriodFromPixel(id);
+			TimeSpan period = TimelineState.Instance.GetPeriodFromPixel(id);
 
 			// Set scroll if required.
 			UpdateDispatcher.Instance.RaiseDS(period);
 
 			// Correct.
-			TimeSpan left0 = this.Start0;
-			TimeSpan right0 = this.End0;
+			TimeSpan left0 = this.SelectionStart;
+			TimeSpan right0 = this.SelectionEnd;
 			if (left0 > right0)
 			{
 				// Holder.
@@ -465,57 +465,57 @@ namespace VoiceAgain
 			}
 
 			// Update
-			this.End1 = period;
-			// Start1 marks the anchor edge and End1 follows the pointer. DrawSelection draws both
+			this.AnchorPosition = period;
+			// Position marks the anchor edge and AnchorPosition follows the pointer. DrawSelection draws both
 			// as lines.
-			this.Start1 = left0;
+			this.Position = left0;
 
 			// Switch.
 			switch (m_mode)
 			{
 				// In free mode the drag extends the end. Whichever side of the anchor the pointer
 				// lands on becomes the edge being moved from then on.
-				case OH.NV:
+				case SelectionEdge.NV:
 					// Right is always bigger.
 					right0 = period;
 					if (right0 >= left0)
 					{
-						m_mode = OH.YV;
+						m_mode = SelectionEdge.YV;
 					}
 					else
 					{
 						// Switch to left.
-						m_mode = OH.VV;
+						m_mode = SelectionEdge.VV;
 					}
 					break;
 
-				case OH.VV:
+				case SelectionEdge.VV:
 					// The case 0 of 1.
 					left0 = period;
 					// When a dragged edge crosses the other, the mode swaps, so the same pointer
-					// keeps moving the edge it now represents. Start0 can exceed End0 until the
+					// keeps moving the edge it now represents. SelectionStart can exceed SelectionEnd until the
 					// next reorder.
 					if (left0 >= right0)
 					{
 						// Switch has occured.
-						m_mode = OH.YV;
+						m_mode = SelectionEdge.YV;
 					}
 
 					break;
 
-				case OH.YV:
+				case SelectionEdge.YV:
 					// The case 1 of 0.
 					right0 = period;
 					if (right0 < left0)
 					{
 						// Switch has occured.
-						m_mode = OH.VV;
+						m_mode = SelectionEdge.VV;
 					}
 
 					break;
 			}
-			this.Start0 = left0;
-			this.End0 = right0;
+			this.SelectionStart = left0;
+			this.SelectionEnd = right0;
 
 			// Bail out.
 			UpdateDispatcher.Instance.RaiseNE();
@@ -531,17 +531,17 @@ namespace VoiceAgain
 		public void MoveOneStep(int x)
 		{
 			// Id
-			int id = x + UpdateDispatcher.Instance.GetBlockSize();
+			int id = x + UpdateDispatcher.Instance.GetScrollOffset();
 
 			// Calculate the period.
-			TimeSpan period = MH.Instance.GetPeriodFromPixel(id);
+			TimeSpan period = TimelineState.Instance.GetPeriodFromPixel(id);
 
 			// Set scroll if required.
 			UpdateDispatcher.Instance.RaiseDS(period);
 
 			// Correct.
-			TimeSpan left0 = this.Start0;
-			TimeSpan right0 = this.End0;
+			TimeSpan left0 = this.SelectionStart;
+			TimeSpan right0 = this.SelectionEnd;
 			if (left0 > right0)
 			{
 				// Holder.
@@ -553,23 +553,23 @@ namespace VoiceAgain
 			}
 
 			// Update
-			this.End1 = period;
-			this.Start1 = left0;
+			this.AnchorPosition = period;
+			this.Position = left0;
 
 			// Switch.
 			switch (m_mode)
 			{
 				// On release, left0 and right0 are computed but not stored, so only the secondary
 				// markers and scroll change.
-				case OH.NV:
+				case SelectionEdge.NV:
 					// Right is always bigger.
 					right0 = period;
 					break;
-				case OH.VV:
+				case SelectionEdge.VV:
 					// The case 0 of 1.
 					left0 = period;
 					break;
-				case OH.YV:
+				case SelectionEdge.YV:
 					// The case 1 of 0.
 					right0 = period;
 					break;
@@ -586,16 +586,16 @@ namespace VoiceAgain
 		public void DrawSelection(Graphics graphics, int height)
 		{
 			// Take local copies for performance reasons.
-			TimeSpan start0 = m_start0;
-			TimeSpan end0 = m_end0;
-			TimeSpan start1 = m_start1;
-			TimeSpan end1 = m_end1;
+			TimeSpan start0 = m_selectionStart;
+			TimeSpan end0 = m_selectionEnd;
+			TimeSpan start1 = m_position;
+			TimeSpan end1 = m_anchorPosition;
 
 			// Do we have a delay?
 			if (Duration > TimeSpan.Zero)
 			{
 				// Lookup.
-				int pan = UpdateDispatcher.Instance.GetBlockSize();
+				int pan = UpdateDispatcher.Instance.GetScrollOffset();
 
 				// Convert to pixels.
 				int x0a = GetPixelFromPeriod(start0) - pan;

@@ -11,12 +11,12 @@ namespace VoiceAgain
 	/// <summary>
 	/// Line points.
 	/// </summary>
-	public sealed class DH
+	public sealed class LinePoint
 	{
 		/// <summary>
 		/// Line Point Levels.
 		/// </summary>
-		private EH m_lpl;
+		private LinePointLevel m_lpl;
 
 		/// <summary>
 		/// The location.
@@ -43,7 +43,7 @@ namespace VoiceAgain
 		/// </summary>
 		/// <param name="lpl"></param>
 		/// <param name="x"></param>
-		public DH(EH lpl, int x)
+		public LinePoint(LinePointLevel lpl, int x)
 		{
 			// Copy.
 			m_lpl = lpl;
@@ -53,7 +53,7 @@ namespace VoiceAgain
 		/// <summary>
 		/// Property.
 		/// </summary>
-		public EH Type
+		public LinePointLevel Type
 		{
 			get
 			{
@@ -105,7 +105,7 @@ namespace VoiceAgain
 		/// <summary>
 		/// Property.
 		/// </summary>
-		public bool Bool
+		public bool ShowTime
 		{
 			get
 			{
@@ -121,19 +121,19 @@ namespace VoiceAgain
 	/// <summary>
 	/// The comparer used bye the DrawingPanel.
 	/// </summary>
-	public sealed class WH : IComparer<DH>
+	public sealed class LinePointComparer : IComparer<LinePoint>
 	{
 		/// <summary>
 		/// Default constructor.
 		/// </summary>
-		public WH()
+		public LinePointComparer()
 		{
 		}
 
 		/// <summary>
 		/// This is the sorting mechanism of the L1Ps.
 		/// </summary>
-		public int Compare(DH x, DH y)
+		public int Compare(LinePoint x, LinePoint y)
 		{
 			// Damn fast comparison.
 			int xx = x.X;

@@ -9,7 +9,7 @@ using A;
 
 namespace VoiceAgain
 {
-	public sealed class SH : Control
+	public sealed class TimingRuler : Control
 	{
 		private IContainer m_components;
 
@@ -21,7 +21,7 @@ namespace VoiceAgain
 		/// <summary>
 		/// The unit currently displayed.
 		/// </summary>
-		private QH m_state;
+		private DisplayUnit m_state;
 
 		/// <summary>
 		/// The step between major lines.
@@ -46,9 +46,9 @@ namespace VoiceAgain
 		/// <summary>
 		/// The line points.
 		/// </summary>
-		private List<DH> m_steps = new List<DH>();
+		private List<LinePoint> m_steps = new List<LinePoint>();
 
-		public SH()
+		public TimingRuler()
 		{
 			// Required for Windows.Forms Class Composition Designer support
 			InitializeComponent();
@@ -84,7 +84,7 @@ namespace VoiceAgain
 			m_steps.Clear();
 
 			// Verify.
-			if (MH.Instance.Duration > TimeSpan.Zero)
+			if (TimelineState.Instance.Duration > TimeSpan.Zero)
 			{
 				// End.
 				using (Graphics graphics = this.CreateGraphics())
@@ -94,10 +94,10 @@ namespace VoiceAgain
 
 					// Start with seconds.
 					m_sg = 1;
-					m_state = QH.Seconds;
+					m_state = DisplayUnit.Seconds;
 
 					// One less than the view, so the last tick lands on the final visible pixel.
-					int w0 = MH.Instance.View - 1; // Screen width
+					int w0 = TimelineState.Instance.TotalWidth - 1; // Screen width
 
 					int s = -1; // Seconds
 
@@ -105,7 +105,7 @@ namespace VoiceAgain
 					int w = w0;
 
 					// Calculate the duration of the audio.
-					TimeSpan duration = MH.Instance.Duration;
+					TimeSpan duration = TimelineState.Instance.Duration;
 
 					// Recalculate the number of seconds.
 					s = (int)Math.Ceiling(duration.TotalSeconds);
@@ -125,19 +125,19 @@ namespace VoiceAgain
 						{
 							switch (m_state)
 							{
-								case QH.Seconds:
-									m_state = QH.Minutes;
+								case DisplayUnit.Seconds:
+									m_state = DisplayUnit.Minutes;
 									// Converts the unit count on a unit change. Example: 600 s
 									// gives 10 minutes. Ceiling keeps it at 1 or more.
 									s = (int)Math.Ceiling((double)s/60);
 									m_sg = 1;
 									break;
-								case QH.Minutes:
-									m_state = QH.Hours;
+								case DisplayUnit.Minutes:
+									m_state = DisplayUnit.Hours;
 									s = (int)Math.Ceiling((double)s/60);
 									m_sg = 1;
 									break;
-								case QH.Hours:
+								case DisplayUnit.Hours:
 									gs = true;
 									break;
 								default:
@@ -154,7 +154,7 @@ namespace VoiceAgain
 					int steps1 = (int)Math.Ceiling(steps0);
 
 					// Change.
-					double ss = MH.Instance.Duration.TotalMilliseconds;
+					double ss = TimelineState.Instance.Duration.TotalMilliseconds;
 					double width = GetMilliseconds(steps0);
 					// Steps0 times m_sg is the ruler span, which can exceed the duration. The
 					// ratio rescales pixels so the rounded-up span fits the view. Example: 10
@@ -208,7 +208,7 @@ namespace VoiceAgain
 						int cpos = (int)(cs * w1);
 
 						// Verify.
-						DH cp0 = new DH(EH.NV, cpos);
+						LinePoint cp0 = new LinePoint(LinePointLevel.NV, cpos);
 
 						// First check if we need to do something.
 						if (cpos > top0)
@@ -227,7 +227,7 @@ namespace VoiceAgain
 									int posi = (enough * up) / 5 + top0;
 									if (up != 5)
 									{
-										DH add = new DH(EH.VV, posi);
+										LinePoint add = new LinePoint(LinePointLevel.VV, posi);
 										m_steps.Add(add);
 									}
 								}
@@ -243,12 +243,12 @@ namespace VoiceAgain
 									{
 										if (up%2 == 0)
 										{
-											DH add = new DH(EH.VV, posi);
+											LinePoint add = new LinePoint(LinePointLevel.VV, posi);
 											m_steps.Add(add);
 										}
 										else
 										{
-											DH add = new DH(EH.YV, posi);
+											LinePoint add = new LinePoint(LinePointLevel.YV, posi);
 											m_steps.Add(add);
 										}
 									}
@@ -269,7 +269,7 @@ namespace VoiceAgain
 									{
 										if (up != 5)
 										{
-											DH add = new DH(EH.YV, posi);
+											LinePoint add = new LinePoint(LinePointLevel.YV, posi);
 
 											// What is the period?
 											double periodr = GetMilliseconds(tx);
@@ -279,14 +279,14 @@ namespace VoiceAgain
 											// Display often.
 											if (zg >= 10 && s_i > 500 && up != 10)
 											{
-												add.Bool = true;
+												add.ShowTime = true;
 											}
 
 											m_steps.Add(add);
 										}
 										else
 										{
-											DH add = new DH(EH.VV, posi);
+											LinePoint add = new LinePoint(LinePointLevel.VV, posi);
 
 											// What is the period?
 											double periodr = GetMilliseconds(tx);
@@ -295,7 +295,7 @@ namespace VoiceAgain
 											// Display occasionally.
 											if (s_i > 100 && up != 10)
 											{
-												add.Bool = true;
+												add.ShowTime = true;
 											}
 
 											m_steps.Add(add);
@@ -321,7 +321,7 @@ namespace VoiceAgain
 						if (0 != top00 &&
 							steps1 != top00)
 						{
-							cp0.Bool = true;
+							cp0.ShowTime = true;
 						}
 
 						// Add.
@@ -337,7 +337,7 @@ namespace VoiceAgain
 			// Sort.
 			{
 				// Recreate our sort comparer.
-				WH sortComp = new WH();
+				LinePointComparer sortComp = new LinePointComparer();
 
 				// Sort the collection of Linepoints with our Comparer.
 				m_steps.Sort(sortComp);
@@ -405,19 +405,19 @@ namespace VoiceAgain
 				{
 					// Draw the line.
 					int x = (w * g1) / level + from;
-					EH state = EH.NV;
+					LinePointLevel state = LinePointLevel.NV;
 					// Every fifth sub tick gets the taller type.
 					if ((g1 % 5) == 0)
 					{
-						state = EH.ZV;
+						state = LinePointLevel.ZV;
 					}
 					else
 					{
-						state = EH.IV;
+						state = LinePointLevel.IV;
 					}
 
 					// Draw the line.
-					DH p1 = new DH(state, x);
+					LinePoint p1 = new LinePoint(state, x);
 
 					// Calculate.
 					double milliseconds = Math.Round((start + ((double)g1) / level / divisions) * 1000)/1000;
@@ -426,11 +426,11 @@ namespace VoiceAgain
 					p1.Time = period; // That's the time of course.
 					p1.Zoom = level;
 					// Force display?
-					if (x < (MH.Instance.View - 30) &&
+					if (x < (TimelineState.Instance.TotalWidth - 30) &&
 						every != -1 &&
 						(g1 % every) == 0)
 					{
-						p1.Bool = true;
+						p1.ShowTime = true;
 					}
 
 					// Add.
@@ -466,7 +466,7 @@ namespace VoiceAgain
 						this.DrawSteps(a1);
 
 						// The middle.
-						const int h = SH.TIMEHEIGHT;
+						const int h = TimingRuler.TIMEHEIGHT;
 						
 						a1.DrawLine(SystemPens.ControlLight, 0, Height - h, Width, Height - h);
 						a1.DrawLine(SystemPens.ControlDark, 0, Height - h - 1, Width, Height - h - 1);
@@ -481,7 +481,7 @@ namespace VoiceAgain
 				pe.Graphics.DrawLine(SystemPens.ControlDark, 0, Height - 1, Width, Height - 1);
 
 				// Draw some extra.
-				MH.Instance.DrawSelection(pe.Graphics, Height);
+				TimelineState.Instance.DrawSelection(pe.Graphics, Height);
 
 				// Draw the overview.
 				DrawMarkers(pe.Graphics);
@@ -497,17 +497,17 @@ namespace VoiceAgain
 		/// </summary>
 		private void DrawSteps(Graphics graphics)
 		{
-			const int g = SH.TIMEHEIGHT;
+			const int g = TimingRuler.TIMEHEIGHT;
 			const int h = g;
 
 			// Local copies.
 			int top = Height - h;
-			int pan = UpdateDispatcher.Instance.GetBlockSize();
+			int pan = UpdateDispatcher.Instance.GetScrollOffset();
 
 			int lower = pan;
-			int upper = lower + MH.Instance.Width;
+			int upper = lower + TimelineState.Instance.VisibleWidth;
 
-			int duration = MH.Instance.View;
+			int duration = TimelineState.Instance.TotalWidth;
 
 			// The visible fraction of the full view, used to estimate an index window into
 			// m_steps.
@@ -535,7 +535,7 @@ namespace VoiceAgain
 			for (int x = 0; x < total; x++)
 			{
 				// Separate out the positions.
-				DH pos = m_steps[x];
+				LinePoint pos = m_steps[x];
 
 				// Draw - the offset is ok!
 				int offset = pos.X - pan;
@@ -554,7 +554,7 @@ namespace VoiceAgain
 				}
 
 				// Set the level.
-				EH level = pos.Type;
+				LinePointLevel level = pos.Type;
 
 				// Starting point.
 				float frac = 1;
@@ -567,24 +567,24 @@ namespace VoiceAgain
 				// the tallest and the finest sub ticks (0.875) the shortest.
 				switch (level)
 				{
-					case EH.NV:
+					case LinePointLevel.NV:
 						frac = 0.625f;
 						bursh = Brushes.Black;
 						pen = m_penMaj;
 						break;
-					case EH.VV:
+					case LinePointLevel.VV:
 						frac = 0.6666667f;
 						bursh = Brushes.DarkOliveGreen;
 						break;
-					case EH.YV:
+					case LinePointLevel.YV:
 						frac = 0.75f;
 						bursh = Brushes.DarkSlateGray;
 						break;
-					case EH.ZV:
+					case LinePointLevel.ZV:
 						frac = 0.8125f;
 						bursh = Brushes.DimGray;
 						break;
-					case EH.IV:
+					case LinePointLevel.IV:
 						frac = 0.875f;
 						bursh = Brushes.DimGray;
 						break;
@@ -600,10 +600,10 @@ namespace VoiceAgain
 					Height);
 
 				// Draw the time when asked.
-				if (pos.Bool)
+				if (pos.ShowTime)
 				{
 					// Specifics.
-					bool specifics = EH.ZV == level || EH.IV == level || pos.Zoom > 0;
+					bool specifics = LinePointLevel.ZV == level || LinePointLevel.IV == level || pos.Zoom > 0;
 
 					// Draw the time.
 					DrawTime(graphics, 
@@ -661,11 +661,11 @@ namespace VoiceAgain
 			// Turns step units into milliseconds using the current major step and unit. Example: 2
 			// steps of 5 minutes gives 600000 ms.
 			double milliseconds = seconds * m_sg * 1000;
-			if (QH.Minutes == m_state)
+			if (DisplayUnit.Minutes == m_state)
 			{
 				milliseconds *= 60;
 			}
-			else if (QH.Hours == m_state)
+			else if (DisplayUnit.Hours == m_state)
 			{
 				milliseconds *= 3600;
 			}
@@ -719,8 +719,8 @@ namespace VoiceAgain
 		private void DrawMarkers(Graphics graphics)
 		{
 			// Start.
-			TimeSpan start = MH.Instance.Start0;
-			TimeSpan end = MH.Instance.End0;
+			TimeSpan start = TimelineState.Instance.SelectionStart;
+			TimeSpan end = TimelineState.Instance.SelectionEnd;
 
 			if (start != end)
 			{
@@ -733,14 +733,14 @@ namespace VoiceAgain
 				}
 
 				// Pixel base.
-				int pan = UpdateDispatcher.Instance.GetBlockSize();
+				int pan = UpdateDispatcher.Instance.GetScrollOffset();
 				// Clamped to -1000..5000 px so far off-screen ends do not pass huge coordinates to
 				// GDI+.
-				int pvStart = System.Math.Min(5000, System.Math.Max(-1000, MH.Instance.GetPixelFromPeriod(start) - pan));
-				int pvEnd = System.Math.Min(5000, System.Math.Max(-1000, MH.Instance.GetPixelFromPeriod(end) - pan));
+				int pvStart = System.Math.Min(5000, System.Math.Max(-1000, TimelineState.Instance.GetPixelFromPeriod(start) - pan));
+				int pvEnd = System.Math.Min(5000, System.Math.Max(-1000, TimelineState.Instance.GetPixelFromPeriod(end) - pan));
 
 				// Selection area too.
-				if (MH.Instance.Playing)
+				if (TimelineState.Instance.Playing)
 				{
 					// Selection.
 					Rectangle selection = new Rectangle(pvStart, 0, pvEnd - pvStart, 10);
@@ -791,7 +791,7 @@ namespace VoiceAgain
 				// Select.
 				bool shift = ((Control.ModifierKeys & Keys.Shift) == Keys.Shift);
 				// Shift extends the selection rather than starting a new one.
-				MH.Instance.Select(mx, !shift);
+				TimelineState.Instance.Select(mx, !shift);
 			}
 		}
 
@@ -802,21 +802,21 @@ namespace VoiceAgain
 			{
 				// A drag moves the grabbed edge. Without a button held, a hover only updates the
 				// cursor.
-				MH.Instance.MoveClosest(e.X);
+				TimelineState.Instance.MoveClosest(e.X);
 				return;
 			}
 
 			// Determine if we are close to the lines.
-			OH state = MH.Instance.ShouldSelect(e.X);
+			SelectionEdge state = TimelineState.Instance.ShouldSelect(e.X);
 
 			// Do it.
 			switch (state)
 			{
-				case OH.NV:
+				case SelectionEdge.NV:
 					Cursor = Cursors.Default;
 					break;
-				case OH.VV:
-				case OH.YV:
+				case SelectionEdge.VV:
+				case SelectionEdge.YV:
 					Cursor = Cursors.VSplit;
 					break;
 				default:
@@ -829,7 +829,7 @@ namespace VoiceAgain
 			// Only left mode.
 			if (e.Button == MouseButtons.Left)
 			{
-				MH.Instance.MoveOneStep(e.X);
+				TimelineState.Instance.MoveOneStep(e.X);
 			}
 		}
 
@@ -870,7 +870,7 @@ namespace VoiceAgain
 		/// This is the state the WaveTransportControl is in,
 		/// used to display the correct widgets onto it.
 		/// </summary>
-		public enum QH
+		public enum DisplayUnit
 		{
 			/// <summary>
 			/// Display Seconds
