@@ -252,7 +252,7 @@ namespace A
 				for(int y=playlist.Annotations.Count-1; y>=0; y--) {
 					AnnotationItem item = playlist.Annotations[y];
 
-					if(item.NV(point)!=HitZone.NV) {
+					if(item.HitTest(point)!=HitZone.NV) {
 						result=item;
 						break;
 					}
@@ -339,7 +339,7 @@ namespace A
 
 				int labelWidth = TimelineState.Instance.GetPixelFromPeriod(span);
 
-				item.NV(graphics, labelWidth);				
+				item.OnPaintPre(graphics, labelWidth);				
 			}
 		}
 
@@ -356,20 +356,20 @@ namespace A
 				// so it stays on top of any overlap.
 				foreach(AnnotationItem item in playlist.Annotations) {
 					if(item != selectedItem)
-						item.NV(graphics, bounds);
+						item.OnPaintBkgnd(graphics, bounds);
 				}
 
 				if(selectedItem!=null) {
-					selectedItem.NV(graphics, bounds);
+					selectedItem.OnPaintBkgnd(graphics, bounds);
 				}
 
 				foreach(AnnotationItem item in playlist.Annotations) {
 					if(item != selectedItem)
-						item.VV(graphics, bounds);
+						item.OnPaintItem(graphics, bounds);
 				}
 
 				if(selectedItem!=null) {
-					selectedItem.VV(graphics, bounds);
+					selectedItem.OnPaintItem(graphics, bounds);
 				}
 			}
 
@@ -444,7 +444,7 @@ namespace A
 			hitItem = this.FindAnnotationAt(new Point(e.X, e.Y));
 
 			if(hitItem!=null) {
-				dragHandle = hitItem.NV(new Point(e.X, e.Y));
+				dragHandle = hitItem.HitTest(new Point(e.X, e.Y));
 				selectedItem=hitItem;
 				hitItem.Selected=true;
 
@@ -501,7 +501,7 @@ namespace A
 					int
 					position = Math.Min(limit, e.X);
 					
-					selectedItem.NV(dragHandle, position);
+					selectedItem.AdjustHitZone(dragHandle, position);
 				}
 				else if(dragHandle==HitZone.YV) {
 					int
@@ -512,7 +512,7 @@ namespace A
 					int
 					position = Math.Min(limit, e.X);
 
-					selectedItem.NV(dragHandle, position);
+					selectedItem.AdjustHitZone(dragHandle, position);
 				}
 
 				// Dragging one edge past the other swaps start and end, so Time never comes after

@@ -409,7 +409,7 @@ namespace A
 				key += " " + KeyMappingForm.kCntrl;
 			}
 			bool found = false;
-			foreach (KeymapInfo keymap in BD.NV.Keymaps)
+			foreach (KeymapInfo keymap in KeymapStore.Instance.Keymaps)
 			{
 				if (keymap.Enable && keymap.Key == key)
 				{

@@ -194,7 +194,7 @@ namespace A
         private void RefreshKeymapList()
         {
             keymapListView.Items.Clear();
-            foreach (KeymapInfo ki in BD.NV.Keymaps)
+            foreach (KeymapInfo ki in KeymapStore.Instance.Keymaps)
             {
                 ListViewItem item = new ListViewItem(ki.Command);
                 ListViewItem.ListViewSubItem subItem = new ListViewItem.ListViewSubItem();
@@ -255,7 +255,7 @@ namespace A
             {
                 m_fInitializingDevice = true;
 
-                YM deviceType = BD.NV.ajr();
+                YM deviceType = KeymapStore.Instance.GetDeviceType();
                 // Work is done only when the device type changes, so the once-a-second timer tick
                 // costs a single query when nothing is connected or swapped.
                 if (deviceType != m_edeviceType)
@@ -506,18 +506,18 @@ namespace A
             ConfigSettings.Instance.EnableUpdate = enableUpdateCheckBox.Checked;
 
             // Key shortcuts:
-            BD.NV.Keymaps.Clear();
+            KeymapStore.Instance.Keymaps.Clear();
             foreach (ListViewItem lvi in keymapListView.Items)
             {
                 KeymapInfo ki = (KeymapInfo)lvi.Tag;
                 // The check box state is copied back onto the same KeymapInfo objects held in the
                 // list items.
                 ki.Enable = lvi.Checked;
-                BD.NV.Keymaps.Add(ki);
+                KeymapStore.Instance.Keymaps.Add(ki);
             }
 
             // Save the keybindings:
-            BD.NV.VV();
+            KeymapStore.Instance.Save();
         }
 
         /// <summary>
@@ -624,7 +624,7 @@ namespace A
                 m_fInitializingDevice = true;
 
                 // Railroad the user back to the defaults, on their request.
-                YM deviceType = BD.NV.ajr();
+                YM deviceType = KeymapStore.Instance.GetDeviceType();
                 // Device types other than these two leave the text boxes as they were.
                 if (YM.Dialer == deviceType)
                 {
@@ -671,7 +671,7 @@ namespace A
             {
                 // Restores the stored keymaps to defaults immediately, outside OK or Cancel, then
                 // reloads the view from them.
-                BD.NV.ajq();
+                KeymapStore.Instance.ResetToDefaults();
                 RefreshKeymapList();
             }
         }

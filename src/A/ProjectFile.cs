@@ -177,7 +177,7 @@ namespace A
 					}
 					catch { }
 				}
-				item.NV(doc, playlistNode);
+				item.Save(doc, playlistNode);
 				// Called for every saved item, after it has been serialized.
 				BufferedFile.GetBF.RemovePlayFile(item);
 			}
@@ -256,7 +256,7 @@ namespace A
 						foreach (XmlNode itemNode in itemNodes)
 						{
 							PlaylistHolder item = new PlaylistHolder();
-							item.NV(itemNode, directory);
+							item.Load(itemNode, directory);
 							this.OnProgress(index, TH.NV(17729) + item.Filename, item.NoiseReduction);
 							bool failed = false;
 							BufferedFile.GetBF.LoadPlaylistHolder(item, -1d, out failed);

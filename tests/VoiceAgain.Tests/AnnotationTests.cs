@@ -159,20 +159,20 @@ namespace VoiceAgain.Tests
 			using (Bitmap bitmap = new Bitmap(500, 30))
 			using (Graphics graphics = Graphics.FromImage(bitmap))
 			{
-				item.VV(graphics, new Rectangle(0, 0, 500, 30));
+				item.OnPaintItem(graphics, new Rectangle(0, 0, 500, 30));
 				// A short label that fits is shown whole.
 				item.LabelText = "ab";
-				item.NV(graphics, 400);
+				item.OnPaintPre(graphics, 400);
 				Assert.Equal("ab", Private.Get<string>(item, "_displayText"));
 			}
-			Assert.Equal(HitZone.VV, item.NV(new Point(105, 10)));
-			Assert.Equal(HitZone.YV, item.NV(new Point(295, 10)));
-			Assert.Equal(HitZone.NV, item.NV(new Point(200, 10)));
-			Assert.Equal(HitZone.NV, item.NV(new Point(105, 29)));
+			Assert.Equal(HitZone.VV, item.HitTest(new Point(105, 10)));
+			Assert.Equal(HitZone.YV, item.HitTest(new Point(295, 10)));
+			Assert.Equal(HitZone.NV, item.HitTest(new Point(200, 10)));
+			Assert.Equal(HitZone.NV, item.HitTest(new Point(105, 29)));
 
-			item.NV(HitZone.VV, 161);
+			item.AdjustHitZone(HitZone.VV, 161);
 			Assert.Equal(TimeSpan.FromMilliseconds(3010), item.Time);
-			item.NV(HitZone.YV, 395);
+			item.AdjustHitZone(HitZone.YV, 395);
 			Assert.Equal(TimeSpan.FromMilliseconds(8010), item.TimeEnd);
 		}
 	}

@@ -94,22 +94,22 @@ namespace VoiceAgain.Tests
 		[Fact]
 		public void ShortcutsAreAddedRemovedAndResetInTheStore()
 		{
-			BD store = BD.NV;
-			store.ajq();
+			KeymapStore store = KeymapStore.Instance;
+			store.ResetToDefaults();
 			Assert.Equal(new[] { "F9", "F10", "F11", "F12" }, Stored().Select(k => k.Key));
 
 			KeymapInfo added = new KeymapInfo("mark", KeyWatchID.kBBSetBookmarkActionID, "M CNTRL", true);
 			store.Keymaps.Add(added);
-			store.VV();
+			store.Save();
 			KeymapInfo stored = Stored().Last();
 			Assert.Equal("M CNTRL", stored.Key);
 			Assert.Equal(KeyWatchID.kBBSetBookmarkActionID, stored.CommandID);
 
 			store.Keymaps.RemoveAt(0);
-			store.VV();
+			store.Save();
 			Assert.Equal(new[] { "F10", "F11", "F12", "M CNTRL" }, Stored().Select(k => k.Key));
 
-			store.ajq();
+			store.ResetToDefaults();
 			Assert.Equal(4, store.Keymaps.Count);
 			Assert.Equal(new[] { "F9", "F10", "F11", "F12" }, Stored().Select(k => k.Key));
 		}
@@ -120,8 +120,8 @@ namespace VoiceAgain.Tests
 		/// </summary>
 		private static void WithBindingAndTwoRecordings(bool enabled, Action<MainForm> check)
 		{
-			BD.NV.ajq();
-			BD.NV.Keymaps.Add(new KeymapInfo("back", KeyWatchID.kBBPreviousRecordingActionID, "B CNTRL", enabled));
+			KeymapStore.Instance.ResetToDefaults();
+			KeymapStore.Instance.Keymaps.Add(new KeymapInfo("back", KeyWatchID.kBBPreviousRecordingActionID, "B CNTRL", enabled));
 			string folder = TestAudio.Folder();
 			try
 			{
@@ -136,7 +136,7 @@ namespace VoiceAgain.Tests
 			}
 			finally
 			{
-				BD.NV.ajq();
+				KeymapStore.Instance.ResetToDefaults();
 			}
 		}
 

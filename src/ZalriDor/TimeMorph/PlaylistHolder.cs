@@ -272,7 +272,7 @@ namespace ZalriDor.TimeMorph
             return Name;
         }
 
-        public void NV(XmlDocument doc, System.Xml.XmlNode parent)
+        public void Save(XmlDocument doc, System.Xml.XmlNode parent)
         {
             // The same culture is used for numbers here and in Load, so decimal separators written
             // in one session parse in another. Booleans and some integers use the default ToString
@@ -353,11 +353,11 @@ namespace ZalriDor.TimeMorph
             tempFormantCorrectionItem.InnerText = FormantCorrection.ToString();
             playlistItem.AppendChild(tempFormantCorrectionItem);
             XmlNode annotationsItem = doc.CreateElement(A.TH.NV(16587));
-            // Each annotation writes its own XML under the annotations element through its NV
+            // Each annotation writes its own XML under the annotations element through its WriteXmlNodes
             // method.
             foreach (Trackview.AnnotationItem item in _markers)
             {
-                item.NV(doc, annotationsItem);
+                item.WriteXmlNodes(doc, annotationsItem);
             }
             playlistItem.AppendChild(annotationsItem);
             XmlNode rmsEnvelopeItem = doc.CreateElement(A.TH.NV(16618));
@@ -417,7 +417,7 @@ namespace ZalriDor.TimeMorph
         /// and read directly, so a missing element throws on the null result, and malformed text
         /// throws from Parse. Fields already assigned before a failure keep their new values.
         /// </summary>
-        public void NV(XmlNode node, string folder)
+        public void Load(XmlNode node, string folder)
         {
             CultureInfo culture = CultureInfo.InvariantCulture;
             ID = new Guid(node.SelectSingleNode(A.TH.NV(16102)).InnerText);
@@ -464,12 +464,12 @@ namespace ZalriDor.TimeMorph
             _markers.Clear();
             XmlNode annotationsItem = node.SelectSingleNode(A.TH.NV(16587));
             // Annotation children are selected by element name, and each one is rebuilt through
-            // its NV overload that takes a node.
+            // its ReadXmlNodes.
             XmlNodeList annotationsList = annotationsItem.SelectNodes(A.TH.NV(16892));
             foreach (System.Xml.XmlNode child in annotationsList)
             {
                 ZalriDor.TimeMorph.Trackview.AnnotationItem newItem = new ZalriDor.TimeMorph.Trackview.AnnotationItem();
-                newItem.NV(child);
+                newItem.ReadXmlNodes(child);
                 _markers.Add(newItem);
             }
             RMSEnvelope.Clear();

@@ -111,7 +111,7 @@ namespace ZalriDor.TimeMorph.Preferences
 					try
 					{
 						// Parsed with the current culture, while the int constructor formats with
-						// the provider from NV.
+						// the invariant culture.
 						returnvalue = Convert.ToInt32( _value );
 					}
 					catch

@@ -161,7 +161,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="pt">The point.</param>
         /// <returns>NONE if no rectangle contains the point, else START or END of the items rectangles.</returns>
-        public HitZone NV(Point pt)
+        public HitZone HitTest(Point pt)
         {
             HitZone hit = HitZone.NV;
 
@@ -192,7 +192,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="hitZone">The rectable being modified: HitZone.VV or HitZone.YV only</param>
         /// <param name="xDelta">The delta distance.</param>
-        public void NV(HitZone hitZone, int xDelta)
+        public void AdjustHitZone(HitZone hitZone, int xDelta)
         {
             if (HitZone.VV == hitZone)
             {
@@ -215,7 +215,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="g">Graphics object.</param>
         /// <param name="nextPosition">Next elements initial position.</param>
-        public void NV( Graphics g, int nextPosition )
+        public void OnPaintPre( Graphics g, int nextPosition )
         {
             // When the end is not after the start, only the distance to the next item limits the
             // text.
@@ -281,7 +281,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="graphics">Graphics device.</param>
         /// <param name="annotationRect"></param>
-        public void NV( Graphics graphics, Rectangle annotationRect )
+        public void OnPaintBkgnd( Graphics graphics, Rectangle annotationRect )
         {
             // Positions are clamped to the range -1000 to 5000 px so far off-screen times do not
             // produce huge rectangles. An end before the start gives a negative width, and then
@@ -303,7 +303,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="graphics">Graphics device.</param>
         /// <param name="annotationRect"></param>
-        public void VV( Graphics graphics, Rectangle annotationRect )
+        public void OnPaintItem( Graphics graphics, Rectangle annotationRect )
         {
             // Evaluate along left-edge and right-edge, start and end times, respectively.
             // Constrain to reasonable limits so DrawString and Rectangle objects will function properly.
@@ -481,7 +481,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// </summary>
         /// <param name="doc">The track set document.</param>
         /// <param name="trackSnapNode">The current track to persist annotation node within.</param>
-        public void NV(XmlDocument doc, XmlNode trackSnapNode)
+        public void WriteXmlNodes(XmlDocument doc, XmlNode trackSnapNode)
         {
             // Create the <AnnotationItem> node
             XmlNode annotationNode = doc.CreateElement(AnnotationNodeName);
@@ -527,7 +527,7 @@ namespace ZalriDor.TimeMorph.Trackview
         /// Reads xml data and assigns those values into the annotation item members.
         /// </summary>
         /// <param name="annotationNode">The Xml node containing annotation data into which annotation item members are set.</param>
-        public void NV(XmlNode annotationNode)
+        public void ReadXmlNodes(XmlNode annotationNode)
         {
             XmlNode indexNode = annotationNode.SelectSingleNode(IndexNodeName);    
             // Each child node must be present. A missing one gives a null node, and reading

@@ -68,19 +68,19 @@ namespace ZalriDor.TimeMorph.Keymapping
 	/// <summary>
 	/// The key-binding store: the shortcuts, kept in a file beside the settings.
 	/// </summary>
-	public sealed class BD
+	public sealed class KeymapStore
 	{
 		private const string KeymapFileName = "Keymap.xml";
 
-		private static readonly BD instance = new BD();
+		private static readonly KeymapStore instance = new KeymapStore();
 
 		private List<KeymapInfo> keymaps;
 
-		private BD()
+		private KeymapStore()
 		{
 		}
 
-		public static BD NV
+		public static KeymapStore Instance
 		{
 			get { return instance; }
 		}
@@ -108,7 +108,7 @@ namespace ZalriDor.TimeMorph.Keymapping
 		/// <summary>
 		/// Writes the shortcuts to the file.
 		/// </summary>
-		public void VV()
+		public void Save()
 		{
 			Directory.CreateDirectory(ConfigSettings.Instance.ConfigFolder);
 			XmlSerializer serializer = new XmlSerializer(typeof(List<KeymapInfo>));
@@ -121,16 +121,16 @@ namespace ZalriDor.TimeMorph.Keymapping
 		/// <summary>
 		/// Puts the default shortcuts back and stores them.
 		/// </summary>
-		public void ajq()
+		public void ResetToDefaults()
 		{
 			keymaps = Defaults();
-			VV();
+			Save();
 		}
 
 		/// <summary>
 		/// The kind of companion device connected.
 		/// </summary>
-		public YM ajr()
+		public YM GetDeviceType()
 		{
 			return new VM().GetDeviceType();
 		}
