@@ -1,6 +1,7 @@
-// Replacement for the outside audio decoder (CO, QM, PO) that BufferedFile calls. It hands on to
-// NAudio.Core: WAV files are read with WaveFileReader and converted to 16 bits at the asked-for
-// channel count and rate with NAudio's managed sample providers. Other formats are refused.
+// Replacement for the outside audio decoder (AudioDecoder, PcmFormat, PcmInfo) that BufferedFile
+// calls. It hands on to NAudio.Core: WAV files are read with WaveFileReader and converted to 16
+// bits at the asked-for channel count and rate with NAudio's managed sample providers. Other
+// formats are refused.
 using System;
 using System.Runtime.InteropServices;
 using NAudio.Wave;
@@ -16,11 +17,11 @@ namespace ZalriDor.TimeMorph
 	/// <summary>
 	/// Carries the decoder's buffer callback.
 	/// </summary>
-	public sealed class PO
+	public sealed class PcmInfo
 	{
 		private readonly PcmCallback callback;
 
-		public PO(PcmCallback callback)
+		public PcmInfo(PcmCallback callback)
 		{
 			this.callback = callback;
 		}
@@ -34,7 +35,7 @@ namespace ZalriDor.TimeMorph
 	/// <summary>
 	/// The PCM format that decoded data is written in.
 	/// </summary>
-	public sealed class QM
+	public sealed class PcmFormat
 	{
 		public WaveFormat Format { get; private set; }
 
@@ -53,13 +54,13 @@ namespace ZalriDor.TimeMorph
 	/// <summary>
 	/// Decodes an audio file into PCM, a buffer at a time.
 	/// </summary>
-	public sealed class CO
+	public sealed class AudioDecoder
 	{
 		private WaveFileReader reader;
 		private WaveFormat outputFormat;
 		private IntPtr buffer;
 		private int bufferSize;
-		private PO pcmInfo;
+		private PcmInfo pcmInfo;
 
 		public bool InitFileRead(string filename)
 		{
@@ -100,7 +101,7 @@ namespace ZalriDor.TimeMorph
 			return true;
 		}
 
-		public bool SetBufferPtr(IntPtr buffer, int size, PO pcmInfo)
+		public bool SetBufferPtr(IntPtr buffer, int size, PcmInfo pcmInfo)
 		{
 			this.buffer = buffer;
 			this.bufferSize = size;
@@ -118,7 +119,7 @@ namespace ZalriDor.TimeMorph
 		/// </summary>
 		public bool Process()
 		{
-			PO info = pcmInfo;
+			PcmInfo info = pcmInfo;
 			if (reader == null || info == null)
 			{
 				return false;

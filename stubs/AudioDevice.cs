@@ -1,7 +1,8 @@
-// Stand-in for the audio device (player GM, recorder ZQ, PCM writer DM, end callback WM) that Player
-// drives. There is no sound card here: nothing is heard or captured. The player keeps the real
-// timing: its position advances in real time (times the shuttle speed, backwards when rewinding)
-// over the range or buffer it was given, loops when repeat is on and calls back at the end.
+// Stand-in for the audio device (player AudioPlayer, recorder AudioRecorder, PCM writer
+// PcmFileWriter, end callback PlaybackEndedCallback) that Player drives. There is no sound card
+// here: nothing is heard or captured. The player keeps the real timing: its position advances in
+// real time (times the shuttle speed, backwards when rewinding) over the range or buffer it was
+// given, loops when repeat is on and calls back at the end.
 using System;
 using System.Diagnostics;
 using System.Threading;
@@ -11,12 +12,12 @@ namespace A
 	/// <summary>
 	/// Called when the player reaches the end of what it was given.
 	/// </summary>
-	public delegate void WM();
+	public delegate void PlaybackEndedCallback();
 
 	/// <summary>
 	/// The player.
 	/// </summary>
-	public sealed class GM
+	public sealed class AudioPlayer
 	{
 		private const int Forward = 0;
 		private const int Shuttle = 1;
@@ -35,9 +36,9 @@ namespace A
 		private int mode;
 		private int speed = 1;
 		private long played;
-		private WM ended;
+		private PlaybackEndedCallback ended;
 
-		public GM()
+		public AudioPlayer()
 		{
 		}
 
@@ -79,7 +80,7 @@ namespace A
 		/// <summary>
 		/// Opens a PCM file's byte range and starts playing it.
 		/// </summary>
-		public bool NV(string path, long from, long to, bool repeatOn, int bitDepth, int channels, int sampleRate, WM callback)
+		public bool NV(string path, long from, long to, bool repeatOn, int bitDepth, int channels, int sampleRate, PlaybackEndedCallback callback)
 		{
 			if (!System.IO.File.Exists(path) || to <= from)
 			{
@@ -184,7 +185,7 @@ namespace A
 		{
 		}
 
-		private void Start(long from, long to, bool repeatOn, int bitDepth, int channels, int sampleRate, WM callback)
+		private void Start(long from, long to, bool repeatOn, int bitDepth, int channels, int sampleRate, PlaybackEndedCallback callback)
 		{
 			lock (sync)
 			{
@@ -226,7 +227,7 @@ namespace A
 
 		private void Tick(object state)
 		{
-			WM callback = null;
+			PlaybackEndedCallback callback = null;
 			lock (sync)
 			{
 				if (!playing)
@@ -262,7 +263,7 @@ namespace A
 	/// <summary>
 	/// The recorder: no input device, so it captures nothing.
 	/// </summary>
-	public sealed class ZQ
+	public sealed class AudioRecorder
 	{
 		public bool NV(int bitDepth, int channels, int sampleRate)
 		{
@@ -277,7 +278,7 @@ namespace A
 	/// <summary>
 	/// The PCM writer; it is only given a format and closed, so it holds the format.
 	/// </summary>
-	public sealed class DM
+	public sealed class PcmFileWriter
 	{
 		private int blockAlign;
 

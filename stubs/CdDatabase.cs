@@ -1,6 +1,7 @@
-// Stand-in for the CD drive reader (JV) and the disc database client (TV) with its results (CV,
-// NY, EY, QueryResultCollection) that the CD import form uses. This machine has no CD drive and no
-// disc database server: no drive is listed or opened, and no disc is ever found.
+// Stand-in for the CD drive reader (CdDrive) and the disc database client (DiscLookup) with its
+// results (DiscInfo, DiscEntry, TrackInfo, QueryResultCollection) that the CD import form uses.
+// This machine has no CD drive and no disc database server: no drive is listed or opened, and no
+// disc is ever found.
 using System.Collections.Generic;
 
 namespace ZalriDor.CDAudio.Freedb
@@ -8,7 +9,7 @@ namespace ZalriDor.CDAudio.Freedb
 	/// <summary>
 	/// A track of a disc entry.
 	/// </summary>
-	public sealed class EY
+	public sealed class TrackInfo
 	{
 		public string VV { get; set; }
 	}
@@ -16,11 +17,11 @@ namespace ZalriDor.CDAudio.Freedb
 	/// <summary>
 	/// A disc's details: tracks, title, artist and the rest.
 	/// </summary>
-	public sealed class CV
+	public sealed class DiscInfo
 	{
-		private readonly List<EY> tracks = new List<EY>();
+		private readonly List<TrackInfo> tracks = new List<TrackInfo>();
 
-		public List<EY> NV
+		public List<TrackInfo> NV
 		{
 			get { return tracks; }
 		}
@@ -35,18 +36,18 @@ namespace ZalriDor.CDAudio.Freedb
 	/// <summary>
 	/// One match of a disc query.
 	/// </summary>
-	public sealed class NY
+	public sealed class DiscEntry
 	{
 	}
 
-	public sealed class QueryResultCollection : List<NY>
+	public sealed class QueryResultCollection : List<DiscEntry>
 	{
 	}
 
 	/// <summary>
 	/// The CD drive reader: there are no drives.
 	/// </summary>
-	public sealed class JV
+	public sealed class CdDrive
 	{
 		/// <summary>
 		/// The letters of the CD drives.
@@ -90,7 +91,7 @@ namespace ZalriDor.CDAudio.Freedb
 	/// <summary>
 	/// The disc database client: no server answers, so nothing is found.
 	/// </summary>
-	public sealed class TV
+	public sealed class DiscLookup
 	{
 		public string ZV { get; set; }
 
@@ -104,14 +105,14 @@ namespace ZalriDor.CDAudio.Freedb
 		{
 		}
 
-		public string NV(string discId, ref NY entry, ref QueryResultCollection results)
+		public string NV(string discId, ref DiscEntry entry, ref QueryResultCollection results)
 		{
 			entry = null;
 			results = new QueryResultCollection();
 			return string.Empty;
 		}
 
-		public string NV(NY entry, ref CV disc)
+		public string NV(DiscEntry entry, ref DiscInfo disc)
 		{
 			disc = null;
 			return string.Empty;

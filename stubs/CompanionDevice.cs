@@ -1,6 +1,7 @@
-// Stand-in for the companion device (VM, SM, YM, LO): a hardware keypad/dialer that the options,
-// key-capture, about and details screens talk to. Nothing is connected here: the device type is
-// always "not connected", registered keys never fire, and the device info is empty.
+// Stand-in for the companion device (DeviceManager, DeviceInfo, DeviceType, DeviceKeyCallback): a
+// hardware keypad/dialer that the options, key-capture, about and details screens talk to. Nothing
+// is connected here: the device type is always "not connected", registered keys never fire, and the
+// device info is empty.
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -9,12 +10,12 @@ namespace ZalriDor.TMGlue
 	/// <summary>
 	/// Called with a registered key's number and its state (1 pressed).
 	/// </summary>
-	public delegate void LO(int keyNumber, int state);
+	public delegate void DeviceKeyCallback(int keyNumber, int state);
 
 	/// <summary>
 	/// The kind of companion device connected.
 	/// </summary>
-	public enum YM
+	public enum DeviceType
 	{
 		NotConnected,
 		Dialer,
@@ -24,7 +25,7 @@ namespace ZalriDor.TMGlue
 	/// <summary>
 	/// What the connected device reports about itself.
 	/// </summary>
-	public sealed class SM
+	public sealed class DeviceInfo
 	{
 		public string ProductName { get; set; }
 	}
@@ -32,7 +33,7 @@ namespace ZalriDor.TMGlue
 	/// <summary>
 	/// The device manager: keeps the keys registered with it; with no device none ever fires.
 	/// </summary>
-	public sealed class VM
+	public sealed class DeviceManager
 	{
 		private readonly Dictionary<int, string> registered = new Dictionary<int, string>();
 
@@ -47,19 +48,19 @@ namespace ZalriDor.TMGlue
 		/// <summary>
 		/// Registers a key number under a name for a form.
 		/// </summary>
-		public void Register(Form owner, int keyNumber, string name, LO callback)
+		public void Register(Form owner, int keyNumber, string name, DeviceKeyCallback callback)
 		{
 			registered[keyNumber] = name;
 		}
 
-		public YM GetDeviceType()
+		public DeviceType GetDeviceType()
 		{
-			return YM.NotConnected;
+			return DeviceType.NotConnected;
 		}
 
-		public SM GetInfo()
+		public DeviceInfo GetInfo()
 		{
-			return new SM { ProductName = string.Empty };
+			return new DeviceInfo { ProductName = string.Empty };
 		}
 	}
 }

@@ -1,9 +1,9 @@
-// Replacement for the outside audio encoder (FM) and its codec list (LM) that Renderer and the export
-// wizard use. Every file type is written as a PCM WAV file through NAudio.Core, whatever type and
-// codec were chosen (no compressed encoder is at hand). A recording's time shift (a speed factor)
-// and pitch shift are applied through NWaves (phase-vocoder time stretch, pitch-shift effect).
-// What it cannot do: formant correction, the smart-time envelope and the file's text tags are
-// taken and ignored.
+// Replacement for the outside audio encoder (AudioEncoder) and its codec list (Codec) that Renderer
+// and the export wizard use. Every file type is written as a PCM WAV file through NAudio.Core,
+// whatever type and codec were chosen (no compressed encoder is at hand). A recording's time shift
+// (a speed factor) and pitch shift are applied through NWaves (phase-vocoder time stretch, pitch-
+// shift effect). What it cannot do: formant correction, the smart-time envelope and the file's text
+// tags are taken and ignored.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -18,7 +18,7 @@ namespace A
 	/// <summary>
 	/// One codec of a file type.
 	/// </summary>
-	public sealed class LM
+	public sealed class Codec
 	{
 		public string NV { get; set; }
 	}
@@ -26,7 +26,7 @@ namespace A
 	/// <summary>
 	/// The encoder: a format, an output file, then blocks of PCM.
 	/// </summary>
-	public sealed class FM
+	public sealed class AudioEncoder
 	{
 		private WaveFormat format;
 		private WaveFileWriter writer;
@@ -37,10 +37,10 @@ namespace A
 		/// <summary>
 		/// The codecs offered for a file type: 16-bit PCM.
 		/// </summary>
-		public static List<LM> NV(int fileType)
+		public static List<Codec> NV(int fileType)
 		{
-			List<LM> codecs = new List<LM>();
-			codecs.Add(new LM { NV = "PCM 16 bit" });
+			List<Codec> codecs = new List<Codec>();
+			codecs.Add(new Codec { NV = "PCM 16 bit" });
 			return codecs;
 		}
 

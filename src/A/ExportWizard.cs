@@ -336,11 +336,11 @@ namespace A
             if (holder != null)
             {
                 int filter = (int)(holder.FileType);
-                List<LM> codec = FM.NV(filter);
+                List<Codec> codec = AudioEncoder.NV(filter);
                 string codecName = ConfigSettings.Instance.RenderFormatString;
-                foreach (LM netCodec in codec)
+                foreach (Codec netCodec in codec)
                 {
-                    LM codecInfo = netCodec;
+                    Codec codecInfo = netCodec;
                     string name = codecInfo.NV;
                     // For these two file types with a stereo playlist checked, parts of the codec
                     // name are replaced, so the stored codec name is matched against the altered

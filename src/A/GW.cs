@@ -38,7 +38,7 @@ namespace A
 		TextBox licenseTextBox;
 		Button okButton;
 		string newLine = Environment.NewLine;
-		VM connection;
+		DeviceManager connection;
 
 		/// <summary>
 		/// The licence number is read from the text after the start marker, skipping the five
@@ -154,12 +154,12 @@ namespace A
 			//put in the IPC version that it's connecting to
 			if ( null != connection )
 			{
-				YM eType = connection.GetDeviceType();
-				if ( YM.NotConnected != eType )
+				DeviceType eType = connection.GetDeviceType();
+				if ( DeviceType.NotConnected != eType )
 				{
-					SM status = connection.GetInfo();
+					DeviceInfo status = connection.GetInfo();
 					infoBox.AppendText(TH.NV(18933) + status.ProductName + newLine);
-					infoBox.AppendText(TH.NV(18970) + ((YM.Dialer == eType)).ToString() + newLine);
+					infoBox.AppendText(TH.NV(18970) + ((DeviceType.Dialer == eType)).ToString() + newLine);
 					infoBox.AppendText(TH.NV(18991) + ConfigSettings.Instance.OverrideCompanion + newLine);
 				}
 				else
@@ -225,7 +225,7 @@ namespace A
 			infoBox.Copy();
 		}
 
-        public VM j_
+        public DeviceManager j_
         {
             set
             {

@@ -39,14 +39,14 @@ namespace A
 
 		// declare variables
 		private bool m_bActive;
-		private VM m_PrefKeys;
+		private DeviceManager m_PrefKeys;
 		private string m_KeyString;
 		private bool m_footPedal = false;
 
 		/// <summary>
 		/// Static, so each new dialog replaces the callback shared by all instances.
 		/// </summary>
-		private static LO m_KeyAdder;
+		private static DeviceKeyCallback m_KeyAdder;
 
 		internal const string kShift = "SHIFT";
 		internal const string kCntrl = "CNTRL";
@@ -75,7 +75,7 @@ namespace A
 			m_footPedal = false;
 
 			// Callback for the registered pseudo keys.
-			m_KeyAdder = new LO( Event );
+			m_KeyAdder = new DeviceKeyCallback( Event );
 
 		}
 
@@ -105,7 +105,7 @@ namespace A
 		}
 
 		// Registers the pseudo keys with the key mapping collection
-		public VM KeyMappings
+		public DeviceManager KeyMappings
 		{
 			set
 			{
@@ -303,7 +303,7 @@ namespace A
 			// and returns.
 			if( InvokeRequired )
 			{
-				LO invoker = new LO( Event );
+				DeviceKeyCallback invoker = new DeviceKeyCallback( Event );
 				BeginInvoke( invoker, new object[] { keyLogWinNum, kind } );
 				return;
 			}

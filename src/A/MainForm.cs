@@ -333,7 +333,7 @@ namespace A
 		{
 			using (OptionsDialog dialog = new OptionsDialog())
 			{
-				dialog.DeviceManager = new VM();
+				dialog.DeviceManager = new DeviceManager();
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{
 					ConfigSettings.Instance.Save();
@@ -346,7 +346,7 @@ namespace A
 		{
 			using (AboutForm dialog = new AboutForm())
 			{
-				dialog.Manager = new VM();
+				dialog.Manager = new DeviceManager();
 				dialog.ShowDialog(this);
 			}
 		}

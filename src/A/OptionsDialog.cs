@@ -19,11 +19,11 @@ namespace A
 
         private OptionsTab m_ebStartTab;
         private List<KeymapInfo> m_lstKeymaps = new List<KeymapInfo>();
-        private YM m_edeviceType;
-        private static LO s_opUpdateKeys;
+        private DeviceType m_edeviceType;
+        private static DeviceKeyCallback s_opUpdateKeys;
         private bool m_fInitializingDevice;
         private bool m_fUpdatingControls;
-        private VM m_deviceManager;
+        private DeviceManager m_deviceManager;
 
         #endregion
 
@@ -63,7 +63,7 @@ namespace A
         /// pointing this property at the other UI's device manager will allow us to update its state in real time, and
         /// allow it to do the same for us.
         /// </remarks>
-        public VM DeviceManager
+        public DeviceManager DeviceManager
         {
             set
             {
@@ -255,13 +255,13 @@ namespace A
             {
                 m_fInitializingDevice = true;
 
-                YM deviceType = KeymapStore.Instance.GetDeviceType();
+                DeviceType deviceType = KeymapStore.Instance.GetDeviceType();
                 // Work is done only when the device type changes, so the once-a-second timer tick
                 // costs a single query when nothing is connected or swapped.
                 if (deviceType != m_edeviceType)
                 {
                     m_edeviceType = deviceType;
-                    bool fAvailable = m_edeviceType != YM.NotConnected;
+                    bool fAvailable = m_edeviceType != DeviceType.NotConnected;
 
                     // Text boxes are reloaded from stored settings on each device change, which
                     // discards unsaved edits made in this dialog.
@@ -286,7 +286,7 @@ namespace A
                     if (fAvailable && m_deviceManager != null)
                     {
                         // Only reached when a device is present and a device manager is set.
-                        SM info = m_deviceManager.GetInfo();
+                        DeviceInfo info = m_deviceManager.GetInfo();
                         productLabel.Text = info.ProductName;
                         UpdateControlStates();
                     }
@@ -337,7 +337,7 @@ namespace A
         /// </summary>
         private void UpdateStatusLabel()
         {
-            if (m_edeviceType != YM.NotConnected)
+            if (m_edeviceType != DeviceType.NotConnected)
             {
                 statusLabel.Text = Resources.AVAILABLE;
                 if (!overrideCheckBox.Checked)
@@ -366,7 +366,7 @@ namespace A
             // thread and this invocation returns without touching controls.
             if (InvokeRequired)
             {
-                LO d = new LO(UpdateKeys);
+                DeviceKeyCallback d = new DeviceKeyCallback(UpdateKeys);
                 BeginInvoke(d, ikcCommand, iCurrentState);
                 return;
             }
@@ -624,15 +624,15 @@ namespace A
                 m_fInitializingDevice = true;
 
                 // Railroad the user back to the defaults, on their request.
-                YM deviceType = KeymapStore.Instance.GetDeviceType();
+                DeviceType deviceType = KeymapStore.Instance.GetDeviceType();
                 // Device types other than these two leave the text boxes as they were.
-                if (YM.Dialer == deviceType)
+                if (DeviceType.Dialer == deviceType)
                 {
                     patientUrlTextBox.Text = TH.NV(11814);
                     projectUrlTextBox.Text = TH.NV(11827);
                     phrasesUrlTextBox.Text = TH.NV(11840);
                 }
-                else if (YM.Keypad == deviceType)
+                else if (DeviceType.Keypad == deviceType)
                 {
                     patientUrlTextBox.Text = TH.NV(11853);
                     projectUrlTextBox.Text = TH.NV(11862);

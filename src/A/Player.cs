@@ -19,9 +19,9 @@ namespace A
             m_MasterVolume = 1;
             m_MergeGain = 1;
             m_Form = form;
-            m_Player = new GM();
-            m_Recorder = new ZQ();
-            m_PcmFileWriter = new DM();
+            m_Player = new AudioPlayer();
+            m_Recorder = new AudioRecorder();
+            m_PcmFileWriter = new PcmFileWriter();
             MasterVolume = 1;
             MergeGain = 1;
             MergeMix = false;
@@ -30,7 +30,7 @@ namespace A
             EnvelopeEnable = false;
             // The playback-ended callback is held in a static field so the delegate stays
             // reachable while native code may call it.
-            m_NDLocalCallback = new WM(OnPlaybackEnded);
+            m_NDLocalCallback = new PlaybackEndedCallback(OnPlaybackEnded);
             UpdateDispatcher hub = UpdateDispatcher.Instance;
             hub.HERaised += Seek;
             hub.BSRaised += StartPlay;
@@ -467,7 +467,7 @@ namespace A
         void StopPlayer()
         {
             UpdateDispatcher.Instance.RaiseXE();
-            bool pc = false; GM gm = null;
+            bool pc = false; AudioPlayer gm = null;
             if (m_Player != null)
             {
                 try
@@ -599,9 +599,9 @@ namespace A
         }
 
         private Form m_Form;
-        private GM m_Player;
-        private ZQ m_Recorder;
-        private DM m_PcmFileWriter;
+        private AudioPlayer m_Player;
+        private AudioRecorder m_Recorder;
+        private PcmFileWriter m_PcmFileWriter;
         private PlayMode m_Mode;
         private DateTime m_PlayStarted;
 
@@ -617,7 +617,7 @@ namespace A
         private GCHandle m_EnvelopeHandle;
 
         private bool m_EnvelopeEnable;
-        private static WM m_NDLocalCallback;
+        private static PlaybackEndedCallback m_NDLocalCallback;
 
         #endregion
     }

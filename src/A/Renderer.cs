@@ -14,7 +14,7 @@ namespace A
 
         public Renderer()
         {
-            m_Saver = new FM();
+            m_Saver = new AudioEncoder();
             m_Holder = null;
             m_WaveName = string.Empty;
             m_MasterVolume = 1;
@@ -336,7 +336,7 @@ namespace A
 
         #region Members
 
-        private FM m_Saver;
+        private AudioEncoder m_Saver;
         private ZalriDor.TimeMorph.PlaylistHolder m_Holder;
         private string m_WaveName;
         private float m_MasterVolume;

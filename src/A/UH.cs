@@ -283,10 +283,10 @@ namespace A
 			FileFormatHolder format = fileFormatComboBox.SelectedItem as FileFormatHolder;
 			if (format != null)
 			{
-				List<LM> renderFormats = FM.NV((int)format.FileType);
+				List<Codec> renderFormats = AudioEncoder.NV((int)format.FileType);
 				string savedRenderString = ConfigSettings.Instance.RenderFormatString;
 
-				foreach (LM renderFormat in renderFormats)
+				foreach (Codec renderFormat in renderFormats)
 				{
 					string renderString = renderFormat.NV;
 

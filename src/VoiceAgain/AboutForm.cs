@@ -8,7 +8,7 @@ namespace VoiceAgain
 {
     public sealed class AboutForm : Form
     {
-        private VM manager;
+        private DeviceManager manager;
         private System.ComponentModel.IContainer components;
         private LinkLabel emailLink;
         private Label emailLabel;
@@ -66,7 +66,7 @@ namespace VoiceAgain
         /// Write-only; it is only read when the details dialog opens, so it should be set before
         /// that button is clicked.
         /// </summary>
-        public VM Manager
+        public DeviceManager Manager
         {
             set
             {

@@ -12,10 +12,10 @@ namespace VoiceAgain
     {
         internal delegate void ScanCompletedHandler();
 
-        private JV cdDrive;
-        private TV discLookup;
+        private CdDrive cdDrive;
+        private DiscLookup discLookup;
         private Thread scanThread;
-        private CV discInfo;
+        private DiscInfo discInfo;
         private List<PlaylistHolder> selectedTracks;
         private System.ComponentModel.IContainer components;
         private ListView trackListView;
@@ -33,7 +33,7 @@ namespace VoiceAgain
         /// </summary>
         public CdTrackImportForm()
         {
-            discLookup = new TV();
+            discLookup = new DiscLookup();
             selectedTracks = new List<PlaylistHolder>();
             InitializeComponent();
             InitializeColumns();
@@ -69,7 +69,7 @@ namespace VoiceAgain
         private void FillDriveList()
         {
             driveComboBox.Items.Clear();
-            char[] driveLetters = JV.NV();
+            char[] driveLetters = CdDrive.NV();
             CdDriveItem drive;
             foreach (char driveLetter in driveLetters)
             {
@@ -124,7 +124,7 @@ namespace VoiceAgain
         {
             bool succeeded = true;
             string discId;
-            NY discEntry;
+            DiscEntry discEntry;
             string result;
             QueryResultCollection queryResults = default(QueryResultCollection);
             try
@@ -201,7 +201,7 @@ namespace VoiceAgain
         /// <summary>
         /// Lists nothing when the path is missing or holds no entry.
         /// </summary>
-        private void AddTracks(string path, CV disc)
+        private void AddTracks(string path, DiscInfo disc)
         {
             if (System.IO.Directory.Exists(path))
             {
@@ -230,7 +230,7 @@ namespace VoiceAgain
         /// Returns null for a path without an extension. Disc data supplies the title only when the
         /// index is inside its track list; otherwise the file name is used.
         /// </summary>
-        private ListViewItem CreateTrackItem(string path, int index, CV disc)
+        private ListViewItem CreateTrackItem(string path, int index, DiscInfo disc)
         {
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(path);
             string fileName = System.IO.Path.GetFileName(path);
@@ -240,7 +240,7 @@ namespace VoiceAgain
             if (fileInfo.Extension.Length > 0)
             {
                 string title = fileName;
-                EY track;
+                TrackInfo track;
                 if (null != disc)
                 {
                     if (index < disc.NV.Count)
@@ -303,7 +303,7 @@ namespace VoiceAgain
                 CdDriveItem drive = driveComboBox.SelectedItem as CdDriveItem;
                 if (drive.Info.IsReady)
                 {
-                    cdDrive = new JV();
+                    cdDrive = new CdDrive();
                     if (!cdDrive.NV(drive.DriveLetter))
                     {
                         MessageBox.Show(string.Format(Resources.CD_CANNOT_ACCESS_DRIVE + TH.NV(1423), drive.DriveLetter));
@@ -326,7 +326,7 @@ namespace VoiceAgain
         /// <summary>
         /// A null disc shows only the fallback text instead of the caption block.
         /// </summary>
-        private void ShowDiscInfo(CV disc)
+        private void ShowDiscInfo(DiscInfo disc)
         {
             infoTextBox.Clear();
             if (null != disc)

@@ -175,7 +175,7 @@ namespace VoiceAgain.Tests
 		{
 			using (KeyMappingForm dialog = new KeyMappingForm())
 			{
-				dialog.KeyMappings = new VM();
+				dialog.KeyMappings = new DeviceManager();
 				Private.Call(dialog, "HandleKeyDown", dialog, new KeyEventArgs(Keys.ControlKey));
 				Private.Call(dialog, "HandleKeyDown", dialog, new KeyEventArgs(Keys.B));
 				Assert.Equal("B CNTRL", dialog.KeyMappings2);

@@ -14,12 +14,12 @@ namespace ZalriDor.TimeMorph
 	public sealed class BufferedFile
 	{
 		#region --Members--
-		QM pcmFormat;
+		PcmFormat pcmFormat;
 		Thread thread;
-		CO audio;
+		AudioDecoder audio;
 		FileStream fsOut;
 		long totalBytes;
-		PO pcmInfo;
+		PcmInfo pcmInfo;
 		long numBytesToWrite;
 		bool m_bStopEncode;
 		GCHandle pinnedArray;
@@ -52,8 +52,8 @@ namespace ZalriDor.TimeMorph
 			fsOut = null;
 			autoEvent = null;
 			// init stuff
-			pcmInfo = new PO(FileEventCB);
-			pcmFormat = new QM();
+			pcmInfo = new PcmInfo(FileEventCB);
+			pcmFormat = new PcmFormat();
 			waveCaches[0] = new Dictionary<int, VoiceAgain.ValueRange>();
 			waveCaches[1] = new Dictionary<int, VoiceAgain.ValueRange>();
 			VoiceAgain.UpdateDispatcher.Instance.XSRaised += CacheNextWaveData;
@@ -92,7 +92,7 @@ namespace ZalriDor.TimeMorph
 				timeLess = (long)(ph.BytesPerSecond * maxSeconds);
 
 			// create class members
-			audio = new CO();
+			audio = new AudioDecoder();
 
 			int bits = 0, chans = 0, freq = 0;
 			Exception failure = null;
@@ -264,7 +264,7 @@ namespace ZalriDor.TimeMorph
 		{
 			m_bStopEncode = true;
 
-			CO doAudio = this.audio;
+			AudioDecoder doAudio = this.audio;
 			if (doAudio != null) doAudio.EndProcess();
 		}
 		public bool HasPlaylistHolder(PlaylistHolder ph)

@@ -130,9 +130,9 @@ namespace ZalriDor.TimeMorph.Keymapping
 		/// <summary>
 		/// The kind of companion device connected.
 		/// </summary>
-		public YM GetDeviceType()
+		public DeviceType GetDeviceType()
 		{
-			return new VM().GetDeviceType();
+			return new DeviceManager().GetDeviceType();
 		}
 
 		private static List<KeymapInfo> Load()
