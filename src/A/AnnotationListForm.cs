@@ -28,12 +28,12 @@ namespace A
         {
             CreateColumns();
             LoadAnnotations();
-            UpdateDispatcher.Instance.SERaised += LoadAnnotations;
+            UpdateDispatcher.Instance.AnnotationsChanged += LoadAnnotations;
         }
 
         private void OnFormClosed(object sender, FormClosedEventArgs e)
         {
-            UpdateDispatcher.Instance.SERaised -= LoadAnnotations;
+            UpdateDispatcher.Instance.AnnotationsChanged -= LoadAnnotations;
             ownerView.Redraw();
         }
 
@@ -41,7 +41,7 @@ namespace A
         {
             // Does nothing when there is no current playlist, so the list and title keep their
             // previous contents.
-            PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+            PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
             if(playlist!=null)
             {
                 // This field now refers to the playlist's own list, so the sort below and later
@@ -95,7 +95,7 @@ namespace A
             // annotation.
             playButton.Enabled = false;
             stopButton.Enabled = false;
-            if (UpdateDispatcher.Instance.RaiseGS() != null)
+            if (UpdateDispatcher.Instance.RaiseCurrentRecordingRequested() != null)
             {
                 if (annotationListView.Items.Count > 0)
                 {
@@ -112,22 +112,22 @@ namespace A
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             bool handled = false;
-            if (UpdateDispatcher.Instance.RaiseGS() != null)
+            if (UpdateDispatcher.Instance.RaiseCurrentRecordingRequested() != null)
             {
                 // 256 and 260 are WM_KEYDOWN and WM_SYSKEYDOWN; key-up and character messages are
-                // passed on to the base handler, and the shortcuts only apply while UpdateDispatcher.Instance.RaiseGS()
-                // returns a playlist.
+                // passed on to the base handler, and the shortcuts only apply while
+                // UpdateDispatcher.Instance.RaiseCurrentRecordingRequested() returns a playlist.
                 if (msg.Msg == 256 || msg.Msg == 260)
                 {
                     Keys key = keyData;
                     switch (key)
                     {
                         case Keys.Return:
-                          UpdateDispatcher.Instance.RaiseCS();
+                          UpdateDispatcher.Instance.RaiseStepForwardRequested();
                             handled = true;
                             break;
                         case Keys.Space:
-                            UpdateDispatcher.Instance.RaiseJE();
+                            UpdateDispatcher.Instance.RaiseTogglePlayingRequested();
                             handled = true;
                             break;
                         case Keys.M:
@@ -136,16 +136,16 @@ namespace A
                             // base class.
                             if (TimelineState.Instance.SelectionEnd > TimelineState.Instance.SelectionStart)
                             {
-                                bool added = UpdateDispatcher.Instance.RaiseIE(TimelineState.Instance.SelectionStart, TimelineState.Instance.SelectionEnd);
+                                bool added = UpdateDispatcher.Instance.RaiseAddAnnotationRequested(TimelineState.Instance.SelectionStart, TimelineState.Instance.SelectionEnd);
                                 handled = true;
                             }
                             break;
                         case Keys.Back:
-                            UpdateDispatcher.Instance.RaiseAE();
+                            UpdateDispatcher.Instance.RaiseStepBackwardRequested();
                             handled = true;
                             break;
                         case Keys.R:
-                            UpdateDispatcher.Instance.RaiseKD(this, !ConfigSettings.Instance.RepeatToggleState);
+                            UpdateDispatcher.Instance.RaiseRepeatChanged(this, !ConfigSettings.Instance.RepeatToggleState);
 							handled = true;
                             break;
                         case Keys.Add:
@@ -165,19 +165,19 @@ namespace A
                             handled = true;
                             break;
                         case Keys.Home:
-                            UpdateDispatcher.Instance.RaiseGE();
+                            UpdateDispatcher.Instance.RaiseGoToStartRequested();
                             handled = true;
                             break;
                         case Keys.End:
-                            UpdateDispatcher.Instance.RaiseLE();
+                            UpdateDispatcher.Instance.RaiseGoToEndRequested();
                             handled = true;
                             break;
                         case Keys.PageUp:
-                            UpdateDispatcher.Instance.RaiseRE();
+                            UpdateDispatcher.Instance.RaiseGoToPreviousMarkerRequested();
                             handled = true;
                             break;
                         case Keys.PageDown:
-                            UpdateDispatcher.Instance.RaiseTE();
+                            UpdateDispatcher.Instance.RaiseGoToNextMarkerRequested();
                             handled = true;
                             break;
                     }
@@ -200,19 +200,19 @@ namespace A
                 deleteToolButton.Enabled = true;
                 ListViewItem item = annotationListView.SelectedItems[0];
                 AnnotationItem annotation = item.Tag as AnnotationItem;
-                // These assignments run before the UD.NV calls below, so those calls read the
+                // These assignments run before the hub calls below, so those calls read the
                 // selected annotation's start and end rather than the previous values.
                 TimelineState.Instance.Position = annotation.Time;
                 TimelineState.Instance.AnchorPosition = annotation.TimeEnd;
-                UpdateDispatcher.Instance.RaiseDS(annotation.Time);
+                UpdateDispatcher.Instance.RaisePositionChanged(annotation.Time);
                 TimelineState.Instance.SelectionStart = annotation.Time;
                 TimelineState.Instance.SelectionEnd = annotation.TimeEnd;
-                UpdateDispatcher.Instance.RaiseNE();
-                // The position is passed to UD.NV.ajp only when UD.NV.ajm() is true; otherwise the
-                // selection sets the range without that extra call.
+                UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
+                // The position is passed to RaiseSeekRequested only when RaiseQE() is true; otherwise
+                // the selection sets the range without that extra call.
                 if (UpdateDispatcher.Instance.RaiseQE())
                 {
-                    UpdateDispatcher.Instance.RaiseHE(annotation.Time);
+                    UpdateDispatcher.Instance.RaiseSeekRequested(annotation.Time);
                 }
             }
             else
@@ -264,7 +264,7 @@ namespace A
                     // The owner view is refreshed only after the annotation object has been
                     // changed, so it redraws the new values.
                     ownerView.Redraw();
-                    UpdateDispatcher.Instance.RaiseVE();
+                    UpdateDispatcher.Instance.RaiseViewRefreshRequested();
                 }
             }
         }
@@ -277,25 +277,25 @@ namespace A
         private void OnFormActivated(object sender, EventArgs e)
         {
             Opacity = 1.0;
-            UpdateDispatcher.Instance.RaiseXD(true);
+            UpdateDispatcher.Instance.RaiseFocusChanged(true);
         }
 
         private void OnFormDeactivate(object sender, EventArgs e)
         {
-            // While another window is active this one stays visible at 70% opacity; UD.NV.ZV is
+            // While another window is active this one stays visible at 70% opacity; FocusChanged is
             // given the matching focus state.
             Opacity = 0.7;
-            UpdateDispatcher.Instance.RaiseXD(false);
+            UpdateDispatcher.Instance.RaiseFocusChanged(false);
         }
 
         private void OnStopClick(object sender, EventArgs e)
         {
-            UpdateDispatcher.Instance.RaiseBE(false);
+            UpdateDispatcher.Instance.RaiseSetPlayingRequested(false);
         }
 
         private void OnPlayClick(object sender, EventArgs e)
         {
-            UpdateDispatcher.Instance.RaiseJS();
+            UpdateDispatcher.Instance.RaisePlayRequested();
         }
 
         private void OnDeleteToolClick(object sender, EventArgs e)

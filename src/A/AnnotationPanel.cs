@@ -32,25 +32,25 @@ namespace A
 			UpdateDispatcher hub = UpdateDispatcher.Instance;
 			if (attach)
 			{
-				hub.IERaised += AddAnnotation;
-				hub.KERaised += HasAnnotationAt;
-				hub.DERaised += RemoveSelected;
-				hub.NDRaised += EditSelected;
-				hub.VDRaised += ShowList;
-				hub.FERaised += GetSelected;
-				hub.OERaised += FindPrevious;
-				hub.MERaised += FindNext;
+				hub.AddAnnotationRequested += AddAnnotation;
+				hub.AnnotationAtRequested += HasAnnotationAt;
+				hub.RemoveSelectedAnnotationRequested += RemoveSelected;
+				hub.EditSelectedAnnotationRequested += EditSelected;
+				hub.ShowAnnotationListRequested += ShowList;
+				hub.SelectedAnnotationRequested += GetSelected;
+				hub.PreviousAnnotationRequested += FindPrevious;
+				hub.NextAnnotationRequested += FindNext;
 			}
 			else
 			{
-				hub.IERaised -= AddAnnotation;
-				hub.KERaised -= HasAnnotationAt;
-				hub.DERaised -= RemoveSelected;
-				hub.NDRaised -= EditSelected;
-				hub.VDRaised -= ShowList;
-				hub.FERaised -= GetSelected;
-				hub.OERaised -= FindPrevious;
-				hub.MERaised -= FindNext;
+				hub.AddAnnotationRequested -= AddAnnotation;
+				hub.AnnotationAtRequested -= HasAnnotationAt;
+				hub.RemoveSelectedAnnotationRequested -= RemoveSelected;
+				hub.EditSelectedAnnotationRequested -= EditSelected;
+				hub.ShowAnnotationListRequested -= ShowList;
+				hub.SelectedAnnotationRequested -= GetSelected;
+				hub.PreviousAnnotationRequested -= FindPrevious;
+				hub.NextAnnotationRequested -= FindNext;
 			}
 		}
 
@@ -143,7 +143,7 @@ namespace A
 		/// </summary>
 		public void DeselectAll() 
 		{
-			PlaylistHolder playlist=UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist=UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			if(playlist!=null) {
 				foreach(AnnotationItem item in playlist.Annotations) {
@@ -174,7 +174,7 @@ namespace A
 
 				AnnotationItem item = new AnnotationItem(index,start,end);
 
-				PlaylistHolder playlist=UpdateDispatcher.Instance.RaiseGS();
+				PlaylistHolder playlist=UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 				if(playlist!=null)
 					playlist.Annotations.Add(item);
@@ -182,9 +182,9 @@ namespace A
 				// The sorted copy is rebuilt before the other views are told to refresh, so they
 				// read the new order.
 				RebuildSortedList();
-				UpdateDispatcher.Instance.RaiseSE();
-				UpdateDispatcher.Instance.RaiseNE();
-				UpdateDispatcher.Instance.RaiseOD(true);
+				UpdateDispatcher.Instance.RaiseAnnotationsChanged();
+				UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
+				UpdateDispatcher.Instance.RaiseDirtyChanged(true);
 				result=true;
 			}
 
@@ -195,7 +195,7 @@ namespace A
 		{
 			bool result=false;
 
-			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			if(playlist!=null) {
 				foreach(AnnotationItem item in playlist.Annotations) {
@@ -222,7 +222,7 @@ namespace A
 		{
 			bool result=false;
 
-			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			foreach(AnnotationItem item in playlist.Annotations) {
 				if(item.Index == annotation.Index) {
@@ -230,9 +230,9 @@ namespace A
 					result=true;
 					selectedItem=null;
 					RebuildSortedList();
-					UpdateDispatcher.Instance.RaiseSE();
-					UpdateDispatcher.Instance.RaiseNE();
-					UpdateDispatcher.Instance.RaiseOD(true);
+					UpdateDispatcher.Instance.RaiseAnnotationsChanged();
+					UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
+					UpdateDispatcher.Instance.RaiseDirtyChanged(true);
 					break;
 				}
 			}
@@ -244,7 +244,7 @@ namespace A
 		{
 			AnnotationItem result=null;
 
-			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			if(playlist!=null) {
 				// Scans from the end because later notes are drawn on top; the topmost note under
@@ -266,7 +266,7 @@ namespace A
 		{
 			int result=0;
 
-			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			if(playlist!=null) {
 				foreach(AnnotationItem item in playlist.Annotations) {
@@ -298,7 +298,7 @@ namespace A
 		{
 			sortedItems.Clear();
 
-			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			if(playlist!=null) {
 				sortedItems.AddRange(playlist.Annotations);
@@ -349,7 +349,7 @@ namespace A
 
 			Rectangle bounds = ClientRectangle;
 
-			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			if(playlist!=null) {
 				// The unselected notes are drawn first and the selected one last, in both passes,
@@ -449,7 +449,7 @@ namespace A
 				hitItem.Selected=true;
 
 				PlaylistHolder
-				playlist = UpdateDispatcher.Instance.RaiseGS();
+				playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 				if(playlist!=null) {
 				   // The hit note is moved to the end of the playlist so it draws on top and wins
@@ -525,11 +525,11 @@ namespace A
 					selectedItem.Time = temp;
 				}
 
-				UpdateDispatcher.Instance.RaiseDS(selectedItem.Time);
+				UpdateDispatcher.Instance.RaisePositionChanged(selectedItem.Time);
 
-				UpdateDispatcher.Instance.RaiseSE();
-				UpdateDispatcher.Instance.RaiseNE();
-				UpdateDispatcher.Instance.RaiseOD(true);
+				UpdateDispatcher.Instance.RaiseAnnotationsChanged();
+				UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
+				UpdateDispatcher.Instance.RaiseDirtyChanged(true);
 				return;
 			}
 
@@ -560,11 +560,11 @@ namespace A
 				RebuildSortedList();
 
 				if(dragHandle==HitZone.VV) {
-					UpdateDispatcher.Instance.RaiseDS(selectedItem.Time);
+					UpdateDispatcher.Instance.RaisePositionChanged(selectedItem.Time);
 					TimelineState.Instance.Position=selectedItem.Time;
 				}
 				else {
-					UpdateDispatcher.Instance.RaiseDS(selectedItem.TimeEnd);
+					UpdateDispatcher.Instance.RaisePositionChanged(selectedItem.TimeEnd);
 					TimelineState.Instance.Position=selectedItem.TimeEnd;
 				}
 
@@ -612,8 +612,8 @@ namespace A
 				}
 
 				TimelineState.Instance.AnchorPosition=TimelineState.Instance.SelectionStart;
-				UpdateDispatcher.Instance.RaiseNE();
-				UpdateDispatcher.Instance.RaiseVE();
+				UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
+				UpdateDispatcher.Instance.RaiseViewRefreshRequested();
 			}
 		}
 
@@ -638,9 +638,9 @@ namespace A
 
 					RebuildSortedList();
 
-					UpdateDispatcher.Instance.RaiseNE();
-					UpdateDispatcher.Instance.RaiseVE();
-					UpdateDispatcher.Instance.RaiseOD(true);
+					UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
+					UpdateDispatcher.Instance.RaiseViewRefreshRequested();
+					UpdateDispatcher.Instance.RaiseDirtyChanged(true);
 				}
 			}
 		}

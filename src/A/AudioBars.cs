@@ -25,16 +25,16 @@ namespace A
 			backgroundBrush = new SolidBrush(ConfigSettings.Instance.GetBackColor(colorScheme));
 			textBrush = new SolidBrush(SystemColors.ControlText);
 			textFont = new Font(FontFamily.GenericSansSerif, 8.25f);
-			UpdateDispatcher.Instance.USRaised += OnPeaksReady;
-			UpdateDispatcher.Instance.MDRaised += ApplyColorScheme;
+			UpdateDispatcher.Instance.PeaksReady += OnPeaksReady;
+			UpdateDispatcher.Instance.ColorSchemeChanged += ApplyColorScheme;
 		}
 
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
 			{
-				UpdateDispatcher.Instance.USRaised -= OnPeaksReady;
-				UpdateDispatcher.Instance.MDRaised -= ApplyColorScheme;
+				UpdateDispatcher.Instance.PeaksReady -= OnPeaksReady;
+				UpdateDispatcher.Instance.ColorSchemeChanged -= ApplyColorScheme;
 				if (components != null)
 				{
 					components.Dispose();
@@ -70,7 +70,7 @@ namespace A
 			int rectHeight = Height;
 			waveRect = GetWaveRect(totalTime, totalWidth, rectHeight);
 
-			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			if(playlist!=null) {
 				int width = TimelineState.Instance.TotalWidth;
@@ -79,7 +79,7 @@ namespace A
 				int visibleEnd = Width + scrollOffset;
 
 				if(resetCache) {
-					UpdateDispatcher.Instance.RaiseWS();
+					UpdateDispatcher.Instance.RaiseResetRequested();
 				}
 
 				channelCount = playlist.Channels;
@@ -88,10 +88,10 @@ namespace A
 					isOffline = false;
 
 					if(2==channelCount) {
-						UpdateDispatcher.Instance.RaiseXS(playlist, 0, width, scrollOffset, visibleEnd);
-						UpdateDispatcher.Instance.RaiseXS(playlist, 1, width, scrollOffset, visibleEnd);
+						UpdateDispatcher.Instance.RaiseWaveDataRequested(playlist, 0, width, scrollOffset, visibleEnd);
+						UpdateDispatcher.Instance.RaiseWaveDataRequested(playlist, 1, width, scrollOffset, visibleEnd);
 					} else {
-						UpdateDispatcher.Instance.RaiseXS(playlist, 0, width, scrollOffset, visibleEnd);
+						UpdateDispatcher.Instance.RaiseWaveDataRequested(playlist, 0, width, scrollOffset, visibleEnd);
 					}
 				} else {
 					isOffline=true;
@@ -102,7 +102,7 @@ namespace A
 					Refresh();
 				}
 			} else {
-				UpdateDispatcher.Instance.RaiseWS();
+				UpdateDispatcher.Instance.RaiseResetRequested();
 			}
 		}	
 		
@@ -111,7 +111,7 @@ namespace A
 			// Peaks can arrive on another thread, so the call is re-posted to the UI thread before
 			// any control state is touched.
 			if(InvokeRequired) {
-				US callback = new US(this.OnPeaksReady);
+				PeaksReadyHandler callback = new PeaksReadyHandler(this.OnPeaksReady);
 				BeginInvoke(callback, new Object[] {peaks, channel});
 			} else {
 				channelPeaks[channel]=peaks;
@@ -177,7 +177,7 @@ namespace A
 
 		void DrawAnnotationMarkers(Graphics graphics, Rectangle bounds) 
 		{
-			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+			PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
 			if(playlist!=null) {
 				foreach(ZalriDor.TimeMorph.Trackview.AnnotationItem item in playlist.Annotations) {
@@ -202,7 +202,7 @@ namespace A
 
 		void DrawWaveform(Graphics graphics, Rectangle clip) 
 		{
-			if(UpdateDispatcher.Instance.RaiseGS()!=null) {
+			if(UpdateDispatcher.Instance.RaiseCurrentRecordingRequested()!=null) {
 				// The bitmap is only rebuilt after something clears it; size or scroll changes
 				// need a reset through NV or new peaks.
 				if(cacheBitmap==null) {

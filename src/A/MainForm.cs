@@ -48,12 +48,12 @@ namespace A
 				player = new Player(this);
 			}
 			UpdateDispatcher hub = UpdateDispatcher.Instance;
-			hub.GSRaised += GetCurrentRecording;
-			hub.BERaised += SetPlaying;
-			hub.JSRaised += Play;
-			hub.JERaised += TogglePlaying;
-			hub.KDRaised += StoreRepeat;
-			hub.ODRaised += StoreDirty;
+			hub.CurrentRecordingRequested += GetCurrentRecording;
+			hub.SetPlayingRequested += SetPlaying;
+			hub.PlayRequested += Play;
+			hub.TogglePlayingRequested += TogglePlaying;
+			hub.RepeatChanged += StoreRepeat;
+			hub.DirtyChanged += StoreDirty;
 		}
 
 		/// <summary>
@@ -64,17 +64,17 @@ namespace A
 		{
 			if (playing)
 			{
-				UpdateDispatcher.Instance.RaiseBS(false);
+				UpdateDispatcher.Instance.RaiseStartPlayRequested(false);
 				if (UpdateDispatcher.Instance.RaiseQE())
 				{
-					UpdateDispatcher.Instance.RaiseSD();
+					UpdateDispatcher.Instance.RaiseStartPlaybackTimerRequested();
 				}
 			}
 			else
 			{
 				// The paused position becomes the anchor, so the next play goes on from it.
 				TimelineState.Instance.AnchorPosition = TimelineState.Instance.Position;
-				UpdateDispatcher.Instance.RaiseES();
+				UpdateDispatcher.Instance.RaiseEndPlayRequested();
 			}
 		}
 
@@ -337,7 +337,7 @@ namespace A
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 				{
 					ConfigSettings.Instance.Save();
-					UpdateDispatcher.Instance.RaiseMD((ColorSchemeType)ConfigSettings.Instance.ColorScheme);
+					UpdateDispatcher.Instance.RaiseColorSchemeChanged((ColorSchemeType)ConfigSettings.Instance.ColorScheme);
 				}
 			}
 		}
@@ -439,7 +439,7 @@ namespace A
 			switch (command)
 			{
 				case KeyWatchID.kBBPlayActionID:
-					UpdateDispatcher.Instance.RaiseBE(true);
+					UpdateDispatcher.Instance.RaiseSetPlayingRequested(true);
 					break;
 				case KeyWatchID.kBBInstantReplayActionID:
 					view.ShiftBackward();
@@ -454,7 +454,7 @@ namespace A
 					view.GoToEnd();
 					break;
 				case KeyWatchID.kBBSetBookmarkActionID:
-					UpdateDispatcher.Instance.RaiseIE(TimelineState.Instance.Position, TimelineState.Instance.Position);
+					UpdateDispatcher.Instance.RaiseAddAnnotationRequested(TimelineState.Instance.Position, TimelineState.Instance.Position);
 					break;
 				case KeyWatchID.kBBNextBookmarkActionID:
 					view.GoToNextMarker();
@@ -500,12 +500,12 @@ namespace A
 			if (disposing)
 			{
 				UpdateDispatcher hub = UpdateDispatcher.Instance;
-				hub.GSRaised -= GetCurrentRecording;
-				hub.BERaised -= SetPlaying;
-				hub.JSRaised -= Play;
-				hub.JERaised -= TogglePlaying;
-				hub.KDRaised -= StoreRepeat;
-				hub.ODRaised -= StoreDirty;
+				hub.CurrentRecordingRequested -= GetCurrentRecording;
+				hub.SetPlayingRequested -= SetPlaying;
+				hub.PlayRequested -= Play;
+				hub.TogglePlayingRequested -= TogglePlaying;
+				hub.RepeatChanged -= StoreRepeat;
+				hub.DirtyChanged -= StoreDirty;
 			}
 			base.Dispose(disposing);
 		}

@@ -65,7 +65,7 @@ namespace A
             {
                 // Completion is always reported, with the first exception message if any step
                 // failed.
-                UpdateDispatcher.Instance.RaiseQD(error, errorMessage);
+                UpdateDispatcher.Instance.RaiseProcessCompleted(error, errorMessage);
             }
         }
 
@@ -131,7 +131,7 @@ namespace A
         {
             if (InvokeRequired)
             {
-                QD nv = new QD(OnProcessComplete);
+                ProcessCompletedHandler nv = new ProcessCompletedHandler(OnProcessComplete);
                 BeginInvoke(nv, new object[] { error, errorMessage });
                 return;
             }
@@ -152,7 +152,7 @@ namespace A
             UpdateDispatcher hub = UpdateDispatcher.Instance;
             hub.YERaised += OnNoiseReductionProgress;
             hub.FDRaised += OnRenderProgress;
-            hub.QDRaised += OnProcessComplete;
+            hub.ProcessCompleted += OnProcessComplete;
             m_Thread = new System.Threading.Thread(new System.Threading.ThreadStart(DoWork));
             m_Thread.Start();
         }
@@ -162,7 +162,7 @@ namespace A
             UpdateDispatcher hub = UpdateDispatcher.Instance;
             hub.YERaised -= OnNoiseReductionProgress;
             hub.FDRaised -= OnRenderProgress;
-            hub.QDRaised -= OnProcessComplete;
+            hub.ProcessCompleted -= OnProcessComplete;
         }
 
         /// <summary>

@@ -32,19 +32,19 @@ namespace A
             // reachable while native code may call it.
             m_NDLocalCallback = new PlaybackEndedCallback(OnPlaybackEnded);
             UpdateDispatcher hub = UpdateDispatcher.Instance;
-            hub.HERaised += Seek;
-            hub.BSRaised += StartPlay;
-            hub.PSRaised += QueueBuffer;
+            hub.SeekRequested += Seek;
+            hub.StartPlayRequested += StartPlay;
+            hub.PlayBufferRequested += QueueBuffer;
             hub.ZDRaised += StartRecord;
             hub.DDRaised += StartRecordStart;
-            hub.ESRaised += EndPlay;
-            hub.WDRaised += SetSaveRange;
-            hub.HDRaised += SetPlayerParameter;
-            hub.LSRaised += GetPosition;
-            hub.RSRaised += GetPlayerCounter;
+            hub.EndPlayRequested += EndPlay;
+            hub.SetSaveRangeRequested += SetSaveRange;
+            hub.PlayerParameterChanged += SetPlayerParameter;
+            hub.PositionRequested += GetPosition;
+            hub.PlayerCounterRequested += GetPlayerCounter;
             hub.QERaised += HandleVolumeChange;
             hub.WERaised += HandleEnvelopeChange;
-            hub.KDRaised += OnStopChanged;
+            hub.RepeatChanged += OnStopChanged;
             hub.TSRaised += OnEnvelopeEnableChanged;
         }
 
@@ -466,7 +466,7 @@ namespace A
         /// </summary>
         void StopPlayer()
         {
-            UpdateDispatcher.Instance.RaiseXE();
+            UpdateDispatcher.Instance.RaiseStopPlaybackTimerRequested();
             bool pc = false; AudioPlayer gm = null;
             if (m_Player != null)
             {

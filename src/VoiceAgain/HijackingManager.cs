@@ -35,38 +35,38 @@ namespace VoiceAgain
             if (attach)
             {
                 hub.ScrollOffsetRequested += GetScrollValue;
-                hub.DSRaised += UpdatePosition;
-                hub.VERaised += RefreshView;
-                hub.NERaised += this.audioBars.Refresh;
-                hub.SDRaised += StartPlaybackTimer;
+                hub.PositionChanged += UpdatePosition;
+                hub.ViewRefreshRequested += RefreshView;
+                hub.WaveformRefreshRequested += this.audioBars.Refresh;
+                hub.StartPlaybackTimerRequested += StartPlaybackTimer;
                 hub.ZDRaised += StartPlaybackTimer;
                 hub.DDRaised += StartPlaybackTimer;
-                hub.XERaised += StopPlaybackTimer;
+                hub.StopPlaybackTimerRequested += StopPlaybackTimer;
                 hub.TSRaised += OnScrubChanged;
-                hub.AERaised += StepBackward;
-                hub.CSRaised += StepForward;
-                hub.GERaised += GoToStart;
-                hub.LERaised += GoToEnd;
-                hub.RERaised += GoToPreviousMarker;
-                hub.TERaised += GoToNextMarker;
+                hub.StepBackwardRequested += StepBackward;
+                hub.StepForwardRequested += StepForward;
+                hub.GoToStartRequested += GoToStart;
+                hub.GoToEndRequested += GoToEnd;
+                hub.GoToPreviousMarkerRequested += GoToPreviousMarker;
+                hub.GoToNextMarkerRequested += GoToNextMarker;
             }
             else
             {
                 hub.ScrollOffsetRequested -= GetScrollValue;
-                hub.DSRaised -= UpdatePosition;
-                hub.VERaised -= RefreshView;
-                hub.NERaised -= this.audioBars.Refresh;
-                hub.SDRaised -= StartPlaybackTimer;
+                hub.PositionChanged -= UpdatePosition;
+                hub.ViewRefreshRequested -= RefreshView;
+                hub.WaveformRefreshRequested -= this.audioBars.Refresh;
+                hub.StartPlaybackTimerRequested -= StartPlaybackTimer;
                 hub.ZDRaised -= StartPlaybackTimer;
                 hub.DDRaised -= StartPlaybackTimer;
-                hub.XERaised -= StopPlaybackTimer;
+                hub.StopPlaybackTimerRequested -= StopPlaybackTimer;
                 hub.TSRaised -= OnScrubChanged;
-                hub.AERaised -= StepBackward;
-                hub.CSRaised -= StepForward;
-                hub.GERaised -= GoToStart;
-                hub.LERaised -= GoToEnd;
-                hub.RERaised -= GoToPreviousMarker;
-                hub.TERaised -= GoToNextMarker;
+                hub.StepBackwardRequested -= StepBackward;
+                hub.StepForwardRequested -= StepForward;
+                hub.GoToStartRequested -= GoToStart;
+                hub.GoToEndRequested -= GoToEnd;
+                hub.GoToPreviousMarkerRequested -= GoToPreviousMarker;
+                hub.GoToNextMarkerRequested -= GoToNextMarker;
             }
         }
 
@@ -86,7 +86,7 @@ namespace VoiceAgain
         
         public void UpdatePlaylistName()
         {
-            PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseGS();
+            PlaylistHolder playlist = UpdateDispatcher.Instance.RaiseCurrentRecordingRequested();
 
             if( playlist != null )
             {
@@ -140,12 +140,12 @@ namespace VoiceAgain
 
         private void playButton_Click(object sender, System.EventArgs e)
         {
-            UpdateDispatcher.Instance.RaiseBE(true);
+            UpdateDispatcher.Instance.RaiseSetPlayingRequested(true);
         }
 
         private void pauseButton_Click(object sender, System.EventArgs e)
         {
-            UpdateDispatcher.Instance.RaiseBE(false);
+            UpdateDispatcher.Instance.RaiseSetPlayingRequested(false);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace VoiceAgain
                 // rewound position.
                 ApplyStopRewind();
             }
-            UpdateDispatcher.Instance.RaiseES();
+            UpdateDispatcher.Instance.RaiseEndPlayRequested();
         }
 
 
@@ -221,8 +221,8 @@ namespace VoiceAgain
                 // the views agree on where playback ended.
                 playBackTimer.Stop();
                 playBackTimer.Enabled = false; // stop this
-                UpdateDispatcher.Instance.RaiseDS(TimelineState.Instance.Position);
-                UpdateDispatcher.Instance.RaiseVE();
+                UpdateDispatcher.Instance.RaisePositionChanged(TimelineState.Instance.Position);
+                UpdateDispatcher.Instance.RaiseViewRefreshRequested();
             }
         }
         
@@ -299,8 +299,8 @@ namespace VoiceAgain
         /// </summary>
         private void playBackTimer_Tick(object sender, System.EventArgs e)
         {
-            TimeSpan position = UpdateDispatcher.Instance.RaiseLS();
-            UpdateDispatcher.Instance.RaiseDS( position );
+            TimeSpan position = UpdateDispatcher.Instance.RaisePositionRequested();
+            UpdateDispatcher.Instance.RaisePositionChanged( position );
             TimelineState.Instance.Position = position;
 
             this.annotationPanel.Refresh();
@@ -486,12 +486,12 @@ namespace VoiceAgain
             TimelineState.Instance.AnchorPosition = System.TimeSpan.Zero;
             TimelineState.Instance.SelectionStart = System.TimeSpan.Zero;
             TimelineState.Instance.SelectionEnd = System.TimeSpan.Zero;
-            UpdateDispatcher.Instance.RaiseDS(System.TimeSpan.Zero);
-            UpdateDispatcher.Instance.RaiseVE();
+            UpdateDispatcher.Instance.RaisePositionChanged(System.TimeSpan.Zero);
+            UpdateDispatcher.Instance.RaiseViewRefreshRequested();
 
             if (UpdateDispatcher.Instance.RaiseQE())
             {
-                UpdateDispatcher.Instance.RaiseHE(System.TimeSpan.Zero);
+                UpdateDispatcher.Instance.RaiseSeekRequested(System.TimeSpan.Zero);
             }
         }
 
@@ -505,7 +505,7 @@ namespace VoiceAgain
         /// </summary>
         public void GoToPreviousMarker()
         {
-            AnnotationItem marker = UpdateDispatcher.Instance.RaiseOE(TimelineState.Instance.Position);
+            AnnotationItem marker = UpdateDispatcher.Instance.RaisePreviousAnnotationRequested(TimelineState.Instance.Position);
 
             if( marker != null )
             {
@@ -513,11 +513,11 @@ namespace VoiceAgain
                 TimelineState.Instance.AnchorPosition = marker.Time;
                 TimelineState.Instance.SelectionStart = marker.Time;
                 TimelineState.Instance.SelectionEnd = marker.TimeEnd;
-                UpdateDispatcher.Instance.RaiseDS(marker.Time );
-                UpdateDispatcher.Instance.RaiseVE();
+                UpdateDispatcher.Instance.RaisePositionChanged(marker.Time );
+                UpdateDispatcher.Instance.RaiseViewRefreshRequested();
                 if (UpdateDispatcher.Instance.RaiseQE())
                 {
-                    UpdateDispatcher.Instance.RaiseHE(marker.Time);
+                    UpdateDispatcher.Instance.RaiseSeekRequested(marker.Time);
                 }
             }
             else
@@ -544,7 +544,7 @@ namespace VoiceAgain
                 this.holdSpeed = 2;
                 this.holdStepTicks = 1;
                 this.holdTickCount = 0;
-                UpdateDispatcher.Instance.RaiseHD(this.holdSpeed);
+                UpdateDispatcher.Instance.RaisePlayerParameterChanged(this.holdSpeed);
                 this.holdTimer.Enabled = true;
                 this.holdTimer.Start();
             }
@@ -560,7 +560,7 @@ namespace VoiceAgain
                 this.holdSpeed = 2;
                 this.holdStepTicks = 1;
                 this.holdTickCount = 0;
-                UpdateDispatcher.Instance.RaiseHD(this.holdSpeed);
+                UpdateDispatcher.Instance.RaisePlayerParameterChanged(this.holdSpeed);
                 this.holdTimer.Enabled = true;
                 this.holdTimer.Start();
             }
@@ -580,11 +580,11 @@ namespace VoiceAgain
 
             if( UpdateDispatcher.Instance.RaiseQE()  )
             {
-                UpdateDispatcher.Instance.RaiseBE(false);
+                UpdateDispatcher.Instance.RaiseSetPlayingRequested(false);
             }
             else
             {
-                UpdateDispatcher.Instance.RaiseES();
+                UpdateDispatcher.Instance.RaiseEndPlayRequested();
             }
 
             this.holding = false;
@@ -600,11 +600,11 @@ namespace VoiceAgain
 
             if( UpdateDispatcher.Instance.RaiseQE() )
             {
-                UpdateDispatcher.Instance.RaiseBE(false);
+                UpdateDispatcher.Instance.RaiseSetPlayingRequested(false);
             }
             else
             {
-                UpdateDispatcher.Instance.RaiseES(); 
+                UpdateDispatcher.Instance.RaiseEndPlayRequested(); 
             }
 
             this.holding = false;
@@ -651,7 +651,7 @@ namespace VoiceAgain
         /// </summary>
         public void GoToNextMarker()
         {
-            AnnotationItem marker = UpdateDispatcher.Instance.RaiseME(TimelineState.Instance.Position);
+            AnnotationItem marker = UpdateDispatcher.Instance.RaiseNextAnnotationRequested(TimelineState.Instance.Position);
 
             if (marker != null)
             {
@@ -659,11 +659,11 @@ namespace VoiceAgain
                 TimelineState.Instance.AnchorPosition = marker.Time;
                 TimelineState.Instance.SelectionStart = marker.Time;
                 TimelineState.Instance.SelectionEnd = marker.TimeEnd;
-                UpdateDispatcher.Instance.RaiseDS(marker.Time);
-                UpdateDispatcher.Instance.RaiseVE();
+                UpdateDispatcher.Instance.RaisePositionChanged(marker.Time);
+                UpdateDispatcher.Instance.RaiseViewRefreshRequested();
                 if (UpdateDispatcher.Instance.RaiseQE())
                 {
-                    UpdateDispatcher.Instance.RaiseHE(marker.Time);
+                    UpdateDispatcher.Instance.RaiseSeekRequested(marker.Time);
                 }
             }
             else
@@ -687,11 +687,11 @@ namespace VoiceAgain
             TimelineState.Instance.AnchorPosition = TimelineState.Instance.Duration;
             TimelineState.Instance.SelectionStart = TimelineState.Instance.Duration;
             TimelineState.Instance.SelectionEnd = TimelineState.Instance.Duration;
-            UpdateDispatcher.Instance.RaiseDS(TimelineState.Instance.Duration);
-            UpdateDispatcher.Instance.RaiseVE();
+            UpdateDispatcher.Instance.RaisePositionChanged(TimelineState.Instance.Duration);
+            UpdateDispatcher.Instance.RaiseViewRefreshRequested();
             if (UpdateDispatcher.Instance.RaiseQE())
             {
-                UpdateDispatcher.Instance.RaiseHE(TimelineState.Instance.Duration);
+                UpdateDispatcher.Instance.RaiseSeekRequested(TimelineState.Instance.Duration);
             }
         }
 
@@ -718,15 +718,15 @@ namespace VoiceAgain
             TimelineState.Instance.SelectionStart = shifted;
             TimelineState.Instance.SelectionEnd = shifted;
             
-            UpdateDispatcher.Instance.RaiseDS(shifted); // Audio Display...
+            UpdateDispatcher.Instance.RaisePositionChanged(shifted); // Audio Display...
 
-            UpdateDispatcher.Instance.RaiseVE();
+            UpdateDispatcher.Instance.RaiseViewRefreshRequested();
 
             UpdateDispatcher.Instance.RaiseHS(); // Change Player Display as well
 
             if (UpdateDispatcher.Instance.RaiseQE())
             {
-                UpdateDispatcher.Instance.RaiseHE(shifted);
+                UpdateDispatcher.Instance.RaiseSeekRequested(shifted);
             }
         }
 
@@ -747,13 +747,13 @@ namespace VoiceAgain
             TimelineState.Instance.SelectionStart = shifted;
             TimelineState.Instance.SelectionEnd = shifted;
             
-            UpdateDispatcher.Instance.RaiseDS(shifted);
-            UpdateDispatcher.Instance.RaiseVE();
+            UpdateDispatcher.Instance.RaisePositionChanged(shifted);
+            UpdateDispatcher.Instance.RaiseViewRefreshRequested();
             UpdateDispatcher.Instance.RaiseHS();
             
             if (UpdateDispatcher.Instance.RaiseQE())
             {
-                UpdateDispatcher.Instance.RaiseHE(shifted);
+                UpdateDispatcher.Instance.RaiseSeekRequested(shifted);
             }
         }
 
@@ -771,7 +771,7 @@ namespace VoiceAgain
                 {
                     this.holdSpeed *= 2;
                 }
-                UpdateDispatcher.Instance.RaiseHD(holdSpeed);
+                UpdateDispatcher.Instance.RaisePlayerParameterChanged(holdSpeed);
             }
             else
             {

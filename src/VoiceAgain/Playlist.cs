@@ -315,7 +315,7 @@ namespace VoiceAgain
             }
 
             // Any preview still playing is reset before the wizard moves on.
-            UpdateDispatcher.Instance.RaiseES();
+            UpdateDispatcher.Instance.RaiseEndPlayRequested();
             wizardButtons.Finish();
         }
 
@@ -515,13 +515,13 @@ namespace VoiceAgain
                 // AudioOutput gets a raw pointer, so the array must not move. The pin holds it in
                 // place until the next preview.
                 _pin = GCHandle.Alloc(data, GCHandleType.Pinned);
-                UpdateDispatcher.Instance.RaisePS(_pin.AddrOfPinnedObject(), data.Length, true, holder.BitDepth, holder.Channels, holder.SampleRate);
+                UpdateDispatcher.Instance.RaisePlayBufferRequested(_pin.AddrOfPinnedObject(), data.Length, true, holder.BitDepth, holder.Channels, holder.SampleRate);
             }
         }
 
         private void StopPreview()
         {
-            UpdateDispatcher.Instance.RaiseES();
+            UpdateDispatcher.Instance.RaiseEndPlayRequested();
         }
 
         private void noiseEnable_CheckedChanged(object sender, EventArgs e)

@@ -388,7 +388,7 @@ namespace VoiceAgain
 
 			// Redraw.
 			UpdateDispatcher.Instance.RaiseHS();
-			UpdateDispatcher.Instance.RaiseVE();
+			UpdateDispatcher.Instance.RaiseViewRefreshRequested();
 		}
 
 		/// <summary>
@@ -449,7 +449,7 @@ namespace VoiceAgain
 			TimeSpan period = TimelineState.Instance.GetPeriodFromPixel(id);
 
 			// Set scroll if required.
-			UpdateDispatcher.Instance.RaiseDS(period);
+			UpdateDispatcher.Instance.RaisePositionChanged(period);
 
 			// Correct.
 			TimeSpan left0 = this.SelectionStart;
@@ -518,11 +518,11 @@ namespace VoiceAgain
 			this.SelectionEnd = right0;
 
 			// Bail out.
-			UpdateDispatcher.Instance.RaiseNE();
+			UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
 			UpdateDispatcher.Instance.RaiseHS();
 
 			// Paint.
-			UpdateDispatcher.Instance.RaiseVE();
+			UpdateDispatcher.Instance.RaiseViewRefreshRequested();
 		}
 
 		/// <summary>
@@ -537,7 +537,7 @@ namespace VoiceAgain
 			TimeSpan period = TimelineState.Instance.GetPeriodFromPixel(id);
 
 			// Set scroll if required.
-			UpdateDispatcher.Instance.RaiseDS(period);
+			UpdateDispatcher.Instance.RaisePositionChanged(period);
 
 			// Correct.
 			TimeSpan left0 = this.SelectionStart;
@@ -576,7 +576,7 @@ namespace VoiceAgain
 			}
 
 			// Bail out.
-			UpdateDispatcher.Instance.RaiseNE();
+			UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
 			UpdateDispatcher.Instance.RaiseHS();
 		}
 

@@ -41,63 +41,63 @@ namespace VoiceAgain
 		}
 
 		// The events that someone may subscribe to
-		public event SS ScrollOffsetRequested;
-		public event ES ESRaised;
-		public event DS DSRaised;
-		public event WS WSRaised;
+		public event ScrollOffsetRequestedHandler ScrollOffsetRequested;
+		public event EndPlayRequestedHandler EndPlayRequested;
+		public event PositionChangedHandler PositionChanged;
+		public event ResetRequestedHandler ResetRequested;
 		public event HS HSRaised;
-		public event XS XSRaised;
-		public event US USRaised;
+		public event WaveDataRequestedHandler WaveDataRequested;
+		public event PeaksReadyHandler PeaksReady;
 		public event AS ASRaised;
-		public event GS GSRaised;
-		public event BS BSRaised;
-		public event CS CSRaised;
-		public event JS JSRaised;
-		public event LS LSRaised;
-		public event RS RSRaised;
+		public event CurrentRecordingRequestedHandler CurrentRecordingRequested;
+		public event StartPlayRequestedHandler StartPlayRequested;
+		public event StepForwardRequestedHandler StepForwardRequested;
+		public event PlayRequestedHandler PlayRequested;
+		public event PositionRequestedHandler PositionRequested;
+		public event PlayerCounterRequestedHandler PlayerCounterRequested;
 		public event TS TSRaised;
-		public event NE NERaised;
-		public event VE VERaised;
+		public event WaveformRefreshRequestedHandler WaveformRefreshRequested;
+		public event ViewRefreshRequestedHandler ViewRefreshRequested;
 		public event YE YERaised;
 		public event ZE ZERaised;
-		public event IE IERaised;
-		public event KE KERaised;
-		public event FE FERaised;
-		public event OE OERaised;
-		public event ME MERaised;
+		public event AddAnnotationRequestedHandler AddAnnotationRequested;
+		public event AnnotationAtRequestedHandler AnnotationAtRequested;
+		public event SelectedAnnotationRequestedHandler SelectedAnnotationRequested;
+		public event PreviousAnnotationRequestedHandler PreviousAnnotationRequested;
+		public event NextAnnotationRequestedHandler NextAnnotationRequested;
 		public event QE QERaised;
-		public event SE SERaised;
+		public event AnnotationsChangedHandler AnnotationsChanged;
 		public event EE EERaised;
-		public event DE DERaised;
+		public event RemoveSelectedAnnotationRequestedHandler RemoveSelectedAnnotationRequested;
 		public event WE WERaised;
-		public event HE HERaised;
-		public event XE XERaised;
+		public event SeekRequestedHandler SeekRequested;
+		public event StopPlaybackTimerRequestedHandler StopPlaybackTimerRequested;
 		public event UE UERaised;
-		public event AE AERaised;
-		public event GE GERaised;
-		public event BE BERaised;
+		public event StepBackwardRequestedHandler StepBackwardRequested;
+		public event GoToStartRequestedHandler GoToStartRequested;
+		public event SetPlayingRequestedHandler SetPlayingRequested;
 		public event PE PERaised;
-		public event JE JERaised;
+		public event TogglePlayingRequestedHandler TogglePlayingRequested;
 		public event CE CERaised;
-		public event LE LERaised;
-		public event RE RERaised;
-		public event TE TERaised;
-		public event ND NDRaised;
-		public event VD VDRaised;
+		public event GoToEndRequestedHandler GoToEndRequested;
+		public event GoToPreviousMarkerRequestedHandler GoToPreviousMarkerRequested;
+		public event GoToNextMarkerRequestedHandler GoToNextMarkerRequested;
+		public event EditSelectedAnnotationRequestedHandler EditSelectedAnnotationRequested;
+		public event ShowAnnotationListRequestedHandler ShowAnnotationListRequested;
 		public event YD YDRaised;
 		public event ZD ZDRaised;
-		public event KD KDRaised;
+		public event RepeatChangedHandler RepeatChanged;
 		public event FD FDRaised;
-		public event PS PSRaised;
-		public event OD ODRaised;
-		public event MD MDRaised;
-		public event QD QDRaised;
-		public event SD SDRaised;
+		public event PlayBufferRequestedHandler PlayBufferRequested;
+		public event DirtyChangedHandler DirtyChanged;
+		public event ColorSchemeChangedHandler ColorSchemeChanged;
+		public event ProcessCompletedHandler ProcessCompleted;
+		public event StartPlaybackTimerRequestedHandler StartPlaybackTimerRequested;
 		public event ED EDRaised;
 		public event DD DDRaised;
-		public event WD WDRaised;
-		public event HD HDRaised;
-		public event XD XDRaised;
+		public event SetSaveRangeRequestedHandler SetSaveRangeRequested;
+		public event PlayerParameterChangedHandler PlayerParameterChanged;
+		public event FocusChangedHandler FocusChanged;
 
 		/// <summary>
 		/// With several subscribers, every handler runs but only the value from the last one added
@@ -117,22 +117,22 @@ namespace VoiceAgain
 		/// Each Raise method with no return value does nothing when no one has subscribed, so the
 		/// playback code can run before the GUI attaches.
 		/// </summary>
-		public void RaiseES()
+		public void RaiseEndPlayRequested()
 		{
-			if (this.ESRaised != null)
-				this.ESRaised();
+			if (this.EndPlayRequested != null)
+				this.EndPlayRequested();
 		}
 
-		public void RaiseDS(TimeSpan time)
+		public void RaisePositionChanged(TimeSpan time)
 		{
-			if (this.DSRaised != null)
-				this.DSRaised(time);
+			if (this.PositionChanged != null)
+				this.PositionChanged(time);
 		}
 
-		public void RaiseWS()
+		public void RaiseResetRequested()
 		{
-			if (this.WSRaised != null)
-				this.WSRaised();
+			if (this.ResetRequested != null)
+				this.ResetRequested();
 		}
 
 		public void RaiseHS()
@@ -141,16 +141,16 @@ namespace VoiceAgain
 				this.HSRaised();
 		}
 
-		public void RaiseXS(PlaylistHolder playlist, int value1, int value2, int value3, int value4)
+		public void RaiseWaveDataRequested(PlaylistHolder playlist, int value1, int value2, int value3, int value4)
 		{
-			if (this.XSRaised != null)
-				this.XSRaised(playlist, value1, value2, value3, value4);
+			if (this.WaveDataRequested != null)
+				this.WaveDataRequested(playlist, value1, value2, value3, value4);
 		}
 
-		public void RaiseUS( Dictionary<int, ValueRange> items, int value)
+		public void RaisePeaksReady( Dictionary<int, ValueRange> items, int value)
 		{
-			if (this.USRaised != null)
-				this.USRaised(items, value);
+			if (this.PeaksReady != null)
+				this.PeaksReady(items, value);
 		}
 
 		/// <summary>
@@ -171,50 +171,50 @@ namespace VoiceAgain
 		/// Returns null when no one has subscribed, so callers must check the playlist before using
 		/// it.
 		/// </summary>
-		public PlaylistHolder RaiseGS()
+		public PlaylistHolder RaiseCurrentRecordingRequested()
 		{
 			PlaylistHolder result = null;
 
-			if (this.GSRaised != null)
-				result = this.GSRaised();
+			if (this.CurrentRecordingRequested != null)
+				result = this.CurrentRecordingRequested();
 
 			return result;
 		}
 
-		public void RaiseBS(bool flag)
+		public void RaiseStartPlayRequested(bool flag)
 		{
-			if (this.BSRaised != null)
-				this.BSRaised(flag);
+			if (this.StartPlayRequested != null)
+				this.StartPlayRequested(flag);
 		}
 
-		public void RaisePS(IntPtr handle, int value1, bool flag, int value2, int value3, int value4)
+		public void RaisePlayBufferRequested(IntPtr handle, int value1, bool flag, int value2, int value3, int value4)
 		{
-			if (this.PSRaised != null)
-				this.PSRaised(handle, value1, flag, value2, value3, value4);
+			if (this.PlayBufferRequested != null)
+				this.PlayBufferRequested(handle, value1, flag, value2, value3, value4);
 		}
 
-		public void RaiseJS()
+		public void RaisePlayRequested()
 		{
-			if (this.JSRaised != null)
-				this.JSRaised();
+			if (this.PlayRequested != null)
+				this.PlayRequested();
 		}
 
-		public void RaiseCS()
+		public void RaiseStepForwardRequested()
 		{
-			if (this.CSRaised != null)
-				this.CSRaised();
+			if (this.StepForwardRequested != null)
+				this.StepForwardRequested();
 		}
 
 		/// <summary>
 		/// Returns TimeSpan.Zero when no one has subscribed. That cannot be told apart from a
 		/// handler that really answers zero.
 		/// </summary>
-		public TimeSpan RaiseLS()
+		public TimeSpan RaisePositionRequested()
 		{
 			TimeSpan result = TimeSpan.Zero;
 
-			if (this.LSRaised != null)
-				result = this.LSRaised();
+			if (this.PositionRequested != null)
+				result = this.PositionRequested();
 
 			return result;
 		}
@@ -222,12 +222,12 @@ namespace VoiceAgain
 		/// <summary>
 		/// Returns 0 when no one has subscribed, whatever value is passed in.
 		/// </summary>
-		public int RaiseRS(int value)
+		public int RaisePlayerCounterRequested(int value)
 		{
 			int result = 0;
 
-			if (this.RSRaised != null)
-				result = this.RSRaised(value);
+			if (this.PlayerCounterRequested != null)
+				result = this.PlayerCounterRequested(value);
 
 			return result;
 		}
@@ -238,16 +238,16 @@ namespace VoiceAgain
 				this.TSRaised(item, flag);
 		}
 
-		public void RaiseNE()
+		public void RaiseWaveformRefreshRequested()
 		{
-			if (this.NERaised != null)
-				this.NERaised();
+			if (this.WaveformRefreshRequested != null)
+				this.WaveformRefreshRequested();
 		}
 
-		public void RaiseVE()
+		public void RaiseViewRefreshRequested()
 		{
-			if (this.VERaised != null)
-				this.VERaised();
+			if (this.ViewRefreshRequested != null)
+				this.ViewRefreshRequested();
 		}
 
 		public void RaiseYE(int value, string text)
@@ -266,25 +266,25 @@ namespace VoiceAgain
 		/// Returns false when no one has subscribed, so an unanswered query reads as a negative
 		/// answer.
 		/// </summary>
-		public bool RaiseIE(TimeSpan start, TimeSpan end)
+		public bool RaiseAddAnnotationRequested(TimeSpan start, TimeSpan end)
 		{
 			bool result = false;
 
-			if (this.IERaised != null)
-				result = this.IERaised(start, end);
+			if (this.AddAnnotationRequested != null)
+				result = this.AddAnnotationRequested(start, end);
 
 			return result;
 		}
 
 		/// <summary>
-		/// Returns false when no one has subscribed, the same default as RaiseIE.
+		/// Returns false when no one has subscribed, the same default as RaiseAddAnnotationRequested.
 		/// </summary>
-		public bool RaiseKE( TimeSpan time)
+		public bool RaiseAnnotationAtRequested( TimeSpan time)
 		{
 			bool result = false;
 
-			if (this.KERaised != null)
-				result = this.KERaised(time);
+			if (this.AnnotationAtRequested != null)
+				result = this.AnnotationAtRequested(time);
 
 			return result;
 		}
@@ -292,12 +292,12 @@ namespace VoiceAgain
 		/// <summary>
 		/// Returns null when no one has subscribed. Callers must treat null as "no annotation".
 		/// </summary>
-		public AnnotationItem RaiseFE()
+		public AnnotationItem RaiseSelectedAnnotationRequested()
 		{
 			AnnotationItem result = null;
 
-			if (this.FERaised != null)
-				result = this.FERaised();
+			if (this.SelectedAnnotationRequested != null)
+				result = this.SelectedAnnotationRequested();
 
 			return result;
 		}
@@ -305,12 +305,12 @@ namespace VoiceAgain
 		/// <summary>
 		/// Returns null when no one has subscribed, or when the handler itself returns null.
 		/// </summary>
-		public AnnotationItem RaiseOE(TimeSpan time)
+		public AnnotationItem RaisePreviousAnnotationRequested(TimeSpan time)
 		{
 			AnnotationItem result = null;
 
-			if (this.OERaised != null)
-				result = this.OERaised(time);
+			if (this.PreviousAnnotationRequested != null)
+				result = this.PreviousAnnotationRequested(time);
 
 			return result;
 		}
@@ -319,12 +319,12 @@ namespace VoiceAgain
 		/// Returns null when no one has subscribed. With several subscribers, only the last
 		/// handler's result is kept.
 		/// </summary>
-		public AnnotationItem RaiseME(TimeSpan time)
+		public AnnotationItem RaiseNextAnnotationRequested(TimeSpan time)
 		{
 			AnnotationItem result = null;
 
-			if (this.MERaised != null)
-				result = this.MERaised(time);
+			if (this.NextAnnotationRequested != null)
+				result = this.NextAnnotationRequested(time);
 
 			return result;
 		}
@@ -342,10 +342,10 @@ namespace VoiceAgain
 			return result;
 		}
 
-		public void RaiseSE()
+		public void RaiseAnnotationsChanged()
 		{
-			if (this.SERaised != null)
-				this.SERaised();
+			if (this.AnnotationsChanged != null)
+				this.AnnotationsChanged();
 		}
 
 		public void RaiseEE()
@@ -357,12 +357,12 @@ namespace VoiceAgain
 		/// <summary>
 		/// Returns false when no one has subscribed.
 		/// </summary>
-		public bool RaiseDE()
+		public bool RaiseRemoveSelectedAnnotationRequested()
 		{
 			bool result = false;
 
-			if (this.DERaised != null)
-				result = this.DERaised();
+			if (this.RemoveSelectedAnnotationRequested != null)
+				result = this.RemoveSelectedAnnotationRequested();
 
 			return result;
 		}
@@ -381,16 +381,16 @@ namespace VoiceAgain
 			return result;
 		}
 
-		public void RaiseHE( TimeSpan time)
+		public void RaiseSeekRequested( TimeSpan time)
 		{
-			if (this.HERaised != null)
-				this.HERaised(time);
+			if (this.SeekRequested != null)
+				this.SeekRequested(time);
 		}
 
-		public void RaiseXE()
+		public void RaiseStopPlaybackTimerRequested()
 		{
-			if (this.XERaised != null)
-				this.XERaised();
+			if (this.StopPlaybackTimerRequested != null)
+				this.StopPlaybackTimerRequested();
 		}
 
 		public void RaiseUE()
@@ -399,22 +399,22 @@ namespace VoiceAgain
 				this.UERaised();
 		}
 
-		public void RaiseAE()
+		public void RaiseStepBackwardRequested()
 		{
-			if (this.AERaised != null)
-				this.AERaised();
+			if (this.StepBackwardRequested != null)
+				this.StepBackwardRequested();
 		}
 
-		public void RaiseGE()
+		public void RaiseGoToStartRequested()
 		{
-			if (this.GERaised != null)
-				this.GERaised();
+			if (this.GoToStartRequested != null)
+				this.GoToStartRequested();
 		}
 
-		public void RaiseBE(bool flag)
+		public void RaiseSetPlayingRequested(bool flag)
 		{
-			if (this.BERaised != null)
-				this.BERaised(flag);
+			if (this.SetPlayingRequested != null)
+				this.SetPlayingRequested(flag);
 		}
 
 		public void RaisePE(int value)
@@ -423,10 +423,10 @@ namespace VoiceAgain
 				this.PERaised(value);
 		}
 
-		public void RaiseJE()
+		public void RaiseTogglePlayingRequested()
 		{
-			if (this.JERaised != null)
-				this.JERaised();
+			if (this.TogglePlayingRequested != null)
+				this.TogglePlayingRequested();
 		}
 
 		public void RaiseCE(int value)
@@ -435,34 +435,34 @@ namespace VoiceAgain
 				this.CERaised(value);
 		}
 
-		public void RaiseLE()
+		public void RaiseGoToEndRequested()
 		{
-			if (this.LERaised != null)
-				this.LERaised();
+			if (this.GoToEndRequested != null)
+				this.GoToEndRequested();
 		}
 
-		public void RaiseRE()
+		public void RaiseGoToPreviousMarkerRequested()
 		{
-			if (this.RERaised != null)
-				this.RERaised();
+			if (this.GoToPreviousMarkerRequested != null)
+				this.GoToPreviousMarkerRequested();
 		}
 
-		public void RaiseTE()
+		public void RaiseGoToNextMarkerRequested()
 		{
-			if (this.TERaised != null)
-				this.TERaised();
+			if (this.GoToNextMarkerRequested != null)
+				this.GoToNextMarkerRequested();
 		}
 
-		public void RaiseND()
+		public void RaiseEditSelectedAnnotationRequested()
 		{
-			if (this.NDRaised != null)
-				this.NDRaised();
+			if (this.EditSelectedAnnotationRequested != null)
+				this.EditSelectedAnnotationRequested();
 		}
 
-		public void RaiseVD()
+		public void RaiseShowAnnotationListRequested()
 		{
-			if (this.VDRaised != null)
-				this.VDRaised();
+			if (this.ShowAnnotationListRequested != null)
+				this.ShowAnnotationListRequested();
 		}
 
 		public void RaiseYD()
@@ -477,10 +477,10 @@ namespace VoiceAgain
 				this.ZDRaised();
 		}
 
-		public void RaiseKD(object item, bool flag)
+		public void RaiseRepeatChanged(object item, bool flag)
 		{
-			if (this.KDRaised != null)
-				this.KDRaised(item, flag);
+			if (this.RepeatChanged != null)
+				this.RepeatChanged(item, flag);
 		}
 
 		public void RaiseFD(int value, string text)
@@ -489,28 +489,28 @@ namespace VoiceAgain
 				this.FDRaised(value, text);
 		}
 
-		public void RaiseOD(bool flag)
+		public void RaiseDirtyChanged(bool flag)
 		{
-			if (this.ODRaised != null)
-				this.ODRaised(flag);
+			if (this.DirtyChanged != null)
+				this.DirtyChanged(flag);
 		}
 
-		public void RaiseMD( ColorSchemeType scheme)
+		public void RaiseColorSchemeChanged( ColorSchemeType scheme)
 		{
-			if (this.MDRaised != null)
-				this.MDRaised(scheme);
+			if (this.ColorSchemeChanged != null)
+				this.ColorSchemeChanged(scheme);
 		}
 
-		public void RaiseQD(bool flag, string text)
+		public void RaiseProcessCompleted(bool flag, string text)
 		{
-			if (this.QDRaised != null)
-				this.QDRaised(flag, text);
+			if (this.ProcessCompleted != null)
+				this.ProcessCompleted(flag, text);
 		}
 
-		public void RaiseSD()
+		public void RaiseStartPlaybackTimerRequested()
 		{
-			if (this.SDRaised != null)
-				this.SDRaised();
+			if (this.StartPlaybackTimerRequested != null)
+				this.StartPlaybackTimerRequested();
 		}
 
 		public void RaiseED(PlaylistHolder playlist)
@@ -525,22 +525,22 @@ namespace VoiceAgain
 				this.DDRaised();
 		}
 
-		public void RaiseWD()
+		public void RaiseSetSaveRangeRequested()
 		{
-			if (this.WDRaised != null)
-				this.WDRaised();
+			if (this.SetSaveRangeRequested != null)
+				this.SetSaveRangeRequested();
 		}
 
-		public void RaiseHD(int value)
+		public void RaisePlayerParameterChanged(int value)
 		{
-			if (this.HDRaised != null)
-				this.HDRaised(value);
+			if (this.PlayerParameterChanged != null)
+				this.PlayerParameterChanged(value);
 		}
 
-		public void RaiseXD(bool flag)
+		public void RaiseFocusChanged(bool flag)
 		{
-			if (this.XDRaised != null)
-				this.XDRaised(flag);
+			if (this.FocusChanged != null)
+				this.FocusChanged(flag);
 		}
 	}
 }

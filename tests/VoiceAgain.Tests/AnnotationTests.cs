@@ -49,15 +49,15 @@ namespace VoiceAgain.Tests
 				AnnotationItem note = Assert.Single(holder.Annotations);
 				Assert.Equal(TimeSpan.FromSeconds(2), note.Time);
 				Assert.Equal(TimeSpan.FromSeconds(4), note.TimeEnd);
-				Assert.False(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(3)));
-				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(6), TimeSpan.FromSeconds(7)));
+				Assert.False(UpdateDispatcher.Instance.RaiseAddAnnotationRequested(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(3)));
+				Assert.True(UpdateDispatcher.Instance.RaiseAddAnnotationRequested(TimeSpan.FromSeconds(6), TimeSpan.FromSeconds(7)));
 				Assert.Equal(2, holder.Annotations.Count);
 
 				strip.Refresh();
 				Point onNote = new Point(TimelineState.Instance.GetPixelFromPeriod(note.Time) + 5, 10);
 				Private.Call(strip, "OnMouseDownHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, onNote.X, onNote.Y, 0));
 				Private.Call(strip, "OnMouseUpHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, onNote.X, onNote.Y, 0));
-				Assert.Same(note, UpdateDispatcher.Instance.RaiseFE());
+				Assert.Same(note, UpdateDispatcher.Instance.RaiseSelectedAnnotationRequested());
 
 				OnEditDialog(dialog =>
 				{
@@ -97,15 +97,15 @@ namespace VoiceAgain.Tests
 				form.Show();
 				form.AddRecording(new PlaylistHolder(TestAudio.Wav(folder, "first.wav", 8000, 1, 80000, (i, c) => 0)));
 				AnnotationPanel strip = Private.Get<AnnotationPanel>(Private.Get<HijackingManager>(form, "view"), "annotationPanel");
-				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(4)));
+				Assert.True(UpdateDispatcher.Instance.RaiseAddAnnotationRequested(TimeSpan.FromSeconds(2), TimeSpan.FromSeconds(4)));
 				strip.Refresh();
 				int x = TimelineState.Instance.GetPixelFromPeriod(TimeSpan.FromSeconds(2)) + 5;
 				Private.Call(strip, "OnMouseDownHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, x, 10, 0));
 				Private.Call(strip, "OnMouseUpHandler", strip, new MouseEventArgs(MouseButtons.Left, 1, x, 10, 0));
-				Assert.NotNull(UpdateDispatcher.Instance.RaiseFE());
+				Assert.NotNull(UpdateDispatcher.Instance.RaiseSelectedAnnotationRequested());
 
 				form.AddRecording(new PlaylistHolder(TestAudio.Wav(folder, "second.wav", 8000, 1, 80000, (i, c) => 0)));
-				Assert.Null(UpdateDispatcher.Instance.RaiseFE());
+				Assert.Null(UpdateDispatcher.Instance.RaiseSelectedAnnotationRequested());
 				form.Close();
 			}
 		}
@@ -123,7 +123,7 @@ namespace VoiceAgain.Tests
 				AnnotationListForm list = Application.OpenForms.OfType<AnnotationListForm>().Single();
 				ProjectFile.Instance.DirtyProject = false;
 
-				Assert.True(UpdateDispatcher.Instance.RaiseIE(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(2)));
+				Assert.True(UpdateDispatcher.Instance.RaiseAddAnnotationRequested(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(2)));
 				Assert.Single(Private.Get<ListView>(list, "annotationListView").Items);
 				Assert.True(ProjectFile.Instance.DirtyProject);
 				list.Close();

@@ -27,8 +27,8 @@ namespace VoiceAgain.Tests
 			string path = TestAudio.Wav(folder, "tone.wav", 8000, 2, 16000, (i, c) => (short)(i % 40 < 20 ? 6000 : -6000));
 			PlaylistHolder holder = new PlaylistHolder(path);
 			HashSet<int> channels = new HashSet<int>();
-			A.US peaks = (data, channel) => { if (data != null && data.Count > 0) lock (channels) channels.Add(channel); };
-			UpdateDispatcher.Instance.USRaised += peaks;
+			A.PeaksReadyHandler peaks = (data, channel) => { if (data != null && data.Count > 0) lock (channels) channels.Add(channel); };
+			UpdateDispatcher.Instance.PeaksReady += peaks;
 			try
 			{
 				using (MainForm form = new MainForm())
@@ -37,7 +37,7 @@ namespace VoiceAgain.Tests
 					form.AddRecording(holder);
 					PumpUntil(() => { lock (channels) return channels.Count == 2; });
 					Assert.Same(holder, form.GetCurrentRecording());
-					Assert.Same(holder, UpdateDispatcher.Instance.RaiseGS());
+					Assert.Same(holder, UpdateDispatcher.Instance.RaiseCurrentRecordingRequested());
 					Assert.Same(holder, BufferedFile.GetBF.PlayFile);
 					Assert.Equal(TimeSpan.FromSeconds(2), TimelineState.Instance.Duration);
 					lock (channels) Assert.Equal(2, channels.Count);
@@ -46,7 +46,7 @@ namespace VoiceAgain.Tests
 			}
 			finally
 			{
-				UpdateDispatcher.Instance.USRaised -= peaks;
+				UpdateDispatcher.Instance.PeaksReady -= peaks;
 			}
 		}
 

@@ -155,7 +155,7 @@ namespace VoiceAgain.Tests
 			WithBindingAndTwoRecordings(true, form =>
 			{
 				Assert.True(Press(form, Keys.B | Keys.Control));
-				Assert.Equal("one", UpdateDispatcher.Instance.RaiseGS().Name);
+				Assert.Equal("one", UpdateDispatcher.Instance.RaiseCurrentRecordingRequested().Name);
 			});
 		}
 
@@ -166,7 +166,7 @@ namespace VoiceAgain.Tests
 			{
 				Assert.False(Press(form, Keys.B | Keys.Control));
 				Assert.False(Press(form, Keys.B));
-				Assert.Equal("two", UpdateDispatcher.Instance.RaiseGS().Name);
+				Assert.Equal("two", UpdateDispatcher.Instance.RaiseCurrentRecordingRequested().Name);
 			});
 		}
 

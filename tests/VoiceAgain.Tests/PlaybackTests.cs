@@ -21,15 +21,15 @@ namespace VoiceAgain.Tests
 				TimelineState.Instance.Position = TimeSpan.FromMilliseconds(500);
 				TimelineState.Instance.AnchorPosition = TimeSpan.FromMilliseconds(500);
 
-				hub.RaiseBE(true);
+				hub.RaiseSetPlayingRequested(true);
 				Assert.True(hub.RaiseQE());
 				MainWindowTests.PumpUntil(() => false, 200);
-				TimeSpan position = hub.RaiseLS();
+				TimeSpan position = hub.RaisePositionRequested();
 				Assert.InRange(position.TotalMilliseconds, 550, 950);
 
 				MainWindowTests.PumpUntil(() => !hub.RaiseQE(), 3000);
 				Assert.False(hub.RaiseQE());
-				Assert.Equal(TimeSpan.FromSeconds(1), hub.RaiseLS());
+				Assert.Equal(TimeSpan.FromSeconds(1), hub.RaisePositionRequested());
 				form.Close();
 			}
 		}
@@ -49,11 +49,11 @@ namespace VoiceAgain.Tests
 				TimelineState.Instance.Position = TimeSpan.FromSeconds(1.5);
 				TimelineState.Instance.AnchorPosition = TimeSpan.FromSeconds(1.5);
 
-				hub.RaiseBE(true);
+				hub.RaiseSetPlayingRequested(true);
 				MainWindowTests.PumpUntil(() => false, 200);
-				Assert.InRange(hub.RaiseLS().TotalMilliseconds, 1050, 1500);
+				Assert.InRange(hub.RaisePositionRequested().TotalMilliseconds, 1050, 1500);
 				MainWindowTests.PumpUntil(() => !hub.RaiseQE(), 3000);
-				Assert.Equal(TimeSpan.FromSeconds(2), hub.RaiseLS());
+				Assert.Equal(TimeSpan.FromSeconds(2), hub.RaisePositionRequested());
 				form.Close();
 			}
 		}
@@ -68,16 +68,16 @@ namespace VoiceAgain.Tests
 				form.Show();
 				form.AddRecording(new PlaylistHolder(path));
 				UpdateDispatcher hub = UpdateDispatcher.Instance;
-				hub.RaiseBE(true);
+				hub.RaiseSetPlayingRequested(true);
 				MainWindowTests.PumpUntil(() => false, 600);
-				hub.RaiseBE(false);
+				hub.RaiseSetPlayingRequested(false);
 				TimeSpan paused = TimelineState.Instance.Position;
 				Assert.InRange(paused.TotalMilliseconds, 400, 1200);
 
-				hub.RaiseBE(true);
+				hub.RaiseSetPlayingRequested(true);
 				MainWindowTests.PumpUntil(() => false, 200);
-				Assert.InRange(hub.RaiseLS(), paused, paused + TimeSpan.FromMilliseconds(700));
-				hub.RaiseBE(false);
+				Assert.InRange(hub.RaisePositionRequested(), paused, paused + TimeSpan.FromMilliseconds(700));
+				hub.RaiseSetPlayingRequested(false);
 				form.Close();
 			}
 		}
@@ -89,7 +89,7 @@ namespace VoiceAgain.Tests
 			using (MainForm form = new MainForm())
 			{
 				form.Show();
-				UpdateDispatcher.Instance.RaiseBE(true);
+				UpdateDispatcher.Instance.RaiseSetPlayingRequested(true);
 				MainWindowTests.PumpUntil(() => false, 200);
 				Assert.True(form.Visible);
 				Assert.False(UpdateDispatcher.Instance.RaiseQE());

@@ -84,20 +84,20 @@ namespace VoiceAgain.Tests
 			Dictionary<int, ValueRange>[] answers = new Dictionary<int, ValueRange>[2];
 			CountdownEvent done = new CountdownEvent(1);
 			// Answers to other views' requests (other sizes) are not this one's.
-			A.US handler = (peaks, channel) => { if (peaks != null && peaks.Count == 10 && answers[channel] == null) { answers[channel] = new Dictionary<int, ValueRange>(peaks); done.Signal(); } };
-			UpdateDispatcher.Instance.USRaised += handler;
+			A.PeaksReadyHandler handler = (peaks, channel) => { if (peaks != null && peaks.Count == 10 && answers[channel] == null) { answers[channel] = new Dictionary<int, ValueRange>(peaks); done.Signal(); } };
+			UpdateDispatcher.Instance.PeaksReady += handler;
 			try
 			{
-				UpdateDispatcher.Instance.RaiseWS();
-				UpdateDispatcher.Instance.RaiseXS(holder, 0, 10, 0, 10);
+				UpdateDispatcher.Instance.RaiseResetRequested();
+				UpdateDispatcher.Instance.RaiseWaveDataRequested(holder, 0, 10, 0, 10);
 				Assert.True(done.Wait(5000));
 				done.Reset(1);
-				UpdateDispatcher.Instance.RaiseXS(holder, 1, 10, 0, 10);
+				UpdateDispatcher.Instance.RaiseWaveDataRequested(holder, 1, 10, 0, 10);
 				Assert.True(done.Wait(5000));
 			}
 			finally
 			{
-				UpdateDispatcher.Instance.USRaised -= handler;
+				UpdateDispatcher.Instance.PeaksReady -= handler;
 			}
 			Assert.Equal(10, answers[0].Count);
 			Assert.Equal(0.25, answers[0][3].MaxVal, 3);

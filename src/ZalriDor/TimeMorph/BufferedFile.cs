@@ -56,8 +56,8 @@ namespace ZalriDor.TimeMorph
 			pcmFormat = new PcmFormat();
 			waveCaches[0] = new Dictionary<int, VoiceAgain.ValueRange>();
 			waveCaches[1] = new Dictionary<int, VoiceAgain.ValueRange>();
-			VoiceAgain.UpdateDispatcher.Instance.XSRaised += CacheNextWaveData;
-			VoiceAgain.UpdateDispatcher.Instance.WSRaised += ResetHandler;
+			VoiceAgain.UpdateDispatcher.Instance.WaveDataRequested += CacheNextWaveData;
+			VoiceAgain.UpdateDispatcher.Instance.ResetRequested += ResetHandler;
 		}
 		#endregion
 		#region --"Properties"--
@@ -276,7 +276,7 @@ namespace ZalriDor.TimeMorph
 		}
 		public void EncodePlaylistHolderAsync(PlaylistHolder ph)
 		{
-			VoiceAgain.UpdateDispatcher.Instance.RaiseBE(false);
+			VoiceAgain.UpdateDispatcher.Instance.RaiseSetPlayingRequested(false);
 			// abort the current operation
 			if (thread != null && thread.IsAlive)
 			{
@@ -571,7 +571,7 @@ namespace ZalriDor.TimeMorph
 			catch
 			{
 			}
-			VoiceAgain.UpdateDispatcher.Instance.RaiseUS(res, ptnum);
+			VoiceAgain.UpdateDispatcher.Instance.RaisePeaksReady(res, ptnum);
 		}
 		// Wave Form Snapshotter
 		private Dictionary<int, VoiceAgain.ValueRange> DoCacheEntireWaveCallback(PlaylistHolder ph, int waveform, int framesPerDisplayUnit, 
