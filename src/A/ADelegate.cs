@@ -19,9 +19,9 @@ namespace A
     /// <summary>
     /// The flag says whether the message reports an error.
     /// </summary>
-    public delegate void FS(bool error, string message);
+    public delegate void ProcessCompleteHandler(bool error, string message);
     public delegate void SeekRequestedHandler(TimeSpan time);
-    public delegate void HS();
+    public delegate void SelectionChangedHandler();
     public delegate bool AddAnnotationRequestedHandler(TimeSpan time, TimeSpan timeEnd);
     public delegate void PlayRequestedHandler();
     public delegate bool AnnotationAtRequestedHandler(TimeSpan time);
@@ -29,38 +29,38 @@ namespace A
     public delegate ZalriDor.TimeMorph.Trackview.AnnotationItem NextAnnotationRequestedHandler(TimeSpan time);
     public delegate void WaveformRefreshRequestedHandler();
     public delegate void PE(int increment);
-    public delegate bool QE();
+    public delegate bool IsPlayingRequestedHandler();
     public delegate ZalriDor.TimeMorph.Trackview.AnnotationItem PreviousAnnotationRequestedHandler(TimeSpan time);
     public delegate void GoToPreviousMarkerRequestedHandler();
     public delegate void AnnotationsChangedHandler();
     public delegate void GoToNextMarkerRequestedHandler();
     public delegate void UE();
     public delegate void ViewRefreshRequestedHandler();
-    public delegate bool WE();
+    public delegate bool IsRecordingRequestedHandler();
     public delegate void StopPlaybackTimerRequestedHandler();
     /// <summary>
     /// Progress value along with a status message.
     /// </summary>
-    public delegate void YE(int progress, string message);
-    public delegate void ZE(PlaylistHolder holder);
+    public delegate void LoadProgressChangedHandler(int progress, string message);
+    public delegate void NoiseReductionFinishedHandler(PlaylistHolder holder);
     public delegate void StepBackwardRequestedHandler();
     public delegate void GoToStartRequestedHandler();
     /// <summary>
     /// Progress for an operation that goes from a source file to a destination file.
     /// </summary>
-    public delegate void KS(int progress, string sourceFile, string destinationFile);
+    public delegate void FileProgressHandler(int progress, string sourceFile, string destinationFile);
     public delegate void ProcessCompletedHandler(bool error, string message);
-    public delegate void DD();
+    public delegate void RewindRequestedHandler();
     public delegate ZalriDor.TimeMorph.Trackview.AnnotationItem SelectedAnnotationRequestedHandler();
     public delegate PlaylistHolder CurrentRecordingRequestedHandler();
     public delegate void ColorSchemeChangedHandler(ColorSchemeType type);
     /// <summary>
-    /// RepeatChangedHandler and TS have the same signature but stay separate types and cannot be
-    /// assigned to each other.
+    /// RepeatChangedHandler and ScrubChangedHandler have the same signature but stay separate
+    /// types and cannot be assigned to each other.
     /// </summary>
     public delegate void RepeatChangedHandler(object sender, bool repeatOn);
-    public delegate void TS(object sender, bool repeatOn);
-    public delegate void ED(PlaylistHolder holder);
+    public delegate void ScrubChangedHandler(object sender, bool repeatOn);
+    public delegate void RecordingLoadedHandler(PlaylistHolder holder);
     public delegate int ScrollOffsetRequestedHandler();
     /// <summary>
     /// Raw buffer pointer and size, along with the bit depth, channel count and sample rate needed
@@ -82,9 +82,9 @@ namespace A
     public delegate int PlayerCounterRequestedHandler(int channel);
     public delegate void StartPlaybackTimerRequestedHandler();
     public delegate void ShowAnnotationListRequestedHandler();
-    public delegate void FD(int progress, string task);
+    public delegate void NoiseReductionProgressChangedHandler(int progress, string task);
     public delegate void SetSaveRangeRequestedHandler();
     public delegate void ResetRequestedHandler();
-    public delegate void YD();
-    public delegate void ZD();
+    public delegate void DecodeLimitReachedHandler();
+    public delegate void FastForwardRequestedHandler();
 }

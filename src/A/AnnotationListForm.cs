@@ -208,9 +208,9 @@ namespace A
                 TimelineState.Instance.SelectionStart = annotation.Time;
                 TimelineState.Instance.SelectionEnd = annotation.TimeEnd;
                 UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
-                // The position is passed to RaiseSeekRequested only when RaiseQE() is true; otherwise
-                // the selection sets the range without that extra call.
-                if (UpdateDispatcher.Instance.RaiseQE())
+                // The position is passed to RaiseSeekRequested only while playing; otherwise the
+                // selection sets the range without that extra call.
+                if (UpdateDispatcher.Instance.RaiseIsPlayingRequested())
                 {
                     UpdateDispatcher.Instance.RaiseSeekRequested(annotation.Time);
                 }

@@ -702,7 +702,7 @@ namespace A
         {
             if (this.InvokeRequired)
             {
-                KS handler = new KS(UpdateProgress);
+                FileProgressHandler handler = new FileProgressHandler(UpdateProgress);
                 System.IAsyncResult asyncResult = this.BeginInvoke(handler, new object[] { progress, sourceFile, destinationFile });
                 return;
             }

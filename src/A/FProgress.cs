@@ -43,8 +43,8 @@ namespace A
 			ProjectFile.Instance.TotalTasksKnown += this.SetTotalTasks;
 			ProjectFile.Instance.Progress += this.TaskStarted;
 			ProjectFile.Instance.Finished += this.LoadFinished;
-			VoiceAgain.UpdateDispatcher.Instance.YERaised += this.UpdateProgress;
-			VoiceAgain.UpdateDispatcher.Instance.FDRaised += this.UpdateSecondHalfProgress;
+			VoiceAgain.UpdateDispatcher.Instance.LoadProgressChanged += this.UpdateProgress;
+			VoiceAgain.UpdateDispatcher.Instance.NoiseReductionProgressChanged += this.UpdateSecondHalfProgress;
 		}
 
 		private void ProgressFormClosed(Object sender, FormClosedEventArgs e)
@@ -52,8 +52,8 @@ namespace A
 			ProjectFile.Instance.TotalTasksKnown -= this.SetTotalTasks;
 			ProjectFile.Instance.Progress -= this.TaskStarted;
 			ProjectFile.Instance.Finished -= this.LoadFinished;
-			VoiceAgain.UpdateDispatcher.Instance.YERaised -= this.UpdateProgress;
-			VoiceAgain.UpdateDispatcher.Instance.FDRaised -= this.UpdateSecondHalfProgress;
+			VoiceAgain.UpdateDispatcher.Instance.LoadProgressChanged -= this.UpdateProgress;
+			VoiceAgain.UpdateDispatcher.Instance.NoiseReductionProgressChanged -= this.UpdateSecondHalfProgress;
 		}
 
 		private void FormLoad(Object sender, EventArgs e)
@@ -79,7 +79,7 @@ namespace A
 		{
 			if (this.InvokeRequired)
 			{
-				YE callback = new YE(this.UpdateProgress);
+				LoadProgressChangedHandler callback = new LoadProgressChangedHandler(this.UpdateProgress);
 				this.BeginInvoke(callback, new object[]
 				{
 					percent,
@@ -105,7 +105,7 @@ namespace A
 		{
 			if (this.InvokeRequired)
 			{
-				FD callback = new FD(this.UpdateSecondHalfProgress);
+				NoiseReductionProgressChangedHandler callback = new NoiseReductionProgressChangedHandler(this.UpdateSecondHalfProgress);
 				this.BeginInvoke(callback, new object[]
 				{
 					percent,

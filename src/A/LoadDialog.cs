@@ -52,8 +52,8 @@ namespace A
 		{
 			if (InvokeRequired)
 			{
-				YE nv = new YE(OnProgress);
-				BeginInvoke(nv, new object[] { value, name });
+				LoadProgressChangedHandler callback = new LoadProgressChangedHandler(OnProgress);
+				BeginInvoke(callback, new object[] { value, name });
 				return;
 			}
 
@@ -65,8 +65,8 @@ namespace A
         {
 			if (InvokeRequired)
 			{
-				MS nv = new MS(HandleUnrender);
-				BeginInvoke(nv, new object[] { holder, error, message });
+				UnrenderCompleteHandler callback = new UnrenderCompleteHandler(HandleUnrender);
+				BeginInvoke(callback, new object[] { holder, error, message });
 				return;
 			}
 
@@ -79,8 +79,8 @@ namespace A
 		private void LoadDialog_Load(object sender, EventArgs e)
 		{
             m_FileNameLabel.Text = TH.NV(6453) + m_Holder.Filename;
-			VoiceAgain.UpdateDispatcher.Instance.YERaised += OnProgress;
-			FormClosed += delegate { VoiceAgain.UpdateDispatcher.Instance.YERaised -= OnProgress; };
+			VoiceAgain.UpdateDispatcher.Instance.LoadProgressChanged += OnProgress;
+			FormClosed += delegate { VoiceAgain.UpdateDispatcher.Instance.LoadProgressChanged -= OnProgress; };
 			// The work runs on its own thread so the dialog keeps painting and the cancel button
 			// stays usable.
 			m_Thread = new System.Threading.Thread(new System.Threading.ThreadStart(DoWork));
@@ -208,11 +208,11 @@ namespace A
         private System.Threading.Thread m_Thread;
         private ZalriDor.TimeMorph.PlaylistHolder m_Holder;
 
-        public delegate void MS(ZalriDor.TimeMorph.PlaylistHolder holder, bool error, string message);
+        public delegate void UnrenderCompleteHandler(ZalriDor.TimeMorph.PlaylistHolder holder, bool error, string message);
         
         #region Events
 
-        public event MS UnrenderComplete;
+        public event UnrenderCompleteHandler UnrenderComplete;
 
         private void FireUnrenderComplete(ZalriDor.TimeMorph.PlaylistHolder holder, bool error, string message)
         {

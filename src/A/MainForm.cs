@@ -65,7 +65,7 @@ namespace A
 			if (playing)
 			{
 				UpdateDispatcher.Instance.RaiseStartPlayRequested(false);
-				if (UpdateDispatcher.Instance.RaiseQE())
+				if (UpdateDispatcher.Instance.RaiseIsPlayingRequested())
 				{
 					UpdateDispatcher.Instance.RaiseStartPlaybackTimerRequested();
 				}
@@ -85,7 +85,7 @@ namespace A
 
 		private void TogglePlaying()
 		{
-			SetPlaying(!UpdateDispatcher.Instance.RaiseQE());
+			SetPlaying(!UpdateDispatcher.Instance.RaiseIsPlayingRequested());
 		}
 
 		private void StoreRepeat(object sender, bool repeatOn)

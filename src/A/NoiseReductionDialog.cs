@@ -77,8 +77,8 @@ namespace A
             // thread with BeginInvoke, which does not block the worker.
             if (InvokeRequired)
             {
-                YE nv = new YE(OnNoiseReductionProgress);
-                BeginInvoke(nv, new object[] { value, name });
+                LoadProgressChangedHandler callback = new LoadProgressChangedHandler(OnNoiseReductionProgress);
+                BeginInvoke(callback, new object[] { value, name });
                 return;
             }
 
@@ -108,8 +108,8 @@ namespace A
         {
             if (InvokeRequired)
             {
-                FD nv = new FD(OnRenderProgress);
-                BeginInvoke(nv, new object[] { value, name });
+                NoiseReductionProgressChangedHandler callback = new NoiseReductionProgressChangedHandler(OnRenderProgress);
+                BeginInvoke(callback, new object[] { value, name });
                 return;
             }
 
@@ -131,8 +131,8 @@ namespace A
         {
             if (InvokeRequired)
             {
-                ProcessCompletedHandler nv = new ProcessCompletedHandler(OnProcessComplete);
-                BeginInvoke(nv, new object[] { error, errorMessage });
+                ProcessCompletedHandler callback = new ProcessCompletedHandler(OnProcessComplete);
+                BeginInvoke(callback, new object[] { error, errorMessage });
                 return;
             }
 
@@ -150,8 +150,8 @@ namespace A
         private void OnFormLoad(object sender, EventArgs e)
         {
             UpdateDispatcher hub = UpdateDispatcher.Instance;
-            hub.YERaised += OnNoiseReductionProgress;
-            hub.FDRaised += OnRenderProgress;
+            hub.LoadProgressChanged += OnNoiseReductionProgress;
+            hub.NoiseReductionProgressChanged += OnRenderProgress;
             hub.ProcessCompleted += OnProcessComplete;
             m_Thread = new System.Threading.Thread(new System.Threading.ThreadStart(DoWork));
             m_Thread.Start();
@@ -160,8 +160,8 @@ namespace A
         private void OnFormClosing(object sender, FormClosingEventArgs e)
         {
             UpdateDispatcher hub = UpdateDispatcher.Instance;
-            hub.YERaised -= OnNoiseReductionProgress;
-            hub.FDRaised -= OnRenderProgress;
+            hub.LoadProgressChanged -= OnNoiseReductionProgress;
+            hub.NoiseReductionProgressChanged -= OnRenderProgress;
             hub.ProcessCompleted -= OnProcessComplete;
         }
 
@@ -185,7 +185,7 @@ namespace A
             // Noise reduction is switched off on the holder before it is handed back, so later
             // playback or rendering of this holder runs without it.
             m_Holder.NoiseReduction = false;
-            UpdateDispatcher.Instance.RaiseZE(m_Holder);
+            UpdateDispatcher.Instance.RaiseNoiseReductionFinished(m_Holder);
         }
 
         #endregion

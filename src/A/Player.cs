@@ -35,17 +35,17 @@ namespace A
             hub.SeekRequested += Seek;
             hub.StartPlayRequested += StartPlay;
             hub.PlayBufferRequested += QueueBuffer;
-            hub.ZDRaised += StartRecord;
-            hub.DDRaised += StartRecordStart;
+            hub.FastForwardRequested += StartFastForward;
+            hub.RewindRequested += StartRewind;
             hub.EndPlayRequested += EndPlay;
             hub.SetSaveRangeRequested += SetSaveRange;
             hub.PlayerParameterChanged += SetPlayerParameter;
             hub.PositionRequested += GetPosition;
             hub.PlayerCounterRequested += GetPlayerCounter;
-            hub.QERaised += HandleVolumeChange;
-            hub.WERaised += HandleEnvelopeChange;
+            hub.IsPlayingRequested += ReportPlaying;
+            hub.IsRecordingRequested += ReportRecording;
             hub.RepeatChanged += OnStopChanged;
-            hub.TSRaised += OnEnvelopeEnableChanged;
+            hub.ScrubChanged += OnEnvelopeEnableChanged;
         }
 
         #region Public Property
@@ -167,12 +167,12 @@ namespace A
 
         #endregion
 
-        bool HandleVolumeChange()
+        bool ReportPlaying()
         {
             return IsPlaying();
         }
 
-        bool HandleEnvelopeChange()
+        bool ReportRecording()
         {
             return IsRecording();
         }
@@ -234,7 +234,7 @@ namespace A
         /// <summary>
         /// A player running in another mode is stopped first, then started again in record mode.
         /// </summary>
-        void StartRecord()
+        void StartFastForward()
         {
             if (IsPlaying())
             {
@@ -247,7 +247,7 @@ namespace A
             StartPlayback();
         }
 
-        void StartRecordStart()
+        void StartRewind()
         {
             if (IsPlaying())
             {

@@ -9,8 +9,8 @@ namespace A
     public sealed class Renderer
     {
 
-        public event KS FilenameChanged;
-        public event FS ProcessComplete;
+        public event FileProgressHandler FilenameChanged;
+        public event ProcessCompleteHandler ProcessComplete;
 
         public Renderer()
         {

@@ -652,13 +652,13 @@ namespace A
 		//Called from the render thread shows the user progress.
 		private void UpdateProgress(int percent, string sourceFile, string destinationFile)
 		{
-			KS callback;
+			FileProgressHandler callback;
 			//Because you cannot cross thread access.
 			if (InvokeRequired)
 			{
 				// BeginInvoke queues the update on the UI thread without blocking the render
 				// thread.
-				callback = new KS(this.UpdateProgress);
+				callback = new FileProgressHandler(this.UpdateProgress);
 				BeginInvoke(callback, new object[] { percent, sourceFile, destinationFile });
 				return;
 			}

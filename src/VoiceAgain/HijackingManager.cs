@@ -39,10 +39,10 @@ namespace VoiceAgain
                 hub.ViewRefreshRequested += RefreshView;
                 hub.WaveformRefreshRequested += this.audioBars.Refresh;
                 hub.StartPlaybackTimerRequested += StartPlaybackTimer;
-                hub.ZDRaised += StartPlaybackTimer;
-                hub.DDRaised += StartPlaybackTimer;
+                hub.FastForwardRequested += StartPlaybackTimer;
+                hub.RewindRequested += StartPlaybackTimer;
                 hub.StopPlaybackTimerRequested += StopPlaybackTimer;
-                hub.TSRaised += OnScrubChanged;
+                hub.ScrubChanged += OnScrubChanged;
                 hub.StepBackwardRequested += StepBackward;
                 hub.StepForwardRequested += StepForward;
                 hub.GoToStartRequested += GoToStart;
@@ -57,10 +57,10 @@ namespace VoiceAgain
                 hub.ViewRefreshRequested -= RefreshView;
                 hub.WaveformRefreshRequested -= this.audioBars.Refresh;
                 hub.StartPlaybackTimerRequested -= StartPlaybackTimer;
-                hub.ZDRaised -= StartPlaybackTimer;
-                hub.DDRaised -= StartPlaybackTimer;
+                hub.FastForwardRequested -= StartPlaybackTimer;
+                hub.RewindRequested -= StartPlaybackTimer;
                 hub.StopPlaybackTimerRequested -= StopPlaybackTimer;
-                hub.TSRaised -= OnScrubChanged;
+                hub.ScrubChanged -= OnScrubChanged;
                 hub.StepBackwardRequested -= StepBackward;
                 hub.StepForwardRequested -= StepForward;
                 hub.GoToStartRequested -= GoToStart;
@@ -310,7 +310,7 @@ namespace VoiceAgain
 
         private void scrubCheckbox_CheckedChanged(object sender, System.EventArgs e)
         {
-            UpdateDispatcher.Instance.RaiseTS(sender, this.scrubCheckbox.Checked );
+            UpdateDispatcher.Instance.RaiseScrubChanged(sender, this.scrubCheckbox.Checked );
         }
 
         /// <summary>
@@ -489,7 +489,7 @@ namespace VoiceAgain
             UpdateDispatcher.Instance.RaisePositionChanged(System.TimeSpan.Zero);
             UpdateDispatcher.Instance.RaiseViewRefreshRequested();
 
-            if (UpdateDispatcher.Instance.RaiseQE())
+            if (UpdateDispatcher.Instance.RaiseIsPlayingRequested())
             {
                 UpdateDispatcher.Instance.RaiseSeekRequested(System.TimeSpan.Zero);
             }
@@ -515,7 +515,7 @@ namespace VoiceAgain
                 TimelineState.Instance.SelectionEnd = marker.TimeEnd;
                 UpdateDispatcher.Instance.RaisePositionChanged(marker.Time );
                 UpdateDispatcher.Instance.RaiseViewRefreshRequested();
-                if (UpdateDispatcher.Instance.RaiseQE())
+                if (UpdateDispatcher.Instance.RaiseIsPlayingRequested())
                 {
                     UpdateDispatcher.Instance.RaiseSeekRequested(marker.Time);
                 }
@@ -540,7 +540,7 @@ namespace VoiceAgain
             if (!this.holding)
             {
                 this.holding = true;
-                UpdateDispatcher.Instance.RaiseZD();
+                UpdateDispatcher.Instance.RaiseFastForwardRequested();
                 this.holdSpeed = 2;
                 this.holdStepTicks = 1;
                 this.holdTickCount = 0;
@@ -556,7 +556,7 @@ namespace VoiceAgain
             if (!this.holding)
             {
                 this.holding = true;
-                UpdateDispatcher.Instance.RaiseDD();
+                UpdateDispatcher.Instance.RaiseRewindRequested();
                 this.holdSpeed = 2;
                 this.holdStepTicks = 1;
                 this.holdTickCount = 0;
@@ -578,7 +578,7 @@ namespace VoiceAgain
             this.holdStepTicks = 1;
             this.holdTickCount = 0;
 
-            if( UpdateDispatcher.Instance.RaiseQE()  )
+            if( UpdateDispatcher.Instance.RaiseIsPlayingRequested()  )
             {
                 UpdateDispatcher.Instance.RaiseSetPlayingRequested(false);
             }
@@ -598,7 +598,7 @@ namespace VoiceAgain
             this.holdStepTicks = 1;
             this.holdTickCount = 0;
 
-            if( UpdateDispatcher.Instance.RaiseQE() )
+            if( UpdateDispatcher.Instance.RaiseIsPlayingRequested() )
             {
                 UpdateDispatcher.Instance.RaiseSetPlayingRequested(false);
             }
@@ -661,7 +661,7 @@ namespace VoiceAgain
                 TimelineState.Instance.SelectionEnd = marker.TimeEnd;
                 UpdateDispatcher.Instance.RaisePositionChanged(marker.Time);
                 UpdateDispatcher.Instance.RaiseViewRefreshRequested();
-                if (UpdateDispatcher.Instance.RaiseQE())
+                if (UpdateDispatcher.Instance.RaiseIsPlayingRequested())
                 {
                     UpdateDispatcher.Instance.RaiseSeekRequested(marker.Time);
                 }
@@ -689,7 +689,7 @@ namespace VoiceAgain
             TimelineState.Instance.SelectionEnd = TimelineState.Instance.Duration;
             UpdateDispatcher.Instance.RaisePositionChanged(TimelineState.Instance.Duration);
             UpdateDispatcher.Instance.RaiseViewRefreshRequested();
-            if (UpdateDispatcher.Instance.RaiseQE())
+            if (UpdateDispatcher.Instance.RaiseIsPlayingRequested())
             {
                 UpdateDispatcher.Instance.RaiseSeekRequested(TimelineState.Instance.Duration);
             }
@@ -722,9 +722,9 @@ namespace VoiceAgain
 
             UpdateDispatcher.Instance.RaiseViewRefreshRequested();
 
-            UpdateDispatcher.Instance.RaiseHS(); // Change Player Display as well
+            UpdateDispatcher.Instance.RaiseSelectionChanged(); // Change Player Display as well
 
-            if (UpdateDispatcher.Instance.RaiseQE())
+            if (UpdateDispatcher.Instance.RaiseIsPlayingRequested())
             {
                 UpdateDispatcher.Instance.RaiseSeekRequested(shifted);
             }
@@ -749,9 +749,9 @@ namespace VoiceAgain
             
             UpdateDispatcher.Instance.RaisePositionChanged(shifted);
             UpdateDispatcher.Instance.RaiseViewRefreshRequested();
-            UpdateDispatcher.Instance.RaiseHS();
+            UpdateDispatcher.Instance.RaiseSelectionChanged();
             
-            if (UpdateDispatcher.Instance.RaiseQE())
+            if (UpdateDispatcher.Instance.RaiseIsPlayingRequested())
             {
                 UpdateDispatcher.Instance.RaiseSeekRequested(shifted);
             }

@@ -292,7 +292,7 @@ namespace VoiceAgain
 
                         // 30% to 90% of this part
                         int val = (int)((soFar * 60) / length) + 30;
-                        UpdateDispatcher.Instance.RaiseFD(val, TH.NV(2050));
+                        UpdateDispatcher.Instance.RaiseNoiseReductionProgressChanged(val, TH.NV(2050));
 
                         this.Convert(inData, MyPlaylist.Channels, ref dbData1, ref dbData2);
 
@@ -448,7 +448,7 @@ namespace VoiceAgain
         public void CopyMean()
         {
             bool init1 = MyDecomps[0].Init(2048, 4, MyPlaylist.BitDepth, MyPlaylist.Channels, MyPlaylist.SampleRate);
-            UpdateDispatcher.Instance.RaiseFD(0, TH.NV(2099));
+            UpdateDispatcher.Instance.RaiseNoiseReductionProgressChanged(0, TH.NV(2099));
 
             SortedDictionary<double, int> sorted = new SortedDictionary<double, int>();
             int progress = 0;
@@ -471,7 +471,7 @@ namespace VoiceAgain
                 }
 
                 progress = (n * 10) / this.MyPlaylist.DBEnvelope.Count;
-                UpdateDispatcher.Instance.RaiseFD(progress, TH.NV(2099));
+                UpdateDispatcher.Instance.RaiseNoiseReductionProgressChanged(progress, TH.NV(2099));
             }
 
             // MyLSD reads Mean, so MyLME must run first.
@@ -536,7 +536,7 @@ namespace VoiceAgain
 
             string chunkfilename = Path.Combine(ConfigSettings.Instance.TempFolder, MyPlaylist.TempFile);
             int progress = 90;
-            UpdateDispatcher.Instance.RaiseFD(progress, TH.NV(2156));
+            UpdateDispatcher.Instance.RaiseNoiseReductionProgressChanged(progress, TH.NV(2156));
 
             using (FileStream FSin = new FileStream(chunkfilename, FileMode.Open, FileAccess.Read))
             {
@@ -565,7 +565,7 @@ namespace VoiceAgain
 
                         // Maps file position onto 90..100 after the earlier steps.
                         progress = (int)((soFar * 10) / length) + 90;
-                        UpdateDispatcher.Instance.RaiseFD(progress, TH.NV(2156));
+                        UpdateDispatcher.Instance.RaiseNoiseReductionProgressChanged(progress, TH.NV(2156));
 
                         this.Convert(inData, MyPlaylist.Channels, ref dbData1, ref dbData2);
 
@@ -580,7 +580,7 @@ namespace VoiceAgain
                     }
 
                     progress = 100;
-                    UpdateDispatcher.Instance.RaiseFD(progress, TH.NV(2156));
+                    UpdateDispatcher.Instance.RaiseNoiseReductionProgressChanged(progress, TH.NV(2156));
 
                     FSout.Flush();
                     FSout.Close();
@@ -680,7 +680,7 @@ namespace VoiceAgain
                     }
                     extprog += 1;
                     progress = (extprog * 10) / max + 10;
-                    UpdateDispatcher.Instance.RaiseFD(progress, TH.NV(2213));
+                    UpdateDispatcher.Instance.RaiseNoiseReductionProgressChanged(progress, TH.NV(2213));
                 }
 
                 for (int ii = 0; ii < MyPlaylist.Mean.Length; ii++)
@@ -759,7 +759,7 @@ namespace VoiceAgain
                     }
 
                     progress = ((extprog * 10) / Sorted.Count) + 20;
-                    UpdateDispatcher.Instance.RaiseFD(progress, TH.NV(2268));
+                    UpdateDispatcher.Instance.RaiseNoiseReductionProgressChanged(progress, TH.NV(2268));
 
                     extprog += 1;
                 }

@@ -128,12 +128,12 @@ namespace VoiceAgain
             InitializeComponent();
             PlaylistPostprocessFinished += PreLoadFinishedCallback;
             PostAnalysisCompleted += PostAnalysis;
-            UpdateDispatcher.Instance.YERaised += AnalysisCallback;
-            UpdateDispatcher.Instance.FDRaised += PrePostAnalysisCallback;
+            UpdateDispatcher.Instance.LoadProgressChanged += AnalysisCallback;
+            UpdateDispatcher.Instance.NoiseReductionProgressChanged += PrePostAnalysisCallback;
             FormClosed += delegate
             {
-                UpdateDispatcher.Instance.YERaised -= AnalysisCallback;
-                UpdateDispatcher.Instance.FDRaised -= PrePostAnalysisCallback;
+                UpdateDispatcher.Instance.LoadProgressChanged -= AnalysisCallback;
+                UpdateDispatcher.Instance.NoiseReductionProgressChanged -= PrePostAnalysisCallback;
             };
         }
         #region FORM HANDLERS

@@ -387,7 +387,7 @@ namespace VoiceAgain
 			this.SelectionEnd = right0;
 
 			// Redraw.
-			UpdateDispatcher.Instance.RaiseHS();
+			UpdateDispatcher.Instance.RaiseSelectionChanged();
 			UpdateDispatcher.Instance.RaiseViewRefreshRequested();
 		}
 
@@ -519,7 +519,7 @@ namespace VoiceAgain
 
 			// Bail out.
 			UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
-			UpdateDispatcher.Instance.RaiseHS();
+			UpdateDispatcher.Instance.RaiseSelectionChanged();
 
 			// Paint.
 			UpdateDispatcher.Instance.RaiseViewRefreshRequested();
@@ -577,7 +577,7 @@ namespace VoiceAgain
 
 			// Bail out.
 			UpdateDispatcher.Instance.RaiseWaveformRefreshRequested();
-			UpdateDispatcher.Instance.RaiseHS();
+			UpdateDispatcher.Instance.RaiseSelectionChanged();
 		}
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace VoiceAgain
 		public event EndPlayRequestedHandler EndPlayRequested;
 		public event PositionChangedHandler PositionChanged;
 		public event ResetRequestedHandler ResetRequested;
-		public event HS HSRaised;
+		public event SelectionChangedHandler SelectionChanged;
 		public event WaveDataRequestedHandler WaveDataRequested;
 		public event PeaksReadyHandler PeaksReady;
 		public event AS ASRaised;
@@ -55,21 +55,21 @@ namespace VoiceAgain
 		public event PlayRequestedHandler PlayRequested;
 		public event PositionRequestedHandler PositionRequested;
 		public event PlayerCounterRequestedHandler PlayerCounterRequested;
-		public event TS TSRaised;
+		public event ScrubChangedHandler ScrubChanged;
 		public event WaveformRefreshRequestedHandler WaveformRefreshRequested;
 		public event ViewRefreshRequestedHandler ViewRefreshRequested;
-		public event YE YERaised;
-		public event ZE ZERaised;
+		public event LoadProgressChangedHandler LoadProgressChanged;
+		public event NoiseReductionFinishedHandler NoiseReductionFinished;
 		public event AddAnnotationRequestedHandler AddAnnotationRequested;
 		public event AnnotationAtRequestedHandler AnnotationAtRequested;
 		public event SelectedAnnotationRequestedHandler SelectedAnnotationRequested;
 		public event PreviousAnnotationRequestedHandler PreviousAnnotationRequested;
 		public event NextAnnotationRequestedHandler NextAnnotationRequested;
-		public event QE QERaised;
+		public event IsPlayingRequestedHandler IsPlayingRequested;
 		public event AnnotationsChangedHandler AnnotationsChanged;
 		public event EE EERaised;
 		public event RemoveSelectedAnnotationRequestedHandler RemoveSelectedAnnotationRequested;
-		public event WE WERaised;
+		public event IsRecordingRequestedHandler IsRecordingRequested;
 		public event SeekRequestedHandler SeekRequested;
 		public event StopPlaybackTimerRequestedHandler StopPlaybackTimerRequested;
 		public event UE UERaised;
@@ -84,17 +84,17 @@ namespace VoiceAgain
 		public event GoToNextMarkerRequestedHandler GoToNextMarkerRequested;
 		public event EditSelectedAnnotationRequestedHandler EditSelectedAnnotationRequested;
 		public event ShowAnnotationListRequestedHandler ShowAnnotationListRequested;
-		public event YD YDRaised;
-		public event ZD ZDRaised;
+		public event DecodeLimitReachedHandler DecodeLimitReached;
+		public event FastForwardRequestedHandler FastForwardRequested;
 		public event RepeatChangedHandler RepeatChanged;
-		public event FD FDRaised;
+		public event NoiseReductionProgressChangedHandler NoiseReductionProgressChanged;
 		public event PlayBufferRequestedHandler PlayBufferRequested;
 		public event DirtyChangedHandler DirtyChanged;
 		public event ColorSchemeChangedHandler ColorSchemeChanged;
 		public event ProcessCompletedHandler ProcessCompleted;
 		public event StartPlaybackTimerRequestedHandler StartPlaybackTimerRequested;
-		public event ED EDRaised;
-		public event DD DDRaised;
+		public event RecordingLoadedHandler RecordingLoaded;
+		public event RewindRequestedHandler RewindRequested;
 		public event SetSaveRangeRequestedHandler SetSaveRangeRequested;
 		public event PlayerParameterChangedHandler PlayerParameterChanged;
 		public event FocusChangedHandler FocusChanged;
@@ -135,10 +135,10 @@ namespace VoiceAgain
 				this.ResetRequested();
 		}
 
-		public void RaiseHS()
+		public void RaiseSelectionChanged()
 		{
-			if (this.HSRaised != null)
-				this.HSRaised();
+			if (this.SelectionChanged != null)
+				this.SelectionChanged();
 		}
 
 		public void RaiseWaveDataRequested(PlaylistHolder playlist, int value1, int value2, int value3, int value4)
@@ -232,10 +232,10 @@ namespace VoiceAgain
 			return result;
 		}
 
-		public void RaiseTS(object item, bool flag)
+		public void RaiseScrubChanged(object item, bool flag)
 		{
-			if (this.TSRaised != null)
-				this.TSRaised(item, flag);
+			if (this.ScrubChanged != null)
+				this.ScrubChanged(item, flag);
 		}
 
 		public void RaiseWaveformRefreshRequested()
@@ -250,16 +250,16 @@ namespace VoiceAgain
 				this.ViewRefreshRequested();
 		}
 
-		public void RaiseYE(int value, string text)
+		public void RaiseLoadProgressChanged(int value, string text)
 		{
-			if (this.YERaised != null)
-				this.YERaised(value, text);
+			if (this.LoadProgressChanged != null)
+				this.LoadProgressChanged(value, text);
 		}
 
-		public void RaiseZE(PlaylistHolder playlist)
+		public void RaiseNoiseReductionFinished(PlaylistHolder playlist)
 		{
-			if (this.ZERaised != null)
-				this.ZERaised(playlist);
+			if (this.NoiseReductionFinished != null)
+				this.NoiseReductionFinished(playlist);
 		}
 
 		/// <summary>
@@ -332,12 +332,12 @@ namespace VoiceAgain
 		/// <summary>
 		/// Returns false when no one has subscribed.
 		/// </summary>
-		public bool RaiseQE()
+		public bool RaiseIsPlayingRequested()
 		{
 			bool result = false;
 
-			if (this.QERaised != null)
-				result = this.QERaised();
+			if (this.IsPlayingRequested != null)
+				result = this.IsPlayingRequested();
 
 			return result;
 		}
@@ -371,12 +371,12 @@ namespace VoiceAgain
 		/// Returns false when no one has subscribed. With several subscribers, only the last
 		/// handler's result is kept.
 		/// </summary>
-		public bool RaiseWE()
+		public bool RaiseIsRecordingRequested()
 		{
 			bool result = false;
 
-			if (this.WERaised != null)
-				result = this.WERaised();
+			if (this.IsRecordingRequested != null)
+				result = this.IsRecordingRequested();
 
 			return result;
 		}
@@ -465,16 +465,16 @@ namespace VoiceAgain
 				this.ShowAnnotationListRequested();
 		}
 
-		public void RaiseYD()
+		public void RaiseDecodeLimitReached()
 		{
-			if (this.YDRaised != null)
-				this.YDRaised();
+			if (this.DecodeLimitReached != null)
+				this.DecodeLimitReached();
 		}
 
-		public void RaiseZD()
+		public void RaiseFastForwardRequested()
 		{
-			if (this.ZDRaised != null)
-				this.ZDRaised();
+			if (this.FastForwardRequested != null)
+				this.FastForwardRequested();
 		}
 
 		public void RaiseRepeatChanged(object item, bool flag)
@@ -483,10 +483,10 @@ namespace VoiceAgain
 				this.RepeatChanged(item, flag);
 		}
 
-		public void RaiseFD(int value, string text)
+		public void RaiseNoiseReductionProgressChanged(int value, string text)
 		{
-			if (this.FDRaised != null)
-				this.FDRaised(value, text);
+			if (this.NoiseReductionProgressChanged != null)
+				this.NoiseReductionProgressChanged(value, text);
 		}
 
 		public void RaiseDirtyChanged(bool flag)
@@ -513,16 +513,16 @@ namespace VoiceAgain
 				this.StartPlaybackTimerRequested();
 		}
 
-		public void RaiseED(PlaylistHolder playlist)
+		public void RaiseRecordingLoaded(PlaylistHolder playlist)
 		{
-			if (this.EDRaised != null)
-				this.EDRaised(playlist);
+			if (this.RecordingLoaded != null)
+				this.RecordingLoaded(playlist);
 		}
 
-		public void RaiseDD()
+		public void RaiseRewindRequested()
 		{
-			if (this.DDRaised != null)
-				this.DDRaised();
+			if (this.RewindRequested != null)
+				this.RewindRequested();
 		}
 
 		public void RaiseSetSaveRangeRequested()

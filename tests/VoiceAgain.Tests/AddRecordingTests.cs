@@ -123,10 +123,10 @@ namespace VoiceAgain.Tests
 				wizard.Show();
 				Private.Get<TextBox>(wizard, "fileEdit").Text = path;
 				Private.Get<CheckBox>(wizard, "previewCheck").Checked = true;
-				MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseQE());
-				Assert.True(UpdateDispatcher.Instance.RaiseQE());
+				MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseIsPlayingRequested());
+				Assert.True(UpdateDispatcher.Instance.RaiseIsPlayingRequested());
 				Private.Get<CheckBox>(wizard, "previewCheck").Checked = false;
-				Assert.False(UpdateDispatcher.Instance.RaiseQE());
+				Assert.False(UpdateDispatcher.Instance.RaiseIsPlayingRequested());
 
 				// Another file previewed with noise reduction is analysed for itself.
 				Private.Get<CheckBox>(wizard, "noiseEnable").Checked = true;
@@ -134,7 +134,7 @@ namespace VoiceAgain.Tests
 				// seconds it needs, and no more.
 				Private.Get<TextBox>(wizard, "fileEdit").Text = TestAudio.Wav(folder, "other.wav", 44100, 2, 441000, (i, c) => (short)(i % 100 * 50));
 				Private.Get<CheckBox>(wizard, "previewCheck").Checked = true;
-				MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseQE());
+				MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseIsPlayingRequested());
 				PlaylistHolder previewed = Private.Get<PlaylistHolder>(wizard, "_playlistHolder");
 				Assert.Same(previewed, Private.Get<PlaylistHolder>(Private.Get<NoiseReducer>(wizard, "_previewAnalysisData"), "MyPlaylist"));
 				Assert.Equal(6 * 176400, new FileInfo(Path.Combine(ConfigSettings.Instance.TempFolder, previewed.TempFile)).Length);
@@ -181,7 +181,7 @@ namespace VoiceAgain.Tests
 					timer.Stop();
 					Private.Get<TextBox>(wizard, "fileEdit").Text = second;
 					Private.Get<CheckBox>(wizard, "previewCheck").Checked = true;
-					MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseQE());
+					MainWindowTests.PumpUntil(() => UpdateDispatcher.Instance.RaiseIsPlayingRequested());
 					wizard.Close();
 				};
 				timer.Start();

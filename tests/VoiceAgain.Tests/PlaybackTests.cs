@@ -22,13 +22,13 @@ namespace VoiceAgain.Tests
 				TimelineState.Instance.AnchorPosition = TimeSpan.FromMilliseconds(500);
 
 				hub.RaiseSetPlayingRequested(true);
-				Assert.True(hub.RaiseQE());
+				Assert.True(hub.RaiseIsPlayingRequested());
 				MainWindowTests.PumpUntil(() => false, 200);
 				TimeSpan position = hub.RaisePositionRequested();
 				Assert.InRange(position.TotalMilliseconds, 550, 950);
 
-				MainWindowTests.PumpUntil(() => !hub.RaiseQE(), 3000);
-				Assert.False(hub.RaiseQE());
+				MainWindowTests.PumpUntil(() => !hub.RaiseIsPlayingRequested(), 3000);
+				Assert.False(hub.RaiseIsPlayingRequested());
 				Assert.Equal(TimeSpan.FromSeconds(1), hub.RaisePositionRequested());
 				form.Close();
 			}
@@ -52,7 +52,7 @@ namespace VoiceAgain.Tests
 				hub.RaiseSetPlayingRequested(true);
 				MainWindowTests.PumpUntil(() => false, 200);
 				Assert.InRange(hub.RaisePositionRequested().TotalMilliseconds, 1050, 1500);
-				MainWindowTests.PumpUntil(() => !hub.RaiseQE(), 3000);
+				MainWindowTests.PumpUntil(() => !hub.RaiseIsPlayingRequested(), 3000);
 				Assert.Equal(TimeSpan.FromSeconds(2), hub.RaisePositionRequested());
 				form.Close();
 			}
@@ -92,7 +92,7 @@ namespace VoiceAgain.Tests
 				UpdateDispatcher.Instance.RaiseSetPlayingRequested(true);
 				MainWindowTests.PumpUntil(() => false, 200);
 				Assert.True(form.Visible);
-				Assert.False(UpdateDispatcher.Instance.RaiseQE());
+				Assert.False(UpdateDispatcher.Instance.RaiseIsPlayingRequested());
 				HijackingManager view = Private.Get<HijackingManager>(form, "view");
 				Assert.False(Private.Get<Timer>(view, "playBackTimer").Enabled);
 				form.Close();

@@ -192,7 +192,7 @@ namespace ZalriDor.TimeMorph
 					if (!m_bStopEncode)
 					{
 						m_bStopEncode = true;
-						VoiceAgain.UpdateDispatcher.Instance.RaiseYD();
+						VoiceAgain.UpdateDispatcher.Instance.RaiseDecodeLimitReached();
 					}
 					return;
 				}
@@ -208,7 +208,7 @@ namespace ZalriDor.TimeMorph
 					if (lastPCent != PCent)
 					{
 						lastPCent = PCent;
-						VoiceAgain.UpdateDispatcher.Instance.RaiseYE(PCent, string.Empty);
+						VoiceAgain.UpdateDispatcher.Instance.RaiseLoadProgressChanged(PCent, string.Empty);
 					}
 				}
 			}
@@ -297,7 +297,7 @@ namespace ZalriDor.TimeMorph
 			PlaylistHolder ph = obj as PlaylistHolder;
 			bool ch = false;
 			bool ret = BufferedFile.GetBF.LoadPlaylistHolder(ph, -1f, out ch);
-			VoiceAgain.UpdateDispatcher.Instance.RaiseED(ph);
+			VoiceAgain.UpdateDispatcher.Instance.RaiseRecordingLoaded(ph);
 		}
 		public void UnloadSpecificPlaylistHolder(PlaylistHolder ph)
 		{
@@ -453,7 +453,7 @@ namespace ZalriDor.TimeMorph
 			if (lastPCent != PCent)
 			{
 				lastPCent = PCent;
-				VoiceAgain.UpdateDispatcher.Instance.RaiseYE(PCent, string.Empty);
+				VoiceAgain.UpdateDispatcher.Instance.RaiseLoadProgressChanged(PCent, string.Empty);
 			}
 		}
 		// set the main loaded piece of audio in the multi-track
