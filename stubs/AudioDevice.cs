@@ -62,17 +62,17 @@ namespace A
 			}
 		}
 
-		public void KV()
+		public void SetForwardMode()
 		{
 			mode = Forward;
 		}
 
-		public void ZV()
+		public void SetShuttleMode()
 		{
 			mode = Shuttle;
 		}
 
-		public void IV()
+		public void SetRewindMode()
 		{
 			mode = Rewind;
 		}
@@ -80,7 +80,7 @@ namespace A
 		/// <summary>
 		/// Opens a PCM file's byte range and starts playing it.
 		/// </summary>
-		public bool NV(string path, long from, long to, bool repeatOn, int bitDepth, int channels, int sampleRate, PlaybackEndedCallback callback)
+		public bool Open(string path, long from, long to, bool repeatOn, int bitDepth, int channels, int sampleRate, PlaybackEndedCallback callback)
 		{
 			if (!System.IO.File.Exists(path) || to <= from)
 			{
@@ -95,7 +95,7 @@ namespace A
 		/// </summary>
 		public void NV(IntPtr data, int size, bool repeatOn, int bitDepth, int channels, int sampleRate)
 		{
-			FV();
+			Stop();
 			mode = Forward;
 			Start(0, size, repeatOn, bitDepth, channels, sampleRate, null);
 		}
@@ -111,7 +111,7 @@ namespace A
 		/// <summary>
 		/// The position, in bytes from the start of the file.
 		/// </summary>
-		public int NV()
+		public int GetPosition()
 		{
 			lock (sync)
 			{
@@ -133,7 +133,7 @@ namespace A
 		/// <summary>
 		/// Stops the player.
 		/// </summary>
-		public void FV()
+		public void Stop()
 		{
 			lock (sync)
 			{
@@ -151,7 +151,7 @@ namespace A
 			}
 		}
 
-		public void OV(long from, long to)
+		public void SetRange(long from, long to)
 		{
 			lock (sync)
 			{
@@ -161,7 +161,7 @@ namespace A
 		}
 
 		// Levels, volumes, mixing and the envelope change only what would be heard.
-		public void ZV(float volume)
+		public void SetMasterVolume(float volume)
 		{
 		}
 
@@ -181,7 +181,7 @@ namespace A
 		{
 		}
 
-		public void NV(IntPtr envelope, int count)
+		public void SetEnvelope(IntPtr envelope, int count)
 		{
 		}
 
@@ -189,7 +189,7 @@ namespace A
 		{
 			lock (sync)
 			{
-				FV();
+				Stop();
 				this.from = from;
 				this.to = to;
 				repeat = repeatOn;
@@ -265,12 +265,12 @@ namespace A
 	/// </summary>
 	public sealed class AudioRecorder
 	{
-		public bool NV(int bitDepth, int channels, int sampleRate)
+		public bool Open(int bitDepth, int channels, int sampleRate)
 		{
 			return false;
 		}
 
-		public void NV()
+		public void Close()
 		{
 		}
 	}
@@ -282,13 +282,13 @@ namespace A
 	{
 		private int blockAlign;
 
-		public bool NV(int bitDepth, int channels, int sampleRate)
+		public bool Open(int bitDepth, int channels, int sampleRate)
 		{
 			blockAlign = bitDepth / 8 * channels;
 			return blockAlign > 0 && sampleRate > 0;
 		}
 
-		public void NV()
+		public void Close()
 		{
 			blockAlign = 0;
 		}

@@ -11,7 +11,7 @@ namespace ZalriDor.CDAudio.Freedb
 	/// </summary>
 	public sealed class TrackInfo
 	{
-		public string VV { get; set; }
+		public string Title { get; set; }
 	}
 
 	/// <summary>
@@ -21,14 +21,14 @@ namespace ZalriDor.CDAudio.Freedb
 	{
 		private readonly List<TrackInfo> tracks = new List<TrackInfo>();
 
-		public List<TrackInfo> NV
+		public List<TrackInfo> Tracks
 		{
 			get { return tracks; }
 		}
 
-		public string YV { get; set; }
+		public string Title { get; set; }
 
-		public string VV { get; set; }
+		public string Artist { get; set; }
 
 		public string ZV { get; set; }
 	}
@@ -52,17 +52,17 @@ namespace ZalriDor.CDAudio.Freedb
 		/// <summary>
 		/// The letters of the CD drives.
 		/// </summary>
-		public static char[] NV()
+		public static char[] GetDriveLetters()
 		{
 			return new char[0];
 		}
 
-		public bool NV(char driveLetter)
+		public bool Open(char driveLetter)
 		{
 			return false;
 		}
 
-		public bool FV()
+		public bool IsReady()
 		{
 			return false;
 		}
@@ -82,7 +82,7 @@ namespace ZalriDor.CDAudio.Freedb
 		/// <summary>
 		/// The disc's id; there is no disc.
 		/// </summary>
-		public string VV()
+		public string GetDiscId()
 		{
 			return string.Empty;
 		}
@@ -101,18 +101,18 @@ namespace ZalriDor.CDAudio.Freedb
 
 		public string ClientVersion { get; set; }
 
-		public void KV(string protocol)
+		public void SetProtocol(string protocol)
 		{
 		}
 
-		public string NV(string discId, ref DiscEntry entry, ref QueryResultCollection results)
+		public string Query(string discId, ref DiscEntry entry, ref QueryResultCollection results)
 		{
 			entry = null;
 			results = new QueryResultCollection();
 			return string.Empty;
 		}
 
-		public string NV(DiscEntry entry, ref DiscInfo disc)
+		public string Read(DiscEntry entry, ref DiscInfo disc)
 		{
 			disc = null;
 			return string.Empty;

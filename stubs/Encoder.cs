@@ -20,7 +20,7 @@ namespace A
 	/// </summary>
 	public sealed class Codec
 	{
-		public string NV { get; set; }
+		public string Name { get; set; }
 	}
 
 	/// <summary>
@@ -37,17 +37,17 @@ namespace A
 		/// <summary>
 		/// The codecs offered for a file type: 16-bit PCM.
 		/// </summary>
-		public static List<Codec> NV(int fileType)
+		public static List<Codec> GetCodecs(int fileType)
 		{
 			List<Codec> codecs = new List<Codec>();
-			codecs.Add(new Codec { NV = "PCM 16 bit" });
+			codecs.Add(new Codec { Name = "PCM 16 bit" });
 			return codecs;
 		}
 
 		/// <summary>
 		/// The PCM format of the blocks that follow.
 		/// </summary>
-		public void NV(int bitDepth, int channels, int sampleRate)
+		public void SetFormat(int bitDepth, int channels, int sampleRate)
 		{
 			format = new WaveFormat(sampleRate, bitDepth, channels);
 		}
@@ -55,7 +55,7 @@ namespace A
 		/// <summary>
 		/// Opens the output file; false when it cannot be written.
 		/// </summary>
-		public bool NV(string path, string password, int fileType, string codec)
+		public bool Open(string path, string password, int fileType, string codec)
 		{
 			try
 			{
@@ -75,14 +75,14 @@ namespace A
 			get { return writer != null; }
 		}
 
-		public void NV(string title, string details, string author, DateTime date, string notes, string copyright)
+		public void SetTags(string title, string details, string author, DateTime date, string notes, string copyright)
 		{
 		}
 
 		/// <summary>
 		/// The speed factor; 1 keeps the length.
 		/// </summary>
-		public void VV(float speedFactor)
+		public void SetSpeed(float speedFactor)
 		{
 			speed = speedFactor > 0 ? speedFactor : 1f;
 		}
@@ -90,16 +90,16 @@ namespace A
 		/// <summary>
 		/// The pitch factor; 1 keeps the pitch. Formant correction is not available.
 		/// </summary>
-		public void NV(float pitchFactor, bool formantCorrection)
+		public void SetPitch(float pitchFactor, bool formantCorrection)
 		{
 			pitch = pitchFactor > 0 ? pitchFactor : 1f;
 		}
 
-		public void NV(IntPtr envelope, int count)
+		public void SetEnvelope(IntPtr envelope, int count)
 		{
 		}
 
-		public void NV(float strength)
+		public void SetSmartTimeStrength(float strength)
 		{
 		}
 
@@ -114,7 +114,7 @@ namespace A
 		/// <summary>
 		/// Writes a block of PCM (16-bit samples).
 		/// </summary>
-		public void VV(IntPtr data, int count)
+		public void Write(IntPtr data, int count)
 		{
 			if (writer == null)
 			{
@@ -128,7 +128,7 @@ namespace A
 		/// <summary>
 		/// Finishes the file: the shifts are applied to what was written, then it is closed.
 		/// </summary>
-		public void NV()
+		public void Close()
 		{
 			if (writer == null)
 			{

@@ -204,7 +204,7 @@ namespace A
 		{
 			if(UpdateDispatcher.Instance.RaiseCurrentRecordingRequested()!=null) {
 				// The bitmap is only rebuilt after something clears it; size or scroll changes
-				// need a reset through NV or new peaks.
+				// need a reset through Redraw or new peaks.
 				if(cacheBitmap==null) {
 					cacheBitmap = new Bitmap(this.Width, this.Height);
 

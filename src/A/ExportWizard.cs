@@ -336,12 +336,12 @@ namespace A
             if (holder != null)
             {
                 int filter = (int)(holder.FileType);
-                List<Codec> codec = AudioEncoder.NV(filter);
+                List<Codec> codec = AudioEncoder.GetCodecs(filter);
                 string codecName = ConfigSettings.Instance.RenderFormatString;
                 foreach (Codec netCodec in codec)
                 {
                     Codec codecInfo = netCodec;
-                    string name = codecInfo.NV;
+                    string name = codecInfo.Name;
                     // For these two file types with a stereo playlist checked, parts of the codec
                     // name are replaced, so the stored codec name is matched against the altered
                     // text.
@@ -681,7 +681,7 @@ namespace A
                 }
 
                 PlaylistHolder ph = job.Holder;
-                renderer.SetVolumes(ph.TimeShift, ph.PitchShift, ph.FormantCorrection);
+                renderer.SetShifts(ph.TimeShift, ph.PitchShift, ph.FormantCorrection);
                 renderer.SetEnvelope(ph.SmartTime, ph.SmartTimeStrength);
                 renderer.Save(ph, job.DestinationFile, job.RenderType, job.RenderString);
             }

@@ -61,7 +61,7 @@ namespace A
                 m_MasterVolume = value;
                 if (m_Player != null)
                 {
-                    m_Player.ZV(m_MasterVolume);
+                    m_Player.SetMasterVolume(m_MasterVolume);
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace A
                             // as the player may use that pointer.
                             float[] array = BufferedFile.GetBF.PlayFile.TDEnvelope.ToArray();
                             m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
-                            m_Player.NV(m_EnvelopeHandle.AddrOfPinnedObject(), BufferedFile.GetBF.PlayFile.TDEnvelope.Count);
+                            m_Player.SetEnvelope(m_EnvelopeHandle.AddrOfPinnedObject(), BufferedFile.GetBF.PlayFile.TDEnvelope.Count);
                             if (previous.IsAllocated)
                             {
                                 previous.Free();
@@ -240,7 +240,7 @@ namespace A
             {
                 if (PlayMode.Record != m_Mode)
                 {
-                    m_Player.FV();
+                    m_Player.Stop();
                 }
             }
             m_Mode = PlayMode.Record;
@@ -253,7 +253,7 @@ namespace A
             {
                 if (PlayMode.RecordStart != m_Mode)
                 {
-                    m_Player.FV();
+                    m_Player.Stop();
                 }
             }
             m_Mode = PlayMode.RecordStart;
@@ -306,7 +306,7 @@ namespace A
             }
             to = Math.Min(to, size);
             to -= to % 4;
-            m_Player.OV(from, to);
+            m_Player.SetRange(from, to);
         }
 
         #endregion
@@ -314,7 +314,7 @@ namespace A
         #endregion
         private TimeSpan GetPosition()
         {
-            return TimeSpan.FromSeconds((double)m_Player.NV() / BufferedFile.GetBF.PlayFile.BytesPerSecond);
+            return TimeSpan.FromSeconds((double)m_Player.GetPosition() / BufferedFile.GetBF.PlayFile.BytesPerSecond);
         }
 
         private int GetPlayerCounter(int which)
@@ -323,7 +323,7 @@ namespace A
             {
                 if (m_Player != null)
                 {
-                    return m_Player.NV();
+                    return m_Player.GetPosition();
                 }
             }
             else
@@ -413,8 +413,8 @@ namespace A
                     try
                     {
                         bool rc;
-                        rc = m_Recorder.NV(holder.BitDepth, holder.Channels, holder.SampleRate);
-                        rc = m_PcmFileWriter.NV(holder.BitDepth, holder.Channels, holder.SampleRate);
+                        rc = m_Recorder.Open(holder.BitDepth, holder.Channels, holder.SampleRate);
+                        rc = m_PcmFileWriter.Open(holder.BitDepth, holder.Channels, holder.SampleRate);
                         string path = System.IO.Path.Combine(ConfigSettings.Instance.TempFolder, holder.TempFile);
                         if (System.IO.File.Exists(path))
                         {
@@ -449,8 +449,8 @@ namespace A
                     }
                     finally
                     {
-                        m_Recorder.NV();
-                        m_PcmFileWriter.NV();
+                        m_Recorder.Close();
+                        m_PcmFileWriter.Close();
                         if (m_IsRecording)
                         {
                             m_IsRecording = false;
@@ -473,7 +473,7 @@ namespace A
                 try
                 {
                     Monitor.Enter(gm = m_Player, ref pc);
-                    m_Player.FV();
+                    m_Player.Stop();
                 }
                 finally
                 {
@@ -549,21 +549,21 @@ namespace A
                 switch (m_Mode)
                 {
                     case PlayMode.Play:
-                        m_Player.KV();
+                        m_Player.SetForwardMode();
                         break;
 
                     case PlayMode.Record:
-                        m_Player.ZV();
+                        m_Player.SetShuttleMode();
                         break;
 
                     case PlayMode.RecordStart:
-                        m_Player.IV();
+                        m_Player.SetRewindMode();
                         break;
                 }
 
                 // The mode setup call above is made before the file is opened, and the envelope is
                 // set after opening but before the final start call.
-                bool opn = m_Player.NV(path, from, to, ConfigSettings.Instance.RepeatToggleState, holder.BitDepth, holder.Channels, holder.SampleRate, m_NDLocalCallback);
+                bool opn = m_Player.Open(path, from, to, ConfigSettings.Instance.RepeatToggleState, holder.BitDepth, holder.Channels, holder.SampleRate, m_NDLocalCallback);
 
                 if (EnvelopeEnable)
                 {
@@ -573,7 +573,7 @@ namespace A
                     }
                     float[] array = holder.TDEnvelope.ToArray();
                     m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
-                    m_Player.NV(m_EnvelopeHandle.AddrOfPinnedObject(), holder.TDEnvelope.Count);
+                    m_Player.SetEnvelope(m_EnvelopeHandle.AddrOfPinnedObject(), holder.TDEnvelope.Count);
                 }
                 else
                 {

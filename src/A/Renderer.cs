@@ -17,11 +17,11 @@ namespace A
             m_Saver = new AudioEncoder();
             m_Holder = null;
             m_WaveName = string.Empty;
-            m_MasterVolume = 1;
-            m_MergeGain = 1;
-            m_MergeMix = false;
+            m_TimeShift = 1;
+            m_PitchShift = 1;
+            m_FormantCorrection = false;
             m_EnvelopeEnable = false;
-            m_MergeOpen = 0.5f;
+            m_SmartTimeStrength = 0.5f;
             AbortThread = false;
         }
 
@@ -51,7 +51,7 @@ namespace A
         {
             if (m_Saver != null)
             {
-                m_Saver.NV();
+                m_Saver.Close();
                 RenderInitted = false;
             }
             if (m_EnvelopeHandle.IsAllocated)
@@ -60,17 +60,17 @@ namespace A
             }
         }
 
-        public void SetVolumes(float masterVolume, float mergeGain, bool mergeMix)
+        public void SetShifts(float timeShift, float pitchShift, bool formantCorrection)
         {
-            m_MasterVolume = masterVolume;
-            m_MergeGain = mergeGain;
-            m_MergeMix = mergeMix;
+            m_TimeShift = timeShift;
+            m_PitchShift = pitchShift;
+            m_FormantCorrection = formantCorrection;
         }
 
-        public void SetEnvelope(bool envelopeEnable, float mergeOpen)
+        public void SetEnvelope(bool envelopeEnable, float smartTimeStrength)
         {
             m_EnvelopeEnable = envelopeEnable;
-            m_MergeOpen = mergeOpen;
+            m_SmartTimeStrength = smartTimeStrength;
         }
 
         public void Save(ZalriDor.TimeMorph.PlaylistHolder holder, string saveAs, RenderFileType kind, string StartToLength)
@@ -97,31 +97,31 @@ namespace A
                 // only render more audio into the same output.
                 if (!RenderInitted)
                 {
-                    m_Saver.NV(m_Holder.BitDepth, channel, m_Holder.SampleRate);
+                    m_Saver.SetFormat(m_Holder.BitDepth, channel, m_Holder.SampleRate);
                     bool bOut = true;
                     switch (kind)
                     {
                         case RenderFileType.YV:
                             // A failed open releases the saver and skips metadata and rendering.
-                            if (!m_Saver.NV(saveAs, string.Empty, 3, StartToLength))
+                            if (!m_Saver.Open(saveAs, string.Empty, 3, StartToLength))
                             {
-                                m_Saver.NV();
+                                m_Saver.Close();
                                 bOut = false;
                             }
                             break;
 
                         case RenderFileType.ZV:
-                            if (!m_Saver.NV(saveAs, string.Empty, 4, StartToLength))
+                            if (!m_Saver.Open(saveAs, string.Empty, 4, StartToLength))
                             {
-                                m_Saver.NV();
+                                m_Saver.Close();
                                 bOut = false;
                             }
                             break;
 
                         case RenderFileType.VV:
-                            if (!m_Saver.NV(saveAs, string.Empty, 2, StartToLength))
+                            if (!m_Saver.Open(saveAs, string.Empty, 2, StartToLength))
                             {
-                                m_Saver.NV();
+                                m_Saver.Close();
                                 bOut = false;
                             }
                             break;
@@ -129,7 +129,7 @@ namespace A
 
                     if (bOut)
                     {
-                        m_Saver.NV(m_Holder.Name, m_Holder.Details, m_Holder.Writer, DateTime.Now, m_Holder.Notes, m_Holder.Copyright);
+                        m_Saver.SetTags(m_Holder.Name, m_Holder.Details, m_Holder.Writer, DateTime.Now, m_Holder.Notes, m_Holder.Copyright);
                         Render(channel);
                         if (MergeFile)
                         {
@@ -163,7 +163,7 @@ namespace A
                 {
                     if (null != m_Saver)
                     {
-                        m_Saver.NV();
+                        m_Saver.Close();
                     }
                 }
                 if (m_EnvelopeHandle.IsAllocated)
@@ -178,9 +178,9 @@ namespace A
             bool error = false;
             string errorMessage = string.Empty;
 
-            m_Saver.VV(m_MasterVolume);
+            m_Saver.SetSpeed(m_TimeShift);
 
-            m_Saver.NV(m_MergeGain, m_MergeMix);
+            m_Saver.SetPitch(m_PitchShift, m_FormantCorrection);
             // A block is 512 frames; for 16-bit stereo that is 512 * 2 * 2 = 2048 output bytes.
             int BlockSize = 512 * audioChannels * (m_Holder.BitDepth / 8);
             m_OutputAudioData = new byte[BlockSize];
@@ -217,8 +217,8 @@ namespace A
             {
                 float[] array = m_Holder.TDEnvelope.ToArray();
                 m_EnvelopeHandle = GCHandle.Alloc(array, GCHandleType.Pinned);
-                m_Saver.NV(m_EnvelopeHandle.AddrOfPinnedObject(), m_Holder.TDEnvelope.Count);
-                m_Saver.NV(m_Holder.SmartTimeStrength);
+                m_Saver.SetEnvelope(m_EnvelopeHandle.AddrOfPinnedObject(), m_Holder.TDEnvelope.Count);
+                m_Saver.SetSmartTimeStrength(m_Holder.SmartTimeStrength);
             }
             else
             {
@@ -290,13 +290,13 @@ namespace A
                         }
                         // Only the bytes actually read, doubled for mono to stereo and halved for
                         // stereo to mono, are passed on, so a short last block writes no stale data.
-                        m_Saver.VV(m_OutputAudioDataHandle.AddrOfPinnedObject(), readDataLen * audioChannels / m_Holder.Channels);
+                        m_Saver.Write(m_OutputAudioDataHandle.AddrOfPinnedObject(), readDataLen * audioChannels / m_Holder.Channels);
                         readDataLen = fileStream.Read(readData, 0, BlockSize);
                     }
                     fileStream.Close();
                     // After the file ends one block of silence is written.
                     Array.Clear(m_OutputAudioData, 0, m_OutputAudioData.Length);
-                    m_Saver.VV(m_OutputAudioDataHandle.AddrOfPinnedObject(), m_OutputAudioData.Length);
+                    m_Saver.Write(m_OutputAudioDataHandle.AddrOfPinnedObject(), m_OutputAudioData.Length);
                 }
                 #endregion
             }
@@ -339,11 +339,11 @@ namespace A
         private AudioEncoder m_Saver;
         private ZalriDor.TimeMorph.PlaylistHolder m_Holder;
         private string m_WaveName;
-        private float m_MasterVolume;
-        private float m_MergeGain;
-        private bool m_MergeMix;
+        private float m_TimeShift;
+        private float m_PitchShift;
+        private bool m_FormantCorrection;
         private bool m_EnvelopeEnable;
-        private float m_MergeOpen;
+        private float m_SmartTimeStrength;
         private byte[] m_OutputAudioData;
         private GCHandle m_OutputAudioDataHandle;
         private GCHandle m_EnvelopeHandle;

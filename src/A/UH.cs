@@ -283,12 +283,12 @@ namespace A
 			FileFormatHolder format = fileFormatComboBox.SelectedItem as FileFormatHolder;
 			if (format != null)
 			{
-				List<Codec> renderFormats = AudioEncoder.NV((int)format.FileType);
+				List<Codec> renderFormats = AudioEncoder.GetCodecs((int)format.FileType);
 				string savedRenderString = ConfigSettings.Instance.RenderFormatString;
 
 				foreach (Codec renderFormat in renderFormats)
 				{
-					string renderString = renderFormat.NV;
+					string renderString = renderFormat.Name;
 
 					//Stereo stuff runs in stereo - otherwise runs as mono
 					if (format.FileType == RenderFileType.YV || format.FileType == RenderFileType.VV)
@@ -636,7 +636,7 @@ namespace A
 				}
 
 				PlaylistHolder holder = job.Holder;
-				audioManipulator.SetVolumes(holder.TimeShift, holder.PitchShift, holder.FormantCorrection);
+				audioManipulator.SetShifts(holder.TimeShift, holder.PitchShift, holder.FormantCorrection);
 				audioManipulator.SetEnvelope(holder.SmartTime, holder.SmartTimeStrength);
 
 				audioManipulator.Save(holder, job.DestinationFile, job.RenderType, job.RenderString);

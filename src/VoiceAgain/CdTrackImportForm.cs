@@ -41,7 +41,7 @@ namespace VoiceAgain
             discLookup.YV = TH.NV(1916);
             discLookup.VV = TH.NV(1957);
             discLookup.ClientVersion = TH.NV(1982);
-            discLookup.KV(TH.NV(1989));
+            discLookup.SetProtocol(TH.NV(1989));
             // ShowTracks is subscribed here so every finished scan, on whatever thread, refreshes
             // the list.
             this.ScanCompleted += ShowTracks;
@@ -69,7 +69,7 @@ namespace VoiceAgain
         private void FillDriveList()
         {
             driveComboBox.Items.Clear();
-            char[] driveLetters = CdDrive.NV();
+            char[] driveLetters = CdDrive.GetDriveLetters();
             CdDriveItem drive;
             foreach (char driveLetter in driveLetters)
             {
@@ -132,7 +132,7 @@ namespace VoiceAgain
                 discId = string.Empty;
                 try
                 {
-                    discId = cdDrive.VV();
+                    discId = cdDrive.GetDiscId();
                 }
                 catch (Exception ex)
                 {
@@ -145,7 +145,7 @@ namespace VoiceAgain
                 {
                     try
                     {
-                        result = discLookup.NV(discId, ref discEntry, ref queryResults);
+                        result = discLookup.Query(discId, ref discEntry, ref queryResults);
                     }
                     catch (Exception ex)
                     {
@@ -157,7 +157,7 @@ namespace VoiceAgain
                 // and tracks show with their file names.
                 if (succeeded && (object)discEntry != null)
                 {
-                    result = discLookup.NV(discEntry, ref discInfo);
+                    result = discLookup.Read(discEntry, ref discInfo);
                     // Any result other than the expected success string counts as a failure and is
                     // shown to the user.
                     if (result != TH.NV(1432))
@@ -243,12 +243,12 @@ namespace VoiceAgain
                 TrackInfo track;
                 if (null != disc)
                 {
-                    if (index < disc.NV.Count)
+                    if (index < disc.Tracks.Count)
                     {
-                        track = disc.NV[index];
+                        track = disc.Tracks[index];
                         if (null != track)
                         {
-                            title = track.VV;
+                            title = track.Title;
                         }
                     }
                 }
@@ -257,13 +257,13 @@ namespace VoiceAgain
                 item.SubItems.Add(fileName);
                 PlaylistHolder holder = new PlaylistHolder(path);
                 holder.Name = title;
-                if (null != disc && !string.IsNullOrEmpty(disc.YV))
+                if (null != disc && !string.IsNullOrEmpty(disc.Title))
                 {
-                    holder.Details = TH.NV(1515) + disc.YV;
+                    holder.Details = TH.NV(1515) + disc.Title;
                 }
                 if (disc != null)
                 {
-                    holder.Writer = disc.VV;
+                    holder.Writer = disc.Artist;
                     holder.Copyright = disc.ZV;
                 }
                 holder.IsCDTrack = true;
@@ -304,12 +304,12 @@ namespace VoiceAgain
                 if (drive.Info.IsReady)
                 {
                     cdDrive = new CdDrive();
-                    if (!cdDrive.NV(drive.DriveLetter))
+                    if (!cdDrive.Open(drive.DriveLetter))
                     {
                         MessageBox.Show(string.Format(Resources.CD_CANNOT_ACCESS_DRIVE + TH.NV(1423), drive.DriveLetter));
                         return false;
                     }
-                    if (!cdDrive.FV())
+                    if (!cdDrive.IsReady())
                     {
                         MessageBox.Show(string.Format(Resources.CD_DRIVE_NOT_READY_CHECKIT + TH.NV(1423), drive.DriveLetter));
                         return false;
@@ -332,13 +332,13 @@ namespace VoiceAgain
             if (null != disc)
             {
                 this.AppendCaption(TH.NV(1571));
-                this.AppendLine(disc.YV);
+                this.AppendLine(disc.Title);
                 this.AppendCaption(TH.NV(1582));
-                this.AppendLine(disc.VV);
+                this.AppendLine(disc.Artist);
                 this.AppendCaption(TH.NV(1595));
                 this.AppendLine(disc.ZV);
                 this.AppendCaption(TH.NV(1604));
-                this.AppendLine(disc.NV.Count.ToString().Trim());
+                this.AppendLine(disc.Tracks.Count.ToString().Trim());
                 return;
             }
             infoTextBox.AppendText(TH.NV(1617));
