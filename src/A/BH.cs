@@ -94,14 +94,14 @@ namespace A
         }
 
         [DllImport("user32.dll", EntryPoint="FlashWindowEx")]
-        private static extern int FlashWindowEx(ref GH info);
+        private static extern int FlashWindowEx(ref FlashWindowInfo info);
 
         /// <summary>
         /// Sequential layout so the fields match the native structure passed to FlashWindowEx;
         /// cbSize has to be set to the struct size.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
-        public struct GH
+        public struct FlashWindowInfo
         {
             public uint cbSize;
             public IntPtr hwnd;

@@ -9,7 +9,7 @@ namespace A
     /// Dialog showing a picture and a link; clicking the picture or the visit button opens the
     /// stored link through Browser.Open.
     /// </summary>
-    public sealed class XH : Form
+    public sealed class PictureLinkDialog : Form
     {
         private IContainer components;
         private string linkUrl = string.Empty;
@@ -19,7 +19,7 @@ namespace A
         private Button visitButton;
         private Button okButton;
 
-        public XH()
+        public PictureLinkDialog()
         {
             this.InitializeComponent();
         }
@@ -109,7 +109,7 @@ namespace A
 
         private void InitializeComponent()
         {
-            ComponentResourceManager manager = new ComponentResourceManager(typeof(XH));
+            ComponentResourceManager manager = new ComponentResourceManager(typeof(PictureLinkDialog));
             this.messageLabel = new Label();
             this.titleLabel = new Label();
             this.pictureBox = new PictureBox();
