@@ -59,7 +59,7 @@ namespace A
     /// types and cannot be assigned to each other.
     /// </summary>
     public delegate void RepeatChangedHandler(object sender, bool repeatOn);
-    public delegate void ScrubChangedHandler(object sender, bool repeatOn);
+    public delegate void ScrubChangedHandler(object sender, bool scrubOn);
     public delegate void RecordingLoadedHandler(PlaylistHolder holder);
     public delegate int ScrollOffsetRequestedHandler();
     /// <summary>

@@ -141,16 +141,16 @@ namespace VoiceAgain
 				this.SelectionChanged();
 		}
 
-		public void RaiseWaveDataRequested(PlaylistHolder playlist, int value1, int value2, int value3, int value4)
+		public void RaiseWaveDataRequested(PlaylistHolder holder, int channelIndex, int sampleGraphSize, int startGraph, int endGraph)
 		{
 			if (this.WaveDataRequested != null)
-				this.WaveDataRequested(playlist, value1, value2, value3, value4);
+				this.WaveDataRequested(holder, channelIndex, sampleGraphSize, startGraph, endGraph);
 		}
 
-		public void RaisePeaksReady( Dictionary<int, ValueRange> items, int value)
+		public void RaisePeaksReady( Dictionary<int, ValueRange> data, int channel)
 		{
 			if (this.PeaksReady != null)
-				this.PeaksReady(items, value);
+				this.PeaksReady(data, channel);
 		}
 
 		/// <summary>
@@ -181,16 +181,16 @@ namespace VoiceAgain
 			return result;
 		}
 
-		public void RaiseStartPlayRequested(bool flag)
+		public void RaiseStartPlayRequested(bool playAll)
 		{
 			if (this.StartPlayRequested != null)
-				this.StartPlayRequested(flag);
+				this.StartPlayRequested(playAll);
 		}
 
-		public void RaisePlayBufferRequested(IntPtr handle, int value1, bool flag, int value2, int value3, int value4)
+		public void RaisePlayBufferRequested(IntPtr buffer, int buffSize, bool repeat, int bitdepth, int channels, int sampleRate)
 		{
 			if (this.PlayBufferRequested != null)
-				this.PlayBufferRequested(handle, value1, flag, value2, value3, value4);
+				this.PlayBufferRequested(buffer, buffSize, repeat, bitdepth, channels, sampleRate);
 		}
 
 		public void RaisePlayRequested()
@@ -232,10 +232,10 @@ namespace VoiceAgain
 			return result;
 		}
 
-		public void RaiseScrubChanged(object item, bool flag)
+		public void RaiseScrubChanged(object sender, bool scrubOn)
 		{
 			if (this.ScrubChanged != null)
-				this.ScrubChanged(item, flag);
+				this.ScrubChanged(sender, scrubOn);
 		}
 
 		public void RaiseWaveformRefreshRequested()
@@ -250,16 +250,16 @@ namespace VoiceAgain
 				this.ViewRefreshRequested();
 		}
 
-		public void RaiseLoadProgressChanged(int value, string text)
+		public void RaiseLoadProgressChanged(int progress, string message)
 		{
 			if (this.LoadProgressChanged != null)
-				this.LoadProgressChanged(value, text);
+				this.LoadProgressChanged(progress, message);
 		}
 
-		public void RaiseNoiseReductionFinished(PlaylistHolder playlist)
+		public void RaiseNoiseReductionFinished(PlaylistHolder holder)
 		{
 			if (this.NoiseReductionFinished != null)
-				this.NoiseReductionFinished(playlist);
+				this.NoiseReductionFinished(holder);
 		}
 
 		/// <summary>
@@ -411,10 +411,10 @@ namespace VoiceAgain
 				this.GoToStartRequested();
 		}
 
-		public void RaiseSetPlayingRequested(bool flag)
+		public void RaiseSetPlayingRequested(bool enable)
 		{
 			if (this.SetPlayingRequested != null)
-				this.SetPlayingRequested(flag);
+				this.SetPlayingRequested(enable);
 		}
 
 		public void RaisePE(int value)
@@ -477,22 +477,22 @@ namespace VoiceAgain
 				this.FastForwardRequested();
 		}
 
-		public void RaiseRepeatChanged(object item, bool flag)
+		public void RaiseRepeatChanged(object sender, bool repeatOn)
 		{
 			if (this.RepeatChanged != null)
-				this.RepeatChanged(item, flag);
+				this.RepeatChanged(sender, repeatOn);
 		}
 
-		public void RaiseNoiseReductionProgressChanged(int value, string text)
+		public void RaiseNoiseReductionProgressChanged(int progress, string task)
 		{
 			if (this.NoiseReductionProgressChanged != null)
-				this.NoiseReductionProgressChanged(value, text);
+				this.NoiseReductionProgressChanged(progress, task);
 		}
 
-		public void RaiseDirtyChanged(bool flag)
+		public void RaiseDirtyChanged(bool dirty)
 		{
 			if (this.DirtyChanged != null)
-				this.DirtyChanged(flag);
+				this.DirtyChanged(dirty);
 		}
 
 		public void RaiseColorSchemeChanged( ColorSchemeType scheme)
@@ -501,10 +501,10 @@ namespace VoiceAgain
 				this.ColorSchemeChanged(scheme);
 		}
 
-		public void RaiseProcessCompleted(bool flag, string text)
+		public void RaiseProcessCompleted(bool error, string message)
 		{
 			if (this.ProcessCompleted != null)
-				this.ProcessCompleted(flag, text);
+				this.ProcessCompleted(error, message);
 		}
 
 		public void RaiseStartPlaybackTimerRequested()
@@ -513,10 +513,10 @@ namespace VoiceAgain
 				this.StartPlaybackTimerRequested();
 		}
 
-		public void RaiseRecordingLoaded(PlaylistHolder playlist)
+		public void RaiseRecordingLoaded(PlaylistHolder holder)
 		{
 			if (this.RecordingLoaded != null)
-				this.RecordingLoaded(playlist);
+				this.RecordingLoaded(holder);
 		}
 
 		public void RaiseRewindRequested()
@@ -531,16 +531,16 @@ namespace VoiceAgain
 				this.SetSaveRangeRequested();
 		}
 
-		public void RaisePlayerParameterChanged(int value)
+		public void RaisePlayerParameterChanged(int resampleFactor)
 		{
 			if (this.PlayerParameterChanged != null)
-				this.PlayerParameterChanged(value);
+				this.PlayerParameterChanged(resampleFactor);
 		}
 
-		public void RaiseFocusChanged(bool flag)
+		public void RaiseFocusChanged(bool isFocused)
 		{
 			if (this.FocusChanged != null)
-				this.FocusChanged(flag);
+				this.FocusChanged(isFocused);
 		}
 	}
 }
