@@ -126,7 +126,7 @@ namespace VoiceAgain
             string discId;
             DiscEntry discEntry;
             string result;
-            QueryResultCollection queryResults = default(QueryResultCollection);
+            QueryResultCollection queryResults = null;
             try
             {
                 discId = string.Empty;
@@ -155,7 +155,7 @@ namespace VoiceAgain
                 }
                 // discInfo is filled only when the lookup found an entry; otherwise it stays null
                 // and tracks show with their file names.
-                if (succeeded && (object)discEntry != null)
+                if (succeeded && discEntry != null)
                 {
                     result = discLookup.Read(discEntry, ref discInfo);
                     // Any result other than the expected success string counts as a failure and is

@@ -199,7 +199,7 @@ namespace VoiceAgain
             if (this.InvokeRequired)
             {
                 VoidCallback callback = new VoidCallback(StartPlaybackTimer);
-                IAsyncResult result = (IAsyncResult)this.BeginInvoke(callback, new object[] { });
+                IAsyncResult result = this.BeginInvoke(callback, new object[] { });
             }
             else
             {
@@ -213,7 +213,7 @@ namespace VoiceAgain
             if (this.InvokeRequired)
             {
                 PlainCallback callback = new PlainCallback(StopPlaybackTimer);
-                IAsyncResult result = (IAsyncResult)this.BeginInvoke(callback, new object[] { });
+                IAsyncResult result = this.BeginInvoke(callback, new object[] { });
             }
             else
             {
@@ -231,7 +231,7 @@ namespace VoiceAgain
             if (this.InvokeRequired)
             {
                 TimeSpanCallback callback = new TimeSpanCallback(this.UpdatePosition);
-                IAsyncResult result = (IAsyncResult)this.BeginInvoke(callback, new object[] { position });
+                IAsyncResult result = this.BeginInvoke(callback, new object[] { position });
             }
             else
             {
@@ -320,7 +320,7 @@ namespace VoiceAgain
         private void OnScrubChanged(object sender, bool enabled)
         {
             ConfigSettings.Instance.ScrubEnabled = enabled;
-            if( (object)this != sender )
+            if( this != sender )
             {
                 scrubCheckbox.Checked = enabled;
             }
@@ -366,7 +366,7 @@ namespace VoiceAgain
             if (this.InvokeRequired)
             {
                 IntCallback callback = new IntCallback(GetScrollValue);
-                IAsyncResult result = (IAsyncResult)this.BeginInvoke(callback, new object[] { });
+                IAsyncResult result = this.BeginInvoke(callback, new object[] { });
                 bool signaled = result.AsyncWaitHandle.WaitOne();
             }
             else

@@ -140,10 +140,10 @@ namespace VoiceAgain
                         }
                         else
                         {
-                            double normalised = ((double)rms - min) / (max - min);
+                            double normalised = (rms - min) / (max - min);
                             // normalised lies in (0, 1], so the result is at most 4. For example,
                             // 0.01 gives log10(100) = 2, and values below 1e-4 go negative.
-                            double db = Math.Log10((double)normalised * 10000.0);
+                            double db = Math.Log10(normalised * 10000.0);
                             MyPlaylist.DBEnvelope.Add(db);
                             MyPlaylist.AveDB += db;
                         }

@@ -397,7 +397,7 @@ namespace VoiceAgain
 
             if (fileEdit.Text.Length > 0)
             {
-                string file = (string)fileEdit.Text;
+                string file = fileEdit.Text;
                 // firstly, is our target in the cache...
                 PlaylistHolder holder = BufferedFile.GetBF.FindClipWithPath(file);
                 if (holder == null)
@@ -543,8 +543,8 @@ namespace VoiceAgain
         private float GetNoiseReductionAmount()
         {
             double x = ((double)nrAmountBox.Value / 20.0);
-            double y = (double)x * (double)x;
-            float amt = (float)(Math.Max(0, Math.Min(1f, (double)y / 25.0)));
+            double y = x * x;
+            float amt = (float)(Math.Max(0, Math.Min(1f, y / 25.0)));
             return amt;
         }
 

@@ -219,7 +219,7 @@ namespace VoiceAgain
 			}
 
 			// Calculate the factor of course.
-			double factor0 = (double)(x + .5) / tw;
+			double factor0 = (x + .5) / tw;
 
 			// What about to total duration?
 			double durationMs = m_duration.TotalMilliseconds;
