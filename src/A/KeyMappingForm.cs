@@ -119,20 +119,20 @@ namespace A
 					for( int i = SF_OFFSET + 2; i < SF_OFFSET + SF_MAX; i++ )
 					{
 						// The shown name is one-based, so id 252 appears as number 3.
-						m_PrefKeys.Register( this, (int)i, String.Format( Resources.PSEUDO_KEY_NAME_FORMAT, (i-SF_OFFSET+1)), m_KeyAdder );
+						m_PrefKeys.Register( this, i, String.Format( Resources.PSEUDO_KEY_NAME_FORMAT, (i-SF_OFFSET+1)), m_KeyAdder );
 					}
 					for( int j = FSEL_OFFSET; j < FSEL_OFFSET + FSEL_MAX; j++ )
 					{
-						m_PrefKeys.Register( this, (int)j, String.Format( Resources.PSEUDO_JOG_NAME_FORMAT, (j-FSEL_OFFSET+1)), m_KeyAdder );
+						m_PrefKeys.Register( this, j, String.Format( Resources.PSEUDO_JOG_NAME_FORMAT, (j-FSEL_OFFSET+1)), m_KeyAdder );
 					}
 				}
 				for( int i = LSEL_CMD_MACRO_OFFSET; i < LSEL_CMD_MACRO_OFFSET + LSEL_CMD_MACRO_MAX; i++ )
 				{
-					m_PrefKeys.Register( this, (int)i, String.Format( Resources.LSEL_COMMAND_NAME_FORMAT, (i-LSEL_CMD_MACRO_OFFSET+1)), m_KeyAdder );
+					m_PrefKeys.Register( this, i, String.Format( Resources.LSEL_COMMAND_NAME_FORMAT, (i-LSEL_CMD_MACRO_OFFSET+1)), m_KeyAdder );
 				}
 				for( int i = KP_OFFSET; i < KP_OFFSET + KP_MAX; i++ )
 				{
-					m_PrefKeys.Register( this, (int)i, String.Format( Resources.RSEL_COMMAND_NAME_FORMAT, (i-KP_OFFSET+1)), m_KeyAdder );
+					m_PrefKeys.Register( this, i, String.Format( Resources.RSEL_COMMAND_NAME_FORMAT, (i-KP_OFFSET+1)), m_KeyAdder );
 				}
 
 				
