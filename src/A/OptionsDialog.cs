@@ -412,7 +412,7 @@ namespace A
             previewPanel.Refresh();
         }
 
-        private void RMV_Options_picTabs_Paint(object sc, PaintEventArgs pea)
+        private void RMV_Options_PreviewPanel_Paint(object sc, PaintEventArgs pea)
         {
             // Assumes an item is selected; Load always sets SelectedIndex after filling the list.
             ColorText scheme = (ColorText)colorComboBox.SelectedItem;
@@ -589,25 +589,25 @@ namespace A
             return currentText;
         }
 
-        private void RMV_Options_pKeywordLinkLabel_Click(object sc, EventArgs ea)
+        private void RMV_Options_PhrasesBrowseButton_Click(object sc, EventArgs ea)
         {
             phrasesUrlTextBox.Text = TMMV_Options_ToggleDialog("cs keyword", phrasesUrlTextBox.Text, true);
             UpdateControlStates();
         }
 
-        private void RMV_Options_pTeamKeywordLinkLabel_Click(object sc, EventArgs ea)
+        private void RMV_Options_PatientBrowseButton_Click(object sc, EventArgs ea)
         {
             patientUrlTextBox.Text = TMMV_Options_ToggleDialog("team keyword", patientUrlTextBox.Text, true);
             UpdateControlStates();
         }
 
-        private void RMV_Options_pEBHotKeywordLinkLabel_Click(object sc, EventArgs ea)
+        private void RMV_Options_ProjectBrowseButton_Click(object sc, EventArgs ea)
         {
             projectUrlTextBox.Text = TMMV_Options_ToggleDialog("eb hot keyword", projectUrlTextBox.Text, true);
             UpdateControlStates();
         }
 
-        private void RMV_Options_pEBHotURLResetButton_Click(object sc, EventArgs ea)
+        private void RMV_Options_ResetDefaultsButton_Click(object sc, EventArgs ea)
         {
             ResetHotKeyURLs();
             // Resetting also turns the override on and the update option off, so defaults take
@@ -734,7 +734,7 @@ namespace A
             }
         }
 
-        private void RMV_Options_RemoveVK_Click(object sc, EventArgs ea)
+        private void RMV_Options_RemoveKeyButton_Click(object sc, EventArgs ea)
         {
             // Prompt the user for confirmation here.
             ListView.SelectedListViewItemCollection collection = keymapListView.SelectedItems;
@@ -748,7 +748,7 @@ namespace A
             }
         }
 
-        private void RMV_Options_KeyShorcutList_SelectedIndexChanged(object sc, EventArgs ea)
+        private void RMV_Options_KeymapList_SelectedIndexChanged(object sc, EventArgs ea)
         {
             if (keymapListView.SelectedIndices.Count > 0)
             {
@@ -959,7 +959,7 @@ namespace A
             this.previewPanel.Name = "previewPanel";
             this.previewPanel.Size = new System.Drawing.Size(238, 40);
             this.previewPanel.TabIndex = 3;
-            this.previewPanel.Paint += new System.Windows.Forms.PaintEventHandler(this.RMV_Options_picTabs_Paint);
+            this.previewPanel.Paint += new System.Windows.Forms.PaintEventHandler(this.RMV_Options_PreviewPanel_Paint);
             // 
             // previewLabel
             // 
@@ -1321,7 +1321,7 @@ namespace A
             this.removeKeyButton.TabIndex = 5;
             this.removeKeyButton.Text = "Remove";
             this.removeKeyButton.UseVisualStyleBackColor = true;
-            this.removeKeyButton.Click += new System.EventHandler(this.RMV_Options_RemoveVK_Click);
+            this.removeKeyButton.Click += new System.EventHandler(this.RMV_Options_RemoveKeyButton_Click);
             // 
             // addKeyButton
             // 
@@ -1385,7 +1385,7 @@ namespace A
             this.keymapListView.TabIndex = 0;
             this.keymapListView.UseCompatibleStateImageBehavior = false;
             this.keymapListView.View = System.Windows.Forms.View.Details;
-            this.keymapListView.SelectedIndexChanged += new System.EventHandler(this.RMV_Options_KeyShorcutList_SelectedIndexChanged);
+            this.keymapListView.SelectedIndexChanged += new System.EventHandler(this.RMV_Options_KeymapList_SelectedIndexChanged);
             // 
             // commandColumnHeader
             // 
@@ -1493,7 +1493,7 @@ namespace A
             this.resetDefaultsButton.TabIndex = 2;
             this.resetDefaultsButton.Text = "Reset defaults";
             this.resetDefaultsButton.UseVisualStyleBackColor = true;
-            this.resetDefaultsButton.Click += new System.EventHandler(this.RMV_Options_pEBHotURLResetButton_Click);
+            this.resetDefaultsButton.Click += new System.EventHandler(this.RMV_Options_ResetDefaultsButton_Click);
             // 
             // urlGroupBox
             // 
@@ -1556,7 +1556,7 @@ namespace A
             this.projectBrowseButton.TabIndex = 8;
             this.projectBrowseButton.Text = "Browse...";
             this.projectBrowseButton.UseVisualStyleBackColor = true;
-            this.projectBrowseButton.Click += new System.EventHandler(this.RMV_Options_pEBHotKeywordLinkLabel_Click);
+            this.projectBrowseButton.Click += new System.EventHandler(this.RMV_Options_ProjectBrowseButton_Click);
             // 
             // phrasesBrowseButton
             // 
@@ -1568,7 +1568,7 @@ namespace A
             this.phrasesBrowseButton.TabIndex = 7;
             this.phrasesBrowseButton.Text = "Browse...";
             this.phrasesBrowseButton.UseVisualStyleBackColor = true;
-            this.phrasesBrowseButton.Click += new System.EventHandler(this.RMV_Options_pKeywordLinkLabel_Click);
+            this.phrasesBrowseButton.Click += new System.EventHandler(this.RMV_Options_PhrasesBrowseButton_Click);
             // 
             // patientBrowseButton
             // 
@@ -1580,7 +1580,7 @@ namespace A
             this.patientBrowseButton.TabIndex = 6;
             this.patientBrowseButton.Text = "Browse...";
             this.patientBrowseButton.UseVisualStyleBackColor = true;
-            this.patientBrowseButton.Click += new System.EventHandler(this.RMV_Options_pTeamKeywordLinkLabel_Click);
+            this.patientBrowseButton.Click += new System.EventHandler(this.RMV_Options_PatientBrowseButton_Click);
             // 
             // projectUrlTextBox
             // 
