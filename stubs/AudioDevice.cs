@@ -45,7 +45,7 @@ namespace A
 		/// <summary>
 		/// Repeat: at the end the player starts over instead of stopping.
 		/// </summary>
-		public void NV(bool repeatOn)
+		public void SetRepeat(bool repeatOn)
 		{
 			repeat = repeatOn;
 		}
@@ -53,7 +53,7 @@ namespace A
 		/// <summary>
 		/// The shuttle speed, a multiple of normal speed.
 		/// </summary>
-		public void NV(int value)
+		public void SetShuttleSpeed(int value)
 		{
 			lock (sync)
 			{
@@ -93,7 +93,7 @@ namespace A
 		/// <summary>
 		/// Plays a raw buffer (a preview); the buffer is the whole range.
 		/// </summary>
-		public void NV(IntPtr data, int size, bool repeatOn, int bitDepth, int channels, int sampleRate)
+		public void PlayBuffer(IntPtr data, int size, bool repeatOn, int bitDepth, int channels, int sampleRate)
 		{
 			Stop();
 			mode = Forward;
@@ -165,19 +165,19 @@ namespace A
 		{
 		}
 
-		public void NV(float volume)
+		public void SetNRVolume(float volume)
 		{
 		}
 
-		public void YV(float level)
+		public void SetLevel(float level)
 		{
 		}
 
-		public void VV(float volume)
+		public void SetVolume(float volume)
 		{
 		}
 
-		public void NV(float gain, bool mix)
+		public void SetMerge(float gain, bool mix)
 		{
 		}
 

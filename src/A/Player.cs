@@ -25,7 +25,7 @@ namespace A
             MasterVolume = 1;
             MergeGain = 1;
             MergeMix = false;
-            Stop = false;
+            Repeat = false;
             PlaySelection = false;
             EnvelopeEnable = false;
             // The playback-ended callback is held in a static field so the delegate stays
@@ -44,7 +44,7 @@ namespace A
             hub.PlayerCounterRequested += GetPlayerCounter;
             hub.IsPlayingRequested += ReportPlaying;
             hub.IsRecordingRequested += ReportRecording;
-            hub.RepeatChanged += OnStopChanged;
+            hub.RepeatChanged += OnRepeatChanged;
             hub.ScrubChanged += OnEnvelopeEnableChanged;
         }
 
@@ -66,13 +66,13 @@ namespace A
             }
         }
 
-        public bool Stop
+        public bool Repeat
         {
-            get { return m_IsStop; }
+            get { return m_IsRepeat; }
             set
             {
-                m_IsStop = value;
-                m_Player.NV(m_IsStop);
+                m_IsRepeat = value;
+                m_Player.SetRepeat(m_IsRepeat);
             }
         }
 
@@ -86,7 +86,7 @@ namespace A
                 {
                     if (BufferedFile.GetBF.PlayFile != null)
                     {
-                        m_Player.NV(value);
+                        m_Player.SetNRVolume(value);
                     }
                 }
             }
@@ -151,7 +151,7 @@ namespace A
                 m_MergeGain = value;
                 if (m_Player != null)
                 {
-                    m_Player.NV(m_MergeGain, m_MergeMix);
+                    m_Player.SetMerge(m_MergeGain, m_MergeMix);
                 }
             }
         }
@@ -161,7 +161,7 @@ namespace A
             set
             {
                 m_MergeMix = value;
-                m_Player.NV(m_MergeGain, m_MergeMix);
+                m_Player.SetMerge(m_MergeGain, m_MergeMix);
             }
         }
 
@@ -186,9 +186,9 @@ namespace A
         // Private events...
         #region Events
 
-        void OnStopChanged(object sender, bool stop)
+        void OnRepeatChanged(object sender, bool repeatOn)
         {
-            Stop = stop;
+            Repeat = repeatOn;
         }
 
         void OnEnvelopeEnableChanged(object sender, bool arg)
@@ -225,9 +225,9 @@ namespace A
             }
         }
 
-        private void QueueBuffer(IntPtr data, int size, bool IsLoop, int fadeIn, int fadeOut, int start)
+        private void QueueBuffer(IntPtr data, int size, bool repeat, int bitDepth, int channels, int sampleRate)
         {
-            m_Player.NV(data, size, IsLoop, fadeIn, fadeOut, start);
+            m_Player.PlayBuffer(data, size, repeat, bitDepth, channels, sampleRate);
         }
 
 
@@ -264,7 +264,7 @@ namespace A
         {
             if (m_Player != null)
             {
-                m_Player.NV(value);
+                m_Player.SetShuttleSpeed(value);
             }
         }
 
@@ -391,7 +391,7 @@ namespace A
         {
             if (m_Player != null)
             {
-                m_Player.VV(vol);
+                m_Player.SetVolume(vol);
             }
         }
 
@@ -399,7 +399,7 @@ namespace A
         {
             if (m_Player != null)
             {
-                m_Player.YV(vol);
+                m_Player.SetLevel(vol);
             }
         }
 
@@ -485,12 +485,12 @@ namespace A
             }
         }
 
-        public void PlayBuffer(IntPtr data, int size, bool IsLoop, int fadeIn, int fadeOut, int start)
+        public void PlayBuffer(IntPtr data, int size, bool repeat, int bitDepth, int channels, int sampleRate)
         {
             
             if (m_Player != null)
             {
-                m_Player.NV(data, size, IsLoop, fadeIn, fadeOut, start);
+                m_Player.PlayBuffer(data, size, repeat, bitDepth, channels, sampleRate);
             }
         }
 
@@ -606,7 +606,7 @@ namespace A
         private DateTime m_PlayStarted;
 
         private float m_MasterVolume;
-        private bool m_IsStop;
+        private bool m_IsRepeat;
         private float m_PlaybackNrVolume;
         private bool m_IsPlayStartingOrStopping;
         private bool m_IsRecording;
