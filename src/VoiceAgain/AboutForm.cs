@@ -76,9 +76,9 @@ namespace VoiceAgain
 
         private void OnDetailsButtonClick(object sender, EventArgs e)
         {
-            using (GW dialog = new GW())
+            using (DetailsForm dialog = new DetailsForm())
             {
-                dialog.j_ = manager;
+                dialog.Manager = manager;
 
                 dialog.ShowDialog(this);
             }

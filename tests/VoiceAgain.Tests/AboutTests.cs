@@ -26,7 +26,7 @@ namespace VoiceAgain.Tests
 			// The details screen cuts the licence number out of the licence text between two
 			// hidden markers; blank here, they are found at position 0 and the cut runs past the
 			// end of the (empty) text, so the screen cannot open.
-			Assert.Throws<ArgumentOutOfRangeException>(() => new GW());
+			Assert.Throws<ArgumentOutOfRangeException>(() => new DetailsForm());
 		}
 	}
 }

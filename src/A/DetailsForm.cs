@@ -12,7 +12,7 @@ using ZalriDor.TMGlue;
 namespace A
 {
 
-	public sealed class GW :  Form
+	public sealed class DetailsForm :  Form
 	{
 		#region ExtraDiagnostics for License Stuff
 		const string PadSpaces = "                 ";
@@ -45,7 +45,7 @@ namespace A
 		/// marker characters, up to the end marker or the end of the text. An empty or non-numeric
 		/// result is replaced by a fixed text.
 		/// </summary>
-		public GW()
+		public DetailsForm()
 		{
 			this.InitializeComponent();
 			infoBox.Font = new Font(FontFamily.GenericMonospace, 9f);
@@ -225,7 +225,7 @@ namespace A
 			infoBox.Copy();
 		}
 
-        public DeviceManager j_
+        public DeviceManager Manager
         {
             set
             {
