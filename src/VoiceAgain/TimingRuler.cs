@@ -26,17 +26,17 @@ namespace VoiceAgain
 		/// <summary>
 		/// The step between major lines.
 		/// </summary>
-		private int m_sg;
+		private int m_majorStep;
 
 		/// <summary>
 		/// The separation in pixels.
 		/// </summary>
-		private int s_i;
+		private int m_stepPixels;
 
 		/// <summary>
 		/// The zoom level of the sub steps.
 		/// </summary>
-		private int zg;
+		private int m_subStepZoom;
 
 		/// <summary>
 		/// The cached rendering.
@@ -93,7 +93,7 @@ namespace VoiceAgain
 					m_steps.Clear();
 
 					// Start with seconds.
-					m_sg = 1;
+					m_majorStep = 1;
 					m_state = DisplayUnit.Seconds;
 
 					// One less than the view, so the last tick lands on the final visible pixel.
@@ -111,17 +111,17 @@ namespace VoiceAgain
 					s = (int)Math.Ceiling(duration.TotalSeconds);
 
 					// This is the separation of pixels.
-					s_i = (w / s) * m_sg;
+					m_stepPixels = (w / s) * m_majorStep;
 
 					// :)
 					bool gs = false;
 					// Widens the major step (1, 2, 5, 10, 15, 20, 30 units) until majors are at
 					// least 60 px apart. Past 30 the unit moves up to minutes, then hours, and the
 					// loop stops at hours even if still too dense.
-					while (s_i < 60 && !gs)
+					while (m_stepPixels < 60 && !gs)
 					{
-						m_sg = NextStep(m_sg);
-						if (m_sg > 30)
+						m_majorStep = NextStep(m_majorStep);
+						if (m_majorStep > 30)
 						{
 							switch (m_state)
 							{
@@ -130,12 +130,12 @@ namespace VoiceAgain
 									// Converts the unit count on a unit change. Example: 600 s
 									// gives 10 minutes. Ceiling keeps it at 1 or more.
 									s = (int)Math.Ceiling((double)s/60);
-									m_sg = 1;
+									m_majorStep = 1;
 									break;
 								case DisplayUnit.Minutes:
 									m_state = DisplayUnit.Hours;
 									s = (int)Math.Ceiling((double)s/60);
-									m_sg = 1;
+									m_majorStep = 1;
 									break;
 								case DisplayUnit.Hours:
 									gs = true;
@@ -146,50 +146,50 @@ namespace VoiceAgain
 						}
 
 						// Recalculate the separation.
-						s_i = (w / s) * m_sg;
+						m_stepPixels = (w / s) * m_majorStep;
 					}
 
 					// Total steps.
-					double steps0 = (double)s / m_sg;
+					double steps0 = (double)s / m_majorStep;
 					int steps1 = (int)Math.Ceiling(steps0);
 
 					// Change.
 					double ss = TimelineState.Instance.Duration.TotalMilliseconds;
 					double width = GetMilliseconds(steps0);
-					// Steps0 times m_sg is the ruler span, which can exceed the duration. The
-					// ratio rescales pixels so the rounded-up span fits the view. Example: 10
+					// Steps0 times m_majorStep is the ruler span, which can exceed the duration.
+					// The ratio rescales pixels so the rounded-up span fits the view. Example: 10
 					// units at 1 unit per step for 9.2 s gives about 1.087.
 					double factor5 = width / ss;
 
 					// Reset.
-					zg = 0;
+					m_subStepZoom = 0;
 
 					// Recalcute.
-					s_i = (int)(s_i * factor5);
+					m_stepPixels = (int)(m_stepPixels * factor5);
 
 					// Set the zoom?
-					if (s_i > 200)
+					if (m_stepPixels > 200)
 					{
-						int things = s_i / 40;
+						int things = m_stepPixels / 40;
 						if (things < 10)
 						{
-							zg = 5;
+							m_subStepZoom = 5;
 						}
 						else if (things < 20)
 						{
-							zg = 10;
+							m_subStepZoom = 10;
 						}
 						else if (things < 50)
 						{
-							zg = 20;
+							m_subStepZoom = 20;
 						}
 						else if (things < 100)
 						{
-							zg = 50;
+							m_subStepZoom = 50;
 						}
 						else
 						{
-							zg = 100;
+							m_subStepZoom = 100;
 						}
 					}
 
@@ -204,7 +204,7 @@ namespace VoiceAgain
 					for (int topx = 0; topx <= steps1; topx++)
 					{
 						// Calculate, cpos is a x position.
-						double cs = (double)topx / s * m_sg;
+						double cs = (double)topx / s * m_majorStep;
 						int cpos = (int)(cs * w1);
 
 						// Verify.
@@ -217,9 +217,9 @@ namespace VoiceAgain
 							int enough = cpos - top0;
 
 							// What is the separation?
-							if (5 == m_sg ||
-								15 == m_sg ||
-								25 == m_sg)
+							if (5 == m_majorStep ||
+								15 == m_majorStep ||
+								25 == m_majorStep)
 							{
 								// Declare.
 								for (int up = 1; up <= 5; up++)
@@ -232,7 +232,7 @@ namespace VoiceAgain
 									}
 								}
 							}
-							else if (30 == m_sg)
+							else if (30 == m_majorStep)
 							{
 								// Declare.
 								for (int up = 1; up <= 6; up++)
@@ -275,9 +275,9 @@ namespace VoiceAgain
 											double periodr = GetMilliseconds(tx);
 											TimeSpan periodz = new TimeSpan(0, 0, 0, 0, (int)periodr);
 											add.Time = periodz; // That's the time of course.
-											add.Zoom = zg;
+											add.Zoom = m_subStepZoom;
 											// Display often.
-											if (zg >= 10 && s_i > 500 && up != 10)
+											if (m_subStepZoom >= 10 && m_stepPixels > 500 && up != 10)
 											{
 												add.ShowTime = true;
 											}
@@ -293,7 +293,7 @@ namespace VoiceAgain
 											TimeSpan periodz = new TimeSpan(0, 0, 0, 0, (int)periodr);
 											add.Time = periodz; // That's the time of course.
 											// Display occasionally.
-											if (s_i > 100 && up != 10)
+											if (m_stepPixels > 100 && up != 10)
 											{
 												add.ShowTime = true;
 											}
@@ -303,7 +303,7 @@ namespace VoiceAgain
 									}
 
 									// Calculate.
-									AddSubSteps(graphics, factor5, tx - .10, 10, zg, next, posi);
+									AddSubSteps(graphics, factor5, tx - .10, 10, m_subStepZoom, next, posi);
 
 									// Next.
 									next = posi;
@@ -315,7 +315,7 @@ namespace VoiceAgain
 						double periodd = GetMilliseconds(top00);
 						TimeSpan period = new TimeSpan(0, 0, 0, 0, (int)periodd);
 						cp0.Time = period; // That's the time of course.
-						cp0.Zoom = zg;
+						cp0.Zoom = m_subStepZoom;
 
 						// Display everywhere... Cause now we know the wheels have moved :)
 						if (0 != top00 &&
@@ -660,7 +660,7 @@ namespace VoiceAgain
 		{
 			// Turns step units into milliseconds using the current major step and unit. Example: 2
 			// steps of 5 minutes gives 600000 ms.
-			double milliseconds = seconds * m_sg * 1000;
+			double milliseconds = seconds * m_majorStep * 1000;
 			if (DisplayUnit.Minutes == m_state)
 			{
 				milliseconds *= 60;
