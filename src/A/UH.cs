@@ -18,7 +18,7 @@ namespace A
 		//	Indicates running as stereo
 		private bool isStereo;
 		//	The actual queue to run over
-		List<KH> renderQueue;
+		List<RenderJob> renderQueue;
 		string outputDirectory;
 		//	Our audio manipulator.
 		Renderer audioManipulator;
@@ -409,7 +409,7 @@ namespace A
 			}
 
 			//Clear out any previous renders
-			renderQueue = new List<KH>();
+			renderQueue = new List<RenderJob>();
 
 			//Set default initial.
 			audioManipulator.MergeFile = false;
@@ -445,7 +445,7 @@ namespace A
 			//For each selected playlist item, create the replay record.
 			foreach (ListViewItem item in playlistListView.CheckedItems)
 			{
-				KH job = new KH();
+				RenderJob job = new RenderJob();
 				job.Holder = (PlaylistHolder)item.Tag;
 				job.RenderType = format.FileType;
 				job.RenderString = renderString;
@@ -509,7 +509,7 @@ namespace A
 
 			//Add a progress bar per selected
 			int index = 0;
-			foreach (KH job in renderQueue)
+			foreach (RenderJob job in renderQueue)
 			{
 				ListViewItem item = new ListViewItem();
 
@@ -626,7 +626,7 @@ namespace A
 		//The actual rendering thread.
 		private void RenderThread()
 		{
-			foreach (KH job in renderQueue)
+			foreach (RenderJob job in renderQueue)
 			{
 				// The abort flag is only checked between jobs; a job already running is stopped
 				// through audioManipulator.AbortThread.
@@ -697,7 +697,7 @@ namespace A
 		{
 			// Expects one call per job, in queue order, after currentIndex was reset to 0 in
 			// StartRender; the index also feeds the overall bar in UpdateProgress.
-			KH job = renderQueue[currentIndex];
+			RenderJob job = renderQueue[currentIndex];
 			if (!error)
 			{
 				//Just set it since thread is synced
@@ -754,7 +754,7 @@ namespace A
 			statusColumn.Width = 80;
 			int statusIndex = resultsListView.Columns.Add(statusColumn);
 
-			foreach (KH job in renderQueue)
+			foreach (RenderJob job in renderQueue)
 			{
 				ListViewItem item = new ListViewItem();
 

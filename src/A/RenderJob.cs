@@ -3,7 +3,7 @@ using ZalriDor.TimeMorph;
 namespace A
 {
 	//		Contains what the destination file should be.
-	public sealed class KH
+	public sealed class RenderJob
 	{
 		private PlaylistHolder holder;
 		private RenderFileType renderType;
@@ -12,7 +12,7 @@ namespace A
 		private bool completed;
 		private string errorMessage;
 
-		public KH()
+		public RenderJob()
 		{
 		}
 
